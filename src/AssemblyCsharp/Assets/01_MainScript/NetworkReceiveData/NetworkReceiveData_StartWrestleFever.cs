@@ -1,0 +1,9 @@
+public class NetworkReceiveData_StartWrestleFever : NetworkRecieveData
+{
+	public WrestlePlayerData.NetworkData wrpd;
+
+    public NetworkReceiveData_StartWrestleFever()
+    {
+		this.wrpd = null;
+	}
+}

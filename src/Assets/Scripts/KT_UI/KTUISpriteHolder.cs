@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class KTUISpriteHolder : MonoBehaviour {
+	public Texture2D texture;
+}

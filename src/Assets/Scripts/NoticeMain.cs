@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NoticeMain : CameraBase
+{
+    protected override void OnStart()
+    {
+        base.OnStart();
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class KTUIListBoxViewport : CameraBase
+{
+	protected override void UpdateCameraRect()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine.EventSystems;
+
+public class KTUIListRepeatButton : KTUIListButton, IDragHandler, IEventSystemHandler
+{
+	public void OnDrag(PointerEventData eventData)
+	{
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class KTUIGridLayoutGroup : GridLayoutGroup
+{
+	protected override void OnDisable(){}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class PrefabCorrector : MonoBehaviour {
+
+    public GameObject[] prefabs;
+
+	void Awake()
+	{
+		DontDestroyOnLoad (gameObject);
+	}
+}

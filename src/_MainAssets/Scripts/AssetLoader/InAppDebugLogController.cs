@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class InAppDebugLogController : MonoBehaviour {
+    private void Start()
+    {
+        Destroy(gameObject);
+    }
+}
