@@ -30,7 +30,7 @@ public class KTLogoScene : MonoBehaviour
 
 		asyncMainScene = SceneManager.LoadSceneAsync("CationMainScene");
 		asyncMainScene.allowSceneActivation = false;
-		yield return asyncMainScene;
+		while (asyncMainScene.progress < 0.9f) yield return null;
 		float fWaitTime = 2.0f - (Time.time - fNowTime);
 		if (fWaitTime > 0.0f)
 		{

@@ -226,7 +226,7 @@ public static class OtherExtension
     /// <param name="dst"></param>
     /// <param name="src"></param>
     /// <param name="emptyValue"></param>
-    public static void CopyArray<Type>(this Type[] dst, Type[] src, Type emptyValue)
+    public static void CopyArray<Type>(this Type[] dst, Type[] src, Type emptyValue = default)
     {
         if (dst == null) {
             return;
@@ -451,6 +451,11 @@ public static class OtherExtension
         case 7: return 7;
         default: return rank;
         }
+    }
+
+    public static int SortableRank(this byte rank)
+    {
+        return ((int)rank).SortableRank();
     }
 
     public static Type[] SubArray<Type>(this Type[] data, int index, int length)

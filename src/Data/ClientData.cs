@@ -142,7 +142,7 @@ public class SelfData : SavedBaseData
         nFollowerLimit = 0;
     }
 
-    protected override SavedBaseData RWInside(SavedBaseData.DataRW data, System.Object param)
+    protected override SavedBaseData RWInside(DataRW data, System.Object param)
     {
         protectKiwami = data.RW_MSU(protectKiwami);
         protectKirameki = data.RW_MSU(protectKirameki);

@@ -11,7 +11,7 @@ public class TrainerData : SavedBaseData
 
 	public int[] trainerCount;
 
-	protected override SavedBaseData RWInside(SavedBaseData.DataRW data, object param)
+	protected override SavedBaseData RWInside(DataRW data, object param)
 	{
 		data.RWArray(this.trainerCount);
 		return this;

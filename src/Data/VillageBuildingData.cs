@@ -158,7 +158,7 @@ public class VillageBuildingData : SavedBaseData, IEquatable<VillageBuildingData
 		return LocalizationManager.GetValue("MSG_VILLAGE_DESCRIPTION_" + this.nType.ToString("00"));
     }
 
-	public string GetUpgradeEffect(bool isMaxLv)
+	public string GetUpgradeEffect(bool isMaxLv = false)
 	{
 		ConstBuildingData constBuildingData = ConstData.Instance.buildingData[this.nType];
 		ConstBuildingLevelData buildingLevelData = ConstData.Instance.buildingLevelData.GetBuildingLevelData(this.nType, this.nLevel);

@@ -1,4 +1,4 @@
-public class VillageCommandData : SavedBaseData
+public partial class VillageCommandData : SavedBaseData
 {
 	public class ReceiveData : SavedBaseData.NetworkData_Base
 	{

@@ -404,6 +404,44 @@ public class ConstBaseDataArray<Type> where Type : ConstBaseData, new()
         }
     }
 
+    // バイナリ化 (AllocAsRootData が読む形: ブロック数, (ID, ブロック位置)*, ブロック)
+    public byte[] GetRootData()
+    {
+        DataRW head = DataRW.CreateWriter();
+        DataRW body = DataRW.CreateWriter();
+        int nBlockCount = 0;
+        for (int i = 0; i < Length; ++i)
+        {
+            if (this[i] != null)
+            {
+                ++nBlockCount;
+            }
+        }
+        head.RW_MS((uint)nBlockCount);
+        for (int i = 0; i < Length; ++i)
+        {
+            Type data = this[i];
+            if (data != null)
+            {
+                int nSeek;
+                body.GetBinary(out nSeek);
+                head.RW_MS((uint)i);
+                head.RW_MS((uint)nSeek);
+                if (data.__Write(body) == false)
+                {
+                    return null;
+                }
+            }
+        }
+        int nHead, nBody;
+        byte[] aHead = head.GetBinary(out nHead);
+        byte[] aBody = body.GetBinary(out nBody);
+        byte[] bytes = new byte[nHead + nBody];
+        Array.Copy(aHead, 0, bytes, 0, nHead);
+        Array.Copy(aBody, 0, bytes, nHead, nBody);
+        return bytes;
+    }
+
     public void ReleaseCache()
     {
         if (binaryBytes != null)
@@ -868,6 +906,15 @@ public abstract class ConstBaseData : GameDataBase
 
     static public bool Write<Type>(string filename, string path, ConstBaseDataArray<Type> data) where Type : ConstBaseData, new()
     {
+        byte[] bytes = (data != null) ? data.GetRootData() : null;
+        if (bytes != null)
+        {
+            // path が null の場合はゲーム内で使用するデータ (data/datas に入れる TextAsset)
+            string writePath = (path != null) ? path : Application.dataPath + "/../WorkData/DataBin";
+            Directory.CreateDirectory(writePath);
+            File.WriteAllBytes(writePath + "/" + filename + ".bytes", bytes);
+            return true;
+        }
         return false;
     }
 

@@ -158,7 +158,7 @@ public class DumController : MonoBehaviour
         this._damageText.Clear();
         StartCoroutine(this.StatusAnimation());
     }
-    public IEnumerator animateAction(AnimeController.AnimeEnum anm, AnimeController.DirecEnum dir, _Effect effect, int prop)
+    public IEnumerator animateAction(AnimeController.AnimeEnum anm, AnimeController.DirecEnum dir, _Effect effect, int prop = 0)
     {
         this._animeCon.ChangeDumAnimation(anm, dir);
         if (effect != DumController._Effect.LAST)
@@ -245,11 +245,11 @@ public class DumController : MonoBehaviour
         bool isOut = this.outing;
         if (x > this.gridX)
         {
-            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OUT_MV : AnimeController.AnimeEnum.MOV, AnimeController.DirecEnum.RIGHT);
+            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OWK : AnimeController.AnimeEnum.WLK, AnimeController.DirecEnum.RIGHT);
         }
         if (x < this.gridX)
         {
-            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OUT_MV : AnimeController.AnimeEnum.MOV, AnimeController.DirecEnum.LEFT);
+            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OWK : AnimeController.AnimeEnum.WLK, AnimeController.DirecEnum.LEFT);
         }
         this.moveTime = Mathf.Abs(this.gridX - x) * 0.15f / ClientSettingData.Instance.battleReplaySpeed;
         while (this.fTime < this.moveTime)
@@ -261,11 +261,11 @@ public class DumController : MonoBehaviour
         this.fTime = 0f;
         if (y > this.gridY)
         {
-            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OUT_MV : AnimeController.AnimeEnum.MOV, AnimeController.DirecEnum.DOWN);
+            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OWK : AnimeController.AnimeEnum.WLK, AnimeController.DirecEnum.DOWN);
         }
         if (y < this.gridY)
         {
-            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OUT_MV : AnimeController.AnimeEnum.MOV, AnimeController.DirecEnum.UP);
+            this._animeCon.ChangeDumAnimation(isOut ? AnimeController.AnimeEnum.OWK : AnimeController.AnimeEnum.WLK, AnimeController.DirecEnum.UP);
         }
         this.moveTime = Mathf.Abs(this.gridY - y) * 0.15f / ClientSettingData.Instance.battleReplaySpeed;
         while (this.fTime < this.moveTime)
@@ -1102,7 +1102,7 @@ public class DumController : MonoBehaviour
         StartCoroutine(this.Moving(0, 9 * (this.player ? -1 : 1)));
         return true;
     }
-    public void updateStatus(int sts, bool checkExpire)
+    public void updateStatus(int sts, bool checkExpire = true)
     {
         this._statuses[0] = false;
         for (int i = 1; i <= 7; ++i)
@@ -1477,7 +1477,7 @@ public class DumController : MonoBehaviour
             this.ChangeOutLine(AnimeController.EffectPattern.None);
         }
     }
-    public void ChangeDumAnimation(AnimeController.AnimeEnum anm, AnimeController.DirecEnum dir, float speed = 1f)
+    public void ChangeDumAnimation(AnimeController.AnimeEnum anm, AnimeController.DirecEnum dir = AnimeController.DirecEnum.NOCHANGE, float speed = 1f)
     {//アニメーションを切り替える
         this._animeCon.ChangeDumAnimation(anm, dir, speed);
     }

@@ -3,7 +3,7 @@ using DG.Tweening;
 using TMPro;
 
 
-public class ShrineMapTile : ExMonoBehaviour {
+public partial class ShrineMapTile : ExMonoBehaviour {
 
 	public enum InteractEffect
 	{
@@ -75,7 +75,7 @@ public class ShrineMapTile : ExMonoBehaviour {
 		base.OnUpdate ();
 	}
 
-	private void OnTap(MouseManager.EventParam param){
+	private void OnTap(MouseManager_EventParam param){
 		if (ShrineBattle.Instance != null) {
 			ShrineBattle.Instance.selectTile (this);
 		}

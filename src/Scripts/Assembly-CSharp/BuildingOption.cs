@@ -45,7 +45,7 @@ public class BuildingOption : MonoBehaviour
 			{
 				upgradeButton.SetActive(value: false);
 				TextMeshProUGUI obj2 = content;
-				obj2.text = obj2.text + string.Format(LocalizationManager.GetValue("MSG_VILLAGE_DIALOGBODY_FACILITY_UPGRADE_EFFECT"), buildingData.GetUpgradeEffect(upgradeComplete: true)) + "\n";
+				obj2.text = obj2.text + string.Format(LocalizationManager.GetValue("MSG_VILLAGE_DIALOGBODY_FACILITY_UPGRADE_EFFECT"), buildingData.GetUpgradeEffect(isMaxLv: true)) + "\n";
 			}
 			else
 			{
@@ -92,7 +92,7 @@ public class BuildingOption : MonoBehaviour
 		if (name == "Upgrade")
 		{
 			Village.Instance().OnBuildingUpgrade(buildingData);
-			Village.Instance().OnBuildingOption(isDecide: false);
+			Village.Instance().OnBuildingOption(isSave: false);
 			base.gameObject.SetActive(value: false);
 		}
 		else if (name == "Hide")
@@ -104,12 +104,12 @@ public class BuildingOption : MonoBehaviour
 		else if (name == "Close")
 		{
 			Village.Instance().GetBuilding(buildingData.nUniqueID).ResetAvatar();
-			Village.Instance().OnBuildingOption(isDecide: false);
+			Village.Instance().OnBuildingOption(isSave: false);
 			base.gameObject.SetActive(value: false);
 		}
 		else if (name == "Decide")
 		{
-			Village.Instance().OnBuildingOption(isDecide: true);
+			Village.Instance().OnBuildingOption(isSave: true);
 			base.gameObject.SetActive(value: false);
 		}
 	}
@@ -117,7 +117,7 @@ public class BuildingOption : MonoBehaviour
 	public void OnBuildingHide()
 	{
 		Village.Instance().OnBuildingHide(buildingData, true);
-		Village.Instance().OnBuildingOption(isDecide: false);
+		Village.Instance().OnBuildingOption(isSave: false);
 		base.gameObject.SetActive(value: false);
 	}
 }

@@ -20,7 +20,7 @@ public class BuildingPopup : KTUIYesNo
 		{
 			upgradeButton.SetActive(value: false);
 			TextMeshProUGUI obj2 = contentTMPText;
-			obj2.text = obj2.text + "\n" + string.Format(LocalizationManager.GetValue("MSG_VILLAGE_DIALOGBODY_FACILITY_UPGRADE_EFFECT"), buildingData.GetUpgradeEffect(upgradeComplete: true));
+			obj2.text = obj2.text + "\n" + string.Format(LocalizationManager.GetValue("MSG_VILLAGE_DIALOGBODY_FACILITY_UPGRADE_EFFECT"), buildingData.GetUpgradeEffect(isMaxLv: true));
 			return;
 		}
 		int nTerm = ConstData.Instance.buildingLevelData.GetBuildingLevelData(buildingData.nType, buildingData.nLevel + 1).nTerm;

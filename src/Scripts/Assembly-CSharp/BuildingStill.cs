@@ -55,7 +55,7 @@ public class BuildingStill : MonoBehaviour
             RectTransform component = base.gameObject.GetComponent<RectTransform>();
             if (component != null)
             {
-                base.gameObject.AddForcePushAnimeObject(1, isSpot: true, new Vector3(component.rect.height, component.rect.width, 1f), new Vector3(component.rect.height + 25f, component.rect.width + 25f, 1f));
+                base.gameObject.AddForcePushAnimeObject(1, scaleRect: true, new Vector3(component.rect.height, component.rect.width, 1f), new Vector3(component.rect.height + 25f, component.rect.width + 25f, 1f));
             }
         }
     }

@@ -130,7 +130,7 @@ public class ManageSkillConfirmController : KTUIWindowBase
 		base.OnUpdate();
 	}
 
-	public void Init(CardData cardData, CardDetail cardDetail, CationGameController.GameScene afterScene)
+	public void Init(CardData cardData, CardDetail cardDetail, CationGameController.GameScene afterScene = CationGameController.GameScene.SCN_CARD)
 	{
 		this.cardData = cardData;
 		this.cardDetail = cardDetail;

@@ -14,7 +14,7 @@ public class DebugConstData {
 	}
 
 	void Read () {
-		__debugEffectResourceName	= ConstBaseData.ReadNormal<ConstDebugEffectResourceName> ( "_DebugEffectResourceName", nMaxDebugEffectResourceName );
+		__debugEffectResourceName	= ConstBaseData.ReadNormal<ConstDebugEffectResourceName> ( "_DebugEffectResourceName", nMaxDebugEffectResourceName, null, false );
 	}
 
 	void ReleaseOne<Type> ( ref ConstBaseDataArray<Type> dataArray ) where Type : ConstBaseData, new () {

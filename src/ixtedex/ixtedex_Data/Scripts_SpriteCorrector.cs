@@ -508,7 +508,7 @@ public class SpriteCorrecter : MonoBehaviour
 	}
 
 	//報酬アイコンスプライト拡張機能
-	public static Sprite GetReward(int type, int param, int count)
+	public static Sprite GetReward(int type, int param, int count = 1)
 	{
 		switch (type)
 		{

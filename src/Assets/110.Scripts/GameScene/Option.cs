@@ -111,7 +111,7 @@ public class OptionController : ZENNEDEXWindowBase
 		riceNotifyOff.isOn = !ClientSettingData.Instance.isRiceNotify;
 
 		// 言語設定
-		japanese.isOn = ClientSettingData.Instance.language == (int)Language.JA;
+		japanese.isOn = ClientSettingData.Instance.language == (int)Language.JP;
 		traditionalChinese.isOn = ClientSettingData.Instance.language == (int)Language.ZH_TW;
 
 		switch(ClientSettingData.Instance.messageSpeed)
@@ -311,7 +311,7 @@ public class OptionController : ZENNEDEXWindowBase
 		else if (name == "Japanese" || name == "TraditionalChinese")
 		{
 			// 選択された言語で現在の言語が変わっていたら
-			if ((name == "Japanese" && LocalizationManager.GetLanguage() != Language.JA) ||
+			if ((name == "Japanese" && LocalizationManager.GetLanguage() != Language.JP) ||
 				(name == "TraditionalChinese" && LocalizationManager.GetLanguage() != Language.ZH_TW))
 			{
 				// 言語を切り替えて再起動してよいか確認
@@ -325,7 +325,7 @@ public class OptionController : ZENNEDEXWindowBase
 					GameWorkData.Instance.isLanguageChanged = true;
 
 					// 言語切り替え
-					LocalizationManager.instance.changeLanguage(name == "TraditionalChinese" ? Language.ZH_TW : Language.JA, true);
+					LocalizationManager.instance.changeLanguage(name == "TraditionalChinese" ? Language.ZH_TW : Language.JP, true);
 
 					// 何もせずオプションを閉じる
 					// ※再起動するのでクライアント設定への変更をサーバーに保存しても意味がない
@@ -334,7 +334,7 @@ public class OptionController : ZENNEDEXWindowBase
 				else
 				{
 					// 言語を切り替えない場合は元に戻す
-					japanese.isOn = ClientSettingData.Instance.language == (int)Language.JA;
+					japanese.isOn = ClientSettingData.Instance.language == (int)Language.JP;
 					traditionalChinese.isOn = ClientSettingData.Instance.language == (int)Language.ZH_TW;
 				}
 			}

@@ -42,12 +42,12 @@ public class CanvasAnime : MonoBehaviour
             FadeOut();
     }
 
-    public void FadeIn(GameObject transition)
+    public void FadeIn(GameObject transition = null)
     {
         StartCoroutine(FadeInRoutine(transition));
     }
 
-    public IEnumerator FadeInRoutine(GameObject transition)
+    public IEnumerator FadeInRoutine(GameObject transition = null)
     {
         rectTransform.anchoredPosition = startPosition;
         if (gameObject.name.ToLower().Contains("center"))

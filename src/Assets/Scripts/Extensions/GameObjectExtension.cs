@@ -1449,7 +1449,7 @@ public static class GameObjectExtension
 	// ゲーム用挙動関係
 	//-------------------------
 	//フェード可能なオブジェクトを開く
-	public static void FadeInCanvas(GameObject transition)
+	public static void FadeInCanvas(this GameObject transition)
 	{
 		SoundManager.Instance.PlaySE(SE_ID.N_113);
 
@@ -1461,7 +1461,7 @@ public static class GameObjectExtension
 	}
 
 	//フェード可能なオブジェクトを閉じる
-	public static void FadeOutCanvas(GameObject transition)
+	public static void FadeOutCanvas(this GameObject transition)
 	{
 		if (transition != null)
 		{

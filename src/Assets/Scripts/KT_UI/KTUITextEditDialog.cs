@@ -12,7 +12,7 @@ public class KTUITextEditDialog : KTUIWindowBase {
         public bool isCancel;
         public string name;
         public string btnLabel;
-        public ButtonConfig(string btnName, string label, bool cancel) {
+        public ButtonConfig(string btnName, string label, bool cancel = false) {
             name = btnName;
             isCancel = cancel;
             btnLabel = label;

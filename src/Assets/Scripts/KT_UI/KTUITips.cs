@@ -9,7 +9,11 @@ public class KTUITips : MonoBehaviour{
         LEFT,
         RIGHT,
         BOTTOM_LEFT,
-        TOP_LEFT
+        TOP_LEFT,
+        CenterRight,
+        BottomRight,
+        LEFT_UP,
+        TOP_UP
     }
 	[SerializeField]
 	private LocalizationResponder _tipText;
@@ -68,6 +72,7 @@ public class KTUITips : MonoBehaviour{
         newPos = new Vector2();
         switch (posSetting) {
         case TipDisplayPos.TOP:
+        case TipDisplayPos.TOP_UP:
             newPos.y += rectTransform.rect.height;
             break;
         case TipDisplayPos.BOTTOM:
@@ -86,6 +91,18 @@ public class KTUITips : MonoBehaviour{
         case TipDisplayPos.TOP_LEFT:
             newPos.y += rectTransform.rect.height;
             newPos.x -= (rectTransform.rect.width - parent.rect.width);
+            break;
+        case TipDisplayPos.CenterRight:
+            newPos.x += parent.rect.width;
+            newPos.y -= (parent.rect.height - rectTransform.rect.height) / 2;
+            break;
+        case TipDisplayPos.BottomRight:
+            newPos.y -= parent.rect.height;
+            newPos.x += parent.rect.width;
+            break;
+        case TipDisplayPos.LEFT_UP:
+            newPos.y += rectTransform.rect.height - parent.rect.height;
+            newPos.x -= rectTransform.rect.width;
             break;
         }
 

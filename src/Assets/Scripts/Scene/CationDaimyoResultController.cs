@@ -240,7 +240,7 @@ public class CationDaimyoResultController : SceneMainBase
         isInitialLoading = false;
         daimyoBanner = UnityEngine.Object.Instantiate(masterDaimyoBanner, daimyoBannerPos);
         daimyoBanner.transform.localPosition = Vector3.zero;
-        daimyoBanner.Init(requestDetailData.id, init: true, pair: true);
+        daimyoBanner.Init(requestDetailData.id, isDetail: true, isEnd: true);
         if (requestDetailData.request_id <= 16)
         {
             requestGiverName.text = LocalizationManager.instance.GetLocalizedValue("MSG_DAIMYO_DAIMYO_" + requestDetailData.request_id.ToString());

@@ -45,7 +45,7 @@ public class CachedAssetBundle
 
     public bool isProcessing
     {
-        get { return ((this.status != CachedData.Status.Non) && (this.status != CachedData.Status.ReadEnd)); }
+        get { return ((this.status != CachedData.Status.None) && (this.status != CachedData.Status.ReadEnd)); }
     }
 
     public void Reset()

@@ -119,7 +119,7 @@ public class DataRW
                 var bw = new System.IO.BinaryWriter(s);
                 return new DataRW(bw) { parent = this, memoryStream = ms };
             case RWType.ReadBinary:
-                var nLength = RW_MS(0);
+                var nLength = RW_MS(0u);
                 return CreateSub_ReadBinary((int)nLength, isCompress);
             case RWType.ReadString:
                 return this;
@@ -956,7 +956,7 @@ public class DataRW
                         else
                         {
                             Write((byte)((value & 0x3f80) >> 7 | 0x80));
-                            Write((ushort)((value & 0x3fff0000) >> 14));
+                            Write((ushort)((value & 0x3fffc000) >> 14));
                         }
                     }
                 }

@@ -356,7 +356,7 @@ public class LotteryResult : SceneMainBase
     {
         if (tutorialBlock != null)
         {
-            yield return StartCoroutine(tutorialBlock.GetComponent<TutorialBlockController>().showDialog(TutorialProgress.LOTTERY_2, active:false));
+            yield return StartCoroutine(tutorialBlock.GetComponent<TutorialBlockController>().showDialog(TutorialProgress.LOTTERY_2, false));
       
             yield return null;
 

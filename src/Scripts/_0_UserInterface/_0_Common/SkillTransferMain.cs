@@ -304,7 +304,7 @@ public class SkillTransferMain : SceneMainBase
 				}
 			}
 
-			AsyncProcess asyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_GetRefineProb, NetworkReceiveData_GetRefineProb> (new NetworkSendData_GetRefineProb(selectedCardData.uniqueID, trainerCardData.uniqueID, GameWorkData.Instance.trainerSkillTransferId, materialCards.ToArray(), materialTrainers.ToArray())));
+			AsyncProcess asyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_GetRefineProb, NetworkReceiveData_GetRefineProb> (new NetworkSendData_GetRefineProb(selectedCardData.uniqueID, trainerCardData.uniqueID, GameWorkData.Instance.trainerSkillTransferId, materialCards.ToArray(), materialTrainers.ToArray(), false)));
 			asyncProcess.m_isShowProgress = true;		//プログレス表示有効
 			asyncProcess.m_isFade = false;			//フェードなし
 			yield return asyncProcess.WaitEnd();		//処理の終了待ち
@@ -558,7 +558,7 @@ public class SkillTransferMain : SceneMainBase
 		GameObject.Find("CommonMenu_New").SetActive(false);
 
 		AsyncProcess asyncProcess;
-		asyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_SkillLevelTransfer, NetworkReceiveData_SkillLevelTransfer>(new NetworkSendData_SkillLevelTransfer(usingKoban, selectedCardData.uniqueID, trainerCardData.uniqueID, GameWorkData.Instance.trainerSkillTransferId, (byte)skillSlot, materialCards.ToArray(), materialTrainers.ToArray(), tempValueNecessary)));
+		asyncProcess = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_SkillLevelTransfer, NetworkReceiveData_SkillLevelTransfer>(new NetworkSendData_SkillLevelTransfer(usingKoban, selectedCardData.uniqueID, trainerCardData.uniqueID, GameWorkData.Instance.trainerSkillTransferId, (byte)skillSlot, materialCards.ToArray(), materialTrainers.ToArray(), tempValueNecessary, false)));
 		yield return asyncProcess.WaitEnd();
 		if (asyncProcess.isSuccess) {
 			AsyncProcess_ResultData_Network<NetworkReceiveData_SkillLevelTransfer>	data = (asyncProcess.GetResult(0) as AsyncProcess_ResultData_Network<NetworkReceiveData_SkillLevelTransfer>);

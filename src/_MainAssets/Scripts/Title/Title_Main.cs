@@ -156,7 +156,7 @@ public class TitleMain : SceneMainBase {
 			}
 			yield break;
 		case "InfoButton":
-			WebViewWindow.Open(LocalizationManager.GetValue("MSG_GENERAL_NOTICE"), WebAddress.getAnnouncementUrl());
+			WebViewWindow.Open(LocalizationManager.GetValue("MSG_GENERAL_NOTICE"), WebAddress.getAnnouncementUrl(0));
 			yield break;
 		case "EnquiryButton":
 			StartCoroutine(OpenEnquiry());

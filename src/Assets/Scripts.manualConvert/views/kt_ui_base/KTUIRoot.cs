@@ -425,7 +425,7 @@ public class KTUIRoot : CameraBase
 	return inputNum;
 	}
 
-	public static KTUIInputNumDetail InputNumDetail( GameObject reciever, int nMin, int nMax, int nDefault, string decideMethod, string cancelMethod = null, SE_ID se = SE_ID.Default )
+	public static KTUIInputNumDetail InputNumDetail( GameObject reciever, int nMin, int nMax, int nDefault, string decideMethod = null, string cancelMethod = null, SE_ID se = SE_ID.Default )
 	{
 		return __root.InputNumDetailIndirect( reciever, nMin, nMax, nDefault, 
 			decideMethod, cancelMethod, se );
@@ -449,7 +449,7 @@ public class KTUIRoot : CameraBase
 	}
 	
 	public static KTUIInputText InputText( string message, GameObject reciever, int nMaxLength, string szDefault,
-		string decideMethod, string cancelMethod = null, SE_ID se = SE_ID.Default )
+		string decideMethod = null, string cancelMethod = null, SE_ID se = SE_ID.Default )
 	{
 		return __root.InputTextIndirect( message, reciever, nMaxLength, szDefault,
 			decideMethod, cancelMethod, se );
@@ -504,6 +504,12 @@ public class KTUIRoot : CameraBase
 	public static CardDetail CardDetail( CardData cardData, GameObject receiver, CardList cardList )
 	{
 		return __root.CardDetailIndirect( cardData, receiver, cardList );
+	}
+
+	//	カード詳細（受け取り先なし：プロフィールの助っ人カードなど）
+	public static CardDetail CardDetail( CardData cardData )
+	{
+		return __root.CardDetailIndirect( cardData, null, null );
 	}
 	
 	

@@ -50,7 +50,7 @@ public class WarGauge : MonoBehaviour
         {
             if (GameWorkData.Instance.warInfo.status == WarStatus.IN_SESSION)
             {
-                if(GameWorkData.Instance.warPlayer.battleStatus == WarPlayerData.WarPlayerBattleStatus.NOT_IN_BATTLE)
+                if(GameWorkData.Instance.warPlayer.battleStatus == WarBattlePlayerStatus.NOT_IN_BATTLE)
                 {
                     KTUIRoot.YesNo(LocalizationManager.GetValue("MSG_GENERAL_JOIN_BATTLE"), LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_JOIN_LANE"), gameObject, "WarJoinLane");
                 }

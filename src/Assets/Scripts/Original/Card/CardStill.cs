@@ -141,7 +141,7 @@ public class CardStill : MonoBehaviour
         GetComponent<KTUIButton>().messageReciever = messageReceiver;
     }
 
-    public void SetText(string text, int state)
+    public void SetText(string text, int state = 1)
     {
         status.SetActive(true);
         statusBase.sprite = statusBaseSprites[state - 1];

@@ -338,7 +338,7 @@ public class FaceController : KTUIButton
 
         Destroy(skillStill.gameObject);
     }
-    public void showSkillDetail(ConstSkillBaseData csbd, float delay, bool dungeon = false)
+    public void showSkillDetail(ConstSkillBaseData csbd, float delay = 0f, bool dungeon = false)
     {
         if (ClientSettingData.Instance.isBattleSkillDescriptionShow)
         {

@@ -47,7 +47,7 @@ public class FlashPlayingController : KTUIWindowBase {
         }
         yield return new WaitForSeconds(0.1F);
     }
-    public IEnumerator PlayFlash(bool closeOnTap, bool destroyOnEnd)
+    public IEnumerator PlayFlash(bool closeOnTap = true, bool destroyOnEnd = true)
     {
         this.closeOnTap = closeOnTap;
 

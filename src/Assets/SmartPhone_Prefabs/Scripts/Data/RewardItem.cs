@@ -89,10 +89,10 @@ public class RewardItem
 	 */
 	public string getCardNameWithRarity()
 	{
-		if (this.rewardType != WelvaRen.CommandSystem.RewardTypeEnum.CARD) return string.Empty;
+		if (this.rewardType != RewardTypeEnum.CARD) return string.Empty;
 
 		string rarityLabel;
-		switch ( ( WelvaRen.CardRank ) ConstData.Instance.cardData[this.rewardId].nRank )
+		switch ( ( CardRank ) ConstData.Instance.cardData[this.rewardId].nRank )
 		{
 		case CardRank.COMMON     : rarityLabel = LocalizationManager.instance.GetLocalizedValue( "MSG_GENERAL_CARDRANK_COMMON"     ); break;
 		case CardRank.RARE       : rarityLabel = LocalizationManager.instance.GetLocalizedValue( "MSG_GENERAL_CARDRANK_RARE"       ); break;

@@ -38,7 +38,7 @@ public class PrepDeckList : MonoBehaviour {
 		if (leader != null) {
 		if (card != null) {
 			leader.gameObject.SetActive(true);
-			leader.faceID = card.nImageId;
+			leader.faceID = (int)card.nImageId;
 		} else {
 			leader.gameObject.SetActive(false);
 			leader.faceID = 0;

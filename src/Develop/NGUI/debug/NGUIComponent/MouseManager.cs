@@ -11,6 +11,9 @@ public enum MouseProcessType
     BIT_PROCESS_SHORT_TAP_END = 0x20,    //短按結束
     BIT_PROCESS_NORMAL = BIT_PROCESS_CLICK | BIT_PROCESS_TAP |
                          BIT_PROCESS_SLIDE | BIT_PROCESS_SHORT_TAP,
+    Process = BIT_PROCESS_NORMAL,
+    LongTouch = BIT_PROCESS_CLICK | BIT_PROCESS_TAP,
+    Flick = BIT_PROCESS_CLICK | BIT_PROCESS_SLIDE,
 };
 public static class MouseProcessTypeExtension
 {

@@ -251,7 +251,7 @@ public class CationBattleReplayController : SceneMainBase
 			
 			GameObject tutorialBlockInstance = Instantiate (KTUIRoot.Instance.tutorialBlockObject);
 
-			yield return tutorialBlockInstance.GetComponent<TutorialBlockController> ().showLectureRequestDialog (tutorialNumber, isSkipLoadNextImage: true);
+			yield return tutorialBlockInstance.GetComponent<TutorialBlockController> ().showLectureRequestDialog (tutorialNumber, true);
 
 			Destroy (tutorialBlockInstance);
 		}

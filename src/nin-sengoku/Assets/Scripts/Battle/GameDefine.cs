@@ -1,4 +1,4 @@
-public static class GameDefine
+public static partial class GameDefine
 {
 	public const float	fPoint2Pixel		= 100.0f;
 	public const float	fPixel2Point		= 0.01f;

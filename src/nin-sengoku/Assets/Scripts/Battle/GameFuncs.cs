@@ -5,7 +5,7 @@ using System.Collections;
 using UnityEngine;
 
 
-public class GameFuncs
+public partial class GameFuncs
 {
 	/**
 	 * @brief	指定時間だけウェイトをしてくれるコルーチン

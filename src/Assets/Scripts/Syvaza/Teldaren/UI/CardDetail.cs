@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using TMPro;
 using DG.Tweening;
 
-public class CardDetail : MonoBehaviour
+public partial class CardDetail : MonoBehaviour
 {
     [SerializeField]
     private PropLevelDetailController propLevelDetailPrefab;

@@ -30,7 +30,7 @@ public class SkillListController : MonoBehaviour
 
 	public bool canLearnSkill = true;
 
-	public void Init(CardData cd, CardDetail cardDetail, GameObject receiver, bool canLearn, bool listOnly = false, bool forceDisplayList = false) {
+	public void Init(CardData cd, CardDetail cardDetail, GameObject receiver, bool canLearn = true, bool listOnly = false, bool forceDisplayList = false) {
 		if(listOnly) {
 			skillCount.SetActive(false);
 			skillBase.SetActive(false);

@@ -6,7 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class ShrineBattle : SceneMainBase
+public partial class ShrineBattle : SceneMainBase
 {
     private static ShrineBattle __Instance = null;
     public static ShrineBattle Instance { get { return __Instance; } }
@@ -2330,7 +2330,7 @@ public class ShrineBattle : SceneMainBase
 		isPopUpOpen = false;
 	}
 
-	public void selectTile(ShrineMapTile shrineMapTile, bool isDragStart)
+	public void selectTile(ShrineMapTile shrineMapTile, bool isDragStart = false)
 	{
         if (isTutorialMode)
         {

@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// 武将データ
 /// </summary>
-public class CardData : SavedBaseData {
+public partial class CardData : SavedBaseData {
 
     //----------------------------------------
     //	定数/enum/struct/class
@@ -379,23 +379,23 @@ public class CardData : SavedBaseData {
     protected override SavedBaseData RWInside(DataRW data, object param) {
         this.id = data.RW_MSU(this.id);
         this.uniqueID = data.RW_MS(this.uniqueID);
-        data.RWArray<int>(this.nParameters);
+        data.RWArray(this.nParameters);
         this.nTrainLevelLimit = data.RW_MS(this.nTrainLevelLimit);
-        data.RWArray<short>(this.nTrainLevel);
+        data.RWArray(this.nTrainLevel);
         this.nExp = data.RW_MS(this.nExp);
         this.nMaxHp = data.RW_MS(this.nMaxHp);
         this.nHp = data.RW_MS(this.nHp);
         this.hpUpdated = data.RW(this.hpUpdated);
         this.nDeed = data.RW_MSU(this.nDeed);
-        data.RWArray<int>(this.nSkillIndex);
-        data.RWArray<int>(this.nLearnSkillIndex);
+        data.RWArray(this.nSkillIndex);
+        data.RWArray(this.nLearnSkillIndex);
         this.nLimitBreakFlag = data.RW_MS(this.nLimitBreakFlag);
         this.nLimitBreakLevel = data.RW_MS(this.nLimitBreakLevel);
         this.nLimitBreakExp = data.RW_MS(this.nLimitBreakExp);
         this.nLimitBreakExecLevel = data.RW_MS(this.nLimitBreakExecLevel);
         this.nStatus = data.RW_MS(this.nStatus);
         this.isActionFlag = data.RW(this.isActionFlag);
-        data.RWArray<uint>(this.nFriendCards);
+        data.RWArray(this.nFriendCards);
         this.isHelper = data.RW(this.isHelper);
         return this;
     }

@@ -86,7 +86,7 @@ public class KobanLackConfirmYesNo : KTUIWindowBase
 		var cfm = new KTUIConfirm.Blocked();
 
 		string text = LocalizationManager.GetValue("MSG_SHOP_DIALOGBODY_KOBAN");
-		yield return cfm.Confirm(text, LocalizationManager.GetValue("MSG_GENERAL_KOBAN_BUY"), button: KTUIYesNo.ButtonID.Yes);
+		yield return cfm.Confirm(text, LocalizationManager.GetValue("MSG_GENERAL_KOBAN_BUY"), active: KTUIYesNo.ButtonID.Yes);
 
 		if (cfm.isConfirm) {
 			BillingAgeConfirmController dobScrObj = Instantiate(PrefabBillingAgeConfirm);

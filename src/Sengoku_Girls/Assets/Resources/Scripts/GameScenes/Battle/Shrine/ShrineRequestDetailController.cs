@@ -179,7 +179,7 @@ public class ShrineRequestDetailController : KTUIWindowBase
 						button.pushDelayMin = 0f;
 
 						var tip = drop.gameObject.AddComponent<TipButton>();
-						tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.MIDDLE_LEFT : KTUITips.TipDisplayPos.MIDDLE_RIGHT;
+						tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.LEFT : KTUITips.TipDisplayPos.RIGHT;
 
                         var skill = ConstData.Instance.skillData[drop.drop.di];
                         tip.tipText = string.Format(LocalizationManager.GetValue("MSG_GENERAL_TIPS_18"), string.Format("{0}Lv{1}", LocalizationManager.GetValue(string.Format("MSG_SKILL_NAME_{0}", skill.nSkillBaseId)), skill.nLevel));
@@ -202,7 +202,7 @@ public class ShrineRequestDetailController : KTUIWindowBase
 						button.pushDelayMin = 0f;
 
 						var tip = drop.gameObject.AddComponent<TipButton>();
-						tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.MIDDLE_LEFT : KTUITips.TipDisplayPos.MIDDLE_RIGHT;
+						tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.LEFT : KTUITips.TipDisplayPos.RIGHT;
 
 						tip.tipText = LocalizationManager.GetValue(string.Format("MSG_VILLAGE_AVATAR_{0}", ConstData.Instance.villageAvatarData[drop.drop.di].nSetID.ToString("00"))) + LocalizationManager.GetValue("MSG_VILLAGE_AVATAR_FACILITY");
 						break;
@@ -215,7 +215,7 @@ public class ShrineRequestDetailController : KTUIWindowBase
 						button.pushDelayMin = 0f;
 
 						var tip = drop.gameObject.AddComponent<TipButton>();
-						tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.MIDDLE_LEFT : KTUITips.TipDisplayPos.MIDDLE_RIGHT;
+						tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.LEFT : KTUITips.TipDisplayPos.RIGHT;
 						tip.tipText = LocalizationManager.GetValue(string.Format("MSG_VILLAGE_BG_{0}", drop.drop.di.ToString("000"))) + LocalizationManager.GetValue("MSG_VILLAGE_AVATAR_BG");
 						break;
 					}
@@ -249,7 +249,7 @@ public class ShrineRequestDetailController : KTUIWindowBase
 		button.pushDelayMin = 0f;
 
 		var tip = drop.gameObject.AddComponent<TipButton>();
-		tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.MIDDLE_LEFT : KTUITips.TipDisplayPos.MIDDLE_RIGHT;
+		tip.displayPos = ((i % 6) == 5) ? KTUITips.TipDisplayPos.LEFT : KTUITips.TipDisplayPos.RIGHT;
 		tip.tipLabel = label;
 	}
 

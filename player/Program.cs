@@ -1,0 +1,73 @@
+// The start program: does Unity's part for a build of the game and nothing more (DESIGN.md, "The start program").
+// Reads commands from standard input, one a line: tap NAME, hold NAME, drag NAME DX DY, type NAME TEXT, key NAME,
+// wait SECONDS, screen, quit. Prints the screen when the game is idle.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Player
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            Boot(Path.Combine(AppContext.BaseDirectory, "Resources"),
+                Environment.GetEnvironmentVariable("CATION_SAVE") ?? Path.Combine(Environment.CurrentDirectory, "save"));
+            Console.WriteLine(HostScreen.Print());
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                if (line == "quit") break;
+                string r = Command(line);
+                if (r != null) Console.WriteLine(r);
+                Console.WriteLine(HostScreen.Print());
+            }
+            return 0;
+        }
+
+        // Sets the Resources root and the save folder, registers the scene table, loads the first scene and runs until idle.
+        public static void Boot(string resourcesRoot, string saveFolder)
+        {
+            Directory.CreateDirectory(saveFolder);
+            EngineHost.ResourcesRoot = resourcesRoot;
+            EngineHost.SaveFolder = saveFolder;
+            Scenes.Register();
+            HostScreen.IsDialog = c => c is KTUIWindowBase || c is ZENNEDEXWindowBase;
+            // Windows a scene holds for later start closed.
+            EngineHost.PlaceholderStartsInactive = t => typeof(KTUIWindowBase).IsAssignableFrom(t) || typeof(ZENNEDEXWindowBase).IsAssignableFrom(t);
+            SceneManager.LoadScene("KTLogoScene");
+            HostScreen.RunUntilIdle();
+        }
+
+        // One command; returns an error text, or null. Runs the game until idle afterwards.
+        public static string Command(string line)
+        {
+            string[] w = line.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            string arg = w.Length > 1 ? w[1] : null;
+            bool ok = true;
+            switch (w[0])
+            {
+                case "tap": ok = HostInput.Tap(arg); break;
+                case "hold": ok = HostInput.Hold(arg); break;
+                case "drag":
+                    var d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (d.Length < 4) return "usage: drag NAME DX DY";
+                    ok = HostInput.Drag(d[1], float.Parse(d[2]), float.Parse(d[3]));
+                    break;
+                case "type": ok = HostInput.Type(arg, w.Length > 2 ? w[2] : ""); break;
+                case "key": ok = HostInput.Key(arg); break;
+                case "wait":
+                    float sec = arg == null ? 1f : float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture);
+                    EngineHost.RunFrames(Mathf.CeilToInt(sec / EngineHost.FrameStep));
+                    break;
+                case "screen": break;
+                default: return "unknown command: " + w[0];
+            }
+            HostScreen.RunUntilIdle();
+            return ok ? null : "nothing to " + w[0] + " named " + arg;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+// KTUIDrawWindowのZENNEDEX名
+public class ZENNEDEXDrawWindow : KTUIDrawWindow
+{ }

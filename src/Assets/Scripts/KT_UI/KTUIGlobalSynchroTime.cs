@@ -1,0 +1,3 @@
+// ZENNEDEXGlobalSynchroTimeのKTUI名(KTUIGlobalSynchroTime.Instanceも同じもの)
+public class KTUIGlobalSynchroTime : ZENNEDEXGlobalSynchroTime
+{ }

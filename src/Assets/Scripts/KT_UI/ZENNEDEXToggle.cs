@@ -1,0 +1,3 @@
+// KTUIToggleのZENNEDEX名
+public class ZENNEDEXToggle : KTUIToggle
+{ }

@@ -1,0 +1,3 @@
+// KTUIToggleGroupのZENNEDEX名
+public class ZENNEDEXToggleGroup : KTUIToggleGroup
+{ }

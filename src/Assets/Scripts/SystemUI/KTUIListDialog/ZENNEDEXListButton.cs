@@ -1,0 +1,3 @@
+// KTUIListButtonのZENNEDEX名
+public class ZENNEDEXListButton : KTUIListButton
+{ }

@@ -1,0 +1,3 @@
+// ZENNEDEXWindowBaseのKTUI名
+public class KTUIWindowBase : ZENNEDEXWindowBase
+{ }

@@ -1,0 +1,3 @@
+// KTUIMostTopWindowのZENNEDEX名
+public class ZENNEDEXMostTopWindow : KTUIMostTopWindow
+{ }

@@ -1,0 +1,3 @@
+// KTUIPartsInfoのZENNEDEX名
+public class ZENNEDEXPartsInfo : KTUIPartsInfo
+{ }

@@ -1,0 +1,4 @@
+// 国盗りの日程 (サーバーの ph をそのまま持つ)
+public enum WarPhase
+{
+}

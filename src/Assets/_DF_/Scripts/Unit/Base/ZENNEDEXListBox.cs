@@ -1,0 +1,3 @@
+// KTUIListBoxのZENNEDEX名
+public class ZENNEDEXListBox : KTUIListBox
+{ }

@@ -1,0 +1,3 @@
+// KTUIAspectCorrectのZENNEDEX名
+public class ZENNEDEXAspectCorrect : KTUIAspectCorrect
+{ }

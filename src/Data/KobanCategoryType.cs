@@ -1,0 +1,16 @@
+// 小判操作の分類 (ClientData.getCategoryType)
+public enum KobanCategoryType
+{
+	NONE = 0,
+	LOTTERY,
+	DUNGEON_CONTINUE,
+	SKILL_LEVELUP,
+	SKILL_TEACH,
+	LIMIT_BREAK,
+	SHOP_EXPANSION,
+	SHOP_ITEM,
+	SHOP_RICE,
+	FINISH_BUILD,
+	WRESTLE,
+	WAR,
+}

@@ -1,0 +1,3 @@
+// KTUISetChildColorのZENNEDEX名
+public class ZENNEDEXSetChildColor : KTUISetChildColor
+{ }

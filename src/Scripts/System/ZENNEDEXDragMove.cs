@@ -1,0 +1,3 @@
+// KTUIDragMoveのZENNEDEX名
+public class ZENNEDEXDragMove : KTUIDragMove
+{ }

@@ -1,0 +1,3 @@
+// KTUIConfirmのZENNEDEX名(ZENNEDEXConfirm.Blocked = KTUIConfirm.Blocked)
+public class ZENNEDEXConfirm : KTUIConfirm
+{ }

@@ -1,0 +1,3 @@
+// ZENNEDEXBarのKTUI名
+public class KTUIBar : ZENNEDEXBar
+{ }

@@ -1,0 +1,3 @@
+// ZENNEDEXBoundObjectのKTUI名
+public class KTUIBoundObject : ZENNEDEXBoundObject
+{ }

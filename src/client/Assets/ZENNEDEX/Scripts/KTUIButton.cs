@@ -1,0 +1,3 @@
+// ZENNEDEXButtonのKTUI名(KTUIButton.szOnlyArrowedButton / backCancelCloseListも同じもの)
+public class KTUIButton : ZENNEDEXButton
+{ }

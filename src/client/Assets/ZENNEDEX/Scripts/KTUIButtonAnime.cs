@@ -1,0 +1,3 @@
+// ZENNEDEXButtonAnimeのKTUI名
+public class KTUIButtonAnime : ZENNEDEXButtonAnime
+{ }

@@ -1,0 +1,81 @@
+// Engine stand-in host API (not Unity's): the screen as text, and running the frame loop until the game is idle.
+using System;
+using System.Collections.Generic;
+using System.Text;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+    public static class HostScreen
+    {
+        // The start program says which components are open dialogs (the game's window classes).
+        public static Func<Component, bool> IsDialog = c => false;
+        public static int IdleFrames = 60, MaxFrames = 3000;
+
+        // Runs frames until no request is in flight and the screen has not changed for IdleFrames frames.
+        public static void RunUntilIdle()
+        {
+            string last = null;
+            int same = 0;
+            for (int i = 0; i < MaxFrames; i++)
+            {
+                EngineHost.Step();
+                string now = Print();
+                same = now == last && WWW.s_inFlight == 0 && !SceneRegistry.HasPending ? same + 1 : 0;
+                last = now;
+                if (same >= IdleFrames) return;
+            }
+        }
+
+        // What a player would see: each active object that shows text (with its text), each that takes a tap
+        // ([name]), open dialogs and web views, in hierarchy order.
+        public static string Print()
+        {
+            var sb = new StringBuilder();
+            var active = SceneManagement.SceneManager.GetActiveScene();
+            sb.Append("== ").Append(active.name).Append('\n');
+            foreach (var go in EngineHost.s_objects.ToArray())
+                if (!go.m_destroyed && go.transform.m_parent == null) Walk(go, sb, 0);
+            return sb.ToString();
+        }
+
+        static void Walk(GameObject go, StringBuilder sb, int depth)
+        {
+            if (go.m_destroyed || !go.m_activeSelf) return;
+            string last = null;
+            foreach (var c in go.m_components)
+            {
+                if (c.m_destroyed || c is Behaviour b && !b.enabled) continue;
+                string line = Describe(go, c);
+                if (line != null && line != last) sb.Append(' ', depth * 2).Append(line).Append('\n');
+                last = line ?? last;
+            }
+            foreach (var ch in go.transform.m_children.ToArray()) Walk(ch.m_go, sb, Math.Min(depth + 1, 8));
+        }
+
+        static string Describe(GameObject go, Component c)
+        {
+            switch (c)
+            {
+                case TMPro.TMP_InputField f: return "[" + go.name + "] input: " + f.text;
+                case UI.InputField f: return "[" + go.name + "] input: " + f.text;
+                case TMPro.TMP_Text t: return string.IsNullOrEmpty(t.text) ? null : "\"" + t.text.Replace("\n", " / ") + "\"";
+                case UI.Text t: return string.IsNullOrEmpty(t.text) ? null : "\"" + t.text.Replace("\n", " / ") + "\"";
+            }
+            if (IsDialog(c)) return "dialog " + go.name + " (" + c.GetType().Name + ")";
+            if (c is global::WebViewObject w && w.Url != null) return "web: " + w.Url;
+            if (c is IPointerDownHandler || c is IPointerUpHandler || c is UI.Button)
+                return "[" + go.name + "]";
+            return null;
+        }
+
+        // Active objects with this name, in hierarchy order.
+        internal static List<GameObject> FindAll(string name)
+        {
+            var l = new List<GameObject>();
+            foreach (var go in EngineHost.s_objects.ToArray())
+                if (!go.m_destroyed && go.activeInHierarchy && go.name == name) l.Add(go);
+            return l;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for Unity's UnityEngine.RectOffset (engine host, not rebuilt): padding values for layout groups.
+namespace UnityEngine
+{
+    [System.Serializable]
+    public class RectOffset
+    {
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+        public int horizontal => left + right;
+        public int vertical => top + bottom;
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+    }
+}
