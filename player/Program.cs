@@ -12,6 +12,9 @@ namespace Player
     {
         public static int Main(string[] args)
         {
+            // The device's location, CATION_LOCATION=latitude,longitude in degrees (none: location off).
+            var loc = (Environment.GetEnvironmentVariable("CATION_LOCATION") ?? "").Split(',');
+            if (loc.Length == 2) LocationService.HostSet(float.Parse(loc[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(loc[1], System.Globalization.CultureInfo.InvariantCulture));
             Boot(Path.Combine(AppContext.BaseDirectory, "Resources"),
                 Environment.GetEnvironmentVariable("CATION_SAVE") ?? Path.Combine(Environment.CurrentDirectory, "save"));
             Console.WriteLine(HostScreen.Print());
@@ -23,6 +26,7 @@ namespace Player
                 if (line == "quit") break;
                 string r = Command(line);
                 if (r != null) Console.WriteLine(r);
+                if (Application.QuitRequested) { Console.WriteLine("(the game quit)"); break; }
                 Console.WriteLine(HostScreen.Print());
             }
             return 0;
@@ -36,6 +40,13 @@ namespace Player
             EngineHost.SaveFolder = saveFolder;
             Scenes.Register();
             HostScreen.IsDialog = c => c is KTUIWindowBase || c is ZENNEDEXWindowBase;
+            EngineHost.PlaceholderFilled = Scenes.Wire;
+            EngineHost.PlaceholderFilled += Prefabs.Fill;
+            HostScreen.DescribeGame = Prefabs.Describe;
+            EngineHost.PlaceholderFilled += StoryLotteryScenes.Fill;
+            EngineHost.PlaceholderFilled += ShrineScene.Fill;
+            // A window's open and close animations are added by code, never held by scene or prefab data.
+            EngineHost.PlaceholderLacks = t => t == typeof(AnimationShow) || t == typeof(AnimationShow2) || t == typeof(AnimationHide);
             // Windows a scene holds for later start closed.
             EngineHost.PlaceholderStartsInactive = t => typeof(KTUIWindowBase).IsAssignableFrom(t) || typeof(ZENNEDEXWindowBase).IsAssignableFrom(t);
             SceneManager.LoadScene("KTLogoScene");

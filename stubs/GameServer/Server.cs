@@ -60,6 +60,9 @@ namespace GameServer
         Thread thread;
         readonly Dictionary<E_PROTOCOL, (MethodInfo method, bool noSession)> handlers = new Dictionary<E_PROTOCOL, (MethodInfo, bool)>();
 
+        // The answer to a request whose session id is unknown or ended (a newer login), by the request's locale (JP, TW).
+        public static readonly string[] SessionEndedMessage = { "接続が切れました。タイトルからやり直してください。", "連線已中斷，請從標題畫面重新開始。" };
+
         public static string DefaultDataDir { get { return Path.Combine(AppContext.BaseDirectory, "data"); } }
 
         public Server(string dataDir)
@@ -121,12 +124,13 @@ namespace GameServer
                 HttpListenerContext ctx;
                 try { ctx = listener.GetContext(); } catch (Exception) { return; }
                 try { lock (this) Handle(ctx); }
-                catch (Exception e)
+                catch (Exception e) when (listener.IsListening)
                 {
                     Console.Error.WriteLine(e);
                     ctx.Response.StatusCode = 500;
                 }
-                finally { ctx.Response.Close(); }
+                catch (Exception) { return; }   // stopped while answering
+                finally { try { ctx.Response.Close(); } catch (ObjectDisposedException) { } }
             }
         }
 
@@ -177,7 +181,7 @@ namespace GameServer
                 if (!h.noSession)
                 {
                     sessions.TryGetValue((string)q.Data["sessionID"] ?? string.Empty, out q.Player);
-                    if (q.Player == null) throw new ServerError(E_ERROR.SYSTEM_ERROR);
+                    if (q.Player == null) throw new ServerError(E_ERROR.SYSTEM_ERROR, SessionEndedMessage[(int?)q.Data["locale"] == 1 ? 1 : 0]);
                 }
                 try { recv = (NetworkRecieveData)h.method.Invoke(this, new object[] { q }); }
                 catch (TargetInvocationException e) when (e.InnerException != null) { ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }

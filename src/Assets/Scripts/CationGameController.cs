@@ -148,7 +148,13 @@ public class CationGameController : MonoBehaviour
 		NetConf.Instance.Init();
 		CachedData.InitInstance();
 		ClientSettingData.CreateInstance();
+
+		// 計測 (F.O.X) : 起動時にインストール計測
+		Galtavex.Fox.activate(new Galtavex.FoxConfig { androidAppId = FOX_APP_ID, androidAppKey = "FOX_APP_KEY", androidAppSalt = "FOX_APP_SALT" });
+		Galtavex.Fox.trackInstall();
 	}
+
+	private const int FOX_APP_ID = 1;	// F.O.X のアプリID・キー・ソルトはリリース時の値に置き換える
 
 	void Start()
 	{
@@ -480,7 +486,7 @@ public class CationGameController : MonoBehaviour
 	public void SceneReply_Profile() { ChangeScene(GameScene.Profile); }
 	public void SceneReply_ShopMain() { ChangeScene(GameScene.ShopMain); }
 	public void SceneReply_Employment() { ChangeScene(GameScene.Employment); }
-	public void SceneReply_LotteryResult() { ChangeScene(GameScene.LotteryResult); }
+	public void SceneReply_LotteryResult() { ChangeScene(GameScene.LotteryResult, true); }	// "again" and the tutorial redraw reload the result
 	public void SceneReply_CardMenu() { ChangeScene(GameScene.CardMenu); }
 	public void SceneReply_ManageDeck() { ChangeScene(GameScene.ManageDeck); }
 	public void SceneReply_ManageCard() { ChangeScene(GameScene.ManageCard); }
@@ -562,10 +568,10 @@ public class CationGameController : MonoBehaviour
 	}
 
 	//---------------------------------------------------------------------------
-	// ローカルデータ (persistentDataPath/<key>.dat)
+	// ローカルデータ (persistentDataPath/lcrep/<key>.dat : キャッシュ削除の対象外)
 	private static string GetLocalDataPath(string key)
 	{
-		return Path.Combine(Application.persistentDataPath, key + ".dat");
+		return Path.Combine(Application.persistentDataPath, "lcrep", key + ".dat");
 	}
 
 	public byte[] ReadLocalData(string key)
@@ -599,6 +605,24 @@ public class CationGameController : MonoBehaviour
 			Debug.LogError("WriteLocalData " + key + " : " + e.Message);
 			return false;
 		}
+	}
+
+	//---------------------------------------------------------------------------
+	// 兵糧回復のローカル通知 : バックグラウンドに入るとき満タンになる時刻に予約し、戻ったら取り消す
+	void OnApplicationPause(bool isPause)
+	{
+		if (!isLogin || GameData.Instance == null) return;
+		LocalNotification.ClearNotification(LocalNotification.eNotificationType.RiceRecover);
+
+		SelfData self = GameData.Instance.playerData;
+		if (!isPause || !ClientSettingData.Instance.isRiceNotify || self.nFood >= self.nMaxFood || self.nAutoRecoverFood <= 0) return;
+
+		const int nRecoverCount = 360;	// SyncFoodRecover と同じ周期
+		int nTimes = (self.nMaxFood - self.nFood + self.nAutoRecoverFood - 1) / self.nAutoRecoverFood;
+		int nPassed = (self.nFoodRecoverStarted + (int)Time.time - GameWorkData.Instance.nClientCountStarted) % nRecoverCount;
+		string title = LocalizationManager.GetValue("MSG_GENERAL_RICE_RECOVER");
+		LocalNotification.SendNotification(LocalNotification.eNotificationType.RiceRecover,
+			System.DateTime.Now.AddSeconds(nTimes * nRecoverCount - nPassed), title, title);
 	}
 
 	//---------------------------------------------------------------------------

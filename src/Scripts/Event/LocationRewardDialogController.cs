@@ -38,7 +38,26 @@ public class LocationRewardDialogController : KTUIWindowBase {
 
     IEnumerator GetLocation()
     {
-        yield break;
+        if (!Input.location.isEnabledByUser)
+        {
+            yield break;
+        }
+        Input.location.Start();
+        int maxWait = 20;
+        while (Input.location.status == LocationServiceStatus.Initializing && maxWait > 0)
+        {
+            yield return new WaitForSeconds(1);
+            maxWait--;
+        }
+        if (Input.location.status == LocationServiceStatus.Running)
+        {
+            LocationInfo info = Input.location.lastData;
+            if (CalculateDistance(info.latitude, result_lat, info.longitude, result_long) <= allowance)
+            {
+                yield return StartCoroutine(CheckLocationReward());
+            }
+        }
+        Input.location.Stop();
     }
 
     IEnumerator CheckLocationReward()

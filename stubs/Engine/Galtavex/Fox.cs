@@ -1,4 +1,5 @@
-// Stand-in for the F.O.X tracking SDK (renamed Galtavex; plug-in, not rebuilt): Fox records the events it is asked to track and sends nothing.
+// Stand-in for the F.O.X tracking SDK (renamed Galtavex; plug-in, not rebuilt): Fox records the events it is asked to track and passes
+// the calls to the game's platform plug-in (whose Java side is the AndroidJavaObject stand-in, which records them).
 using System.Collections.Generic;
 
 namespace Galtavex.Common
@@ -41,12 +42,23 @@ namespace Galtavex
         public Dictionary<string, string> getParams() => extraParams;
     }
 
+    // The SDK's facade: hands each call to the platform plug-in the game ships (Galtavex.Android.FoxTrackPluginAndroid on
+    // Android, Galtavex.FoxTrackPluginDefaults elsewhere), found by name as the facade's #if would pick it.
     public static class Fox
     {
         public static readonly List<FoxEvent> TrackedEvents = new List<FoxEvent>();
 
         static Fox() { UnityEngine.EngineHost.OnReset += () => TrackedEvents.Clear(); }
 
-        public static void trackEvent(FoxEvent e) { TrackedEvents.Add(e); }
+        public static void activate(FoxConfig config) { Plugin("activate", config); }
+        public static void trackInstall() { Plugin("trackInstall"); }
+        public static void trackEvent(FoxEvent e) { TrackedEvents.Add(e); Plugin("trackEvent", e); }
+
+        static void Plugin(string method, params object[] args)
+        {
+            var t = System.Type.GetType(UnityEngine.Application.platform == UnityEngine.RuntimePlatform.Android
+                ? "Galtavex.Android.FoxTrackPluginAndroid, Assembly-CSharp" : "Galtavex.FoxTrackPluginDefaults, Assembly-CSharp");
+            t?.GetMethod(method, System.Array.ConvertAll(args, a => a.GetType()))?.Invoke(null, args);
+        }
     }
 }

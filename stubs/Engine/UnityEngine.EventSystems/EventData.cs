@@ -21,6 +21,7 @@ namespace UnityEngine.EventSystems
         public GameObject pointerPress;
         public GameObject pointerDrag;
         public Camera pressEventCamera;
+        internal GameObject m_entered;     // the object that last got OnPointerEnter through ExecuteEvents: it is under the pointer
     }
 
     public struct RaycastResult

@@ -33,9 +33,33 @@ namespace UnityEngine.EventSystems
             }
             foreach (var r in BaseRaycaster.all.ToArray())
                 if (r != null && r.IsActive()) r.Raycast(eventData, raycastResults);
+            // Graphics under no canvas (their canvas is scene or prefab data, which does not exist, and placeholder art has no
+            // layout): an open dialog covers the screen and all drawn before it (a modal window takes every touch), and the
+            // object the pointer entered is under the pointer, unless a dialog drawn after it covers it.
+            var hits = new List<(GameObject go, int order, bool under)>();
+            int order = 0, coverFrom = 0;
+            GameObject entered = (eventData as PointerEventData)?.m_entered;
+            foreach (var go in EngineHost.s_objects.ToArray())
+                if (!go.m_destroyed && go.transform.m_parent == null && go.IsLive) Uncanvased(go, false, false, entered, ref order, ref coverFrom, hits);
+            for (int i = 0; i < hits.Count; i++)
+                if (hits[i].order >= coverFrom)
+                    raycastResults.Add(new RaycastResult { gameObject = hits[i].go, depth = hits[i].under ? int.MaxValue - i : hits[i].order, sortingOrder = int.MinValue, cameraDepth = float.MinValue });
             raycastResults.Sort((a, b) => a.cameraDepth != b.cameraDepth ? b.cameraDepth.CompareTo(a.cameraDepth)
                 : a.sortingOrder != b.sortingOrder ? b.sortingOrder.CompareTo(a.sortingOrder)
                 : a.depth != b.depth ? b.depth.CompareTo(a.depth) : a.distance.CompareTo(b.distance));
+        }
+
+        static void Uncanvased(GameObject go, bool modal, bool under, GameObject entered, ref int order, ref int coverFrom, List<(GameObject, int, bool)> hits)
+        {
+            if (!go.m_activeSelf || go.GetComponentRaw(typeof(Canvas)) is Canvas c && c.enabled) return;
+            under |= go == entered;
+            foreach (var comp in go.m_components)
+                if (!modal && !comp.m_destroyed && HostScreen.IsDialog(comp)) { modal = true; coverFrom = order; }
+            foreach (var comp in go.m_components)
+                if ((modal || under) && comp is Graphic g && !g.m_destroyed && g.enabled && g.raycastTarget && BlocksRaycasts(g.transform))
+                    hits.Add((go, order, under));
+            order++;
+            foreach (var ch in go.transform.m_children.ToArray()) Uncanvased(ch.m_go, modal, under, entered, ref order, ref coverFrom, hits);
         }
 
         internal static bool Contains(RectTransform rt, Vector2 p, Camera cam)

@@ -32,6 +32,7 @@ namespace UnityEngine.EventSystems
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
             var handlers = GetHandlers<T>(target);
+            if (typeof(T) == typeof(IPointerEnterHandler) && eventData is PointerEventData pe) pe.m_entered = target;
             foreach (var h in handlers) functor(h, eventData);
             return handlers.Count > 0;
         }

@@ -18,7 +18,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         [SerializeField] float m_MinValue = 0f;
@@ -37,6 +37,15 @@ namespace UnityEngine.UI
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        // A drag moves the handle along the track: the rect's width spans the whole range.
+        public virtual void OnDrag(PointerEventData eventData)
+        {
+            if (!interactable) return;
+            float w = transform is RectTransform r && r.rect.width > 0f ? r.rect.width : 100f;
+            value = m_Value + eventData.delta.x / w * (m_MaxValue - m_MinValue);
         }
     }
 

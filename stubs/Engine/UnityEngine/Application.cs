@@ -17,12 +17,13 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
         internal static void RaiseLog(string text, LogType type) { logMessageReceived?.Invoke(text, "", type); }
 
-        static Application() { EngineHost.OnReset += () => { OpenedURLs.Clear(); QuitRequested = false; }; }
+        static Application() { EngineHost.OnReset += () => { OpenedURLs.Clear(); QuitRequested = false; logMessageReceived = null; }; }
 
         public static RuntimePlatform platform = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage = SystemLanguage.Japanese;
         public static bool isPlaying => true;
-        public static string persistentDataPath => EngineHost.SaveFolder ?? System.IO.Path.GetTempPath();
+        // the app's files folder (Android: files/), beside PlayerPrefs (shared_prefs) in the save folder
+        public static string persistentDataPath => System.IO.Directory.CreateDirectory(System.IO.Path.Combine(EngineHost.SaveFolder ?? System.IO.Path.GetTempPath(), "files")).FullName;
         public static string dataPath => "/data/app/jp.cation/base.apk";
 
         public static readonly List<string> OpenedURLs = new List<string>();

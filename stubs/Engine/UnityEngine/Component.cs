@@ -7,6 +7,7 @@ namespace UnityEngine
     public class Component : Object
     {
         internal GameObject m_go;
+        internal bool m_asked;      // added blank to a placeholder because a script asked for it (no sign of what the data holds)
         public GameObject gameObject => m_go;
         public Transform transform => m_go?.transform;
         public string tag { get => m_go.tag; set => m_go.tag = value; }

@@ -18,6 +18,8 @@ namespace UnityEngine
         public static int PlaceholderArrayLength = 5;       // blanks in a filled array/list of scene objects or [Serializable] classes
         public static int PlaceholderAssetArrayLength = 10; // blanks in a filled array/list of assets (Sprite[], AudioClip[]...)
         public static Func<Type, bool> PlaceholderStartsInactive;   // component types whose filled scene objects start inactive (closed windows)
+        public static Func<Type, bool> PlaceholderLacks;            // component types no placeholder holds (only code adds them): GetComponent gives null
+        public static Action<Component> PlaceholderFilled;          // after a script on a placeholder got its fields filled (the start program's scene wiring)
 
         internal static readonly List<GameObject> s_objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
@@ -80,8 +82,19 @@ namespace UnityEngine
         // other Object types -> a new instance with its serialized fields filled.
         public static Object CreateBlank(Type type, string name) => Placeholders.CreateBlank(type, name, SceneRegistry.AssetHandle, 0);
 
+        // A placeholder child of a placeholder, as a scene or prefab holds it (same scene, one level deeper).
+        public static GameObject CreatePlaceholderChild(GameObject parent, string name)
+        {
+            var c = GameObject.CreatePlaceholder(name, parent.transform.root.gameObject.m_scene, parent.m_phDepth + 1);
+            c.transform.SetParent(parent.transform, false);
+            return c;
+        }
+
+        // As a new process: no objects, frames, listeners or logs of the last run (the start program's settings stay).
         public static void Reset()
         {
+            OnException = null;
+            OnFrame = null;
             foreach (var go in s_objects.ToArray()) if (!go.m_destroyed && go.transform.m_parent == null) DestroyNow(go);
             s_objects.Clear();
             s_behaviours.Clear();
@@ -89,6 +102,8 @@ namespace UnityEngine
             Scheduler.Clear();
             SceneRegistry.Reset();
             Time.ResetClock();
+            lock (Debug.Messages) Debug.Messages.Clear();
+            lock (AndroidJavaObject.Calls) AndroidJavaObject.Calls.Clear();
             try { OnReset?.Invoke(); } catch (Exception ex) { ReportException(ex); }
         }
 

@@ -106,7 +106,8 @@ namespace UnityEngine
             if (m_placeholder)
             {
                 s_filling++;
-                try { Placeholders.Fill(c, this, m_phDepth); }
+                try { Placeholders.Fill(c, this, m_phDepth); EngineHost.PlaceholderFilled?.Invoke(c); }
+                catch (Exception e) { EngineHost.ReportException(e); }
                 finally { s_filling--; }
             }
             if (outer)
@@ -126,9 +127,15 @@ namespace UnityEngine
         }
         internal Component AddIfPlaceholder(Type type)
         {
-            if (!m_placeholder || m_destroyed || type.IsInterface || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (!m_placeholder || m_destroyed || type.IsInterface || !typeof(Component).IsAssignableFrom(type)
+                || EngineHost.PlaceholderLacks != null && EngineHost.PlaceholderLacks(type)) return null;
+            // A UI object (it holds a Graphic) draws through its CanvasRenderer: it has no Renderer.
+            if (typeof(Renderer).IsAssignableFrom(type) && GetComponentRaw(typeof(UI.Graphic)) != null) return null;
             type = Placeholders.Concrete(type);
-            return type == null ? null : AddComponent(type);
+            if (type == null) return null;
+            var c = AddComponent(type);
+            c.m_asked = true;
+            return c;
         }
         public Component GetComponent(Type type) => GetComponentRaw(type) ?? AddIfPlaceholder(type);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));

@@ -1,5 +1,6 @@
 // Engine stand-in host API (not Unity's): a player's taps, holds, drags, typing and keys, each reaching the handler
-// a finger would (the pointer handlers of the object under the finger, Android's back button as Escape).
+// a finger would (the pointer handlers of the object under the finger, else touches at an object the game's input
+// plane hit-tests, Android's back button as Escape).
 using System;
 using UnityEngine.EventSystems;
 
@@ -14,9 +15,78 @@ namespace UnityEngine
         {
             var all = HostScreen.FindAll(name);
             for (int i = all.Count - 1; i >= 0; i--)
-                if (ExecuteEvents.GetEventHandler<IPointerDownHandler>(all[i]) != null
-                    || ExecuteEvents.GetEventHandler<IPointerUpHandler>(all[i]) != null) return all[i];
+                if ((ExecuteEvents.GetEventHandler<IPointerDownHandler>(all[i]) != null
+                    || ExecuteEvents.GetEventHandler<IPointerUpHandler>(all[i]) != null) && !TouchOnly(all[i])) return all[i];
             return null;
+        }
+
+        // An object the input plane hit-tests whose only pointer handlers are blanks added when a script asked for them
+        // (MouseCollider.Start asks for a KTUIButton): a finger on it is a touch.
+        static bool TouchOnly(GameObject go)
+        {
+            if (!HasCollider(go)) return false;
+            foreach (var c in go.m_components)
+                if ((c is IPointerDownHandler || c is IPointerUpHandler) && !c.m_destroyed && !c.m_asked) return false;
+            return true;
+        }
+
+        static bool HasCollider(GameObject go)
+        {
+            foreach (var c in go.m_components)
+                if (!c.m_destroyed && c.GetType().Name == "MouseCollider") return true;
+            return false;
+        }
+
+        // The topmost active object of that name that takes a drag (a swipe area has no pointer handlers).
+        static GameObject DragTarget(string name)
+        {
+            var all = HostScreen.FindAll(name);
+            for (int i = all.Count - 1; i >= 0; i--)
+                if (ExecuteEvents.GetEventHandler<IDragHandler>(all[i]) != null) return all[i];
+            return null;
+        }
+
+        // The topmost active object of that name that the game's input plane hit-tests (it holds a MouseCollider: the map
+        // and the village). A finger there is a touch at its place on the screen, read through Input.GetTouch.
+        static GameObject ColliderTarget(string name)
+        {
+            var all = HostScreen.FindAll(name);
+            for (int i = all.Count - 1; i >= 0; i--)
+                if (HasCollider(all[i])) return all[i];
+            return null;
+        }
+
+        // Where the object is on the screen, through the first camera that shows its layer.
+        static Vector2 TouchPoint(GameObject go)
+        {
+            foreach (var cam in Object.FindObjectsOfType<Camera>())
+                if ((cam.cullingMask & (1 << go.layer)) != 0)
+                {
+                    var p = cam.WorldToScreenPoint(go.transform.position);
+                    return new Vector2(p.x, p.y);
+                }
+            return ScreenPoint(go);
+        }
+
+        // One finger: down at the object, then held or moved by (dx, dy) pixels over the frames, then up.
+        static bool Finger(string name, int frames, float dx, float dy)
+        {
+            var go = ColliderTarget(name);
+            if (go == null) return false;
+            var at = TouchPoint(go);
+            Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+            EngineHost.Step();
+            for (int i = 1; i <= frames; i++)
+            {
+                var d = new Vector2(dx / frames, dy / frames);
+                at += d;
+                Input.SetTouches(new Touch { position = at, deltaPosition = d, phase = dx == 0 && dy == 0 ? TouchPhase.Stationary : TouchPhase.Moved });
+                EngineHost.Step();
+            }
+            Input.SetTouches(new Touch { position = at, phase = TouchPhase.Ended });
+            EngineHost.Step();
+            Input.SetTouches();
+            return true;
         }
 
         static PointerEventData Pointer(GameObject go)
@@ -32,7 +102,7 @@ namespace UnityEngine
         static bool Press(string name, float seconds)
         {
             var go = Target(name);
-            if (go == null) return false;
+            if (go == null) return Finger(name, Math.Max(0, Mathf.CeilToInt(seconds / EngineHost.FrameStep) - 1), 0, 0);
             var p = Pointer(go);
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.pointerEnterHandler);
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.pointerDownHandler);
@@ -48,8 +118,8 @@ namespace UnityEngine
 
         public static bool Drag(string name, float dx, float dy)
         {
-            var go = Target(name);
-            if (go == null) return false;
+            var go = Target(name) ?? DragTarget(name);
+            if (go == null) return Finger(name, 10, dx, dy);
             var p = Pointer(go);
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.initializePotentialDrag);

@@ -10,7 +10,11 @@ namespace UnityEngine
     {
         // The start program says which components are open dialogs (the game's window classes).
         public static Func<Component, bool> IsDialog = c => false;
+        // The start program says what a game component shows that the engine cannot know (e.g. a toggle button's state), or null.
+        public static Func<Component, string> DescribeGame = c => null;
         public static int IdleFrames = 60, MaxFrames = 3000;
+
+        static readonly System.Text.RegularExpressions.Regex Clock = new System.Text.RegularExpressions.Regex(@"\b\d+:\d\d\b");
 
         // Runs frames until no request is in flight and the screen has not changed for IdleFrames frames.
         public static void RunUntilIdle()
@@ -20,7 +24,7 @@ namespace UnityEngine
             for (int i = 0; i < MaxFrames; i++)
             {
                 EngineHost.Step();
-                string now = Print();
+                string now = Clock.Replace(Print(), "#:##");   // a running countdown (m:ss) alone is no change
                 same = now == last && WWW.s_inFlight == 0 && !SceneRegistry.HasPending ? same + 1 : 0;
                 last = now;
                 if (same >= IdleFrames) return;
@@ -35,7 +39,8 @@ namespace UnityEngine
             var active = SceneManagement.SceneManager.GetActiveScene();
             sb.Append("== ").Append(active.name).Append('\n');
             foreach (var go in EngineHost.s_objects.ToArray())
-                if (!go.m_destroyed && go.transform.m_parent == null) Walk(go, sb, 0);
+                if (!go.m_destroyed && go.transform.m_parent == null && go.IsInScene) Walk(go, sb, 0);
+            if (Application.OpenedURLs.Count > 0) sb.Append("browser: ").Append(Application.OpenedURLs[Application.OpenedURLs.Count - 1]).Append('\n');
             return sb.ToString();
         }
 
@@ -55,12 +60,15 @@ namespace UnityEngine
 
         static string Describe(GameObject go, Component c)
         {
+            string game = DescribeGame(c);
+            if (game != null) return game;
             switch (c)
             {
                 case TMPro.TMP_InputField f: return "[" + go.name + "] input: " + f.text;
                 case UI.InputField f: return "[" + go.name + "] input: " + f.text;
                 case TMPro.TMP_Text t: return string.IsNullOrEmpty(t.text) ? null : "\"" + t.text.Replace("\n", " / ") + "\"";
                 case UI.Text t: return string.IsNullOrEmpty(t.text) ? null : "\"" + t.text.Replace("\n", " / ") + "\"";
+                case UI.Slider s: return "[" + go.name + "] slider: " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
             }
             if (IsDialog(c)) return "dialog " + go.name + " (" + c.GetType().Name + ")";
             if (c is global::WebViewObject w && w.Url != null) return "web: " + w.Url;
@@ -70,12 +78,25 @@ namespace UnityEngine
         }
 
         // Active objects with this name, in hierarchy order.
+        // "Parent/Name": an object Name below an object Parent (for names a screen holds more than once).
         internal static List<GameObject> FindAll(string name)
         {
             var l = new List<GameObject>();
+            int slash = name.LastIndexOf('/');
+            string parent = slash > 0 ? name.Substring(0, slash) : null;
+            if (slash > 0) name = name.Substring(slash + 1);
             foreach (var go in EngineHost.s_objects.ToArray())
-                if (!go.m_destroyed && go.activeInHierarchy && go.name == name) l.Add(go);
+                if (!go.m_destroyed && go.activeInHierarchy && go.name == name && go.IsInScene && (parent == null || Below(go.transform, parent))) l.Add(go);
             return l;
+        }
+
+        static bool Below(Transform t, string path)
+        {
+            int slash = path.LastIndexOf('/');
+            string name = slash >= 0 ? path.Substring(slash + 1) : path;
+            for (t = t.parent; t != null; t = t.parent)
+                if (t.name == name && (slash < 0 || Below(t, path.Substring(0, slash)))) return true;
+            return false;
         }
     }
 }

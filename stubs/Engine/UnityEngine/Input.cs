@@ -37,6 +37,7 @@ namespace UnityEngine
         static Input() { EngineHost.OnReset += Clear; }
 
         public static IMECompositionMode imeCompositionMode { get; set; }
+        public static LocationService location { get; } = new LocationService();
 
         public static void PressKey(KeyCode key) { pending.Add(key); }
         public static void SetKey(KeyCode key, bool isHeld) { if (isHeld) held.Add(key); else held.Remove(key); }

@@ -86,7 +86,9 @@ namespace UnityEngine
                 foreach (var c in go.m_components)
                     if (Alive(c) && type.IsInstanceOfType(c)) r.Add(c);
             }
-            return r.ToArray();
+            var a = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), r.Count);   // Camera[] for typeof(Camera), as Unity
+            r.CopyTo(a);
+            return a;
         }
     }
 }

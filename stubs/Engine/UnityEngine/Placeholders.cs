@@ -53,6 +53,7 @@ namespace UnityEngine
         internal static bool IsSerializableType(Type t)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
+            if (t.IsArray && t.GetArrayRank() > 1) return false;     // Unity does not serialize multidimensional arrays
             if (t.IsValueType) return !t.IsGenericType || t.Assembly == s_engine;
             var e = ElementType(t);
             if (e != null) return ElementType(e) == null && IsSerializableType(e);
@@ -123,7 +124,8 @@ namespace UnityEngine
 
     internal static class Placeholders
     {
-        static bool IsPrefabName(string n) => n.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
+        // A field the scripts only Instantiate from: named ...prefab... or master... (the game's naming for prefab references).
+        static bool IsPrefabName(string n) => n.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0 || n.StartsWith("master", StringComparison.Ordinal);
 
         // An abstract engine type (Graphic, Renderer...) gets its plainest concrete engine subclass.
         static readonly Dictionary<Type, Type> s_concrete = new Dictionary<Type, Type>();
@@ -158,8 +160,20 @@ namespace UnityEngine
 
         internal static void Fill(Component c, GameObject go, int depth)
         {
-            if (depth >= EngineHost.PlaceholderDepth) return;
+            if (depth >= EngineHost.PlaceholderDepth) { FillEmpty(c); return; }
             FillFields(c, go, depth, 0);
+        }
+
+        // Past the depth limit: what Unity never leaves null after loading (strings, arrays, lists) is empty.
+        static void FillEmpty(object target)
+        {
+            foreach (var f in Ser.SerializedFields(target.GetType()))
+            {
+                if (f.FieldType.IsValueType || f.GetValue(target) != null) continue;
+                if (f.FieldType == typeof(string)) f.SetValue(target, "");
+                else if (f.FieldType.IsArray) f.SetValue(target, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                else if (Ser.ElementType(f.FieldType) != null) f.SetValue(target, Activator.CreateInstance(f.FieldType));
+            }
         }
 
         static void FillFields(object target, GameObject go, int depth, int sdepth)
@@ -168,7 +182,16 @@ namespace UnityEngine
             {
                 try
                 {
-                    if (f.FieldType.IsValueType || f.GetValue(target) != null) continue;
+                    if (f.FieldType.IsValueType) continue;
+                    var cur = f.GetValue(target);
+                    if (cur is IList have && have.Count > 0 && Ser.ElementType(f.FieldType) is Type het && typeof(Object).IsAssignableFrom(het))
+                    {
+                        // an array the script sized itself (new T[2]): the scene fills its slots
+                        for (int i = 0; i < have.Count; i++)
+                            if (have[i] == null) have[i] = Blank(het, $"{f.Name}[{i}]", go, depth, sdepth);
+                        continue;
+                    }
+                    if (cur != null) continue;
                     var v = Blank(f.FieldType, f.Name, go, depth, sdepth);
                     if (v != null) f.SetValue(target, v);
                 }
@@ -195,7 +218,7 @@ namespace UnityEngine
             var et = Ser.ElementType(t);
             if (et != null)
             {
-                bool asset = typeof(Object).IsAssignableFrom(et) && et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et);
+                bool asset = typeof(Object).IsAssignableFrom(et) && (IsPrefabName(name) || et != typeof(GameObject) && !typeof(Component).IsAssignableFrom(et));
                 bool many = typeof(Object).IsAssignableFrom(et) || Ser.IsSerializableClass(et);
                 int n = !many || Ser.ElementType(et) != null ? 0 : asset ? EngineHost.PlaceholderAssetArrayLength : EngineHost.PlaceholderArrayLength;
                 IList l = t.IsArray ? Array.CreateInstance(et, n) : (IList)Activator.CreateInstance(t);

@@ -64,7 +64,7 @@ public class LocalizationManager : MonoBehaviour
 	{
 		ClientSettingData.Instance.language = (byte)lang;
 		ClientSettingData.Instance.Save();
-		if( GetLanguage() == Language.ZH_TW)
+		if( lang == Language.ZH_TW)
 		{
 			OneSignal.SendTag("lang", "zh_TW");
 		}
@@ -80,6 +80,7 @@ public class LocalizationManager : MonoBehaviour
 		language = lang;
 
 		LoadLocalizedTextFromResource();
+		LanguageChangeHasOccurred();
 		if(isReload)
 		{
 			CationGameController.Instance.ChangeScene( CationGameController.GameScene.Title, true );

@@ -200,7 +200,7 @@ public class CardList : MonoBehaviour
 								PopulateSelected(card);
 								if(card.transform.parent == content.transform && card.gameObject.activeSelf)
 								{
-										card.Init(null, gameObject, showLock, showCost, showKouken);
+										card.Init(card.cardData, gameObject, showLock, showCost, showKouken);
 										UpdateStatus(card, true);
 										card.skill.SetActive(showSkill);
 								}
@@ -229,7 +229,7 @@ public class CardList : MonoBehaviour
 						CardStill card = initCardStillList[i];
 						if(card.cardFace == null && card.transform.parent == content.transform)
 						{
-								card.Init(null, gameObject, showLock, showCost, showKouken);
+								card.Init(card.cardData, gameObject, showLock, showCost, showKouken);
 								UpdateStatus(card, true);
 								card.skill.SetActive(showSkill);
 								count++;
@@ -245,7 +245,7 @@ public class CardList : MonoBehaviour
 						CardStill card = initCardStillList[i];
 						if(card.cardFace == null)
 						{
-								card.Init(null, gameObject, showLock, showCost, showKouken);
+								card.Init(card.cardData, gameObject, showLock, showCost, showKouken);
 								UpdateStatus(card, true);
 								card.skill.SetActive(showSkill);
 								count++;
@@ -1072,6 +1072,7 @@ public class CardList : MonoBehaviour
 						{
 								comp = -cardA.uniqueID.CompareTo(cardB.uniqueID);
 						}
+						if(isSortAscending) comp = -comp;
 						//選択状態のカードを優先する
 						if(mode == Mode.TrainingMaterial || mode == Mode.SkillUpMaterial || mode == Mode.SkillTransferMaterial)
 						{

@@ -1,0 +1,221 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using GameScene = CationGameController.GameScene;
+
+namespace Game.Tests
+{
+    // Jobs H1-H6: Home after login, its login-time popups, the location reward, the Others menu, the ring menu and bars.
+    public class HomeTests : IDisposable
+    {
+        GameServer.Server server;
+        public void Dispose() { server?.Stop(); }
+
+        GameServer.Player Seeded => server.FindPlayer(100001);
+        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
+
+        // The seeded player's install taps Title: login, data, and Home.
+        string LogInToHome()
+        {
+            server = Net.Start();
+            Seeded.publish.Add(NetConf.PublishSession);
+            ClientSettingData.Instance.nLicenseAgreeID = 1;
+            Net.TitleTap();
+            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
+            HostScreen.RunUntilIdle();
+            Assert.True(SceneIs(GameScene.CationHome), HostScreen.Print());
+            return HostScreen.Print();
+        }
+
+        string Tap(string name, GameScene? next = null)
+        {
+            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
+            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
+            HostScreen.RunUntilIdle();
+            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+            return HostScreen.Print();
+        }
+
+        // Closes the login-time popups (the login bonus, the announcements) as a player does.
+        static string ClosePopups()
+        {
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            return HostScreen.Print();
+        }
+
+        static bool Open<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Length > 0;
+
+        // H1: the team's characters, the bars' numbers and the badges come from the server's player.
+        [Fact]
+        public void HomeAfterLoginShowsTheTeamTheBarsAndTheServersBadges()
+        {
+            LogInToHome();
+            string screen = ClosePopups();
+            var p = Seeded;
+            var d = p.gd.dd[0];
+            int team = new[] { d.cid1, d.cid2, d.cid3, d.cid4, d.cid5 }.Count(id => id > 0);
+            Assert.Equal(team, screen.Split('\n').Count(l => l.Trim() == "[masterCardCharaIcon(Clone)]"));
+            Assert.Contains("\"" + p.gd.slf.lv + "\"", screen);
+            Assert.Contains("\"" + p.gd.slf.zn.ToString("#,##0") + "\"", screen);
+            Assert.Contains("\"" + GameData.Instance.playerData.nFood + "<size=24>/" + p.gd.slf.fm + "\"", screen);
+            Assert.InRange(GameData.Instance.playerData.nFood, p.gd.slf.fo, p.gd.slf.fo + p.gd.slf.arf);   // a recovery tick may have come
+            var home = CationHomeMain.instance;
+            Assert.Equal(p.prs.Count.ToString(), home.presentCount.text);
+            Assert.True(home.presentCount.gameObject.activeInHierarchy);
+            Assert.Equal(server.Home.announcements.Length.ToString(), home.announceCount.text);   // unread at login
+            Assert.Equal(GameServer.Server.MissionsToClaim(p.gd).ToString(), home.missionCount.text);
+            Tap("Banner_5_0", GameScene.CardMenu);                            // the BUSHOU banner
+        }
+
+        // H1, H4 and H5: Home's banners and buttons, the ring menu's and the Others menu's buttons lead where they say.
+        [Theory]
+        [InlineData("Banner_1_0", GameScene.Lottery)]
+        [InlineData("Banner_4_1", GameScene.CationRanking)]
+        [InlineData("Banner_6_0", GameScene.ShopMain)]
+        [InlineData("ShopButton", GameScene.ShopMain)]
+        [InlineData("Task", GameScene.CationTask)]
+        [InlineData("Present", GameScene.Present)]
+        [InlineData("Base_Open,Button_Card", GameScene.CardMenu)]
+        [InlineData("Base_Open,Button_Sortie", GameScene.EventMain)]
+        [InlineData("Base_Open,Button_Lottery", GameScene.Lottery)]
+        [InlineData("Base_Open,Button_Shop", GameScene.Employment)]
+        [InlineData("Base_Open,Button_Others", GameScene.Menu)]
+        [InlineData("Base_Open,Button_Village", GameScene.Village)]
+        [InlineData("Base_Open,Button_Others,BtnMission", GameScene.CationTask)]
+        [InlineData("Base_Open,Button_Others,BtnProfile", GameScene.Profile)]
+        [InlineData("Base_Open,Button_Others,BtnFriend", GameScene.Friend)]
+        [InlineData("Base_Open,Button_Others,BtnRanking", GameScene.CationRanking)]
+        [InlineData("Base_Open,Button_Others,BtnItem", GameScene.ItemMain)]
+        [InlineData("Base_Open,Button_Others,BtnShop", GameScene.ShopMain)]
+        [InlineData("Base_Open,Button_Others,BtnCollection", GameScene.Collection)]
+        public void EachBannerAndButtonLeadsWhereItSays(string taps, GameScene scene)
+        {
+            LogInToHome();
+            ClosePopups();
+            var t = taps.Split(',');
+            for (int i = 0; i < t.Length - 1; i++) Tap(t[i]);
+            Assert.True(HostInput.Tap(t[t.Length - 1]), HostScreen.Print());
+            Assert.True(EngineHost.RunUntil(() => CationGameController.Instance.IsSceneNow(scene), 600), HostScreen.Print());
+            HostScreen.RunUntilIdle();   // the scene's first requests end before the server stops
+        }
+
+        // Android's back button at Home asks before going back to the title.
+        [Fact]
+        public void BackAtHomeAsksThenReturnsToTheTitle()
+        {
+            LogInToHome();
+            ClosePopups();
+            Assert.True(HostInput.Key("Escape"));
+            HostScreen.RunUntilIdle();
+            Assert.Contains("dialog YesNo", HostScreen.Print());
+            Tap("Decide", GameScene.Title);
+        }
+
+        // H2: the first Home of a day opens the login bonus with today stamped and its reward in the present box; not again that day.
+        [Fact]
+        public void TheLoginBonusOpensOnceADayWithTodayStamped()
+        {
+            LogInToHome();
+            Assert.True(Open<LoginBonusController>());
+            var today = UnityEngine.Object.FindObjectsOfType<LoginBonusDetailController>().Single(d => d.settledToday.activeSelf);
+            Assert.Equal("1日目", today.dayValue.text);
+            Assert.Equal(1, Seeded.lgb[1]);
+            Assert.Contains(Seeded.prs, x => x.src == server.Home.loginBonusSource);
+            ClosePopups();
+            Assert.False(Open<LoginBonusController>());
+
+            Tap("Base_Open");
+            Tap("Button_Others", GameScene.Menu);
+            Tap("Back", GameScene.CationHome);
+            Assert.False(Open<LoginBonusController>());
+        }
+
+        // The next day moves the stamp on a day: yesterday's day is settled, today's is the next.
+        [Fact]
+        public void TheNextDaysLoginBonusStampsTheNextDay()
+        {
+            server = Net.Start();
+            Seeded.lgb[1] = 3;
+            Seeded.lgbDay = DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd");
+            Seeded.publish.Add(NetConf.PublishSession);
+            ClientSettingData.Instance.nLicenseAgreeID = 1;
+            Net.TitleTap();
+            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
+            HostScreen.RunUntilIdle();
+            var days = UnityEngine.Object.FindObjectsOfType<LoginBonusDetailController>().Where(d => d.gameObject.activeInHierarchy).ToArray();
+            Assert.Equal("4日目", days.Single(d => d.settledToday.activeSelf).dayValue.text);
+            Assert.Equal(3, days.Count(d => d.settled.activeSelf));
+        }
+
+        // H3: with no location the reward claims nothing; near its place it claims it and Go to Present finds it; far, nothing.
+        [Theory]
+        [InlineData(null, 0f, false)]
+        [InlineData(35.6815f, 139.7670f, true)]
+        [InlineData(34.7025f, 135.4959f, false)]
+        public void TheLocationRewardClaimsOnlyNearItsPlace(float? latitude, float longitude, bool claims)
+        {
+            LogInToHome();
+            ClosePopups();
+            LocationService.HostSet(latitude, longitude);
+            int presents = Seeded.prs.Count;
+            string screen = Tap("LocationReward");
+            Assert.True(Open<LocationRewardDialogController>(), screen);
+            Assert.Equal(claims, Seeded.lrdGot.Contains(1));
+            Assert.Equal(presents + (claims ? 1 : 0), Seeded.prs.Count);
+            if (!claims) return;
+            Assert.Contains("[GoPresent]", screen);
+            Tap("GoPresent", GameScene.Present);
+            Assert.Contains("[Claim_Present_" + Seeded.prs.Max(x => x.id).ToString("000") + "]", HostScreen.Print());
+        }
+
+        // H4: the Others menu's badges come from the server; its links open their screens and Back returns.
+        [Fact]
+        public void TheOthersMenuShowsTheBadgesAndItsLinksLeadOnAndBack()
+        {
+            LogInToHome();
+            ClosePopups();
+            Tap("Base_Open");
+            Tap("Button_Others", GameScene.Menu);
+            var menu = UnityEngine.Object.FindObjectOfType<MainMenu>();
+            Assert.Equal(Seeded.prs.Count.ToString(), menu.presentCount.text);
+            Tap("BtnPresent", GameScene.Present);
+            Tap("Back", GameScene.Menu);
+            Tap("Back", GameScene.CationHome);
+        }
+
+        // H5: the left bar's food timer counts down and the food comes at the tick.
+        [Fact]
+        public void TheFoodTimerCountsDownAndAddsFoodAtTheTick()
+        {
+            LogInToHome();
+            ClosePopups();
+            var timer = UnityEngine.Object.FindObjectsOfType<SyncFoodRecover>().Single(f => f.foodType == FoodType.FOOD).recoverTimeText;
+            var food = UnityEngine.Object.FindObjectsOfType<SyncFood>().Single(f => f.foodType == FoodType.FOOD).foodText;
+            int Seconds() { var m = timer.text.Split(':'); return int.Parse(m[0]) * 60 + int.Parse(m[1]); }
+            int before = Seconds(), fo = GameData.Instance.playerData.nFood;
+            EngineHost.RunFrames((int)(10 / EngineHost.FrameStep));
+            Assert.Equal(before - 10, Seconds());
+            EngineHost.RunFrames((int)((Seconds() + 2) / EngineHost.FrameStep));
+            Assert.Equal(fo + Seeded.gd.slf.arf, GameData.Instance.playerData.nFood);
+            Assert.StartsWith((fo + Seeded.gd.slf.arf) + "<size=24>/", food.text);
+        }
+
+        // H6: the lottery banner carousel turns with its arrows; the centred banner picks its lottery, a side one turns to the centre.
+        [Fact]
+        public void TheLotteryBannerCarouselTurnsAndTheCentreBannerPicksItsLottery()
+        {
+            LogInToHome();
+            ClosePopups();
+            Tap("Base_Open");
+            Tap("Button_Lottery", GameScene.Lottery);
+            Tap("scrRgt");
+            Tap("Banner1");
+            Assert.Equal(2, Lottery.START_SCREEN);
+            Tap("Banner2");                         // a side banner: turns to the centre, picks nothing
+            Assert.Equal(2, Lottery.START_SCREEN);
+            Tap("Banner2");
+            Assert.Equal(0, Lottery.START_SCREEN);
+        }
+    }
+}
