@@ -12,7 +12,7 @@ namespace Player
         // "Name": a new button in the window; "parent/Name": a new button in the object of field parent; "field=Name": the
         // field's object is the button Name; "-name": the prefab has no such object; "~a,b,...": these toggles form one group;
         // "*field": the scene points the field at a prefab (the script instantiates it).
-        static readonly Dictionary<Type, string[]> s_windows = new Dictionary<Type, string[]>
+        public static readonly Dictionary<Type, string[]> s_windows = new Dictionary<Type, string[]>
         {
             [typeof(CationMenu)] = new[] { "Back", "BtnNotice", "BtnPresent", "BtnMission", "BtnProfile", "BtnFriend", "BtnReport", "BtnItem",
                 "BtnShop", "BtnOugi", "BtnCollection", "BtnOption", "BtnHelp", "BtnFAQ", "BtnEnquiry", "BtnHomePage", "BtnTitle", "Top" },

@@ -45,6 +45,9 @@ namespace Player
             HostScreen.DescribeGame = Prefabs.Describe;
             EngineHost.PlaceholderFilled += StoryLotteryScenes.Fill;
             EngineHost.PlaceholderFilled += ShrineScene.Fill;
+            EngineHost.PlaceholderFilled += InboxScenes.Fill;
+            EngineHost.PlaceholderFilled += ShopScenes.Fill;
+            EngineHost.PlaceholderFilled += SocialScenes.Fill;
             // A window's open and close animations are added by code, never held by scene or prefab data.
             EngineHost.PlaceholderLacks = t => t == typeof(AnimationShow) || t == typeof(AnimationShow2) || t == typeof(AnimationHide);
             // Windows a scene holds for later start closed.

@@ -14,7 +14,10 @@ namespace Player
         // The scenes of a build, first to last (KTLogoScene is build scene 0).
         public static void Register()
         {
+            EventScenes.Register();
+            ShopScenes.Register();
             EngineHost.RegisterScene("KTLogoScene", () => Add<KTLogoScene>("KTLogoScene"));
+            SocialScenes.Register();
             EngineHost.RegisterScene("MainSceneResources", () =>
             {
                 // The ResourceManager readers: every concrete ResourceManager<,> of the game, under the root whose
@@ -53,10 +56,10 @@ namespace Player
                 ui.confirmObject = Template<KTUIConfirm>("Confirm", ConfirmPrefab);
                 ui.processingFade.SetActive(false);                 // shown by ShowProcessing
                 ui.processingText.gameObject.SetActive(false);
-                Add<IAPManager>("IAPManager");
                 var bar = Add<CommonTopBar>("CommonTopBar");
                 bar.gameObject.AddComponent<LeftBar>();
                 HomeScene.BuildTopBar(bar);
+                ShopScenes.BuildTopBar(bar);
                 var menu = Add<CommonMenu>("CommonMenu");
                 HomeScene.BuildRing(menu);
                 Point(ref cgc.commonMenu, menu.gameObject);
@@ -73,9 +76,16 @@ namespace Player
         static void Build(GameScene s, Component main)
         {
             CardScenes.Build(s, main);
+            TrainingScenes.Build(s, main);
             StoryLotteryScenes.Build(s, main);
             ShrineScene.Build(s, main);
+            InboxScenes.Build(s, main);
+            EventScenes.Build(s, main);
+            ShopScenes.Build(s, main);
+            PvpScenes.Build(s, main);
+            SocialScenes.Build(main);
             if (main is CationHomeMain home) HomeScene.Build(home);
+            if (main is Village village) VillageScene.Build(village);
             if (main is MainMenu menu) HomeScene.BuildMenu(menu);
             if (main is Present present) HomeScene.BuildPresent(present);
             if (main is Lottery lottery) HomeScene.BuildLotteryCarousel(lottery);

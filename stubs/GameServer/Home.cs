@@ -134,8 +134,8 @@ namespace GameServer
                 lgb = LoginBonusToday(p, now).ToArray(),
                 bnd = conf.banners,
                 lfid = conf.lotteryFeatureCards.Where(c => Once(p, "talk:" + c)).ToArray(),
-                wrpid = conf.wrestlePhase,
-                wapid = conf.warPhase,
+                wrpid = conf.wrestlePhase >= 0 ? conf.wrestlePhase : WrestleHomePhase(),
+                wapid = conf.warPhase > 0 ? conf.warPhase : WarHomePhase(),
             };
             if (p.hlpr != null)
             {
@@ -196,34 +196,6 @@ namespace GameServer
         NetworkRecieveData GetEventBanner(Request q)
         {
             return new NetworkReceiveData_GetEventBanner { eb = Home.eventBanners };
-        }
-
-        // The village that Home loads beside it: the player's (its "vlg"), else a new player's with no buildings yet. (The
-        // village jobs' own handling replaces this when it lands.)
-        [Protocol(E_PROTOCOL.E_PROTOCOL_GETVILLAGEDATA)]
-        NetworkRecieveData GetVillageData(Request q)
-        {
-            var p = q.Player;
-            var r = p.more.TryGetValue("vlg", out var v) ? v.ToObject<NetworkReceiveData_GetVillageData>() : new NetworkReceiveData_GetVillageData
-            {
-                va = new VillageAvatar[0], bg = new[] { 1 }, bid = 1, lv = 1, prlv = 1, bl = new int[0], bd = new VillageBuildingData.ReceiveData[0],
-                bnu = new int[20], cl = 2, tlr = new short[0], kbp = new int[0],
-            };
-            r.str_now = DateTime.Now.ToString(DateFormat);
-            r.name = p.gd.slf.nm;
-            return r;
-        }
-
-        // The present box a page at a time, oldest first (rvs: newest first). The type filter is job I1's.
-        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_PRESENT_DATA_LIST)]
-        NetworkRecieveData GetPresentDataList(Request q)
-        {
-            const int size = 20;
-            var s = q.Send<NetworkSendData_GetPresentDataList>();
-            var all = q.Player.prs.OrderBy(x => x.id).ToList();
-            if (s.rvs != 0) all.Reverse();
-            int pages = Math.Max(1, (all.Count + size - 1) / size), pg = Math.Clamp(s.pg, 1, pages);
-            return new NetworkRecieveData_GetPresentDataList { prsl = all.Skip((pg - 1) * size).Take(size).ToArray(), pg = pg, ttpg = pages };
         }
     }
 }

@@ -86,6 +86,7 @@ namespace GameServer
             var s = q.Send<NetworkSendData_ProceedShrineStage>();
             var p = q.Player;
             if (StageRow(s.rid, 1) == null) throw new ServerError(E_ERROR.INVALID_DATA, "no dungeon " + s.rid);
+            p.gd.slf.fo = Math.Max(0, p.gd.slf.fo - (Table<ConstRequestDetailData>("RequestDetailData")[s.rid]?.rice_start ?? 0));   // the stage's rice
             p.dungeon = new Dungeon { deck = Math.Max(1, (int)s.did), du = new ShrineUnitData.NetworkData[12] };
             p.dungeon.ds = new ShrineBattleData.NetworkData { rid = s.rid, did = (byte)p.dungeon.deck, dl = new DropListData[0] };   // did: 1-based (CationDaimyoResultController.deckId)
             var deck = p.gd.dd?.FirstOrDefault(d => d.did == p.dungeon.deck) ?? p.gd.dd?.FirstOrDefault();

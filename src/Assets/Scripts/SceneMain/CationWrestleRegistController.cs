@@ -366,7 +366,7 @@ public class CationWrestleRegistController : SceneMainBase
 
 			GameWorkData.Instance.wrestlePlayer.RecieveData(result.recieveData.wrpd);
 
-			registeredOn.SetActive(GameWorkData.Instance.wrestlePlayer.isRegisteredPhase(WrestlePhase.PHASE_FINAL_DAY));
+			registeredOn.SetActive(GameWorkData.Instance.wrestlePlayer.isRegisteredPhase(GameWorkData.Instance.wrestleInfo.phase + 1));
 		}
 		// エラーあり
 		else

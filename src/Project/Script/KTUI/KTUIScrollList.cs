@@ -62,7 +62,7 @@ public class KTUIScrollList : MonoBehaviour {
     List<GameObject> listItemPool;
     UI_ScrollRectOcclusion occlusion;
 
-    void Start() {
+    void Awake() {
         this.pool = new GameObject("Pool");
         this.pool.transform.SetParent(this.gameObject.transform, false);
         this.pool.SetActive(false);

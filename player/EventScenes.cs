@@ -1,0 +1,86 @@
+// The event and request scenes' prefab parts that their scene and prefab files hold (those files do not exist): the hub's
+// banners and buttons, the daimyo page's 16 nyamon buttons, the stage list's banner prefab, the helper list's item prefab,
+// the prep screens' buttons, under the names their OnPushButton reads (Prefabs.s_windows rules).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using GameScene = CationGameController.GameScene;
+
+namespace Player
+{
+    public static class EventScenes
+    {
+        static readonly Dictionary<Type, string[]> s_windows = new Dictionary<Type, string[]>
+        {
+            [typeof(CationEventController)] = new[] { "eventBannerCanvasDaimyo", "eventBannerCanvasShrine", "TaskList", "RewardList", "RankingList", "Help", "Back",
+                "zenkokuEventButton=eventBannerCanvasZenkoku", "wrestleEventButton=eventBannerCanvasBasho", "warEventButton=eventBannerCanvasKassen",
+                "*masterEventConCon", "*masterMockBattleYesNo", "*masterWrestlePhaseReward", "*masterWarReward", "*masterWarPhaseReward" },
+            [typeof(EventList)] = new[] { "*masterBanner" },
+            [typeof(CationDaimyoController)] = new[] { "Back", "Help", "TaskList", "Memory", "RewardList", "HighlightCard", "NextCard",
+                "*masterMemoriesController", "*masterCardDetail", "*masterFirstClearReward" },
+            [typeof(CationEventDiffController)] = new[] { "memoriesList=Memory", "rewardList=RewardList", "Back", "Help", "TaskList", "HighlightCard",
+                "*masterFirstClearReward", "*masterMemories", "*masterCardDetail" },
+            [typeof(DaimyoRequestList)] = new[] { "*daimyoBannerMaster", "*masterShopFoodRecoverDialog" },
+            [typeof(DaimyoBannerController)] = new[] { "detail=Details" },
+            [typeof(ShrineRequestDetailController)] = new[] { "Close", "RewardDetailsBtn", "EnemyDetailsBtn" },
+            [typeof(EventFriendListPanelController)] = new[] { "*masterFriendItem" },
+            [typeof(EventFriendItemController)] = new[] { "favBtn=OkiniOff" },
+            [typeof(CationFriendSelectController)] = new[] { "Back" },
+            [typeof(CationEventPrepController)] = new[] { "startButton=StartEventButton", "detail=Detail", "Back", "Help", "ToManageDeck", "FormationChange",
+                "JointSkillChange", "*masterStartCon", "*masterShopFoodRecoverDialog", "*masterRequestDetail", "*masterTalk" },
+        };
+
+        // Called from Scenes.Register: the windows' buttons join the prefab rules.
+        public static void Register()
+        {
+            foreach (var w in s_windows) Prefabs.s_windows[w.Key] = w.Value;
+        }
+
+        // A team preview's five card faces (below the filling's depth: the prefab's own faces).
+        static void PrepDecks(PrepDeckList list)
+        {
+            var f = typeof(PrepDeckList).GetField("deck", BindingFlags.Instance | BindingFlags.NonPublic);
+            var faces = typeof(PrepDeck).GetField("cardFaces", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (var d in (PrepDeck[])f.GetValue(list) ?? new PrepDeck[0])
+            {
+                var a = (CardFace[])faces.GetValue(d);
+                for (int i = 0; i < a.Length; i++)
+                    if (a[i] == null || a[i].rank == null)
+                    {
+                        var go = GameObject.CreatePlaceholder("card" + (i + 1));
+                        go.transform.SetParent(d.transform, false);
+                        a[i] = go.AddComponent<CardFace>();
+                    }
+            }
+        }
+
+        // Called from Scenes.Build.
+        public static void Build(GameScene s, Component main)
+        {
+            if (main is CationEventPrepController ep) PrepDecks(ep.playerDeck);
+            // the event page's stage list (its header banner is the event's)
+            if (main is CationEventDiffController) EngineHost.CreatePlaceholderChild(main.gameObject, "RequestList").AddComponent<DaimyoRequestList>();
+            // the helper list panel of the scene
+            if (main is CationFriendSelectController) EngineHost.CreatePlaceholderChild(main.gameObject, "FriendList").AddComponent<EventFriendListPanelController>();
+            if (main is CationDaimyoController daimyo)
+            {
+                // the next reward's item icon sits in its own frame inside the next reward box (the script hides the frame)
+                var frame = EngineHost.CreatePlaceholderChild(daimyo.nextRewardBase, "NextRewardItemFrame");
+                daimyo.nextRewardItem.transform.SetParent(frame.transform, false);
+                daimyo.nextRewardFace.transform.SetParent(daimyo.nextRewardBase.transform, false);
+                // the 16 nyamon buttons N1..N16
+                foreach (var n in daimyo.nyamons ?? new Image[0]) if (n != null) UnityEngine.Object.DestroyImmediate(n.gameObject);
+                daimyo.daimyoRequestList.nonDaimyoBanner.gameObject.SetActive(false);   // the event header: event pages only
+                daimyo.nyamons = new Image[16];
+                for (int i = 0; i < 16; i++)
+                {
+                    var go = EngineHost.CreatePlaceholderChild(daimyo.gameObject, "N" + (i + 1));
+                    daimyo.nyamons[i] = go.AddComponent<Image>();
+                    go.AddComponent<KTUIButton>().messageReciever = daimyo.gameObject;
+                }
+            }
+        }
+    }
+}

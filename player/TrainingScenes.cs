@@ -1,0 +1,109 @@
+// The training scenes' contents, as their scene and prefab files hold them (those files do not exist): the card lists,
+// trainer list, dialogs and buttons the scripts expect, named as the scripts route them.
+using UnityEngine;
+using GameScene = CationGameController.GameScene;
+
+namespace Player
+{
+    public static class TrainingScenes
+    {
+        // What each training scene holds besides its main script (called from Scenes.Build).
+        public static void Build(GameScene s, Component main)
+        {
+            var go = main.gameObject;
+            switch (main)
+            {
+                case TrainingSelectTargetCard m:
+                    CardScenes.Buttons(go, go, "Back");
+                    CardScenes.List(go, m.cardList, GameWorkData.Instance.cardSelectMode);
+                    break;
+                case TrainingSelectMaterialCard m:
+                    CardScenes.Buttons(go, go, "Back");
+                    Named(m.confirmButton, "Confirm", go);
+                    Named(m.mikoButton, "ShowMiko", go);
+                    Named(m.bushouButton, "ShowCard", go);
+                    CardScenes.List(go, m.cardList, GameWorkData.Instance.cardSelectMode);
+                    Trainers(m);
+                    break;
+                case TrainingMain m:
+                    foreach (var n in new[] { "CommonMenu_New", "RightDemat" }) GameObject.CreatePlaceholder(n).transform.SetParent(go.transform, false);     // backdrop menu, dissolve spot
+                    CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "AllClear", "Reappearers", "SkillChart", "AutoDistribute");
+                    Named(m.proceedButton, "Proceed", go);
+                    Named(m.btnAutoSelectOption, "AutoSelectOption", go);
+                    Named(m.btnAutoSelectConfirm, "AutoSelectConfirm", go);
+                    Named(m.levelUpDecide, "LevelUpDecide", go).gameObject.SetActive(false);     // shown after a level gain
+                    var mat = m.materialCardScript;
+                    mat.TrainingMainScene = go;
+                    foreach (var f in mat.listCardFace) Object.DestroyImmediate(f.gameObject);     // made by updateMaterialCardList
+                    mat.listCardFace = null;
+                    while (m.listReappearMat.Count < 20) m.listReappearMat.Add(Object.Instantiate(m.listReappearMat[0], m.reappearMat.transform));
+                    m.reappearMat.SetActive(false);
+                    m.PrefabConfirmYesNo = Window<TrainingConfirmYesNo>("TrainingConfirmYesNo", "Decide", "Cancel");
+                    Stats(m.propLevelDetailPos, m.masterPropLevelDetail);
+                    m.masterTrainingLevelUpYesNo = LevelUpYesNo();
+                    break;
+                case LevelUp m:
+                    CardScenes.Buttons(go, go, "Back", "SkillChart", "AutoDistribute");
+                    Named(m.decideBtn, "Decide", go);
+                    Stats(m.propLevelDetailPos, m.masterPropLevelDetail);
+                    m.PrefabTrainingLevelUpYesNo = LevelUpYesNo().gameObject;
+                    break;
+            }
+        }
+
+        // The trainer (miko) list: its item prefab holds the reward icon the filling leaves too deep to fill; the list fills
+        // in the scene's Awake (before this), so it fills again with the whole prefab, and the rest of that Awake follows.
+        static void Trainers(TrainingSelectMaterialCard m)
+        {
+            var list = m.mikoList;
+            foreach (var i in list.content.GetComponentsInChildren<MikoListItem>(true)) Object.DestroyImmediate(i.gameObject);
+            list.masterMikoListItem = (MikoListItem)EngineHost.CreateBlank(typeof(MikoListItem), "MikoListItem");
+            var mode = m.cardList.mode;
+            list.Init(mode == CardList.Mode.TrainingMaterial ? RewardTypeEnum.TrainingMaterial : RewardTypeEnum.SkillUpTrainingMaterial);
+            list.Turn(false);
+            if (mode == CardList.Mode.SkillTransferTrainer || mode == CardList.Mode.SkillUpTrainer || mode == CardList.Mode.SkillUpMaterial || mode == CardList.Mode.SkillTransferMaterial)
+            {
+                m.mikoButton.gameObject.SetActive(false);
+                m.bushouButton.gameObject.SetActive(false);
+            }
+            if (mode == CardList.Mode.SkillUpMaterial || mode == CardList.Mode.SkillTransferMaterial) m.OnPushButton("ShowMiko");
+        }
+
+        // The five stat rows' places (Prop_0..4, CardParameter order) and the row prefab's up/down buttons.
+        static void Stats(Transform[] places, PropLevelDetailController row)
+        {
+            for (int i = 0; i < places.Length; i++) places[i].name = "Prop_" + i;
+            Named(row.btnUp, "BtnUp", row.gameObject);
+            Named(row.btnDn, "BtnDn", row.gameObject);
+        }
+
+        // The stat confirm dialog: five old and five new rows.
+        static TrainingLevelUpYesNo LevelUpYesNo()
+        {
+            var w = Window<TrainingLevelUpYesNo>("TrainingLevelUpYesNo", "Decide", "Cancel");
+            while (w.listPropLevelDetailPos.Count < 10) w.listPropLevelDetailPos.Add(GameObject.CreatePlaceholder("Row_" + w.listPropLevelDetailPos.Count).transform);
+            foreach (var t in w.listPropLevelDetailPos) t.SetParent(w.transform, false);
+            return w;
+        }
+
+        static KTUIButton Named(KTUIButton b, string name, GameObject receiver)
+        {
+            b.name = name;
+            b.messageReciever = receiver;
+            return b;
+        }
+
+        // A window prefab of type T holding the named buttons (its own receiver).
+        static T Window<T>(string name, params string[] buttons) where T : Component
+        {
+            var w = (T)EngineHost.CreateBlank(typeof(T), name);
+            foreach (var n in buttons)
+            {
+                var b = GameObject.CreatePlaceholder(n, true);
+                b.transform.SetParent(w.transform, false);
+                b.AddComponent<KTUIButton>().messageReciever = w.gameObject;
+            }
+            return w;
+        }
+    }
+}

@@ -1,0 +1,114 @@
+// The start program's scene data for the Village scene (loaded beside Home): the UI under its canvas, the prefabs, and
+// the buttons by the names Village.OnPushButton reads.
+using UnityEngine;
+
+namespace Player
+{
+    public static class VillageScene
+    {
+        public static void Build(Village v)
+        {
+            var canvas = Get<GameObject>(v, "canvas").transform;
+            foreach (var n in new[] { "villageLevelText", "builderText", "addBuilder", "backgroundOption", "institutionOption",
+                "singleAvatarOption", "multiAvatarOption", "fullScreenButton", "buildingOption", "homeButton", "resource", "menu", "back", "title", "transition" })
+                Under(Get<Object>(v, n), canvas);
+            var map = Get<Transform>(v, "villageParent");
+            foreach (var n in new[] { "backgroundSky", "buildingParent", "grid" }) Under(Get<Object>(v, n), map);
+            Under(Get<Object>(v, "backgroundContent"), Get<GameObject>(v, "backgroundOption").transform);
+            Under(Get<Object>(v, "buildingOptionContent"), Get<GameObject>(v, "institutionOption").transform);
+            AsButton(Get<GameObject>(v, "homeButton"), "Home", v.gameObject);
+            AsButton(Get<GameObject>(v, "addBuilder"), "AddBuilder", v.gameObject);
+            AsButton(Get<GameObject>(v, "back"), "Back", v.gameObject);
+            var menu = Get<GameObject>(v, "menu").transform;
+            foreach (var n in new[] { "InstitutionButton", "BackgroundButton", "DisplayButton", "CollectButton", "Help" }) Button(menu, n, v.gameObject);
+            var inst = Get<GameObject>(v, "institutionOption").transform;
+            foreach (var n in new[] { "InstitutionClose", "InstitutionAvatar", "ResetButton" }) Button(inst, n, v.gameObject);
+            var bg = Get<GameObject>(v, "backgroundOption").transform;
+            foreach (var n in new[] { "BackgroundClose", "BackgroundDecide" }) Button(bg, n, v.gameObject);
+            // panels the buttons open start closed
+            foreach (var n in new[] { "backgroundOption", "institutionOption", "singleAvatarOption", "multiAvatarOption", "fullScreenButton", "back" })
+                Get<GameObject>(v, n).SetActive(false);
+            var option = Get<BuildingOption>(v, "buildingOption");
+            AsButton(Get<GameObject>(option, "upgradeButton"), "Upgrade", option.gameObject);
+            AsButton(Get<GameObject>(option, "decideButton"), "Decide", option.gameObject);
+            foreach (var n in new[] { "Hide", "Close" }) Button(option.transform, n, option.gameObject);
+            option.gameObject.SetActive(false);
+            // the building prefabs (project assets): a building is a button by its own name, its script takes the taps
+            Prefab(v, "buildingPrefab", null);
+            Prefab(v, "resourceBuildingPrefab", typeof(ResourceBuilding));
+            Prefab(v, "spaBuildingPrefab", typeof(SpaBuilding));
+            // the build palette: a group a building type (Institution_<type>), a tile a building or a free slot
+            var group = Asset<BuildingStillGroup>("Institution");
+            var still = Asset<BuildingStill>("BuildingStill");
+            still.gameObject.AddComponent<KTUIButton>().messageReciever = still.gameObject;
+            Set(group, "buildingStillPrefab", still);
+            var slot = GameObject.CreatePlaceholder("AddSlot", true);
+            slot.AddComponent<KTUIButton>();
+            Set(group, "emptyStillPrefab", slot);
+            Get<KTUIButton>(group, "editButton").name = "Edit";
+            Set(v, "buildingStillGroupPrefab", group);
+            // a background tile: its name, the same name on its "Selected" look, its preview
+            var bs = GameObject.CreatePlaceholder("BackgroundStill", true);
+            bs.AddComponent<KTUIButton>();
+            var toggle = bs.AddComponent<KTUIToggle>();
+            Child(bs.transform, "Name").AddComponent<TMPro.TextMeshProUGUI>();
+            var selected = Child(bs.transform, "Selected");
+            Child(selected.transform, "Name").AddComponent<TMPro.TextMeshProUGUI>();
+            selected.SetActive(false);
+            Set(toggle, "m_selected", selected);
+            Set(v, "backgroundStill", bs);
+            Get<Transform>(v, "backgroundContent").gameObject.AddComponent<KTUIToggleGroup>();
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var go = GameObject.CreatePlaceholder(name);
+            go.transform.SetParent(parent, false);
+            return go;
+        }
+
+        static T Asset<T>(string name) where T : Component => GameObject.CreatePlaceholder(name, true).AddComponent<T>();
+
+        // Points a prefab field at a project asset instead of the blank scene child the filling gave it.
+        static void Set(object o, string field, Object asset)
+        {
+            var f = o.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var old = f.GetValue(o) as Object;
+            if (old != null) Object.DestroyImmediate(old is Component c ? c.gameObject : old);
+            f.SetValue(o, asset);
+        }
+
+        static void Prefab(Village v, string field, System.Type kind)
+        {
+            var f = typeof(Village).GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            if (f.GetValue(v) is GameObject blank) Object.DestroyImmediate(blank);
+            var go = GameObject.CreatePlaceholder("Building", true);
+            if (kind != null) go.AddComponent(kind);
+            go.AddComponent<Building>();
+            go.AddComponent<KTUIButton>().messageReciever = go;
+            f.SetValue(v, go);
+        }
+
+        static void Under(Object o, Transform parent)
+        {
+            var t = o is GameObject g ? g.transform : ((Component)o).transform;
+            t.SetParent(parent, false);
+        }
+
+        static void Button(Transform parent, string name, GameObject receiver)
+        {
+            var go = GameObject.CreatePlaceholder(name);
+            go.transform.SetParent(parent, false);
+            go.AddComponent<KTUIButton>().messageReciever = receiver;
+        }
+
+        static void AsButton(GameObject go, string name, GameObject receiver)
+        {
+            go.name = name;
+            go.AddComponent<KTUIButton>().messageReciever = receiver;
+        }
+
+        static T Get<T>(object o, string name) where T : class
+            => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+    }
+}

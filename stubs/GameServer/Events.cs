@@ -1,0 +1,100 @@
+// Stand-in for the game's server: events and requests. The running requests are the player's rqtd (RequestTypeData);
+// a stage (request detail) is open when it is its request's first or the one before it is cleared (pr.cf bits);
+// helpers are the other players' helper cards and the NPC helpers of data/events.json.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json;
+
+namespace GameServer
+{
+    public partial class Player
+    {
+        public List<string> fav = new List<string>();   // favourite helpers (their helper uid)
+    }
+
+    public class EventsConf
+    {
+        public HelperData.NetworkData[] npcHelpers = new HelperData.NetworkData[0];
+    }
+
+    public partial class Server
+    {
+        EventsConf events;
+        public EventsConf Events
+        {
+            get
+            {
+                var path = Path.Combine(DataDir, "events.json");
+                return events ??= File.Exists(path) ? JsonConvert.DeserializeObject<EventsConf>(File.ReadAllText(path)) : new EventsConf();
+            }
+        }
+
+        static bool Cleared(Player p, int detailId)
+        {
+            var cf = p.gd.pr?.cf;
+            return detailId > 0 && cf != null && (cf[(detailId - 1) / 32] & (1u << ((detailId - 1) % 32))) != 0;
+        }
+
+        // The open stages of the running requests: a request's first stage, and each stage whose previous one is cleared.
+        public IEnumerable<int> OpenStages(Player p)
+        {
+            var running = (p.gd.rqtd ?? new RequestTypeData.NetworkData[0]).Select(r => r.id).ToHashSet();
+            var rows = Rows(Table<ConstRequestDetailData>("RequestDetailData")).Where(r => r.id > 0 && running.Contains(r.request_id)).ToList();
+            foreach (var r in rows)
+                if (r.detail_id == 1 || rows.Any(x => x.request_id == r.request_id && x.detail_id == r.detail_id - 1 && Cleared(p, x.id))) yield return r.id;
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_ONGOING_REQUEST_TYPES)]
+        NetworkRecieveData GetOngoingRequestTypes(Request q)
+        {
+            var p = q.Player;
+            var wr = WrestleInfo();
+            var wa = WarInfo();
+            return new NetworkRecieveData_GetOngoingRequestTypes
+            {
+                rtd = p.gd.rqtd ?? new RequestTypeData.NetworkData[0],
+                gd = PartOf(p.gd, new[] { "slf", "pr" }),
+                wrid = wr, wrpd = wr == null ? null : WrestlePlayer(p),
+                waid = wa, wapd = wa == null ? null : p.war ?? new WarPlayerData.NetworkData(),
+            };
+        }
+
+        // type 1: the daimyo requests (ids up to 16); otherwise the request eid.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GETAVAILABLEREQUESTS)]
+        NetworkRecieveData GetAvailableRequests(Request q)
+        {
+            var s = q.Send<NetworkSendData_GetAvailableRequests>();
+            var p = q.Player;
+            var details = Table<ConstRequestDetailData>("RequestDetailData");
+            var rid = OpenStages(p).Where(id => s.type == 1 ? details[id].request_id <= ConstRequestData.REQUEST_LIMIT : details[id].request_id == s.eid).ToArray();
+            if (rid.Length == 0) throw new ServerError(204);
+            return new NetworkRecieveData_GetAvailableRequests { rid = rid, dr = p.gd.dr ?? new DaimyoRelationData.NetworkData() };
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_HELPER_LIST)]
+        NetworkRecieveData GetHelperList(Request q)
+        {
+            var p = q.Player;
+            var list = new List<HelperData.NetworkData>();
+            foreach (var o in Players.Where(o => o != p && o.gd.cd != null))
+            {
+                var c = o.gd.cd.FirstOrDefault(x => x.uid == o.gd.slf.hid) ?? o.gd.cd.FirstOrDefault();
+                if (c != null) list.Add(new HelperData.NetworkData { cd = c, hpid = o.id.ToString(), nm = o.gd.slf.nm, lv = o.gd.slf.lv, si = "", lu = DateTime.Now.AddHours(-2).ToString(DateFormat) });
+            }
+            list.AddRange(Events.npcHelpers);
+            foreach (var h in list) h.fav = (byte)(p.fav.Contains(h.hpid) ? 1 : 0);
+            return new NetworkReceiveData_GetHelperList { hl = list.ToArray(), ct = DateTime.Now.ToString(DateFormat) };
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_TOGGLE_FAVOURITE_STATUS)]
+        NetworkRecieveData ToggleFavoriteStatus(Request q)
+        {
+            var uid = q.Send<NetworkSendData_ToggleFavoriteStatus>().t_uid;
+            var p = q.Player;
+            if (!p.fav.Remove(uid)) p.fav.Add(uid);
+            return new NetworkReceiveData_ToggleFavoriteStatus { istg = 1 };
+        }
+    }
+}

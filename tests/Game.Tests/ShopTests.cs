@@ -1,0 +1,171 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using GameScene = CationGameController.GameScene;
+
+namespace Game.Tests
+{
+    // Jobs K1-K6: the shop, koban purchases with real money (the store stand-in), the lack prompt, food recovery, premium status.
+    public class ShopTests : IDisposable
+    {
+        GameServer.Server server;
+        public void Dispose() { server?.Stop(); }
+
+        GameServer.Player Seeded => server.FindPlayer(100001);
+        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
+
+        // The seeded player (koban as given) logs in, closes Home's popups and opens the shop.
+        string LogInToShop(int koban = 1000)
+        {
+            server = Net.Start();
+            Seeded.publish.Add(NetConf.PublishSession);
+            Seeded.gd.slf.kb = Seeded.gd.slf.kbnp = koban;
+            Seeded.gd.slf.kbp = 0;
+            ClientSettingData.Instance.nLicenseAgreeID = 1;
+            Net.TitleTap();
+            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
+            HostScreen.RunUntilIdle();
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            return Tap("ShopButton", GameScene.ShopMain);
+        }
+
+        static string Tap(string name, GameScene? next = null)
+        {
+            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
+            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
+            HostScreen.RunUntilIdle();
+            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+            return HostScreen.Print();
+        }
+
+        // Names one row of a list (rows are copies of one template), so that a tap can reach its buttons as "name/button".
+        static void NameRow<T>(Func<T, bool> which, string name) where T : Component
+        {
+            UnityEngine.Object.FindObjectsOfType<T>().First(which).gameObject.name = name;
+        }
+
+        // K1: the item list with prices; sorted by amount held the scout fish comes last; buying it takes its koban.
+        [Fact]
+        public void ItemShopListsPricesAndBuyingTakesKobanAndAddsTheItem()
+        {
+            LogInToShop();
+            string screen = Tap("ItemShop");
+            Assert.Contains("\"スカウト用の魚\"", screen);
+            Assert.Contains("\"120\"", screen);
+            Assert.True(screen.IndexOf("スカウト用の魚") < screen.IndexOf("技能巫女（特上）"));
+            screen = Tap("Sort");                                    // by amount held: the fish (10 held) last
+            Assert.True(screen.IndexOf("スカウト用の魚") > screen.IndexOf("技能巫女（特上）"));
+            NameRow<ShopItemDesc>(d => d.shopCommandData.nCid == (int)KobanCommandType.SCOUT_FEED, "Fish");
+            Assert.Contains("小判10枚で購入しますか", Tap("Fish/BuyBtn"));
+            Assert.Contains("購入しました", Tap("Yes"));
+            Assert.Equal(11, Seeded.gd.it.sf);
+            Assert.Equal(990, Seeded.gd.slf.kb);
+            Assert.Equal(990, GameData.Instance.playerData.nKoban);
+        }
+
+        // An item at its limit: "Add" stays at one pack, and a purchase past the limit is refused by the server.
+        [Fact]
+        public void AnItemPastItsLimitIsRefused()
+        {
+            LogInToShop();
+            Seeded.gd.rtd[2] = 2;                                    // the top trainer (limit 3): one more can be bought
+            Tap("ItemShop");
+            Tap("Add");
+            Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<ShopItemDesc>().Count(d => d.transform.Find("amountText").GetComponent<TMPro.TMP_Text>().text == "1" && d.shopCommandData.nCid == 18));
+            Tap("BuyBtn");
+            Seeded.gd.rtd[2] = 3;                                    // meanwhile the limit was reached
+            string screen = Tap("Yes");
+            Assert.DoesNotContain("購入しました", screen);
+            Assert.Equal(1000, Seeded.gd.slf.kb);
+            Assert.Equal(3, Seeded.gd.rtd[2]);
+        }
+
+        // K2: card storage bought with koban raises the card limit.
+        [Fact]
+        public void CardStorageExpansionRaisesTheCardLimit()
+        {
+            LogInToShop();
+            int before = Seeded.gd.slf.cdl;
+            Assert.Contains("\"" + before + "/400\"", Tap("Expansion"));
+            Tap("BuyBtn");
+            Tap("Yes");
+            Assert.Equal(before + 5, Seeded.gd.slf.cdl);
+            Assert.Equal(before + 5, GameData.Instance.playerData.nCardLimit);
+            Assert.Equal(950, Seeded.gd.slf.kb);
+        }
+
+        // From Home's koban "+" through the birth date (year and month) to the billing list.
+        string OpenBillingAsNewBuyer()
+        {
+            LogInToShop();
+            Tap("Back", GameScene.CationHome);
+            Assert.Contains("小判が足りません。購入しますか？", Tap("KobanBuyButton"));
+            Assert.Contains("(BillingAgeConfirmController)", Tap("Close"));
+            Assert.Contains("生年月日は" + DateTime.Now.Year + "年1月でよろしいですか？", Tap("Yes"));
+            return Tap("Decide");
+        }
+
+        // K3: the birth date first, then the billing list; the store answers not paid: no koban, nothing confirmed.
+        [Fact]
+        public void BuyingKobanAsksTheBirthDateThenTheStoreAnswersNotPaid()
+        {
+            string screen = OpenBillingAsNewBuyer();
+            Assert.Equal(DateTime.Now.Year, Seeded.birthYear);
+            Assert.Contains("(BillingDialogController)", screen);
+            Assert.Contains("\"500枚\"", screen);
+            Tap("Buy");
+            Tap("Decide");
+            Assert.Equal(1000, Seeded.gd.slf.kb);
+            Assert.Equal(1000, GameData.Instance.playerData.nKoban);
+            Assert.Empty(UnityEngine.Purchasing.StandardPurchasingModule.ConfirmedProductIds);
+            Assert.Empty(Seeded.receipts);
+            // with the birth date registered, the list opens at once
+            Tap("Cancel");
+            Assert.Contains("(BillingDialogController)", Tap("KobanBuyButton"));
+        }
+
+        // A paid purchase (the store stand-in's test hook) is credited once by the server and confirmed to the store.
+        [Fact]
+        public void APaidPurchaseIsCreditedAndConfirmed()
+        {
+            OpenBillingAsNewBuyer();
+            Tap("Buy");
+            UnityEngine.Purchasing.StandardPurchasingModule.TestPaysNextPurchase = true;
+            string screen = Tap("Decide");
+            Assert.Contains("小判500枚を購入しました", screen);
+            Assert.Equal(1600, Seeded.gd.slf.kb);
+            Assert.Equal(new[] { "jp.cation.koban500" }, UnityEngine.Purchasing.StandardPurchasingModule.ConfirmedProductIds);
+        }
+
+        // K4: too little koban for an item: the lack prompt offers to buy, and "Yes" leads to the birth date notice.
+        [Fact]
+        public void TooLittleKobanOffersToBuySome()
+        {
+            LogInToShop(koban: 5);
+            Tap("ItemShop");
+            Assert.Contains("(KobanLackConfirmYesNo)", Tap("BuyBtn"));
+            Assert.Contains("(BillingAgeConfirmController)", Tap("Yes") + Tap("Close"));
+            Assert.Equal(5, Seeded.gd.slf.kb);
+        }
+
+        // K5: food recovered with koban (10 food for 5 koban) and with a large ticket (30 food).
+        [Fact]
+        public void FoodIsRecoveredWithKobanOrATicket()
+        {
+            LogInToShop();
+            Tap("Back", GameScene.CationHome);
+            Seeded.gd.slf.fo = 20;
+            Tap("FoodRecoverButton");
+            NameRow<ShopFoodRecoverItemDesc>(d => d.shopCommandData?.nCid == (int)KobanCommandType.RECOVER_FOOD, "KobanRow");
+            Tap("KobanRow/Btn");
+            Assert.Contains("兵糧が10回復しました", Tap("Yes"));
+            Assert.Equal(995, Seeded.gd.slf.kb);
+            Assert.Equal(30, Seeded.gd.slf.fo);
+            Tap("Btn");                                              // the last row: the large ticket (1 held)
+            Tap("Yes");
+            Assert.Equal(0, Seeded.gd.it.frl);
+            Assert.Equal(60, Seeded.gd.slf.fo);
+        }
+    }
+}

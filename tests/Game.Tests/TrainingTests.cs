@@ -1,0 +1,215 @@
+using System;
+using System.Diagnostics;
+using System.Linq;
+using Newtonsoft.Json;
+using UnityEngine;
+using Xunit;
+using GameScene = CationGameController.GameScene;
+
+namespace Game.Tests
+{
+    // Jobs R1-R7 (training, stat points, skill level-up and transfer, learning skills, recruiting) as the seeded player,
+    // and the server's training rules.
+    public class TrainingTests : IDisposable
+    {
+        GameServer.Server server;
+
+        public void Dispose()
+        {
+            if (server?.Port > 0) server.Stop();
+        }
+
+        static void RunUntil(Func<bool> done, double seconds = 60)
+        {
+            var w = Stopwatch.StartNew();
+            while (!done() && w.Elapsed.TotalSeconds < seconds) { EngineHost.Step(); System.Threading.Thread.Sleep(1); }
+            HostScreen.RunUntilIdle();
+        }
+
+        static bool SceneIs(GameScene s) { return CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene; }
+
+        void Open(GameScene first)
+        {
+            if (server == null)
+            {
+                server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+                server.Start(0);
+            }
+            Game.Boot();
+            string url = "http://127.0.0.1:" + server.Port + "/";
+            NetConf.Instance.SetURL(url);
+            NetConf.Instance.SetDataURL(url);
+            NetConf.Instance.SetBundleURL(url + "bundle/");
+            server.FindPlayer(100001).publish.Add(NetConf.PublishSession);
+            ClientSettingData.Instance.nLicenseAgreeID = 1;
+            CationGameController.Instance.loadingInfo = new CationGameController.LoadingInfo.InitGameData(first, true);
+            CationGameController.Instance.ChangeScene(GameScene.GameDataLoad);
+            RunUntil(() => SceneIs(first));
+            Assert.True(SceneIs(first), HostScreen.Print());
+        }
+
+        void Tap(string name, GameScene? next = null)
+        {
+            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
+            if (next != null) RunUntil(() => SceneIs(next.Value));
+            else HostScreen.RunUntilIdle();
+            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+        }
+
+        static string Cell(CardData c) { return CardList.Instance.cardStillList.First(s => s.cardData == c).name; }
+        GameServer.Player Seeded { get { return server.FindPlayer(100001); } }
+        bool InTeam(uint uid) { return Seeded.gd.dd.Any(d => new[] { d.cid1, d.cid2, d.cid3, d.cid4, d.cid5 }.Contains(uid)); }
+
+        [Fact]
+        public void TrainingACardWithTwoMaterialsGivesTheServersExpAndLevelTakesTheZeniAndRemovesThem()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            var master = server.Rows<ConstCardData>("CardData");
+            foreach (var c in Seeded.gd.cd) c.exp = server.ExpToLevel(master[c.id].nRank, c.tl_lim + 1) - 1;     // one exp short of the next level
+            Open(GameScene.CardMenu);
+            Tap("Button_Training", GameScene.TrainingSelectTargetCard);
+            var target = CardList.Instance.cardStillList.Select(c => c.cardData).First(c => c.uniqueID != GameData.Instance.playerData.uHelperId && !c.isProtect);
+            Tap(Cell(target), GameScene.TrainingMain);
+            Tap("card_0", GameScene.TrainingSelectMaterialCard);
+            var two = FreeCards(target, 2, InTeam);
+            foreach (var c in two) Tap(Cell(c));
+            Tap("Confirm", GameScene.TrainingMain);
+            int zeni = GameData.Instance.playerData.nZeni, exp = target.nExp, level = target.nTrainLevelLimit;
+            var materials = two.Select(c => new TrainingMaterial(c)).ToList();
+            int cost = ConstTrainingCostData.GetCardDataLevelUpCost(materials), gain = ConstTrainingExpAddData.GetTotalExpAdd(target, materials);
+            int predicted = level + target.checkLevelUpCount(target.getCurrentLevelExp() + gain);
+            Assert.Equal(cost.ToString("#,##0"), UnityEngine.Object.FindObjectOfType<TrainingMain>().proceedCostText.text);
+            Tap("Proceed");
+            Tap("Decide");
+            RunUntil(() => GameObject.Find("LevelUpDecide") != null, 30);
+
+            var card = GameData.Instance.cardData.GetCardFromUniqueID(target.uniqueID);
+            Assert.Equal(zeni - cost, GameData.Instance.playerData.nZeni);
+            Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
+            Assert.Equal(exp + gain, card.nExp);
+            Assert.True(predicted > level);
+            Assert.Equal(predicted, card.nTrainLevelLimit);
+            Assert.Equal(card.nTrainLevelLimit, Seeded.gd.cd.First(c => c.uid == target.uniqueID).tl_lim);
+            foreach (var c in two) Assert.DoesNotContain(Seeded.gd.cd, x => x.uid == c.uniqueID);
+            Assert.Contains("\"" + card.nTrainLevelLimit + "/100\"", HostScreen.Print());
+        }
+
+        [Fact]
+        public void StatPointsPutIntoTwoStatsAreSavedAndTheDetailShowsTheNewStats()
+        {
+            Open(GameScene.CardMenu);
+            Tap("Button_ManageCard", GameScene.ManageCard);
+            var card = CardList.Instance.cardStillList.Select(c => c.cardData).First(c => c.nTrainLevelLimit - c.nTotalTrainLevel >= 2 && c.nTrainLevel[1] < 20 && c.nTrainLevel[2] < 20);
+            Tap(Cell(card));
+            Tap("TotalLevel", GameScene.LevelUp);
+            var before = card.nTrainLevel.ToArray();
+            Tap("Prop_1/BtnUp");
+            Tap("Prop_2/BtnUp");
+            Tap("Decide");
+            Tap("TrainingLevelUpYesNo(Clone)/Decide");
+            var saved = Seeded.gd.cd.First(c => c.uid == card.uniqueID);
+            RunUntil(() => saved.t_lv[1] != before[1], 20);
+            Assert.Equal(new[] { before[0], (short)(before[1] + 1), (short)(before[2] + 1), before[3], before[4] }, saved.t_lv);
+            card = GameData.Instance.cardData.GetCardFromUniqueID(card.uniqueID);
+            Assert.Equal(saved.t_lv, card.nTrainLevel);
+            Assert.Equal(saved.param, card.nParameters);
+        }
+
+        // Material cards: the first n free cards other than the target.
+        static CardData[] FreeCards(CardData target, int n, Func<uint, bool> inTeam)
+        {
+            return CardList.Instance.cardStillList.Select(c => c.cardData).Where(c => c != target && !c.isProtect && !c.isActionFlag && !inTeam(c.uniqueID)
+                && c.uniqueID != GameData.Instance.playerData.uHelperId).Take(n).ToArray();
+        }
+
+        [Fact]
+        public void TrainingWithTooLittleZeniShowsInsufficientZeniAndProceedStaysOff()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            Seeded.gd.slf.zn = 1;
+            Open(GameScene.CardMenu);
+            Tap("Button_Training", GameScene.TrainingSelectTargetCard);
+            var target = CardList.Instance.cardStillList.Select(c => c.cardData).First(c => c.uniqueID != GameData.Instance.playerData.uHelperId && !c.isProtect);
+            Tap(Cell(target), GameScene.TrainingMain);
+            var main = UnityEngine.Object.FindObjectOfType<TrainingMain>();
+            Assert.False(main.insufficientZeni.activeSelf);
+            Tap("card_0", GameScene.TrainingSelectMaterialCard);
+            Tap(Cell(FreeCards(target, 1, InTeam)[0]));
+            Tap("Confirm", GameScene.TrainingMain);
+            main = UnityEngine.Object.FindObjectOfType<TrainingMain>();
+            Assert.True(main.insufficientZeni.activeSelf);
+            Assert.True(main.proceedButton.disable);
+        }
+
+        // The server's rules, through the protocol the game sends (a session of the seeded player).
+        string Answer(E_PROTOCOL protocol, object send)
+        {
+            var o = Newtonsoft.Json.Linq.JObject.Parse(JsonConvert.SerializeObject(send));
+            o["sessionID"] = server.NewSession(Seeded);
+            return server.Answer(protocol, o.ToString());
+        }
+
+        int Ask(E_PROTOCOL protocol, object send) { return (int)Newtonsoft.Json.Linq.JObject.Parse(Answer(protocol, send))["errorCode"]; }
+
+        [Fact]
+        public void TheServerRefusesStatLevelsPastTwentyBelowTheCurrentOrOverTheCardsLevel()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            var c = Seeded.gd.cd.First(x => x.tl_lim - x.t_lv.Sum(l => l) >= 2 && x.t_lv[0] > 0);
+            var t = c.t_lv.ToArray();
+            short[] With(int i, int v) { var l = t.ToArray(); l[i] = (short)v; return l; }
+            int bad = (int)E_ERROR.INVALID_DATA;
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEVELUP, new { target = c.uid, lvCnt = With(1, 21) }));
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEVELUP, new { target = c.uid, lvCnt = With(0, t[0] - 1) }));
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEVELUP, new { target = c.uid, lvCnt = With(1, t[1] + c.tl_lim - t.Sum(l => l) + 1) }));
+            Assert.Equal(t, c.t_lv);
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_LEVELUP, new { target = c.uid, lvCnt = With(1, t[1] + c.tl_lim - t.Sum(l => l)) }));
+            Assert.Equal(c.tl_lim, c.t_lv.Sum(l => l));
+        }
+
+        [Fact]
+        public void TheServerRefusesTrainingWithALockedTeamedOrHelperCardOrTooLittleZeni()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            var p = Seeded;
+            var target = p.gd.cd.First(c => c.tl_lim < 100);
+            var free = p.gd.cd.Where(c => c != target && !c.is_protect && !c.is_act && !InTeam(c.uid) && c.uid != p.gd.slf.hid).ToArray();
+            free[0].is_protect = true;
+            int bad = (int)E_ERROR.INVALID_DATA;
+            foreach (var uid in new[] { free[0].uid, p.gd.dd[0].cid1, p.gd.slf.hid, target.uid })
+                Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_CATION_TRAINING, new { target = target.uid, materials = new[] { uid, free[1].uid }, trainers = new int[0] }));
+            int zeni = p.gd.slf.zn;
+            p.gd.slf.zn = 0;
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_CATION_TRAINING, new { target = target.uid, materials = new[] { free[1].uid }, trainers = new int[0] }));
+            Assert.Contains(p.gd.cd, c => c.uid == free[1].uid);
+            p.gd.slf.zn = zeni;
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_CATION_TRAINING, new { target = target.uid, materials = new[] { free[1].uid }, trainers = new int[0] }));
+            Assert.DoesNotContain(p.gd.cd, c => c.uid == free[1].uid);
+        }
+
+        [Fact]
+        public void TheServerEmploysWithinThePointsAndTheEmployableCount()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            var p = Seeded;
+            var pts = p.gd.slf;
+            pts.pf = pts.pe = pts.pwi = pts.pwa = pts.ps = 1000;
+            var offers = JsonConvert.DeserializeObject<NetworkReceiveData_GetEmployData>(Answer(E_PROTOCOL.E_PROTOCOL_GET_EMPLOY_DATA, new { })).epl;
+            var offer = offers.First(o => o.prop.Sum() > 0);
+            int i = Array.FindIndex(offer.prop, x => x > 0), owned = p.gd.cd.Length;
+            int[] Points() { var s = p.gd.slf; return new[] { s.pf, s.pe, s.pwi, s.pwa, s.ps }; }
+            int have = Points()[i];
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_DO_EMPLOY, new { id = offer.id, num = 2 }));
+            Assert.Equal(have - 2 * offer.prop[i], Points()[i]);
+            Assert.Equal(owned + 2, p.gd.cd.Length);
+            Assert.Equal(2, p.gd.cd.Skip(owned).Count(c => c.id == offer.cid));
+            int bad = (int)E_ERROR.INVALID_DATA;
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_DO_EMPLOY, new { id = offer.id, num = offer.en - 1 }));     // past the employable count
+            pts.pf = pts.pe = pts.pwi = pts.pwa = pts.ps = 0;
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_DO_EMPLOY, new { id = offer.id, num = 1 }));
+            Assert.Equal(owned + 2, p.gd.cd.Length);
+        }
+    }
+}

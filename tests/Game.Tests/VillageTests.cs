@@ -1,0 +1,133 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using GameScene = CationGameController.GameScene;
+
+namespace Game.Tests
+{
+    // Jobs V1-V7: the village (Village and the building classes), against the server stand-in's village protocols.
+    public class VillageTests : IDisposable
+    {
+        GameServer.Server server;
+        public void Dispose() { server?.Stop(); }
+
+        GameServer.Player Seeded => server.FindPlayer(100001);
+
+        // The seeded player logs in, closes Home's popups and taps Home's Village button.
+        string EnterVillage()
+        {
+            server = Net.Start();
+            Seeded.publish.Add(NetConf.PublishSession);
+            ClientSettingData.Instance.nLicenseAgreeID = 1;
+            Net.TitleTap();
+            EngineHost.RunUntil(() => CationGameController.Instance.IsSceneNow(GameScene.CationHome) && !CationGameController.Instance.isChangingScene, 3000);
+            HostScreen.RunUntilIdle();
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            return Tap("Village");
+        }
+
+        static string Tap(string name)
+        {
+            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
+            HostScreen.RunUntilIdle();
+            return HostScreen.Print();
+        }
+
+        // V1: the village shows the player's name, level, free builders and each building's level; Home leaves it.
+        [Fact]
+        public void EnterShowsTheVillageAndHomeLeavesIt()
+        {
+            string s = EnterVillage();
+            var v = Village.Instance();
+            Assert.False(v.isHome, s);
+            Assert.Contains("\"Testerの村\"", s);
+            Assert.Contains("\"2/2\"", s);
+            Assert.Equal(Seeded.more["vlg"]["bd"].Count(), v.BuildingDataList.Count);
+            foreach (var b in v.BuildingDataList) Assert.Contains("[Building_" + b.nUniqueID + "]", s);
+            Assert.True(HostInput.Tap("Home"), s);
+            EngineHost.RunUntil(() => v.isHome, 600);
+            HostScreen.RunUntilIdle();
+            Assert.True(v.isHome, HostScreen.Print());
+        }
+
+        // V2: build mode places a new lantern on the first free cell; closing build mode saves it (a BUILD command), so it
+        // comes back from the server after a new login; Reset before saving takes an unsaved one away.
+        [Fact]
+        public void BuildModePlacesANewBuildingAndSavingKeepsIt()
+        {
+            EnterVillage();
+            var v = Village.Instance();
+            int before = v.BuildingDataList.Count;
+            Tap("InstitutionButton");
+            string s = Tap("Institution_9/BuildingStill(Clone)");
+            Assert.Equal(before + 1, v.BuildingDataList.Count);
+            Tap("ResetButton");
+            Tap("Decide");
+            Assert.Equal(before, v.BuildingDataList.Count);
+            Tap("Close");
+            Tap("Institution_9/BuildingStill(Clone)");
+            s = Tap("InstitutionClose");
+            var bd = Seeded.more["vlg"]["bd"];
+            Assert.Equal(before + 1, bd.Count());
+            var added = bd.Last();
+            Assert.Equal(9, (int)added["tp"]);
+            Assert.Contains("[Building_" + (int)added["uid"] + "]", s);
+        }
+
+        // V6: a background chosen from the list and decided is saved as the village's background.
+        [Fact]
+        public void ChoosingABackgroundAndDecidingSavesIt()
+        {
+            EnterVillage();
+            Tap("BackgroundButton");
+            Tap("BackgroundStill_2");
+            Tap("BackgroundDecide");
+            Assert.Equal(2, (int)Seeded.more["vlg"]["bid"]);
+        }
+
+        // V5: Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters.
+        [Fact]
+        public void CollectAddsTheBuildingsResourcesToTheCounters()
+        {
+            EnterVillage();
+            var slf = Seeded.gd.slf;
+            int fire = slf.pf, zeni = slf.zn;
+            EngineHost.RunFrames(60);
+            Tap("CollectButton");
+            // castle lv2: bonus 140 %; fire hall lv2 makes 200 a day, the exchange lv1 (zeni) 100: a day's worth each
+            Assert.Equal(fire + 280, slf.pf);
+            Assert.Equal(zeni + 140, slf.zn);
+            Assert.Equal(fire + 280, GameData.Instance.playerData.nPropFire);
+        }
+
+        // The rule: resources grow with the minutes since the last collection (rate a day, times the castle bonus), up to a day's.
+        [Theory]
+        [InlineData(720, 140, 140)]
+        [InlineData(2880, 140, 280)]
+        [InlineData(720, 0, 0)]
+        public void ResourcesGrowWithTimeUpToADaysWorth(int minutes, int bonus, int expected)
+        {
+            var now = new DateTime(2026, 1, 2);
+            Assert.Equal(expected, GameServer.Server.ResourceMade(200, bonus, now.AddMinutes(-minutes).AddSeconds(-5), now));
+        }
+
+        // V3 and A4: a building's Upgrade starts its construction (a builder with a timer, one builder fewer); Hide stores one.
+        [Fact]
+        public void UpgradeStartsAConstructionAndHideStoresABuilding()
+        {
+            EnterVillage();
+            Tap("Building_5");
+            Tap("Hide");
+            string s = Tap("Decide");
+            Assert.Equal(1, (int)Seeded.more["vlg"]["bd"].First(b => (int)b["uid"] == 5)["ih"]);
+            Assert.DoesNotContain("[Building_5]", s);
+            Tap("Building_1");
+            s = Tap("Upgrade");
+            var castle = Seeded.more["vlg"]["bd"].First(b => (int)b["uid"] == 1);
+            Assert.Equal(2, (int)castle["cm"]["cm"]);
+            Assert.Contains(UnityEngine.Object.FindObjectsOfType<Builder>(), b => b.name == "Builder_1");
+            Assert.Contains("\"1/2\"", s);
+        }
+    }
+}
