@@ -193,6 +193,9 @@ namespace Game.Tests
             var timer = UnityEngine.Object.FindObjectsOfType<SyncFoodRecover>().Single(f => f.foodType == FoodType.FOOD).recoverTimeText;
             var food = UnityEngine.Object.FindObjectsOfType<SyncFood>().Single(f => f.foodType == FoodType.FOOD).foodText;
             int Seconds() { var m = timer.text.Split(':'); return int.Parse(m[0]) * 60 + int.Parse(m[1]); }
+            int s0 = Seconds();
+            EngineHost.RunUntil(() => Seconds() != s0, 60);   // the timer shows whole seconds of game time: start mid-second
+            EngineHost.RunFrames((int)(0.5f / EngineHost.FrameStep));
             int before = Seconds(), fo = GameData.Instance.playerData.nFood;
             EngineHost.RunFrames((int)(10 / EngineHost.FrameStep));
             Assert.Equal(before - 10, Seconds());
