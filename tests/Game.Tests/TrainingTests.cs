@@ -6,6 +6,8 @@ using UnityEngine;
 using Xunit;
 using GameScene = CationGameController.GameScene;
 
+using static Game.Tests.Seeded;
+
 namespace Game.Tests
 {
     // Jobs R1-R7 (training, stat points, skill level-up and transfer, learning skills, recruiting) as the seeded player,
@@ -19,42 +21,9 @@ namespace Game.Tests
             if (server?.Port > 0) server.Stop();
         }
 
-        static void RunUntil(Func<bool> done, double seconds = 60)
-        {
-            var w = Stopwatch.StartNew();
-            while (!done() && w.Elapsed.TotalSeconds < seconds) { EngineHost.Step(); System.Threading.Thread.Sleep(1); }
-            HostScreen.RunUntilIdle();
-        }
 
-        static bool SceneIs(GameScene s) { return CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene; }
 
-        void Open(GameScene first)
-        {
-            if (server == null)
-            {
-                server = new GameServer.Server(GameServer.Server.DefaultDataDir);
-                server.Start(0);
-            }
-            Game.Boot();
-            string url = "http://127.0.0.1:" + server.Port + "/";
-            NetConf.Instance.SetURL(url);
-            NetConf.Instance.SetDataURL(url);
-            NetConf.Instance.SetBundleURL(url + "bundle/");
-            server.FindPlayer(100001).publish.Add(NetConf.PublishSession);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            CationGameController.Instance.loadingInfo = new CationGameController.LoadingInfo.InitGameData(first, true);
-            CationGameController.Instance.ChangeScene(GameScene.GameDataLoad);
-            RunUntil(() => SceneIs(first));
-            Assert.True(SceneIs(first), HostScreen.Print());
-        }
-
-        void Tap(string name, GameScene? next = null)
-        {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            if (next != null) RunUntil(() => SceneIs(next.Value));
-            else HostScreen.RunUntilIdle();
-            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
-        }
+        void Open(GameScene first) { global::Game.Tests.Seeded.Open(ref server, first); }
 
         static string Cell(CardData c) { return CardList.Instance.cardStillList.First(s => s.cardData == c).name; }
         GameServer.Player Seeded { get { return server.FindPlayer(100001); } }
