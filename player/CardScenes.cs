@@ -59,7 +59,49 @@ namespace Player
                     }
                     JointSkills(m.jointSkillList);
                     break;
+                case CationEventPrepController m:
+                    Prep(m.playerDeck, m.OnChangeDeck);
+                    break;
+                case CationDaimyoPrepController m:
+                    Prep(Field<PrepDeckList>(m, "playerDeck"), m.OnChangeDeck);
+                    Prep(Field<PrepDeckList>(m, "opponentDeck"), _ => { });
+                    break;
             }
+        }
+
+        // The war opponent button prefab's Detail button, and the enemy team detail window it opens: its team page and Close.
+        public static void Fill(Component c)
+        {
+            if (c is WarOpponentButtonController o) Child(o.gameObject, "Detail").AddComponent<KTUIButton>().messageReciever = o.gameObject;
+            if (!(c is DeckDetailController d)) return;
+            Child(d.gameObject, "Close").AddComponent<KTUIButton>().messageReciever = d.gameObject;
+            Prep(d.deck, _ => { });
+        }
+
+        // A prep screen's team pages: each team a page of the list's own snap (a swipe, or the screen's start page, calls
+        // onPage as the scene's event does), its five faces with their health, as the card face prefab holds them.
+        public static void Prep(PrepDeckList list, UnityEngine.Events.UnityAction<int> onPage)
+        {
+            var snap = list.GetComponent<UnityEngine.UI.Extensions.HorizontalScrollSnap>();
+            if (list.horizontalScrollSnap != null && list.horizontalScrollSnap != snap) Object.DestroyImmediate(list.horizontalScrollSnap.gameObject);
+            list.horizontalScrollSnap = snap;
+            var face = FacePrefab();
+            Child(face.gameObject, "Health").AddComponent<CardFrameHealthController>();
+            var faces = typeof(PrepDeck).GetField("cardFaces", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var decks = (PrepDeck[])typeof(PrepDeckList).GetField("deck", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(list);
+            for (int d = 0; d < decks.Length; d++)
+            {
+                decks[d].name = "Team_" + (d + 1);
+                decks[d].transform.SetParent(list.GetComponent<ScrollRect>().content, false);
+                var a = (CardFace[])faces.GetValue(decks[d]);
+                foreach (var old in a) if (old != null) Object.DestroyImmediate(old.gameObject);
+                for (int i = 0; i < a.Length; i++)
+                {
+                    a[i] = Object.Instantiate(face, decks[d].transform);
+                    a[i].name = "Card_" + i;
+                }
+            }
+            snap.OnSelectionPageChangedEvent.AddListener(onPage);
         }
 
         // The collection: the list of cats (IndividualList, with its sort and filter popups) and the detail's buttons.
@@ -80,6 +122,8 @@ namespace Player
             Set(list, "sortPopupPrefab", Popup("CollectionSort", "Sort", 2));
             Set(list, "filterPopupPrefab", Popup("CollectionFilter", "Filter", 2));
         }
+
+        static T Field<T>(object o, string name) => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
 
         static void Set(Component c, string field, object value)
         {
@@ -153,13 +197,13 @@ namespace Player
         }
 
         // The sprite registry prefab's lists hold as many entries as the indices the scripts ask of them (CardDetail asks
-        // for unit animation 14): the filling gives fewer.
+        // for unit animation 14, the battle replay for 18): the filling gives fewer.
         public static void Registry(SpriteCorrecter r)
         {
             foreach (var f in typeof(SpriteCorrecter).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public))
             {
-                if (!(f.GetValue(r) is System.Array a) || a.Length >= 16 || a.Length == 0 || !typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())) continue;
-                var b = System.Array.CreateInstance(f.FieldType.GetElementType(), 16);
+                if (!(f.GetValue(r) is System.Array a) || a.Length >= 19 || a.Length == 0 || !typeof(Object).IsAssignableFrom(f.FieldType.GetElementType())) continue;
+                var b = System.Array.CreateInstance(f.FieldType.GetElementType(), 19);
                 a.CopyTo(b, 0);
                 for (int i = a.Length; i < b.Length; i++) b.SetValue(EngineHost.CreateBlank(f.FieldType.GetElementType(), f.Name + "[" + i + "]"), i);
                 f.SetValue(r, b);

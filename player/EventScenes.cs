@@ -30,12 +30,36 @@ namespace Player
             [typeof(CationFriendSelectController)] = new[] { "Back" },
             [typeof(CationEventPrepController)] = new[] { "startButton=StartEventButton", "detail=Detail", "Back", "Help", "ToManageDeck", "FormationChange",
                 "JointSkillChange", "*masterStartCon", "*masterShopFoodRecoverDialog", "*masterRequestDetail", "*masterTalk" },
+            [typeof(MemoriesController)] = new[] { "Close", "*masterMemoriesItem" },
+            [typeof(MemoriesItemController)] = new[] { "*masterTalk" },
+            [typeof(TalkLogController)] = new[] { "Close" },
         };
 
         // Called from Scenes.Register: the windows' buttons join the prefab rules.
         public static void Register()
         {
             foreach (var w in s_windows) Prefabs.s_windows[w.Key] = w.Value;
+        }
+
+        // The memories window (a prefab): its 16 nyamon buttons N1..N16. The talk window: no log open.
+        public static void Fill(Component c)
+        {
+            if (c is MemoriesController m) m.nyamons = Nyamons(m.gameObject, m.nyamons);
+            // the talk's open log window: none until btnlog makes one
+            if (c is TalkController t && t.log != null && t.log.isPlaceholder) { UnityEngine.Object.DestroyImmediate(t.log); t.log = null; }
+        }
+
+        static Image[] Nyamons(GameObject parent, Image[] blanks)
+        {
+            foreach (var n in blanks ?? new Image[0]) if (n != null) UnityEngine.Object.DestroyImmediate(n.gameObject);
+            var a = new Image[16];
+            for (int i = 0; i < 16; i++)
+            {
+                var go = EngineHost.CreatePlaceholderChild(parent, "N" + (i + 1));
+                a[i] = go.AddComponent<Image>();
+                go.AddComponent<KTUIButton>().messageReciever = parent;
+            }
+            return a;
         }
 
         // A team preview's five card faces (below the filling's depth: the prefab's own faces).
@@ -59,7 +83,11 @@ namespace Player
         // Called from Scenes.Build.
         public static void Build(GameScene s, Component main)
         {
-            if (main is CationEventPrepController ep) PrepDecks(ep.playerDeck);
+            if (main is CationEventPrepController ep)
+            {
+                PrepDecks(ep.playerDeck);
+                EngineHost.CreatePlaceholderChild(ep.gameObject, "KoukenTotalBonus").AddComponent<KoukenTotalBonusController>();   // the deck's contribution bonus
+            }
             // the event page's stage list (its header banner is the event's)
             if (main is CationEventDiffController) EngineHost.CreatePlaceholderChild(main.gameObject, "RequestList").AddComponent<DaimyoRequestList>();
             // the helper list panel of the scene
@@ -70,16 +98,8 @@ namespace Player
                 var frame = EngineHost.CreatePlaceholderChild(daimyo.nextRewardBase, "NextRewardItemFrame");
                 daimyo.nextRewardItem.transform.SetParent(frame.transform, false);
                 daimyo.nextRewardFace.transform.SetParent(daimyo.nextRewardBase.transform, false);
-                // the 16 nyamon buttons N1..N16
-                foreach (var n in daimyo.nyamons ?? new Image[0]) if (n != null) UnityEngine.Object.DestroyImmediate(n.gameObject);
+                daimyo.nyamons = Nyamons(daimyo.gameObject, daimyo.nyamons);
                 daimyo.daimyoRequestList.nonDaimyoBanner.gameObject.SetActive(false);   // the event header: event pages only
-                daimyo.nyamons = new Image[16];
-                for (int i = 0; i < 16; i++)
-                {
-                    var go = EngineHost.CreatePlaceholderChild(daimyo.gameObject, "N" + (i + 1));
-                    daimyo.nyamons[i] = go.AddComponent<Image>();
-                    go.AddComponent<KTUIButton>().messageReciever = daimyo.gameObject;
-                }
             }
         }
     }

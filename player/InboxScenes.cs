@@ -78,6 +78,11 @@ namespace Player
             {
                 foreach (var n in new[] { "Back", "ToPresent", "RankRewardButton", "StreakRewardButton", "OccupyRewardButton", "PlacementRewardButton", "FeaturedCardButton" })
                     Button(reward.transform, n);
+                // the rows' reward faces (a season card among them), deeper than the placeholder filling goes
+                Prefab(reward, "masterWrestleRewardItem");
+                Prefab(reward, "masterWarRewardItem");
+                Prefab(reward.masterWrestleRewardItem.dropList, "masterDrop");
+                Prefab(reward.masterWarRewardItem.dropList, "masterDrop");
             }
         }
 

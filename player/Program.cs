@@ -16,7 +16,8 @@ namespace Player
             var loc = (Environment.GetEnvironmentVariable("CATION_LOCATION") ?? "").Split(',');
             if (loc.Length == 2) LocationService.HostSet(float.Parse(loc[0], System.Globalization.CultureInfo.InvariantCulture), float.Parse(loc[1], System.Globalization.CultureInfo.InvariantCulture));
             Boot(Path.Combine(AppContext.BaseDirectory, "Resources"),
-                Environment.GetEnvironmentVariable("CATION_SAVE") ?? Path.Combine(Environment.CurrentDirectory, "save"));
+                Environment.GetEnvironmentVariable("CATION_SAVE") ?? Path.Combine(Environment.CurrentDirectory, "save"),
+                Environment.GetEnvironmentVariable("CATION_DEBUG_SCENE") ?? (args.Length > 0 ? args[0] : null));
             Console.WriteLine(HostScreen.Print());
             string line;
             while ((line = Console.ReadLine()) != null)
@@ -33,7 +34,8 @@ namespace Player
         }
 
         // Sets the Resources root and the save folder, registers the scene table, loads the first scene and runs until idle.
-        public static void Boot(string resourcesRoot, string saveFolder)
+        // debugScene: a GameScene name to start straight into, as the editor's __DebugSceneExecuter does.
+        public static void Boot(string resourcesRoot, string saveFolder, string debugScene = null)
         {
             Directory.CreateDirectory(saveFolder);
             EngineHost.ResourcesRoot = resourcesRoot;
@@ -48,11 +50,16 @@ namespace Player
             EngineHost.PlaceholderFilled += InboxScenes.Fill;
             EngineHost.PlaceholderFilled += ShopScenes.Fill;
             EngineHost.PlaceholderFilled += SocialScenes.Fill;
+            EngineHost.PlaceholderFilled += CardScenes.Fill;
+            EngineHost.PlaceholderFilled += TutorialScenes.Fill;
+            EngineHost.PlaceholderFilled += EventScenes.Fill;
+            EngineHost.PlaceholderFilled += TrainingScenes.Fill;
             // A window's open and close animations are added by code, never held by scene or prefab data.
             EngineHost.PlaceholderLacks = t => t == typeof(AnimationShow) || t == typeof(AnimationShow2) || t == typeof(AnimationHide);
             // Windows a scene holds for later start closed.
             EngineHost.PlaceholderStartsInactive = t => typeof(KTUIWindowBase).IsAssignableFrom(t) || typeof(ZENNEDEXWindowBase).IsAssignableFrom(t);
-            SceneManager.LoadScene("KTLogoScene");
+            if (debugScene != null) DebugScenes.Launch(debugScene);
+            else SceneManager.LoadScene("KTLogoScene");
             HostScreen.RunUntilIdle();
         }
 

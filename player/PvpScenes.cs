@@ -1,5 +1,6 @@
 // The Wrestle and War scenes as their scene files hold them (those files do not exist): the buttons each script routes, under
-// the names it reads; the war field's 18 cells (3 lanes of 6), its three lane gauges and the two camps named as WarMain looks them up.
+// the names it reads; the war field's 18 cells (3 lanes of 6), its three lane gauges and the two camps named as WarMain looks them up;
+// the prep screens' teams and dummies, the battle results, the reward notices.
 using System;
 using System.Reflection;
 using UnityEngine;
@@ -24,6 +25,21 @@ namespace Player
             if (main is CationWrestleController wm) WrestleMain(wm);
             if (main is WarMain war) War(war);
             if (main is CationWarPrepController prep) WarPrep(prep);
+            if (main is CationWarResultController wr) CardScenes.Buttons(wr.gameObject, wr.gameObject, "Back", "Help", "ToWar");
+            if (main is CationBattleResultController res)
+            {
+                CardScenes.Buttons(res.gameObject, res.gameObject, "Back");
+                Named(res.inviNextBtn.AddComponent<KTUIButton>(), "InviNext", res.gameObject);   // the whole screen: a tap goes on
+            }
+            if (main is CationDaimyoPrepController dp)
+            {
+                // the wrestle start buttons (the others start hidden: the screen shows the one its mode uses)
+                Named(dp.wrestleStartButton, "Battle", dp.gameObject);
+                Named(dp.wrestlePowerUpStartButton, "PowerUpBattle", dp.gameObject);
+                Named(dp.miniStartButton, "Battle", dp.gameObject).gameObject.SetActive(false);
+                dp.startButton.gameObject.SetActive(false);
+                Registry();
+            }
         }
 
         // The prep screen: the team pages' card faces, the opponent button prefab and its faces, the screen's buttons.
@@ -37,12 +53,37 @@ namespace Player
                 b.name = n;
                 b.messageReciever = go;
             }
-            foreach (var deck in (PrepDeck[])Get(m.playerDeck, "deck")) Faces(deck);
+            CardScenes.Prep(m.playerDeck, m.OnChangeDeck);
             Faces(m.warDeck);
             var opp = (WarOpponentButtonController)Prefab(m, "masterWarOpponent");
             Prefab(opp, "masterCardFace");
+            // the opponent's button is its root (the event is the name the prep screen gives the copy)
+            if (opp.button != null && opp.button.gameObject != opp.gameObject) UnityEngine.Object.DestroyImmediate(opp.button.gameObject);
+            opp.button = opp.gameObject.GetComponent<KTUIButton>() ?? opp.gameObject.AddComponent<KTUIButton>();
             Prefab(m, "masterWarStats");
-            Prefab(m, "masterDum");
+            Registry();
+            // the dummies' effects play the sprite animation the game loads for them (the filling's blanks are of the base class, which never ends)
+            foreach (var fx in ((DumController)Prefab(m, "masterDum")).effectControllers ?? new AnimeController[0])
+            {
+                foreach (var a in fx.animations ?? new AnimeBase[0]) if (a != null && a.GetType() == typeof(AnimeBase)) UnityEngine.Object.DestroyImmediate(a.gameObject);
+                fx.animations = new AnimeBase[fx.animations?.Length ?? 1];
+            }
+        }
+
+        // The sprite registry's lists as long as the indices the prep screens ask: the dummies' body animations (one for each of
+        // AnimeController's 19 states and facings) and the reward icons up to the riceball's (50).
+        static void Registry()
+        {
+            var reg = SpriteCorrecter.Instance;
+            foreach (var f in typeof(SpriteCorrecter).GetFields(Any))
+            {
+                int n = f.FieldType == typeof(SpriteAnime[]) ? 19 : f.Name.StartsWith("spriteReward") ? 51 : 0;
+                if (n == 0 || !(f.GetValue(reg) is Array have) || have.Length >= n) continue;
+                var all = Array.CreateInstance(f.FieldType.GetElementType(), n);
+                have.CopyTo(all, 0);
+                for (int i = have.Length; i < n; i++) all.SetValue(EngineHost.CreateBlank(f.FieldType.GetElementType(), f.Name + "[" + i + "]"), i);
+                f.SetValue(reg, all);
+            }
         }
 
         // A team page's five card faces, each a copy of the card face prefab.
@@ -104,8 +145,31 @@ namespace Player
             return blank;
         }
 
+        // A war reward notice: its pages are reward popups inside the one window (shown as the notice turns them), each listing its
+        // rewards as drop rows; no single reward name.
+        static T RewardWindow<T>(params string[] pages) where T : Component
+        {
+            var w = (T)EngineHost.CreateBlank(typeof(T), typeof(T).Name);
+            foreach (var f in pages)
+            {
+                var p = (RewardPopupController)Get(w, f);
+                p.gameObject.SetActive(true);
+                p.rewardGrp = RewardGroups.WarPhaseReward;
+                if (p.rewardName != null) UnityEngine.Object.DestroyImmediate(p.rewardName.gameObject);
+                p.rewardName = null;
+                var list = p.dropList ?? (p.dropList = EngineHost.CreatePlaceholderChild(p.gameObject, "dropList").AddComponent<ShrineDropListController>());
+                if (list.content == null) list.content = EngineHost.CreatePlaceholderChild(list.gameObject, "content").transform;
+                if (list.masterDrop != null) UnityEngine.Object.DestroyImmediate(list.masterDrop.gameObject);    // filled past the depth: empty
+                list.masterDrop = (ShrineDropDetailController)EngineHost.CreateBlank(typeof(ShrineDropDetailController), "masterDrop");
+            }
+            CardScenes.Buttons(w.gameObject, w.gameObject, "Close", "GoPresent");
+            return w;
+        }
+
         static void War(WarMain war)
         {
+            war.masterWarPhaseReward = RewardWindow<WarPhaseRewardController>("rankingRewardPopup", "occupyRewardPopup");
+            war.masterWarReward = RewardWindow<WarRewardController>("rankingRewardPopup", "occupyRewardPopup", "sideRewardPopup");
             CardScenes.Buttons(war.gameObject, war.gameObject, "Back", "Help", "TaskList", "RewardList", "RankingList", "ReplayOp");
             var field = (RectTransform)Get(war, "field");
             Named(((GameObject)Get(war, "zoomOut")).AddComponent<KTUIButton>(), "ZoomOut", war.gameObject).gameObject.SetActive(false);

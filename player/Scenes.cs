@@ -15,6 +15,7 @@ namespace Player
         public static void Register()
         {
             EventScenes.Register();
+            DebugScenes.Register();
             ShopScenes.Register();
             EngineHost.RegisterScene("KTLogoScene", () => Add<KTLogoScene>("KTLogoScene"));
             SocialScenes.Register();
@@ -32,6 +33,7 @@ namespace Player
             });
             EngineHost.RegisterScene("CationMainScene", () =>
             {
+                BootScenes.MainScene();
                 // CationGameController wakes first: ClientSettingData (read by LocalizationManager.Awake) needs it.
                 var cgc = Add<CationGameController>("CationGameController");
                 // The registry's fields are prefabs in the project, not objects of the scene: its filled children stay hidden.
@@ -78,11 +80,13 @@ namespace Player
             CardScenes.Build(s, main);
             TrainingScenes.Build(s, main);
             StoryLotteryScenes.Build(s, main);
+            TutorialScenes.Build(s, main);
             ShrineScene.Build(s, main);
             InboxScenes.Build(s, main);
             EventScenes.Build(s, main);
             ShopScenes.Build(s, main);
             PvpScenes.Build(s, main);
+            BootScenes.Build(s, main);
             SocialScenes.Build(main);
             if (main is CationHomeMain home) HomeScene.Build(home);
             if (main is Village village) VillageScene.Build(village);

@@ -1,6 +1,7 @@
 // The shrine battle scene and its prefabs, as their scene and prefab files hold them (those files do not exist): the map tile
 // (its "Out" button and tap collider), the unit prefabs ShrineBattle copies out of PrefabShrineAllUnits, the face lists, the
-// board's buttons, the shrine windows' buttons, and the sizes of the arrays the battle dummies and faces index.
+// board's buttons and tile names, the group battle window, the shrine and battle windows' buttons, and the sizes of the arrays
+// the battle dummies, stills and faces index.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,8 +20,10 @@ namespace Player
             [typeof(ShrineStageClear)] = new[] { "StartTurnTap", "-WindowParent" },
             [typeof(ShrinePlayerTurnEndYesNo)] = new[] { "Yes=Decide", "No=Cancel" },
             [typeof(ShrinePauseMenuController)] = new[] { "btnPause=Pause", "btnClear=Clear", "Close", "Option", "Help" },
-            [typeof(ShrineDefeatContinueController)] = new[] { "Retry", "GiveUp" },
+            [typeof(ShrineDefeatContinueController)] = new[] { "Retry", "btnGiveUp=GiveUp" },
             [typeof(ShrineGiveUpDoneController)] = new[] { "GiveUp" },
+            [typeof(EventContinueController)] = new[] { "Next", "Back", "GiveUp" },
+            [typeof(BattleResult)] = new[] { "Yes=ViewReplay", "No=Cancel" },
         };
 
         // Called from Scenes.Build.
@@ -31,6 +34,7 @@ namespace Player
             var tile = Prefab("MapTile");
             tile.AddComponent<ShrineMapTile>();
             tile.AddComponent<MouseCollider>();
+            tile.AddComponent<TileName>();
             var outButton = Child(tile, "Out").AddComponent<KTUIButton>();
             outButton.messageReciever = tile;
             Replace(ref map.PrefabMapTile, tile);
@@ -61,6 +65,31 @@ namespace Player
             foreach (var n in new[] { "Options", "ShrineDisplayChange" })
                 Child(sb.gameObject, n, false).AddComponent<KTUIButton>().messageReciever = sb.gameObject;
 
+            // the group battle window: a prefab of its own (an asset), filled as deep as its lists need
+            if (sb.masterBattleSetup != null && sb.masterBattleSetup.transform.parent == sb.transform) Object.DestroyImmediate(sb.masterBattleSetup.gameObject);
+            var setup = sb.masterBattleSetup = (BattleSetup)EngineHost.CreateBlank(typeof(BattleSetup), "BattleSetup");
+            setup.battleButton.name = "Fight";
+            setup.backButton.name = "Back";
+            setup.saveDeck.name = "Save";
+            // the card cells are prefabs of their own (filled below the window's depth); the team's cells are made by Deck.Init
+            var still = (CardStill)EngineHost.CreateBlank(typeof(CardStill), "CardStill");
+            setup.masterDeck.cardStillPrefab = setup.cardListEdit.cardStillPrefab = still;
+            foreach (var c in setup.masterDeck.cardStillList) Object.DestroyImmediate(c.gameObject);
+            foreach (var c in setup.masterDeck.deckDragList) Object.DestroyImmediate(c.gameObject);
+            setup.masterDeck.cardStillList = null;
+            setup.masterDeck.deckDragList = null;
+            foreach (var deck in new[] { setup.playerDeck, setup.enemyDeck })
+            {
+                // a team preview's five card faces (below the filling's depth: the prefab's own faces)
+                var f = typeof(PrepDeck).GetField("cardFaces", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                var a = (CardFace[])f.GetValue(deck);
+                for (int i = 0; i < a.Length; i++)
+                    if (a[i] == null || a[i].rank == null) a[i] = Child(deck.gameObject, "card" + (i + 1)).AddComponent<CardFace>();
+            }
+
+            // the drop counter's icon (drops fly to it)
+            Child(sb.gameObject, "icon_treasure", false);
+
             // the win target marker: an arrow over a unit, a glow on a tile
             var arrow = Prefab("WinTargetArrow");
             Child(arrow, "arrow").SetActive(false);
@@ -77,6 +106,12 @@ namespace Player
             var reg = SpriteCorrecter.Instance;
             reg.spriteMapChips = Sheet(reg.spriteMapChips, "spriteMapChips");
             reg.spriteMapItems = Sheet(reg.spriteMapItems, "spriteMapItems");
+        }
+
+        // A tile's copy is named by its id once the map has placed it ("MapTile38"), so that a tap can name it.
+        class TileName : MonoBehaviour
+        {
+            void Start() { name = "MapTile" + GetComponent<ShrineMapTile>().id; }
         }
 
         static Sprite[] Sheet(Sprite[] have, string name)
@@ -113,20 +148,69 @@ namespace Player
                     fx[i] = dum.effectControllers != null && i < dum.effectControllers.Length ? dum.effectControllers[i]
                         : (AnimeController)EngineHost.CreateBlank(typeof(AnimeController), "effectControllers[" + i + "]");
                 dum.effectControllers = fx;
+                // an effect plays the sprite animation the game loads for it (the filling's blanks are of the base class, which never ends)
+                foreach (var e in fx)
+                {
+                    foreach (var a in e.animations ?? new AnimeBase[0]) if (a != null && a.GetType() == typeof(AnimeBase)) Object.DestroyImmediate(a.gameObject);
+                    e.animations = new AnimeBase[Math.Max(e.animations?.Length ?? 0, 19)];
+                }
             }
             // an action's sprite animation plays once (the battle replay waits for its end); blanks do not loop
             if (c is SpriteAnime sprite) sprite.loop = false;
             if (c is ParticleAnime particle) particle.loop = false;
             if (c is DaimyoBannerController banner)
                 banner.difficultyStars = Blanks(banner.difficultyStars, 7, "difficultyStars");  // one for each difficulty step
+            if (c is BattleReplayResultSwfController result)
+            {
+                // the result's movies: win, draw, lose (their art is the word)
+                result.swfsJP = Outcomes(result, result.swfsJP, "swfsJP");
+                result.swfsTW = Outcomes(result, result.swfsTW, "swfsTW");
+            }
+            if (c is BattleStillController still)
+            {
+                // the skill name's letters: six even, five odd, and a reading after each length
+                still.kanjiTextEven = Texts(still, still.kanjiTextEven, 6, "kanjiTextEven");
+                still.kanjiTextOdd = Texts(still, still.kanjiTextOdd, 5, "kanjiTextOdd");
+                still.furiText = Texts(still, still.furiText, 7, "furiText");
+            }
             if (c is FaceController face)
+            {
+                // the skill description prefab: a frame for each side and the text
+                var desc = face.masterSkillDescription;
+                if (desc != null && desc.transform.Find("base_m") == null)
+                {
+                    foreach (var n in new[] { "base_m", "base_e" }) EngineHost.CreatePlaceholderChild(desc, n).SetActive(false);
+                    EngineHost.CreatePlaceholderChild(desc, "description").AddComponent<TMPro.TextMeshProUGUI>();
+                }
                 face.statsUpDown = Blanks(face.statsUpDown, 11, "statsUpDown");     // one for each of FaceController._statsUpDowns
+            }
         }
 
         static GameObject[] Blanks(GameObject[] have, int n, string name)
         {
             var all = new GameObject[n];
             for (int i = 0; i < n; i++) all[i] = have != null && i < have.Length ? have[i] : (GameObject)EngineHost.CreateBlank(typeof(GameObject), name + "[" + i + "]");
+            return all;
+        }
+
+        static FTRuntime.SwfClipController[] Outcomes(Component c, FTRuntime.SwfClipController[] have, string name)
+        {
+            var all = new FTRuntime.SwfClipController[3];
+            string[] words = { "WIN", "DRAW", "LOSE" };
+            for (int i = 0; i < 3; i++)
+            {
+                all[i] = have != null && i < have.Length ? have[i] : EngineHost.CreatePlaceholderChild(c.gameObject, name + "[" + i + "]").AddComponent<FTRuntime.SwfClipController>();
+                EngineHost.CreatePlaceholderChild(all[i].gameObject, "word").AddComponent<TMPro.TextMeshProUGUI>().text = words[i];
+                all[i].gameObject.SetActive(false);         // Init shows the one of the result
+            }
+            return all;
+        }
+
+        static TMPro.TMP_Text[] Texts(Component c, TMPro.TMP_Text[] have, int n, string name)
+        {
+            var all = new TMPro.TMP_Text[n];
+            for (int i = 0; i < n; i++)
+                all[i] = have != null && i < have.Length ? have[i] : EngineHost.CreatePlaceholderChild(c.gameObject, name + "[" + i + "]").AddComponent<TMPro.TextMeshProUGUI>();
             return all;
         }
 

@@ -1,5 +1,6 @@
-// The start program's scene data for the profile (and the text edit dialog it opens): the buttons by the names
-// OnPushButton reads, which Unity's scene and prefab files hold.
+// The start program's scene data for the profile, friends, rankings and reports (and the dialogs they open): the buttons
+// by the names OnPushButton reads, which Unity's scene and prefab files hold.
+using System.Linq;
 using UnityEngine;
 
 namespace Player
@@ -64,8 +65,62 @@ namespace Player
             row.AddComponent<FriendListEntry>();
             typeof(KTUIScrollList).GetField("listItemTemplate", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(list, row);
             if (blank != null) Object.DestroyImmediate(blank);
+            FriendDialogs(f);
             HomeScene.Bars(t);
         }
+
+        // The filter and sort window prefabs: auto-toggling buttons for the filter's categories, a button per sort category
+        // (its name is the category's) with a "Selected" mark, the order buttons; the last four categories are the friend ones.
+        static void FriendDialogs(Friend f)
+        {
+            var filter = (FriendFilterDialog)EngineHost.CreateBlank(typeof(FriendFilterDialog), "FriendFilterDialog");
+            var others = Field<GameObject>(filter, "othersCategory").transform;
+            foreach (var (field, key, n) in new[] { ("rarityButtons", "Rarity_", 5), ("propertyButtons", "Property_", 5), ("milTypeButtons", "Military_", 3),
+                ("jobButtons", "Job_", 10), ("miscButtons", "", 4) })
+            {
+                foreach (var old in Field<KTUIToggle[]>(filter, field) ?? new KTUIToggle[0]) if (old != null) Object.DestroyImmediate(old.gameObject);
+                var names = key != "" ? Enumerable.Range(0, n).Select(i => key + i) : new[] { "FriendOnly", "FollowOnly", "FollowerOnly", "FavouriteOnly" };
+                Set(filter, field, names.Select(name => Toggle(filter.gameObject, key != "" ? filter.transform : others, name)).ToArray());
+            }
+            foreach (var n in new[] { "SelectAll", "ClearAll", "FriendFilterYes", "No" }) Button(filter.transform, n).GetComponent<KTUIButton>().messageReciever = filter.gameObject;
+            Replace(f, "filterDialogTemplate", filter);
+            var sort = (FriendSortDialog)EngineHost.CreateBlank(typeof(FriendSortDialog), "FriendSortDialog");
+            GameObject Marked(string name)
+            {
+                var b = Button(sort.transform, name);
+                b.GetComponent<KTUIButton>().messageReciever = sort.gameObject;
+                var mark = GameObject.CreatePlaceholder("Selected", true);
+                mark.transform.SetParent(b.transform, false);
+                return mark;
+            }
+            var marks = System.Enum.GetNames(typeof(FriendSortDialog.SortCategory)).Select(Marked).ToArray();
+            Set(sort, "selectedCategoryButtons", marks);
+            Set(sort, "friendCategoryButtons", marks.Skip(7).Select(m => m.transform.parent.gameObject).ToArray());
+            Set(sort, "selectedOrderingButtons", new[] { Marked("Ascending"), Marked("Descending") });
+            foreach (var n in new[] { "Yes", "No" }) Button(sort.transform, n).GetComponent<KTUIButton>().messageReciever = sort.gameObject;
+            Replace(f, "sortDialogTemplate", sort);
+        }
+
+        static KTUIToggle Toggle(GameObject window, Transform parent, string name)
+        {
+            var go = GameObject.CreatePlaceholder(name, true);
+            go.transform.SetParent(parent, false);
+            go.AddComponent<KTUIButton>().messageReciever = window;
+            var t = go.AddComponent<ZENNEDEXToggle>();
+            var blank = t.Group;
+            t.Group = null;
+            if (blank != null) Object.DestroyImmediate(blank.gameObject);
+            return t;
+        }
+
+        static void Replace(Component c, string field, Component prefab)
+        {
+            var blank = Field<Component>(c, field);
+            Set(c, field, prefab);
+            if (blank != null) Object.DestroyImmediate(blank.gameObject);
+        }
+
+        static void Set(object o, string name, object value) => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(o, value);
 
         // The rankings: the pager's buttons by their names, Back and ToPlayer, the row prefab (a tap opens the row's profile).
         static void BuildRanking(CationRankingController r)

@@ -42,6 +42,26 @@ namespace Player
                     Stats(m.propLevelDetailPos, m.masterPropLevelDetail);
                     m.masterTrainingLevelUpYesNo = LevelUpYesNo();
                     break;
+                case SkillUpMain m:
+                    GameObject.CreatePlaceholder("CommonMenu_New").transform.SetParent(go.transform, false);     // backdrop menu
+                    CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
+                    Named(m.proceedButtonZeni, "ProceedZeni", go);
+                    Named(m.proceedButtonKoban, "ProceedKoban", go);
+                    m.masterSkillUpConfirmYesNo = Window<SkillUpConfirmYesNo>("SkillUpConfirmYesNo", "Decide", "Cancel");
+                    m.masterSkillUpKobanConfirmYesNo = Window<SkillUpConfirmYesNo>("SkillUpKobanConfirmYesNo", "Decide", "Cancel");
+                    break;
+                case SkillTransferMain m:
+                    GameObject.CreatePlaceholder("CommonMenu_New").transform.SetParent(go.transform, false);
+                    CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
+                    Named(m.proceedButtonZeni, "ProceedZeni", go);
+                    Named(m.proceedButtonKoban, "ProceedKoban", go);
+                    m.masterSkillTransferConfirmYesNo = Window<SkillTransferConfirmYesNo>("SkillTransferConfirmYesNo", "Decide", "Cancel");
+                    m.masterSkillTransferKobanConfirmYesNo = Window<SkillTransferConfirmYesNo>("SkillTransferKobanConfirmYesNo", "Decide", "Cancel");
+                    break;
+                case Employment m:
+                    CardScenes.Buttons(go, go, "Back", "Help", "SortButton", "FilterButton", "PossessionBilling");
+                    Employ(m);
+                    break;
                 case LevelUp m:
                     CardScenes.Buttons(go, go, "Back", "SkillChart", "AutoDistribute");
                     Named(m.decideBtn, "Decide", go);
@@ -69,6 +89,49 @@ namespace Player
             if (mode == CardList.Mode.SkillUpMaterial || mode == CardList.Mode.SkillTransferMaterial) m.OnPushButton("ShowMiko");
         }
 
+        // Prefab contents beyond the scripts' fields (EngineHost.PlaceholderFilled): the skill order popup's three skill rows
+        // and its Close button.
+        public static void Fill(Component c)
+        {
+            if (!(c is SkillListPopup p)) return;
+            var rows = Field<System.Collections.Generic.List<SkillDetail>>(p, "skillDetailList");
+            for (int i = rows.Count; i < 3; i++) rows.Add(EngineHost.CreatePlaceholderChild(p.gameObject, "Skill_" + i).AddComponent<SkillDetail>());
+            EngineHost.CreatePlaceholderChild(p.gameObject, "Close").AddComponent<KTUIButton>().messageReciever = p.gameObject;
+        }
+
+        // Recruiting: the tabs sit in a bar of their own (the scene hides the bar when one tab is enough) and start hidden
+        // (the scene shows those with offers), each list in its scroll view; the offer prefab, a project asset, holds its count
+        // and employ buttons; the employed card closes on a tap.
+        static void Employ(Employment m)
+        {
+            var bar = GameObject.CreatePlaceholder("Tabs");
+            bar.transform.SetParent(m.transform, false);
+            var tabs = Field<KTUIToggle[]>(m, "toggle");
+            var scrolls = Field<GameObject[]>(m, "scrollRect");
+            var lists = Field<KTUIContentSizeFitter[]>(m, "content");
+            for (int i = 0; i < tabs.Length; i++)
+            {
+                tabs[i].name = "Tab_" + i;
+                tabs[i].transform.SetParent(bar.transform, false);
+                tabs[i].gameObject.AddComponent<KTUIButton>().messageReciever = m.gameObject;
+                tabs[i].gameObject.SetActive(false);
+                lists[i].transform.SetParent(scrolls[i].transform, false);
+            }
+            var offer = (Employee)EngineHost.CreateBlank(typeof(Employee), "Employee");
+            Named(Field<ZENNEDEXButton>(offer, "employButton"), "Employ", offer.gameObject);
+            CardScenes.Buttons(offer.gameObject, offer.gameObject, "Subtract", "Add");
+            Field<GameObject>(offer, "caution").SetActive(false);
+            Object.DestroyImmediate(Field<Employee>(m, "employeePrefab").gameObject);
+            typeof(Employment).GetField("employeePrefab", Flags).SetValue(m, offer);
+            var card = Field<EmployedCard>(m, "employedCard").gameObject;
+            card.AddComponent<KTUIButton>().messageReciever = card;
+            card.SetActive(false);
+        }
+
+        const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+
+        static T Field<T>(object o, string name) where T : class => (T)o.GetType().GetField(name, Flags).GetValue(o);
+
         // The five stat rows' places (Prop_0..4, CardParameter order) and the row prefab's up/down buttons.
         static void Stats(Transform[] places, PropLevelDetailController row)
         {
@@ -86,7 +149,7 @@ namespace Player
             return w;
         }
 
-        static KTUIButton Named(KTUIButton b, string name, GameObject receiver)
+        static T Named<T>(T b, string name, GameObject receiver) where T : ZENNEDEXButton
         {
             b.name = name;
             b.messageReciever = receiver;

@@ -9,9 +9,12 @@ namespace Player
         public static void Build(Village v)
         {
             var canvas = Get<GameObject>(v, "canvas").transform;
-            foreach (var n in new[] { "villageLevelText", "builderText", "addBuilder", "backgroundOption", "institutionOption",
-                "singleAvatarOption", "multiAvatarOption", "fullScreenButton", "buildingOption", "homeButton", "resource", "menu", "back", "title", "transition" })
+            foreach (var n in new[] { "villageLevelText", "backgroundOption", "institutionOption",
+                "singleAvatarOption", "multiAvatarOption", "fullScreenButton", "buildingOption", "resource", "menu", "back", "title", "transition" })
                 Under(Get<Object>(v, n), canvas);
+            // the builders sit in the resource panel, Home in the menu: another player's village hides both
+            foreach (var n in new[] { "builderText", "addBuilder" }) Under(Get<Object>(v, n), Get<GameObject>(v, "resource").transform);
+            Under(Get<Object>(v, "homeButton"), Get<GameObject>(v, "menu").transform);
             var map = Get<Transform>(v, "villageParent");
             foreach (var n in new[] { "backgroundSky", "buildingParent", "grid" }) Under(Get<Object>(v, n), map);
             Under(Get<Object>(v, "backgroundContent"), Get<GameObject>(v, "backgroundOption").transform);
@@ -37,13 +40,20 @@ namespace Player
             Prefab(v, "buildingPrefab", null);
             Prefab(v, "resourceBuildingPrefab", typeof(ResourceBuilding));
             Prefab(v, "spaBuildingPrefab", typeof(SpaBuilding));
+            // a construction site: a tap opens its popup (finish now for koban, stop)
+            var site = GameObject.CreatePlaceholder("Builder", true);
+            var builder = site.AddComponent<Builder>();
+            site.AddComponent<KTUIButton>().messageReciever = site;
+            var popup = Get<BuilderPopup>(builder, "builderPopupPrefab");
+            foreach (var n in new[] { "Finish", "Stop" }) Button(popup.transform, n, popup.gameObject);
+            Set(v, "builderPrefab", site);
             // the build palette: a group a building type (Institution_<type>), a tile a building or a free slot
             var group = Asset<BuildingStillGroup>("Institution");
             var still = Asset<BuildingStill>("BuildingStill");
             still.gameObject.AddComponent<KTUIButton>().messageReciever = still.gameObject;
             Set(group, "buildingStillPrefab", still);
-            var slot = GameObject.CreatePlaceholder("AddSlot", true);
-            slot.AddComponent<KTUIButton>();
+            var slot = GameObject.CreatePlaceholder("EmptyStill", true);
+            Child(slot.transform, "AddSlot").AddComponent<KTUIButton>();
             Set(group, "emptyStillPrefab", slot);
             Get<KTUIButton>(group, "editButton").name = "Edit";
             Set(v, "buildingStillGroupPrefab", group);

@@ -55,7 +55,7 @@ public class FriendSortDialog : KTUIWindowBase {
 	}
 
 	public void Init(SortOption initOption, SortOptionUpdateCallback cb, bool hideFriendCategoryButtons = false) {
-		_option = (initOption == null ? new SortOption() : initOption);
+		_option = (initOption == null ? new SortOption() : new SortOption(initOption.sortBy, initOption.isAscending));
 		callback = cb;
 
 		foreach (var b in friendCategoryButtons) {

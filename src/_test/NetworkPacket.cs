@@ -537,8 +537,15 @@ public class NetworkReceiveData_ConfirmCards : NetworkRecieveData
 }
 public class NetworkSendData_GetDataContinueCode : NetworkSendData
 {
+	// タイトルからログイン前に送る (NetworkSendData_GetPlayerEnquiryDetails と同じくインストールで引く)
+	public string publish_session;
+
+	public string player_id;
+
 	public NetworkSendData_GetDataContinueCode()
 	{
+		publish_session = NetConf.PublishSession;
+		player_id = NetConf.PlayerID;
 	}
 
 	public override E_PROTOCOL GetProtocol()

@@ -56,11 +56,18 @@ namespace GameServer
             return part;
         }
 
-        // Data take-over: the transfer id and password of this player (issued on the first ask).
-        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_DATA_CONTINUE_CODE)]
+        // The install's player by its publish session (or player id), for requests sent from Title before login.
+        Player InstallPlayer(string publish, string playerId)
+        {
+            return Players.FirstOrDefault(x => x.publish.Contains(publish ?? string.Empty)) ?? Players.FirstOrDefault(x => x.id.ToString() == playerId);
+        }
+
+        // Data take-over, sent from Title: the transfer id and password of this install's player (issued on the first ask).
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_DATA_CONTINUE_CODE, NoSession = true)]
         NetworkRecieveData GetDataContinueCode(Request q)
         {
-            var p = q.Player;
+            var s = q.Send<NetworkSendData_GetDataContinueCode>();
+            var p = InstallPlayer(s.publish_session, s.player_id) ?? throw new ServerError(E_ERROR.INVALID_DATA);
             if (string.IsNullOrEmpty(p.uid)) p.uid = p.id.ToString();
             if (string.IsNullOrEmpty(p.pw)) p.pw = NewPassword();
             return new NetworkReceiveData_GetDataContinueCode { uid = p.uid, pw = p.pw, exp = DateTime.Now.AddDays(30).ToString("yyyy/MM/dd HH:mm") };

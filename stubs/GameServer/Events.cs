@@ -1,6 +1,6 @@
 // Stand-in for the game's server: events and requests. The running requests are the player's rqtd (RequestTypeData);
 // a stage (request detail) is open when it is its request's first or the one before it is cleared (pr.cf bits);
-// helpers are the other players' helper cards and the NPC helpers of data/events.json.
+// helpers are the other players' helper cards and the NPC helpers of data/events.json. EndRequest: a stage's rewards.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,6 +35,30 @@ namespace GameServer
         {
             var cf = p.gd.pr?.cf;
             return detailId > 0 && cf != null && (cf[(detailId - 1) / 32] & (1u << ((detailId - 1) % 32))) != 0;
+        }
+
+        // A request stage ends (its battle or its dungeon): it is challenged; a clear gives its exp (the levels it covers, each
+        // with PlayerLevelData's max rice), its zeni and its points: friendship (daimyo requests) or contribution (events);
+        // a first clear sets its clear bit. Answers what the result screen is told: the points (apt) and the first clear (fcl).
+        public (int apt, byte fcl) EndRequest(Player p, int detailId, bool clear)
+        {
+            var d = Table<ConstRequestDetailData>("RequestDetailData")[detailId];
+            var pr = p.gd.pr;
+            int w = (detailId - 1) / 32;
+            uint bit = 1u << ((detailId - 1) % 32);
+            if (d == null || pr == null) return (0, 0);
+            pr.chf[w] |= bit;
+            if (!clear) return (0, 0);
+            bool first = !Cleared(p, detailId);
+            pr.cf[w] |= bit;
+            var slf = p.gd.slf;
+            var levels = Table<ConstPlayerLevelData>("PlayerLevelData");
+            slf.zn += d.zeni;
+            slf.ex += d.exp;
+            while (slf.lv < slf.mlv && levels[slf.lv + 1] != null && slf.ex >= levels.getTotalExpOfLevel(slf.lv + 1)) slf.fm = levels[++slf.lv].nMaxFood;
+            if (d.request_id <= ConstRequestData.REQUEST_LIMIT) p.gd.dr.fl[d.request_id - 1] += d.affection_pt;
+            else foreach (var r in p.gd.rqtd.Where(r => r.id == d.request_id)) r.rel += d.affection_pt;
+            return (d.affection_pt, (byte)(first ? 1 : 0));
         }
 
         // The open stages of the running requests: a request's first stage, and each stage whose previous one is cleared.

@@ -22,6 +22,7 @@ namespace GameServer
         public RewardData.NetworkData hlpr;                             // the helper reward waiting for the next Home
         public int nwf;                                                 // new followers
         public List<string> shown = new List<string>();                 // one-time notices shown ("rank:<start>", "talk:<card>")
+        public int wrph, waph;                                          // the wrestle and war phases the last Home saw
 
         public void AddPresent(RewardData.NetworkData r)
         {
@@ -88,6 +89,14 @@ namespace GameServer
             return true;
         }
 
+        // The phase notice: the phase now when the last Home saw an earlier one (the first Home only notes it); else 0.
+        static int PhaseNotice(ref int seen, int phase)
+        {
+            int notice = seen > 0 && phase > seen ? phase : 0;
+            if (phase > 0) seen = phase;
+            return notice;
+        }
+
         public static int MissionsToClaim(GameData.NetworkData gd)
         {
             return new[] { gd.ml, gd.dml, gd.wml, gd.sdml, gd.lml }.Where(l => l != null).SelectMany(l => l).Count(m => m.cl != 0 && m.rw == 0);
@@ -137,6 +146,8 @@ namespace GameServer
                 wrpid = conf.wrestlePhase >= 0 ? conf.wrestlePhase : WrestleHomePhase(),
                 wapid = conf.warPhase > 0 ? conf.warPhase : WarHomePhase(),
             };
+            r.wrpn = PhaseNotice(ref p.wrph, r.wrpid);
+            r.wapn = PhaseNotice(ref p.waph, r.wapid);
             if (p.hlpr != null)
             {
                 r.hn = p.hn;

@@ -1,5 +1,4 @@
 // Stand-in for the game's server: the options' client settings (auto-protect flags) and the enquiry form's player details.
-using System.Linq;
 
 namespace GameServer
 {
@@ -20,8 +19,7 @@ namespace GameServer
         NetworkRecieveData GetPlayerEnquiryDetails(Request q)
         {
             var s = q.Send<NetworkSendData_GetPlayerEnquiryDetails>();
-            var p = Players.FirstOrDefault(x => x.publish.Contains(s.publish_session ?? string.Empty))
-                ?? Players.FirstOrDefault(x => x.id.ToString() == s.player_id);
+            var p = InstallPlayer(s.publish_session, s.player_id);
             var r = new NetworkReceiveData_GetPlayerDisplayId();
             if (p != null)
             {

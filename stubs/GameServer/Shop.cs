@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the koban shop (data/shop.json: the commands each list sells, KobanCommandType ids), its
+// Stand-in for the game's server: the koban shop (data/shop.json: the commands each list sells, KobanCommandType names), its
 // purchases, the birth date gate, the store's receipts (only the store stand-in's test purchases) and food tickets.
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,7 @@ namespace GameServer
     public class ShopRow : ShopData.NetworkData
     {
         public string type;                                          // itc, exc, fdc, swc, war
+        public string cmd { set { cid = (int)Enum.Parse<KobanCommandType>(value); } }
     }
 
     public partial class Server
@@ -73,6 +74,8 @@ namespace GameServer
                 case KobanCommandType.INCREASE_CARD_LIMIT: return p.gd.slf.cdl;
                 case KobanCommandType.RECOVER_FOOD: return p.gd.slf.fo;
                 case KobanCommandType.INCREASE_BUILD_CAT: return Village(p) != null ? (int)Village(p)["cl"] : 0;
+                case KobanCommandType.WRESTLE_STEW: return p.wr == null ? -1 : Stew(p).stew;
+                case KobanCommandType.WAR_RICEBALL: return p.war == null ? -1 : WarPlayer(p).rb;
             }
             if (cid >= (int)KobanCommandType.BUILDING_FIRE && cid <= (int)KobanCommandType.BUILDING_NP)
                 return Village(p)?["bnu"] is JArray bnu && BuildingType(cid) < bnu.Count ? (int)bnu[BuildingType(cid)] : 0;
@@ -132,7 +135,7 @@ namespace GameServer
         {
             var s = q.Send<NetworkSendData_ExecuteKobanCommand>();
             var p = q.Player;
-            var row = Shop.FirstOrDefault(r => r.cid == s.cid);
+            var row = Shop.FirstOrDefault(r => r.cid == s.cid && r.type != "swc" && r.type != "war");   // stew, riceballs: their own protocols
             if (row == null || s.num <= 0 || Held(p, s.cid) < 0) throw new ServerError(E_ERROR.INVALID_DATA, "no koban command " + s.cid);
             int n = row.num * s.num, price = row.pc * s.num, lim = row.cid == (int)KobanCommandType.RECOVER_FOOD ? p.gd.slf.fm + row.num : row.lim;
             var r = new NetworkReceiveData_ExecuteKobanCommand { lim = row.lim };

@@ -72,7 +72,7 @@ namespace GameServer
         {
             return new NetworkRecieveData_ProceedShrineStage
             {
-                gd = PartOf(p.gd, new[] { "slf", "cd" }),
+                gd = PartOf(p.gd, new[] { "slf", "cd", "pr" }),
                 sc = (byte)(p.dungeon != null ? 1 : 0),
                 hc = p.dungeon?.helper ?? new CardData.NetworkData(),
                 ds = p.dungeon != null ? p.dungeon.ds : new ShrineBattleData.NetworkData { dl = new DropListData[0], siaf = new byte[20], wth = new byte[64] },
@@ -102,7 +102,9 @@ namespace GameServer
                 bool leader = c != null && (deck.ldr == i + 1 || (deck.ldr == 0 && i == 0));
                 p.dungeon.du[i] = new ShrineUnitData.NetworkData { id = (byte)(i + 1), uid = c?.uid ?? 0, hp = hp, max_hp = hp, ldr = (byte)(leader ? 1 : 0) };
             }
+            if (p.gd.pr != null) p.gd.pr.cr = (short)s.rid;        // the request in progress (the event screen offers to resume it)
             EnterStage(p, 1);
+            TutorialDungeon(p, s.rid, 1);
             return StageAnswer(p);
         }
 
@@ -229,6 +231,7 @@ namespace GameServer
             var d = CurrentDungeon(q);
             if (StageRow(d.ds.rid, s.stg_n + 1) == null) throw new ServerError(E_ERROR.INVALID_DATA, "no stage after " + s.stg_n);
             EnterStage(q.Player, s.stg_n + 1);
+            TutorialDungeon(q.Player, d.ds.rid, s.stg_n + 1);
             return new NetworkRecieveData_DungeonNextStage { ds = d.ds, du = d.du, sc = 1 };
         }
 
@@ -265,8 +268,10 @@ namespace GameServer
             var s = q.Send<NetworkSendData_SaveShrineResult>();
             var p = q.Player;
             var dl = p.dungeon?.ds.dl ?? new DropListData[0];
+            if (s.cl > 0 && p.dungeon != null) TutorialDungeon(p, p.dungeon.ds.rid, 0, true);
             p.dungeon = null;
-            return new NetworkReceiveData_SaveShrineResult { gd = PartOf(p.gd, new[] { "slf" }), dl = s.cl > 0 ? dl : new DropListData[0], aid = new int[0] };
+            if (p.gd.pr != null) p.gd.pr.cr = 0;
+            return new NetworkReceiveData_SaveShrineResult { gd = PartOf(p.gd, new[] { "slf", "pr" }), dl = s.cl > 0 ? dl : new DropListData[0], aid = new int[0] };
         }
     }
 }
@@ -337,9 +342,8 @@ namespace GameServer
             int result = hp[2] <= 0 ? 1 : hp[1] <= 0 ? 2 : 3;
             var drops = new List<DropListData>();
             var sid = new List<int>();
-            if (eu.hp <= 0)
+            if (eu.hp <= 0)     // the fallen stay on their tile in the answer: the client takes them off the map
             {
-                eu.tid = 0;
                 var boss = Table<ConstShrineBossData>("ShrineBossData")[eu.bid];
                 if (boss != null && boss.type == 2) sid.Add(eu.npc_id);
                 else if (boss != null && boss.type == 1 && random.Next(10000) < boss.nRewardProb) drops.Add(new DropListData(boss.nRewardType, boss.nRewardId, boss.nRewardNum));
@@ -352,14 +356,13 @@ namespace GameServer
                 d.ds.dl = d.ds.dl.Concat(drops).ToArray();
                 d.ds.sid = sid.FirstOrDefault();
             }
-            if (pu.hp <= 0) pu.tid = 0;
             var stats = Enumerable.Range(0, 10).Select(i => new { cat = 0, maxhealth = 0, atk = 0, def = 0, spd = 0, vir = 0, stg = 0 }).ToArray();
             stats[0] = new { cat = pf.cat, maxhealth = (int)pu.max_hp, atk = pf.p[0], def = pf.p[1], spd = pf.p[2], vir = pf.p[3], stg = pf.p[4] };
             stats[5] = new { cat = ef.cat, maxhealth = (int)eu.max_hp, atk = ef.p[0], def = ef.p[1], spd = ef.p[2], vir = ef.p[3], stg = ef.p[4] };
             var replay = new
             {
-                result, weather = (int?)q.Data["weather"] ?? 0, land_type = (int?)q.Data["bf"] ?? 0, player_side = 1, player_formation = 0,
-                opponent_formation = 0, player_leader = 1, opponent_leader = 1, player_healths = new[] { pStart }, opponent_healths = new[] { eStart },
+                result, weather = (int?)q.Data["weather"] ?? 0, land_type = (int?)q.Data["bf"] ?? 0, player_side = 1, player_formation = 1,
+                opponent_formation = 1, player_leader = 1, opponent_leader = 1, player_healths = new[] { pStart }, opponent_healths = new[] { eStart },
                 stats, total_turn = turns.Count, turns,
             };
             uint id = (uint)(replays.Count + 1);
@@ -368,11 +371,20 @@ namespace GameServer
             return new NetworkRecieveData_GetShrineBattleResultData
             {
                 gd = PartOf(q.Player.gd, new[] { "slf" }),
-                pu_st_hp = new[] { pStart, 0, 0, 0, 0 }, eu_st_hp = new[] { eStart, 0, 0, 0, 0 },
-                pu_ed_hp = new[] { (int)pu.hp, 0, 0, 0, 0 }, eu_ed_hp = new[] { (int)eu.hp, 0, 0, 0, 0 },
+                pu_st_hp = Slots(d, q.Data["pu_id"], pu, pStart), eu_st_hp = Slots(d, q.Data["eu_id"], eu, eStart),
+                pu_ed_hp = Slots(d, q.Data["pu_id"], pu, pu.hp), eu_ed_hp = Slots(d, q.Data["eu_id"], eu, eu.hp),
                 rep = new ReportData.NetworkData { id = id, pid = q.Player.id, dt = dt },
                 dl = drops.ToArray(), du = d.du, sid = sid.ToArray(),
             };
+        }
+
+        // Each side's HPs by the group's slots (a group battle names up to five units a side; the two fighters trade blows, the
+        // others keep their health); a single battle's fighter is slot 1.
+        static int[] Slots(Dungeon d, Newtonsoft.Json.Linq.JToken ids, ShrineUnitData.NetworkData fighter, int fighterHp)
+        {
+            var id = ids?.ToObject<int[]>() ?? new int[5];
+            return Enumerable.Range(0, 5).Select(i => i >= id.Length || id[i] < 1 || id[i] > 12 ? (i == 0 ? fighterHp : 0)
+                : id[i] == fighter.id ? fighterHp : d.du[id[i] - 1].hp).ToArray();
         }
 
         // The replay of a fight this server decided (rid: its report id).

@@ -156,7 +156,7 @@ namespace GameServer
             return new RankData.NetworkData { rnk = Table(type).IndexOf(p) + 1, name = p.gd.slf.nm, prm = p.score[type].ToString(), uid = p.id.ToString() };
         }
 
-        // pg 0: the page holding the player's own row.
+        // pg 0: the page holding the player's own row; a banner for each table that has rows.
         [Protocol(E_PROTOCOL.E_PROTOCOL_GET_RANKING_DATA)]
         NetworkRecieveData GetRankingData(Request q)
         {
@@ -169,7 +169,9 @@ namespace GameServer
             {
                 pg = pg, mpg = pages, st = (byte)(own < 0 ? 0 : 2), rnk = own + 1, tl = 3 * 24 * 60,
                 rdl = table.Skip((pg - 1) * RankingPageSize).Take(RankingPageSize).Select(p => RankOf(p, s.rt)).ToArray(),
-                bnd = new BannerData.NetworkData[0], gnr = "{}",
+                bnd = Enum.GetValues(typeof(RankingType)).Cast<int>().Where(t => Table(t).Count > 0)
+                    .Select(t => new BannerData.NetworkData { type = (int)BannerType.RANKING, id = t, bnr = "banner_ranking_" + t }).ToArray(),
+                gnr = "{}",
             };
         }
 

@@ -1,9 +1,16 @@
-// Stand-in for the game's server: the tutorial's first steps (name registration, confirming the first three cards).
+// Stand-in for the game's server: the tutorial (name registration, the first three cards, the request battle against the
+// bandits, the tutorial dungeon's state, the end) and the first-visit guides (tut_f bit scid - 1).
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace GameServer
 {
+    public partial class Player
+    {
+        public ReportData.NetworkData tutorialReport;   // the request battle's report (its replay is shown until the request is cleared)
+    }
+
     public partial class Server
     {
         // The name of a new player (tutorial INIT -> REGISTERED). err 1: no name.
@@ -26,8 +33,128 @@ namespace GameServer
             var p = q.Player;
             if (p.gd.slf.ppt != (int)TutorialState.LOTTERY_CARDS) return new NetworkReceiveData_ConfirmCards { err = 1 };
             p.gd.slf.ppt = (int)TutorialState.CARDS_CONFIRMED;
+            // the five decks: the three cards are the first, the first of them its leader
+            var uids = p.tutorialCards.Concat(new uint[5]).ToArray();
+            p.gd.dd = Enumerable.Range(1, 5).Select(i => new DeckData.NetworkData { did = (byte)i, ldr = 1, fid = (byte)i }).ToArray();
+            p.gd.dd[0].cid1 = uids[0];
+            p.gd.dd[0].cid2 = uids[1];
+            p.gd.dd[0].cid3 = uids[2];
             p.tutorialCards = null;
-            return new NetworkReceiveData_ConfirmCards { gd = PartOf(p.gd, new[] { "slf" }) };
+            return new NetworkReceiveData_ConfirmCards { gd = PartOf(p.gd, new[] { "slf", "dd" }) };
+        }
+
+        // Where a tutorial resumes: the cards of the draw not yet confirmed, the request battle's report.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_TUTORIAL_PROGRESS)]
+        NetworkRecieveData PlayerTutorialData(Request q)
+        {
+            var p = q.Player;
+            var r = new NetworkReceiveData_PlayerTutorialData { rep = p.tutorialReport };
+            if (p.tutorialCards != null) r.cid = p.tutorialCards.Select(u => p.gd.cd.First(c => c.uid == u).id).ToList();
+            return r;
+        }
+
+        // The tutorial's request battle (deck 1 against the bandits of NpcCardData 1-3; CARDS_CONFIRMED -> REQUEST_BATTLE),
+        // fought here and shown as a replay. Other daimyo battles are not answered here.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GETDAIMYOBATTLERESULTDATA)]
+        NetworkRecieveData GetDaimyoBattleResultData(Request q)
+        {
+            var s = q.Send<NetworkSendData_GetDaimyoBattleResultData>();
+            var p = q.Player;
+            if (s.rd_id != 0 || p.gd.slf.ppt != (int)TutorialState.CARDS_CONFIRMED) throw new ServerError(E_ERROR.INVALID_DATA, "no such battle");
+            var deck = p.gd.dd.First(d => d.did == s.pd_id);
+            var units = new List<(int cat, int[] p)>();
+            foreach (var uid in new[] { deck.cid1, deck.cid2, deck.cid3, deck.cid4, deck.cid5 }.Where(u => u != 0))
+            {
+                var c = Table<ConstCardData>("CardData")[p.gd.cd.First(x => x.uid == uid).id];
+                units.Add((c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg }));
+            }
+            int allies = units.Count;
+            for (int i = 1; i <= 3; i++)
+            {
+                var n = Table<ConstNpcCardData>("NpcCardData")[i];
+                units.Add((n.nCardId, new[] { n.nMaxHp / 4, n.nAtk / 2, n.nDef / 2, n.nSpd, n.nVir, n.nStg }));
+            }
+            int No(int i) => i < allies ? i + 1 : i - allies + 6;
+            var hp = units.Select(u => u.p[0]).ToArray();
+            var turns = new List<object>();
+            int scene = 0;
+            for (int t = 1; t <= 5 && hp.Take(allies).Any(h => h > 0) && hp.Skip(allies).Any(h => h > 0); t++)
+            {
+                var scenes = new List<object>();
+                foreach (int a in Enumerable.Range(0, units.Count).OrderByDescending(i => units[i].p[3]))
+                {
+                    int b = Enumerable.Range(0, units.Count).FirstOrDefault(i => (i < allies) != (a < allies) && hp[i] > 0, -1);
+                    if (hp[a] <= 0 || b < 0) continue;
+                    int dmg = Math.Min(hp[b], Math.Max(10, units[a].p[1] - units[b].p[2] / 2));
+                    hp[b] -= dmg;
+                    var none = new { id = 0, damage = 0, effect = 0, dot = 0 };
+                    scenes.Add(new { scene = ++scene, active = No(a), partner = 0, skill = 1, x = 0, y = 0, dot = 0, charge = 0, state = 0, extra = 0,
+                        targets = new[] { new { id = No(b), damage = dmg, effect = 0, dot = 0 }, none, none } });
+                }
+                turns.Add(new { turn = t, scenes });
+            }
+            bool won = hp.Skip(allies).All(h => h <= 0);
+            var stats = new object[10];
+            for (int i = 0; i < 10; i++) stats[i] = new { cat = 0, maxhealth = 0, atk = 0, def = 0, spd = 0, vir = 0, stg = 0 };
+            for (int i = 0; i < units.Count; i++)
+            {
+                var u = units[i].p;
+                stats[No(i) - 1] = new { cat = units[i].cat, maxhealth = u[0], atk = u[1], def = u[2], spd = u[3], vir = u[4], stg = u[5] };
+            }
+            var replay = new
+            {
+                result = won ? 1 : 2, weather = 0, land_type = 1, player_side = 1, player_formation = 1, opponent_formation = 1,
+                player_leader = (int)Math.Max((byte)1, deck.ldr), opponent_leader = 1,
+                player_healths = units.Take(allies).Select(u => u.p[0]).ToArray(), opponent_healths = units.Skip(allies).Select(u => u.p[0]).ToArray(),
+                stats, total_turn = turns.Count, turns,
+            };
+            uint id = (uint)(replays.Count + 1);
+            string dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+            replays[id] = (dt.Replace('/', '-'), Newtonsoft.Json.JsonConvert.SerializeObject(replay));
+            p.tutorialReport = new ReportData.NetworkData { id = id, pid = p.id, dt = dt };
+            p.gd.slf.ppt = (int)TutorialState.REQUEST_BATTLE;
+            int[] Hp(IEnumerable<int> h) => h.Concat(new int[5]).Take(5).ToArray();
+            return new NetworkRecieveData_GetDaimyoBattleResultData
+            {
+                gd = PartOf(p.gd, new[] { "slf" }), rep = p.tutorialReport, dl = new DropListData[0], cl = (byte)(won ? 1 : 0), aid = new int[0],
+                pu_st_hp = Hp(units.Take(allies).Select(u => u.p[0])), eu_st_hp = Hp(units.Skip(allies).Select(u => u.p[0])),
+                pu_ed_hp = Hp(hp.Take(allies)), eu_ed_hp = Hp(hp.Skip(allies)),
+            };
+        }
+
+        // Event preparation after the request battle (REQUEST_BATTLE -> REQUEST_CLEARED; later calls leave the state).
+        [Protocol(E_PROTOCOL.E_PROTOCOL_CLEAR_TUTORIAL_REQUEST)]
+        NetworkRecieveData ClearTutorialRequest(Request q)
+        {
+            var slf = q.Player.gd.slf;
+            if (slf.ppt == (int)TutorialState.REQUEST_BATTLE) slf.ppt = (int)TutorialState.REQUEST_CLEARED;
+            return new NetworkRecieveData_ClearTutorialRequest { gd = PartOf(q.Player.gd, new[] { "slf" }) };
+        }
+
+        // The tutorial dungeon's state as its stages go (called by the shrine's protocols): entering stage 1 or 2, clearing it.
+        void TutorialDungeon(Player p, int rid, int stage, bool cleared = false)
+        {
+            var slf = p.gd.slf;
+            if (rid != GameDefine.TUTORIAL_DUNGEON_ID || slf.ppt < (int)TutorialState.REQUEST_CLEARED || slf.ppt > (int)TutorialState.IN_DUNGEON_2) return;
+            slf.ppt = cleared ? (int)TutorialState.DUNGEON_CLEARED : stage == 1 ? (int)TutorialState.IN_DUNGEON_1 : (int)TutorialState.IN_DUNGEON_2;
+        }
+
+        // The ending talk at Home: the tutorial is finished (DUNGEON_CLEARED -> 99); before its end: an error.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_FINISHTUTORIAL)]
+        NetworkRecieveData FinishTutorial(Request q)
+        {
+            var slf = q.Player.gd.slf;
+            if (slf.ppt != (int)TutorialState.DUNGEON_CLEARED) throw new ServerError(E_ERROR.INVALID_DATA, "the tutorial is not at its end");
+            slf.ppt = 99;
+            return new NetworkReceiveData_FinishTutorial { gd = PartOf(q.Player.gd, new[] { "slf" }) };
+        }
+
+        // A first-visit guide was shown: its bit is set so that it shows once.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_VIEW_SCENE_CLEAR)]
+        NetworkRecieveData ViewSceneClear(Request q)
+        {
+            q.Player.gd.slf.tut_f |= 1u << (q.Send<NetworkSendData_ViewSceneClear>().scid - 1);
+            return new NetworkReceiveData_ViewSceneClear { gd = PartOf(q.Player.gd, new[] { "slf" }) };
         }
     }
 }

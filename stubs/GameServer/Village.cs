@@ -205,6 +205,25 @@ namespace GameServer
                 rc = done.Select(b => b.rc).ToArray(), gd = PartOf(p.gd, new[] { "slf" }) };
         }
 
+        // The spa's visitor (vcid, a released card) leaves zeni made like a resource building's; the next released card visits.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_COLLECT_VISITOR_RESOURCE)]
+        NetworkRecieveData CollectVisitorResource(Request q)
+        {
+            var p = q.Player;
+            var v = VillageOf(p);
+            var spa = v.bd.FirstOrDefault(b => b.uid == q.Send<NetworkSendData_CollectVisitorResource>().bid && b.tp == 11);
+            if (spa == null) throw new ServerError(E_ERROR.INVALID_DATA, "no spa");
+            var castle = v.bd.FirstOrDefault(b => b.tp == 1);
+            var cards = Rows(Table<ConstCardData>("CardData")).Where(c => c.nReleaseFlag > 0).Select(c => c.id).ToArray();
+            int visitor = spa.vcid > 0 ? spa.vcid : cards[0];
+            int n = ResourceMade(BuildingLevel(11, spa.lv)[5], castle == null ? 0 : BuildingLevel(1, castle.lv)[5], DateTime.ParseExact(spa.rc, DateFormat, null), DateTime.Now);
+            AddResource(p.gd.slf, 8, n);
+            spa.rc = DateTime.Now.ToString(DateFormat);
+            spa.vcid = cards[(Array.IndexOf(cards, visitor) + 1) % cards.Length];
+            SaveVillage(p, v);
+            return new NetworkReceiveData_CollectVisitorResource { cid = visitor, vb = spa, rt = 8, ra = n, gd = PartOf(p.gd, new[] { "slf" }) };
+        }
+
         public static int ResourceMade(int perDay, int bonus, DateTime collected, DateTime now)
         {
             double n = (now - collected.AddSeconds(5)).TotalMinutes / (1440.0 / perDay);

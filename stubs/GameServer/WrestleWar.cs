@@ -1,6 +1,7 @@
-// Stand-in for the game's server: Wrestle (registration, phases) and War (sides, lanes, opponents). The tournament and the
-// war in session are in data/wrestle_war.json; their dates are counted from the day the server starts, so the status and
-// the phase follow the clock (WrestleStatusAt, WarStatusAt). A player's wrestle and war state is kept on the Player.
+// Stand-in for the game's server: Wrestle (registration, phases, fever, matches, stew) and War (sides, lanes, chains of battles,
+// riceballs, rewards). The tournament and the war in session are in data/wrestle_war.json; their dates are counted from the
+// day the server starts, so the status and the phase follow the clock (WrestleStatusAt, WarStatusAt). A player's wrestle and
+// war state is kept on the Player.
 using System;
 using System.IO;
 using System.Linq;
@@ -14,6 +15,13 @@ namespace GameServer
         public WrestleDeckData.NetworkData wrdd;     // the registered deck
         public int wrRewarded;                       // the last phase whose reward was given
         public WarPlayerData.NetworkData war;        // war standing (side 0: neutral)
+        public WarPlayerDeckData.NetworkData warDeck; // the team of the chain of battles under way (units and their hp)
+        public int warStreak;                        // wins in the chain (kept for its result until the next chain)
+        public byte warFp;                           // the chain was started at full power
+        public System.Collections.Generic.List<WarBattleHistoryMatchDetailData.NetworkData> warMatches = new System.Collections.Generic.List<WarBattleHistoryMatchDetailData.NetworkData>();
+        public DateTime stewAt, riceballAt;          // since when stew and riceballs regenerate
+        public int warRewarded;                      // the last war day whose rewards were given (-1: the war's end too)
+        public int wrOpponent;                       // the league row the next match is against
     }
 
     public class WrestleWarConf
@@ -102,8 +110,16 @@ namespace GameServer
             return i.stt == (byte)WarStatus.PREPARATION || i.stt == (byte)WarStatus.INVALID ? 0 : i.ph;
         }
 
+        // The entry's stew, regenerated to now.
+        static WrestlePlayerData.NetworkData Stew(Player p)
+        {
+            p.wr.stew = Regen(p.wr.stew, ref p.stewAt, out p.wr.srs, StewSeconds, StewMax, DateTime.Now);
+            return p.wr;
+        }
+
         WrestlePlayerData.NetworkData WrestlePlayer(Player p)
         {
+            if (p.wr != null) return Stew(p);
             return p.wr ?? new WrestlePlayerData.NetworkData { uid = p.id.ToString(), name = p.gd.slf?.nm ?? string.Empty, grade = (byte)Pvp.wrestle.grade, stew = 20, fv_rm = 2 };
         }
 
@@ -232,7 +248,71 @@ namespace GameServer
             return new NetworkReceiveData_StartWrestleFever { wrpd = w };
         }
 
-        WarPlayerData.NetworkData WarPlayer(Player p) { return p.war ??= new WarPlayerData.NetworkData { rb = 8 }; }
+        public const int StewMax = 20, StewSeconds = 600, RiceballMax = 8, RiceballSeconds = 1800;
+
+        // Regeneration as the client counts it: one per `every` seconds below the cap; `rs` the seconds since the last one.
+        public static short Regen(short n, ref DateTime since, out int rs, int every, int cap, DateTime now)
+        {
+            rs = 0;
+            if (n >= cap || since == default) { since = now; return n; }
+            int secs = (int)(now - since).TotalSeconds, got = secs / every;
+            if (n + got >= cap) { since = now; return (short)cap; }
+            since = since.AddSeconds(got * every);
+            rs = secs - got * every;
+            return (short)(n + got);
+        }
+
+        // The next match: the rival placed just below the player (the one above when the player is last), with the player's deck.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WRESTLE_SETUP_DATA)]
+        NetworkRecieveData GetWrestleSetupData(Request q)
+        {
+            var p = q.Player;
+            InSession(p);
+            var league = League(p);
+            int me = Array.FindIndex(league, r => r.own == 1);
+            var opp = league[me + 1 < league.Length ? me + 1 : Math.Max(0, me - 1)];
+            p.wrOpponent = opp.wrpd.rnk;
+            return new NetworkReceiveData_GetWrestleSetupData { wrpd = Stew(p), wrid = WrestleInfo(), e_wrpd = opp.wrpd, bf = 1, wt = 0,
+                e_wrdd = new WrestleDeckData.NetworkData { ldr = p.wrdd?.ldr ?? 1, fid = p.wrdd?.fid ?? 1, cards = p.wrdd?.cards ?? new CardData.NetworkData[5] } };
+        }
+
+        // A match against the set-up rival: stew 1 (power-up 3, 2 in fever); won against a rival with fewer points, else lost.
+        // Points: 10 a win, 3 a loss, x3 powered up, x2 in fever; one match fewer still required; out of fever the gauge grows by one.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WRESTLE_BATTLE_RESULT)]
+        NetworkRecieveData GetWrestleBattleResult(Request q)
+        {
+            var p = q.Player;
+            var s = q.Send<NetworkSendData_GetWrestleBattleResult>();
+            var w = InSession(p);
+            Stew(p);
+            int cost = s.fp > 0 ? (w.fv != 0 ? 2 : 3) : 1;
+            if (w.stew < cost) throw new ServerError(E_ERROR.INVALID_DATA);
+            if (w.stew >= StewMax) p.stewAt = DateTime.Now;
+            w.stew -= (short)cost;
+            var opp = League(p).FirstOrDefault(r => r.wrpd.rnk == p.wrOpponent && r.own == 0) ?? League(p).First(r => r.own == 0);
+            byte res = opp.wrpd.bp < w.bp ? (byte)1 : (byte)2;
+            bool fever = w.fv != 0;
+            int bp = (res == 1 ? 10 : 3) * (s.fp > 0 ? 3 : 1) * (fever ? 2 : 1);
+            w.bp += bp;
+            w.tbp += bp;
+            if (w.bcr > 0) w.bcr--;
+            if (fever && --w.fv_bt_rm <= 0) { w.fv = 0; w.fv_bt_rm = 0; }
+            else if (!fever) w.fv_gg = Math.Min(FeverGaugeMax, w.fv_gg + 1);
+            League(p);
+            uint id = (uint)(replays.Count + 1);
+            string dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+            replays[id] = (dt.Replace('/', '-'), JsonConvert.SerializeObject(new { result = res, weather = 0, land_type = 1, player_side = 1, player_formation = 0,
+                opponent_formation = 0, player_leader = 1, opponent_leader = 1, player_healths = new[] { 1 }, opponent_healths = new[] { 1 }, total_turn = 0, turns = new object[0] }));
+            return new NetworkRecieveData_GetWrestleBattleResult { gd = PartOf(p.gd, new[] { "slf" }), res = res, bp = bp, fev = (byte)(fever ? 1 : 0), wrpd = w,
+                rep = new ReportData.NetworkData { id = id, pid = p.id, dt = dt } };
+        }
+
+        static WarPlayerData.NetworkData WarPlayer(Player p)
+        {
+            var w = p.war ??= new WarPlayerData.NetworkData { rb = RiceballMax };
+            w.rb = Regen(w.rb, ref p.riceballAt, out w.rbrs, RiceballSeconds, RiceballMax, DateTime.Now);
+            return w;
+        }
 
         // The two camps, the player counted in the side and lane taken.
         WarDaimyoData.NetworkData[] WarSides(Player p)
@@ -255,7 +335,48 @@ namespace GameServer
         NetworkRecieveData GetWarData(Request q)
         {
             var p = q.Player;
-            return new NetworkReceiveData_GetWarData { wid = WarInfo(), wpd = WarPlayer(p), wdad = WarSides(p) };
+            var info = WarInfo();
+            var r = new NetworkReceiveData_GetWarData { wid = info, wpd = WarPlayer(p), wdad = WarSides(p) };
+            WarRewards(p, info, r);
+            return r;
+        }
+
+        RewardData.NetworkData Koban(Player p, int n)
+        {
+            var r = new RewardData.NetworkData { rt = (byte)RewardTypeEnum.KOBAN, num = n, src = 1 };
+            p.AddPresent(r);
+            return r;
+        }
+
+        // The rewards of each war day that ended since the last notice (for a player with a side, from the day of joining), to
+        // the present box: the top-seven reward at 7th place or better in the side, and 5 koban a cell the side holds. At the
+        // war's end: the placement reward, and the victory reward of the side holding more cells (a draw gives both sides one).
+        void WarRewards(Player p, WarInfoData.NetworkData info, NetworkReceiveData_GetWarData r)
+        {
+            var w = WarPlayer(p);
+            bool over = info.stt == (byte)WarStatus.FINISHED;
+            int ended = over ? Pvp.war.days : info.ph - 1;
+            if (w.side == 0 || p.warRewarded < 0) { p.warRewarded = over ? -1 : Math.Max(p.warRewarded, ended); return; }
+            int dm = w.side == 1 ? info.dm_lf : info.dm_rg, cells = 0, left = 0;
+            for (int i = 0; i < 18; i++) if ((info.tr_flag & (1 << i)) == 0) left++;
+            cells = w.side == 1 ? left : 18 - left;
+            var list = new System.Collections.Generic.List<WarPhaseRewardData.NetworkData>();
+            for (int ph = p.warRewarded + 1; ph <= ended; ph++)
+                list.Add(new WarPhaseRewardData.NetworkData
+                {
+                    wrrw = w.rnk >= 1 && w.rnk <= 7 ? new WarRankRewardData.NetworkData { rdl = new[] { Koban(p, 50) }, rnk = w.rnk, dm = dm } : null,
+                    wocrw = new WarOccupyRewardData.NetworkData { rdl = new[] { Koban(p, 5 * cells) }, num = cells, dm = dm },
+                });
+            r.warprd = list.ToArray();
+            p.warRewarded = ended;
+            if (!over) return;
+            int win = left > 9 ? 1 : left < 9 ? 2 : 0;
+            r.warrd = new WarRewardData.NetworkData
+            {
+                wrrw = new WarRankRewardData.NetworkData { rdl = new[] { Koban(p, Math.Max(10, 110 - 10 * w.rnk)) }, rnk = w.rnk, dm = dm },
+                wdwrw = win == 0 || win == w.side ? new WarDaimyoWinRewardData.NetworkData { rdl = new[] { Koban(p, win == 0 ? 50 : 100) }, dm = win == 0 ? 0 : dm } : null,
+            };
+            p.warRewarded = -1;
         }
 
         void WarInSession()
@@ -273,6 +394,7 @@ namespace GameServer
             if (w.side != 0) throw new ServerError(E_ERROR.WAR_PLAYER_ALREADY_IN_SIDE);
             if (side != 1 && side != 2) throw new ServerError(E_ERROR.SYSTEM_ERROR);
             w.side = (byte)side;
+            p.warRewarded = WarInfo().ph - 1;
             w.rnk = Players.Count(o => o.war != null && o.war.side != 0);
             return new NetworkReceiveData_WarJoinSide { wid = WarInfo(), wpd = w, wdad = WarSides(p) };
         }
@@ -299,6 +421,114 @@ namespace GameServer
             w.ln = (byte)lane;
             w.btls = (byte)WarBattlePlayerStatus.CONSEC_BTL_NOT_STARTED;
             return new NetworkReceiveData_WarJoinLane { wid = WarInfo(), wpd = w, wpod = WarOpponents(p) };
+        }
+
+        WarPlayerDeckData.NetworkData WarDeck(Player p)
+        {
+            return p.warDeck ?? new WarPlayerDeckData.NetworkData { cards = Enumerable.Range(0, 5).Select(i => new WarUnitData.NetworkData()).ToArray() };
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WAR_PREP_DATA)]
+        NetworkRecieveData GetWarPrepData(Request q)
+        {
+            var p = q.Player;
+            WarInSession();
+            return new NetworkReceiveData_GetWarPrepData { wpd = WarPlayer(p), wid = WarInfo(), wpdd = WarDeck(p), wpod = WarOpponents(p), stk = p.warStreak, fp = p.warFp };
+        }
+
+        // A battle of the chain against the opponent of difficulty dif. The first one takes riceballs (1, or 3 at full power)
+        // and the team pd_id; each battle takes dif fifths of every unit's hp: a win while the leader stands (points 10 x dif,
+        // doubled at full power, the streak goes on), else a loss that ends the chain.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WAR_BATTLE_RESULT)]
+        NetworkRecieveData GetWarBattleResult(Request q)
+        {
+            var p = q.Player;
+            var s = q.Send<NetworkSendData_GetWarBattleResult>();
+            WarInSession();
+            var w = WarPlayer(p);
+            var opp = WarOpponents(p).FirstOrDefault(o => o.df == s.dif);
+            if (opp == null || (w.btls != (byte)WarBattlePlayerStatus.CONSEC_BTL_NOT_STARTED && w.btls != (byte)WarBattlePlayerStatus.IN_CONSEC_BTL))
+                throw new ServerError(E_ERROR.INVALID_DATA);
+            if (w.btls == (byte)WarBattlePlayerStatus.CONSEC_BTL_NOT_STARTED)
+            {
+                var d = p.gd.dd?.ElementAtOrDefault(s.pd_id - 1);
+                int cost = s.fp > 0 ? 3 : 1;
+                if (d == null || w.rb < cost) throw new ServerError(E_ERROR.INVALID_DATA);
+                if (w.rb == RiceballMax) p.riceballAt = DateTime.Now;
+                w.rb -= (short)cost;
+                var units = new[] { d.cid1, d.cid2, d.cid3, d.cid4, d.cid5 }.Select(id => p.gd.cd.FirstOrDefault(c => id != 0 && c.uid == id)).Select(c =>
+                    c == null ? new WarUnitData.NetworkData() : new WarUnitData.NetworkData { id = c.id, uid = c.uid, hp = c.max_hp, max_hp = c.max_hp }).ToArray();
+                p.warDeck = new WarPlayerDeckData.NetworkData { did = s.pd_id, ldr = d.ldr, fid = d.fid, cards = units, jsid1 = d.jsid1, jsid2 = d.jsid2, jsid3 = d.jsid3, jsid4 = d.jsid4, jsid5 = d.jsid5 };
+                p.warFp = s.fp;
+                p.warStreak = 0;
+                p.warMatches.Clear();
+                w.btls = (byte)WarBattlePlayerStatus.IN_CONSEC_BTL;
+            }
+            foreach (var u in p.warDeck.cards) u.hp = (short)Math.Max(0, u.hp - (u.max_hp * s.dif + 4) / 5);
+            var leader = p.warDeck.cards[Math.Max(1, (int)p.warDeck.ldr) - 1];
+            byte res = leader.hp > 0 ? (byte)1 : (byte)2;
+            int bp = 0;
+            if (res == 1)
+            {
+                p.warStreak++;
+                bp = 10 * s.dif * (p.warFp > 0 ? 2 : 1);
+                w.twp += bp;
+                if (w.ln == 1) w.pt_1 += (uint)bp; else if (w.ln == 2) w.pt_2 += (uint)bp; else w.pt_3 += (uint)bp;
+            }
+            else w.btls = (byte)WarBattlePlayerStatus.CONSEC_BTL_ENDED;
+            var ol = opp.wdd.cards.ElementAtOrDefault(Math.Max(1, (int)opp.wdd.ldr) - 1);
+            p.warMatches.Add(new WarBattleHistoryMatchDetailData.NetworkData { ename = opp.nm, ldr_cid = ol?.id ?? 0, res = res });
+            return new NetworkRecieveData_GetWarBattleResult { gd = PartOf(p.gd, new[] { "slf" }), res = res, bp = bp, wpd = w, wpdd = p.warDeck,
+                rep = new ReportData.NetworkData { pid = p.id, dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") } };
+        }
+
+        // The ended chain's matches and streak; the player may take a lane again.
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WAR_STREAK_RESULT)]
+        NetworkRecieveData GetWarStreakResult(Request q)
+        {
+            var p = q.Player;
+            WarInSession();
+            var w = WarPlayer(p);
+            if (w.btls != (byte)WarBattlePlayerStatus.CONSEC_BTL_ENDED) throw new ServerError(E_ERROR.INVALID_DATA);
+            w.btls = (byte)WarBattlePlayerStatus.NONE;
+            p.warDeck = null;
+            return new NetworkReceiveData_GetWarStreakResult { gd = PartOf(p.gd, new[] { "slf" }), wid = WarInfo(), wpd = w, mtdtl = p.warMatches.ToArray(), stk = p.warStreak };
+        }
+
+        // num packs of the shop's stew or riceball command for koban, up to the cap.
+        int KobanPacks(Player p, KobanCommandType cmd, int num, int held, int cap)
+        {
+            var row = Shop.FirstOrDefault(r => r.cid == (int)cmd);
+            if (row == null || num <= 0 || held + row.num * num > cap) throw new ServerError(E_ERROR.INVALID_DATA);
+            PayKoban(p.gd.slf, row.pc * num, false);
+            return row.num * num;
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_WRESTLE_EXEC_KOBAN_STEW)]
+        NetworkRecieveData WrestleExecKobanStew(Request q)
+        {
+            var p = q.Player;
+            var w = InSession(p);
+            int n = KobanPacks(p, KobanCommandType.WRESTLE_STEW, (int?)q.Data["num"] ?? 0, w.stew, StewMax);
+            w.stew += (short)n;
+            return new NetworkReceiveData_WrestleExecKobanStew { gd = PartOf(p.gd, new[] { "slf" }), wrpd = Stew(p) };
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WAR_EXEC_KOBAN_RICEBALL)]
+        NetworkRecieveData WarExecKobanRiceball(Request q)
+        {
+            var p = q.Player;
+            var w = WarPlayer(p);
+            int n = KobanPacks(p, KobanCommandType.WAR_RICEBALL, (int?)q.Data["num"] ?? 0, w.rb, RiceballMax);
+            w.rb += (short)n;
+            return new NetworkReceiveData_WarExecKobanRiceball { gd = PartOf(p.gd, new[] { "slf" }), wpd = WarPlayer(p) };
+        }
+
+        [Protocol(E_PROTOCOL.E_PROTOCOL_WAR_CLEAR_STREAK)]
+        NetworkRecieveData WarClearStreak(Request q)
+        {
+            q.Player.warStreak = 0;
+            return new NetworkReceiveData_WarClearStreak { gd = PartOf(q.Player.gd, new[] { "slf" }) };
         }
     }
 }

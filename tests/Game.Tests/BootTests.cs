@@ -19,6 +19,138 @@ namespace Game.Tests
             Assert.DoesNotContain("dialog", screen);
         }
 
+        // B2: a new install chooses its language (it cannot cancel), then the start-up warning shows in that language for
+        // its five seconds; the next start asks no more, and a tap ends the warning at once.
+        [Fact]
+        public void B2_ANewInstallChoosesItsLanguageThenSeesTheStartUpWarning()
+        {
+            string screen = Game.NewInstall();
+            Assert.Contains("dialog languageSelectPopup", screen);
+            Assert.DoesNotContain("[Cancel]", screen);
+            Command("tap TraditionalChinese");
+            Command("tap Confirm");
+            Assert.Contains("以中文（繁體字）繼續游戲。", HostScreen.Print());
+            Command("tap Decide");
+            Assert.Equal(Language.ZH_TW, LocalizationManager.GetLanguage());
+            Assert.Contains("\"本遊戲內容純屬虛構。 / 與真實人物及團體無關。\"", HostScreen.Print());
+            Command("wait 6");
+            Assert.DoesNotContain("本遊戲內容純屬虛構", HostScreen.Print());
+
+            string save = EngineHost.SaveFolder;
+            Game.Reset();
+            Boot(System.IO.Path.Combine(System.AppContext.BaseDirectory, "Resources"), save);
+            screen = HostScreen.Print();
+            Assert.DoesNotContain("dialog", screen);
+            Assert.Contains("本遊戲內容純屬虛構", screen);
+            Command("tap Notice");
+            Assert.DoesNotContain("本遊戲內容純屬虛構", HostScreen.Print());
+        }
+
+        // B3: a paid purchase whose check with the server failed (the connection dropped) is checked again on the title,
+        // and credited then.
+        [Fact]
+        public void B3_APaidPurchaseLeftUncheckedIsCreditedOnTheTitle()
+        {
+            GameServer.Server server = null;
+            Seeded.Open(ref server, CationGameController.GameScene.CationHome);
+            try
+            {
+                server.FindPlayer(100001).birthYear = 2000;
+                while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+                Command("tap KobanBuyButton");
+                Command("tap Close");
+                Command("tap Buy");
+                string url = NetConf.Instance.URL;
+                NetConf.Instance.SetURL("http://127.0.0.1:1/");
+                UnityEngine.Purchasing.StandardPurchasingModule.TestPaysNextPurchase = true;
+                Command("tap Decide");
+                Command("tap Cancel");                  // no retry: the purchase stays unchecked, the game heads for the title
+                Assert.Equal(1000, server.FindPlayer(100001).gd.slf.kb);
+                NetConf.Instance.SetURL(url);
+                Command("tap Decide");                  // the koban list's own reload, retried
+                Command("tap Decide");                  // "back to the title"
+                string screen = HostScreen.Print();
+                Assert.StartsWith("== Title", screen);
+                Assert.Contains("\"小判500枚を購入しました\"", screen);
+                Assert.Equal(1600, server.FindPlayer(100001).gd.slf.kb);
+                Assert.Equal(new[] { "jp.cation.koban500" }, UnityEngine.Purchasing.StandardPurchasingModule.ConfirmedProductIds);
+            }
+            finally { server.Stop(); }
+        }
+
+        // B4: refusing the terms goes back to the title, and the loading stops there (no progress left on the title).
+        [Fact]
+        public void B4_CancelOnTheTermsReturnsToTheTitleAndLoadsNothing()
+        {
+            var server = Net.Start();
+            try
+            {
+                Command("tap Tap");
+                Assert.Contains("[Agree]", HostScreen.Print());
+                Command("tap Cancel");
+                Command("wait 3");
+                string screen = HostScreen.Print();
+                Assert.StartsWith("== Title", screen);
+                Assert.DoesNotContain("%", screen);
+                Assert.NotEqual(NetConf.AgreeVer, ClientSettingData.Instance.nLicenseAgreeID);
+                Assert.False(CationGameController.Instance.isLogin);
+            }
+            finally { server.Stop(); }
+        }
+
+        // B8: the title's take-over shows this install's transfer id and password ("-" for an install with no account yet).
+        [Fact]
+        public void B8_TheTitleShowsThisAccountsTransferCode()
+        {
+            var server = Net.Start();
+            try
+            {
+                Command("tap DataButton");
+                Command("tap Check");
+                Assert.Contains("有効期限：<#ff3a25>-</color>", HostScreen.Print());
+                Command("tap Close");
+
+                server.FindPlayer(100001).publish.Add(NetConf.PublishSession);
+                Command("tap DataButton");
+                Command("tap Check");
+                string screen = HostScreen.Print();
+                Assert.Contains("\"100001\"", screen);
+                Assert.Contains("\"cation01\"", screen);
+                Assert.Contains("有効期限：<#ff3a25>", screen);
+            }
+            finally { server.Stop(); }
+        }
+
+        // B8: loading another account: a wrong password asks again; the right one ties this install to that account,
+        // and the next title tap logs in as it.
+        [Fact]
+        public void B8_TakeOverAsksAgainOnAWrongPasswordAndLoadsTheAccountOnTheRightOne()
+        {
+            var server = Net.Start();
+            try
+            {
+                Command("tap DataButton");
+                Command("tap Load");
+                Command("type playerIdIF 100001");
+                Command("type passwordIF cation01x");
+                Command("tap Confirm");
+                Assert.Contains("もう一度入力してください。", HostScreen.Print());
+                Assert.DoesNotContain(NetConf.PublishSession, server.FindPlayer(100001).publish);
+                Command("type passwordIF cation01");
+                Command("tap Confirm");
+                Assert.Contains("\"Tester\"", HostScreen.Print());
+                Command("tap Confirm");
+                Command("tap Close");
+                Assert.Equal("100001", NetConf.PlayerID);
+
+                ClientSettingData.Instance.nLicenseAgreeID = 1;   // terms agreed (the gate is job B4's)
+                Net.TitleTap();
+                Assert.Equal("CationHome", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+                Assert.Equal("Tester", GameData.Instance.playerData.name);
+            }
+            finally { server.Stop(); }
+        }
+
         [Fact]
         public void EscapeOnTheTitleAsksToEndTheGameAndCancelCloses()
         {

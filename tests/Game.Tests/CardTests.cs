@@ -10,8 +10,8 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs C1-C4 and D1-D2 (card menu, card list and detail, lock, helper, dismissal, team editing) as the seeded player,
-    // and the server's card and team rules.
+    // Jobs C1-C4 and D1-D3 (card menu, card list and detail, lock, helper, dismissal, team editing, team previews) as the
+    // seeded player, and the server's card and team rules.
     public class CardTests : IDisposable
     {
         GameServer.Server server;
@@ -311,6 +311,53 @@ namespace Game.Tests
 
             Tap(complete.Last().name);
             Assert.Equal(complete.Last().cardBaseData.GetCatName(), UnityEngine.Object.FindObjectOfType<IndividualDetail>().GetComponentsInChildren<TMPro.TextMeshProUGUI>().First().text);
+        }
+
+        // D3: a daimyo stage's prep screen previews the player's team (header, faces with health, formation, joint skill) and
+        // the enemy's NPC team; a swipe shows the next team, and an empty team cannot start.
+        [Fact]
+        public void ThePrepScreenPreviewsBothTeamsAndASwipeShowsTheNext()
+        {
+            Open(GameScene.EventMain);
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            var s = Tap("Item_0", GameScene.DaimyoPrep);                      // a battle stage (not a dungeon)
+            foreach (var t in new[] { "第1部隊", "/900", "/600", "鶴翼", "合体・猫嵐", "山賊", "/650" }) Assert.Contains("\"" + t + "\"", s);
+            var prep = UnityEngine.Object.FindObjectOfType<CationDaimyoPrepController>();
+            Assert.False(prep.startButton.disable);
+            Assert.True(HostInput.Drag("playerDeck", -2000, 0));
+            HostScreen.RunUntilIdle();
+            s = HostScreen.Print();
+            Assert.Contains("\"第2部隊\"", s);
+            Assert.Contains("\"合体・猫城\"", s);
+            Assert.DoesNotContain("\"第1部隊\"", s);
+            Assert.True(HostInput.Drag("playerDeck", -2000, 0));
+            HostScreen.RunUntilIdle();
+            Assert.True(prep.startButton.disable);
+        }
+
+        // D3: in the war's battle preparation, an opponent's Detail opens the enemy team window: its faces with health and
+        // its formation; Close shuts it.
+        [Fact]
+        public void AWarOpponentsDetailShowsTheEnemyTeam()
+        {
+            Open(GameScene.CationHome);
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            Tap("eventBannerCanvasKassen", GameScene.WarMain);
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<FlashPlayingController>().Length == 0);
+            Tap("Daimyo_2/Join");
+            Tap("Decide");
+            Tap("Lane_2/Gauge");
+            Tap("Decide", GameScene.WarPrep);
+            var s = Tap("opponent_0/Detail");
+            s = s.Substring(s.IndexOf("(DeckDetailController)"));                // the window's part of the screen
+            var detail = UnityEngine.Object.FindObjectOfType<DeckDetailController>();
+            var enemy = GameWorkData.Instance.warOpponentList[0].deck;
+            Assert.Contains("\"敵部隊情報\"", s);
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_TEAM_FORMATION_" + enemy.fid) + "\"", s);
+            Assert.All(enemy.cards.Where(c => c != null && c.id > 0), c => Assert.Contains("\"/" + c.nMaxHp + "\"", s));
+            Tap("Close");
+            Assert.True(detail == null);
         }
 
         // The server's rules, through the protocol the game sends (a session of the seeded player).

@@ -12,30 +12,21 @@ namespace Game.Tests
         GameServer.Server server;
         public void Dispose() { server?.Stop(); }
 
-        GameServer.Player Seeded => server.FindPlayer(100001);
-        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
+        GameServer.Player Me => server.FindPlayer(100001);
 
-        // The seeded player logs in, closes Home's popups and opens the event hub from the ring menu.
+        // The seeded player (changed by `seed` first) logs in and opens the event hub.
         string LogInToEventMain(Action<GameServer.Player> seed = null)
         {
-            server = Net.Start();
-            Seeded.publish.Add(NetConf.PublishSession);
-            seed?.Invoke(Seeded);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
-            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
-            Tap("Base_Open");
-            return Tap("Button_Sortie", GameScene.EventMain);
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            seed?.Invoke(Me);
+            Seeded.Open(ref server, GameScene.EventMain);
+            return HostScreen.Print();
         }
 
-        string Tap(string name, GameScene? next = null)
+        static string Tap(string name, GameScene? next = null)
         {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
-            HostScreen.RunUntilIdle();
-            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+            Seeded.Tap(name, next);
             return HostScreen.Print();
         }
 
@@ -44,7 +35,7 @@ namespace Game.Tests
         public void TheEventHubListsTheRunningEventsAndOpensTheDaimyoPage()
         {
             string screen = LogInToEventMain();
-            foreach (var r in Seeded.gd.rqtd) Assert.Equal(r.id > 16, screen.Contains("[Item_" + r.id + "]"));
+            foreach (var r in Me.gd.rqtd) Assert.Equal(r.id > 16, screen.Contains("[Item_" + r.id + "]"));
             Assert.Contains("\"残り7日\"", screen);                            // event 17: 10080 minutes left
             Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
             Assert.Equal(CationEventType.DAIMYO, GameWorkData.Instance.chosenEventType);
@@ -57,7 +48,7 @@ namespace Game.Tests
             LogInToEventMain();
             string screen = Tap("Item_17", GameScene.EventDiff);
             Assert.Equal(17, PlayerPrefs.GetInt("crid"));
-            Assert.Contains("\"" + Seeded.gd.rqtd.Single(r => r.id == 17).rel.ToString("#,##0") + "\"", screen);
+            Assert.Contains("\"" + Me.gd.rqtd.Single(r => r.id == 17).rel.ToString("#,##0") + "\"", screen);
             Assert.Contains("[Item_0]", screen);
             Assert.DoesNotContain("[Item_1]", screen);                    // event 17 has one stage
             Tap("Back", GameScene.EventMain);
@@ -87,15 +78,27 @@ namespace Game.Tests
             LogInToEventMain();
             Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
             Tap("N1");
-            int rice = Seeded.gd.slf.fo;
+            int rice = Me.gd.slf.fo;
             Tap("Item_1", GameScene.ShrineFriendSelect);                  // stage 2 (a dungeon) is listed first
             Assert.Equal(2, GameWorkData.Instance.chosenRequestDetailId);
             Tap("Decide_0", GameScene.EventPrep);
             Assert.Same(HelperFactory.helpers[0].cardData, HelperFactory.activeHelperCard);
             Tap("StartEventButton", GameScene.ShrineBattle);
-            Assert.Equal(rice - ConstData.Instance.requestDetailData[2].rice_start, Seeded.gd.slf.fo);
-            Assert.Equal(2, Seeded.dungeon.ds.rid);
-            Assert.Equal(Seeded.gd.slf.fo, GameData.Instance.playerData.nFood);
+            Assert.Equal(rice - ConstData.Instance.requestDetailData[2].rice_start, Me.gd.slf.fo);
+            Assert.Equal(2, Me.dungeon.ds.rid);
+            Assert.Equal(Me.gd.slf.fo, GameData.Instance.playerData.nFood);
+        }
+
+        // E10: an event stage's preparation shows the contribution bonus the deck's and the helper's skills give.
+        [Fact]
+        public void AnEventStagesPreparationShowsTheContributionBonus()
+        {
+            LogInToEventMain();
+            Tap("Item_17", GameScene.EventDiff);
+            Tap("Item_0", GameScene.ShrineFriendSelect);
+            string screen = Tap("Decide_0", GameScene.EventPrep);
+            // event 17's killer skills: base 1 +50%, base 3 +30%; team 1 holds 1+3, 3+1 and 6+1 (2.1), the helper a base 1 (0.5)
+            Assert.Contains("\"+2.6倍\"", screen);
         }
 
         // With less rice than the stage costs, the stage list asks about the rice shop instead of going on.
@@ -108,8 +111,63 @@ namespace Game.Tests
             string screen = Tap("Item_1");
             Assert.Contains("dialog YesNo", screen);
             Tap("Cancel");
-            Assert.True(SceneIs(GameScene.DaimyoMain));
-            Assert.Equal(5, Seeded.gd.slf.fo);
+            Assert.True(Seeded.SceneIs(GameScene.DaimyoMain));
+            Assert.Equal(5, Me.gd.slf.fo);
+        }
+
+        // E9: a daimyo's memories list its unlocked stories and its cleared stage's talks; a talk plays by itself in auto
+        // mode, or line by line with taps, its log holding the lines passed, and skip ends it.
+        [Fact]
+        public void MemoriesReplayAnUnlockedTalkWithAutoLogAndSkip()
+        {
+            LogInToEventMain();
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            string screen = Tap("Memory");
+            Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("[masterMemoriesItem(Clone)]")));   // stories at 0 and 20 points (30 held), stage 1's intro and outro
+            Assert.Contains("\"戦闘後\"", screen);
+
+            ClientSettingData.Instance.isMessageAuto = true;
+            Tap("masterMemoriesItem(Clone)");                             // the outro: two lines
+            var talk = TalkController.Instance;
+            Seeded.RunUntil(() => talk == null, 10);
+            Assert.True(talk.isEnd);
+            Assert.Contains("見事であった。", talk.logs);
+
+            ClientSettingData.Instance.isMessageAuto = false;
+            Tap("masterMemoriesItem(Clone)");
+            talk = TalkController.Instance;
+            Tap("TapWindow");                                             // the first line is shown whole by now: the next one
+            Assert.Equal(1, talk.speechLine);
+            screen = Tap("btnlog");
+            Assert.Contains("TalkLogController", screen);
+            Assert.Contains("見事であった。", screen);
+            Tap("Close");
+            Assert.False(talk.isEnd);
+            Tap("btnskip");
+            Assert.True(talk == null);
+            Assert.Contains("dialog masterMemoriesController", HostScreen.Print());
+        }
+
+        // A stage's end: a loss gives nothing; a clear gives its exp (and the level it reaches, with that level's max rice), its zeni
+        // and its friendship (daimyo) or contribution (event) points; only the first clear is told as one.
+        [Fact]
+        public void ClearingAStageGivesItsRewardsAndOnlyTheFirstClearCounts()
+        {
+            var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            var p = server.FindPlayer(100001);
+            var slf = p.gd.slf;
+            int zn = slf.zn, fl = p.gd.dr.fl[1];
+            slf.ex = 46500 - 50;                                          // 50 short of level 31
+            Assert.Equal((0, (byte)0), server.EndRequest(p, 3, false));    // request 2's stage lost
+            Assert.Equal(30, slf.lv);
+            Assert.Equal((20, (byte)1), server.EndRequest(p, 3, true));    // won: 80 exp, 800 zeni, 20 friendship
+            Assert.Equal((31, 112, zn + 800, fl + 20), (slf.lv, slf.fm, slf.zn, p.gd.dr.fl[1]));
+            Assert.Equal((20, (byte)0), server.EndRequest(p, 3, true));    // again: not a first clear
+            var ev = p.gd.rqtd.Single(r => r.id == 17);
+            int rel = ev.rel;
+            server.EndRequest(p, 4, true);                                // event 17's stage: contribution points
+            Assert.Equal(rel + 30, ev.rel);
         }
 
         // The server opens a request's first stage and each stage whose previous one is cleared, and only of running requests.

@@ -12,7 +12,22 @@ namespace Game.Tests
     // Starts the game the way the start program does, in a fresh save folder.
     public static class Game
     {
+        // An install past its first start (job B2).
         public static string Boot()
+        {
+            NewInstall();
+            return PastFirstStart();
+        }
+
+        // The first start's language choice (Japanese) and start-up warning, where they show.
+        public static string PastFirstStart()
+        {
+            if (Player.Program.Command("tap Confirm") == null) { Player.Program.Command("tap Decide"); Player.Program.Command("tap Notice"); }
+            return HostScreen.Print();
+        }
+
+        // A new install's first start: the language choice is open.
+        public static string NewInstall()
         {
             Reset();
             string save = Path.Combine(Path.GetTempPath(), "cation-test-" + Guid.NewGuid().ToString("N"));

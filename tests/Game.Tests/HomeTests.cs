@@ -4,6 +4,8 @@ using UnityEngine;
 using Xunit;
 using GameScene = CationGameController.GameScene;
 
+using static Game.Tests.Seeded;
+
 namespace Game.Tests
 {
     // Jobs H1-H6: Home after login, its login-time popups, the location reward, the Others menu, the ring menu and bars.
@@ -13,27 +15,10 @@ namespace Game.Tests
         public void Dispose() { server?.Stop(); }
 
         GameServer.Player Seeded => server.FindPlayer(100001);
-        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
 
-        // The seeded player's install taps Title: login, data, and Home.
         string LogInToHome()
         {
-            server = Net.Start();
-            Seeded.publish.Add(NetConf.PublishSession);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
-            Assert.True(SceneIs(GameScene.CationHome), HostScreen.Print());
-            return HostScreen.Print();
-        }
-
-        string Tap(string name, GameScene? next = null)
-        {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
-            HostScreen.RunUntilIdle();
-            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+            global::Game.Tests.Seeded.Open(ref server, GameScene.CationHome);
             return HostScreen.Print();
         }
 
@@ -135,14 +120,10 @@ namespace Game.Tests
         [Fact]
         public void TheNextDaysLoginBonusStampsTheNextDay()
         {
-            server = Net.Start();
+            server = NewServer();
             Seeded.lgb[1] = 3;
             Seeded.lgbDay = DateTime.Now.AddDays(-1).ToString("yyyy/MM/dd");
-            Seeded.publish.Add(NetConf.PublishSession);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
+            LogInToHome();
             var days = UnityEngine.Object.FindObjectsOfType<LoginBonusDetailController>().Where(d => d.gameObject.activeInHierarchy).ToArray();
             Assert.Equal("4日目", days.Single(d => d.settledToday.activeSelf).dayValue.text);
             Assert.Equal(3, days.Count(d => d.settled.activeSelf));
@@ -167,6 +148,48 @@ namespace Game.Tests
             Assert.Contains("[GoPresent]", screen);
             Tap("GoPresent", GameScene.Present);
             Assert.Contains("[Claim_Present_" + Seeded.prs.Max(x => x.id).ToString("000") + "]", HostScreen.Print());
+        }
+
+        // H2: the helper reward (its reward in the box), the last ranking's place, then the featured card's talk, in turn.
+        [Fact]
+        public void TheHelperRewardTheLastRankingAndTheFeaturedCardsTalkShowInTurn()
+        {
+            server = NewServer();
+            Seeded.lgbDay = DateTime.Now.ToString("yyyy/MM/dd");
+            Seeded.annSeen.AddRange(server.Home.announcements);
+            Seeded.hn = 3;
+            Seeded.hlpr = new RewardData.NetworkData { rt = (byte)RewardTypeEnum.ZENI, num = 300, src = 1 };
+            server.Home.prevRank = 5;
+            server.Home.lotteryFeatureCards = new[] { 8 };
+            int presents = Seeded.prs.Count;
+            string screen = LogInToHome();
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_GENERAL_DIALOGBODY_SUPPORTER_CHOSEN"), 3), screen);
+            Assert.Contains("\"×300\"", screen);
+            Assert.Equal(presents + 1, Seeded.prs.Count);
+            screen = Tap("Close");
+            Assert.Equal("5", UnityEngine.Object.FindObjectOfType<PrevRankingController>().currRank.text);
+            Assert.Contains("(PrevRankingController)", screen);
+            screen = Tap("Cancel");
+            Assert.Contains("(TalkController)", screen);
+            Assert.Contains(LocalizationManager.GetValue("MSG_TALK_LOTTERY_08_001"), screen);
+        }
+
+        // H2: a wrestle and a war phase begun since the last Home are noticed once: not again on the way back from the village.
+        // (The ended phase's reward is the wrestle screen's notice.)
+        [Fact]
+        public void NewWrestleAndWarPhasesAreNoticedOnce()
+        {
+            server = NewServer();
+            server.WrestleStart = server.WarStart = DateTime.Today.AddDays(-1);   // both on their second day
+            Seeded.wrph = Seeded.waph = 1;
+            Seeded.lgbDay = DateTime.Now.ToString("yyyy/MM/dd");
+            LogInToHome();
+            Assert.Contains(LocalizationManager.GetValue("MSG_WRESTLE_PHASE_CHANGE"), ClosePopups());
+            Assert.Contains(LocalizationManager.GetValue("MSG_WAR_PHASE_CHANGE"), Tap("Close"));
+            Assert.DoesNotContain("(KTUIConfirm)", Tap("Close"));
+            Tap("Village");
+            Assert.DoesNotContain(LocalizationManager.GetValue("MSG_WRESTLE_PHASE_CHANGE"), Tap("Home"));
+            Assert.Equal((2, 2), (Seeded.wrph, Seeded.waph));
         }
 
         // H4: the Others menu's badges come from the server; its links open their screens and Back returns.

@@ -4,6 +4,8 @@ using UnityEngine;
 using Xunit;
 using GameScene = CationGameController.GameScene;
 
+using static Game.Tests.Seeded;
+
 namespace Game.Tests
 {
     // Jobs I1-I5 as the seeded player: the present box, the missions, the items, the level bar, the reward catalogue.
@@ -13,28 +15,22 @@ namespace Game.Tests
         public void Dispose() { server?.Stop(); }
 
         GameServer.Player Seeded => server.FindPlayer(100001);
-        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
 
-        // The seeded player's install taps Title, closes Home's popups and taps its way to a scene.
+        // The seeded player at Home without the day's login bonus (no popup, no extra present) taps its way to a scene.
         string Reach(params string[] taps)
         {
-            server ??= Net.Start();
-            Seeded.publish.Add(NetConf.PublishSession);
-            Seeded.lgbDay = DateTime.Now.ToString("yyyy/MM/dd");   // today's login bonus got: no popup, no extra present
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
+            server ??= NewServer();
+            Seeded.lgbDay = DateTime.Now.ToString("yyyy/MM/dd");
+            Open(ref server, GameScene.CationHome);
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
-            foreach (var t in taps) Tap(t);
+            foreach (var t in taps) Go(t);
             return HostScreen.Print();
         }
 
-        static string Tap(string name)
+        static string Go(string name)
         {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            EngineHost.RunUntil(() => !CationGameController.Instance.isChangingScene, 3000);
-            HostScreen.RunUntilIdle();
+            Tap(name);
+            RunUntil(() => !CationGameController.Instance.isChangingScene);
             return HostScreen.Print();
         }
 
@@ -47,22 +43,22 @@ namespace Game.Tests
         {
             string s = Reach("Present");
             Assert.Equal(new[] { "[Claim_Present_004]", "[Claim_Present_003]", "[Claim_Present_002]", "[Claim_Present_001]" }, Rows(s));
-            Assert.Equal(new[] { "[Claim_Present_001]", "[Claim_Present_002]", "[Claim_Present_003]", "[Claim_Present_004]" }, Rows(Tap("SortViewButton")));
-            Tap("FilterButton");
+            Assert.Equal(new[] { "[Claim_Present_001]", "[Claim_Present_002]", "[Claim_Present_003]", "[Claim_Present_004]" }, Rows(Go("SortViewButton")));
+            Go("FilterButton");
             foreach (var t in new[] { "TypeOthers", "TypeGoron", "TypeNyapo", "TypeZeni", "TypeMiko", "TypeBusho" }) Tap(t);
-            Assert.Equal(new[] { "[Claim_Present_001]" }, Rows(Tap("ConfirmButton")));
-            s = Tap("Claim_Present_001");
+            Assert.Equal(new[] { "[Claim_Present_001]" }, Rows(Go("ConfirmButton")));
+            s = Go("Claim_Present_001");
             Assert.Contains("dialog uiClaimConfirmDialog(Clone)", s);
-            s = Tap("Close");
+            s = Go("Close");
             Assert.Contains("\"1,010\"", s);
             Assert.Equal(1010, Seeded.gd.slf.kb);
             Assert.Empty(Rows(s));
-            Tap("FilterButton");
-            Tap("TypeAll");
-            Assert.Equal(3, Rows(Tap("ConfirmButton")).Length);
-            Assert.Contains("dialog YesNo", Tap("ClaimAllButton"));
-            Tap("Decide");
-            Tap("Close");
+            Go("FilterButton");
+            Go("TypeAll");
+            Assert.Equal(3, Rows(Go("ConfirmButton")).Length);
+            Assert.Contains("dialog YesNo", Go("ClaimAllButton"));
+            Go("Decide");
+            Go("Close");
             Assert.Empty(Seeded.prs);
             Assert.Equal(53000, Seeded.gd.slf.zn);
             Assert.True(SceneIs(GameScene.CationHome), HostScreen.Print());
@@ -72,17 +68,17 @@ namespace Game.Tests
         [Fact]
         public void ThePresentBoxPagesByAHundredAndClaimAllTakesAHundred()
         {
-            server = Net.Start();
+            server = NewServer();
             for (int i = 0; i < 146; i++) Seeded.AddPresent(new RewardData.NetworkData { rt = (byte)RewardTypeEnum.ZENI, num = 1, src = 1 });
             string s = Reach("Present");
             Assert.Equal(100, Rows(s).Length);
             Assert.Contains("\"1/2\"", s);
-            s = Tap("nextButton");
+            s = Go("nextButton");
             Assert.Equal(50, Rows(s).Length);
             Assert.Contains("\"2/2\"", s);
-            Tap("prevButton");
-            Tap("ClaimAllButton");
-            Tap("Decide");
+            Go("prevButton");
+            Go("ClaimAllButton");
+            Go("Decide");
             Assert.Equal(50, Seeded.prs.Count);
             Assert.Equal(50000 + 100, Seeded.gd.slf.zn);   // the newest 100, each of one zeni
         }
@@ -91,11 +87,11 @@ namespace Game.Tests
         [Fact]
         public void AClaimBeyondTheMostOwnedShowsTheLimitDialogAndKeepsThePresent()
         {
-            server = Net.Start();
+            server = NewServer();
             Seeded.gd.slf.cdl = Seeded.gd.cd.Length;
             Seeded.AddPresent(new RewardData.NetworkData { rt = (byte)RewardTypeEnum.CARD, rid = 1, num = 1, src = 1 });
             Reach("Present");
-            string s = Tap("Claim_Present_005");
+            string s = Go("Claim_Present_005");
             Assert.Contains(LocalizationManager.GetValue("MSG_GENERAL_OWNED_LIMIT"), s);
             Assert.Contains(Seeded.prs, x => x.id == 5);
             Assert.Equal(Seeded.gd.slf.cdl, Seeded.gd.cd.Length);
@@ -107,22 +103,20 @@ namespace Game.Tests
         {
             string s = Reach("Task");
             Assert.Contains("\"001 / 002\"", s);                     // the normal tab: one of two cleared
-            Assert.Contains("\"001 / 001\"", Tap("DButton"));
+            Assert.Contains("\"001 / 001\"", Go("DButton"));
             Assert.Contains("[Claim_Mission_11]", HostScreen.Print());
-            Assert.Contains("\"000 / 001\"", Tap("WButton"));
+            Assert.Contains("\"000 / 001\"", Go("WButton"));
             Assert.DoesNotContain("[SDButton]", s);                    // no start-dash or limited missions: no tabs
             Assert.DoesNotContain("[LButton]", s);
-            Tap("NButton");
-            s = Tap("Claim_Mission_1");
+            Go("NButton");
+            s = Go("Claim_Mission_1");
             Assert.Contains("dialog rewardClaimDialog(Clone)", s);
             Assert.Equal(1, Seeded.gd.ml.Single(m => m.id == 1).rw);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<MissionCard>().Single(c => c.name == "Claim_Mission_1").transform
                 .GetComponentsInChildren<UnityEngine.UI.Image>(), i => i.name == "_claimedImage" && i.gameObject.activeInHierarchy);
             var present = Seeded.prs.Last();
             Assert.Equal((5, 4), (present.rn, present.src));
-            Tap("ToPresent");
-            EngineHost.RunUntil(() => SceneIs(GameScene.Present), 3000);
-            HostScreen.RunUntilIdle();
+            Tap("ToPresent", GameScene.Present);
             Assert.Contains("[Claim_Present_" + present.id.ToString("000") + "]", HostScreen.Print());
         }
 
@@ -130,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void ClaimAllClaimsTheTabsClearedMissionsOnly()
         {
-            server = Net.Start();
+            server = NewServer();
             Seeded.gd.ml[1].cl = 1;
             Seeded.gd.wml[0].cl = 1;
             Reach("Task", "NButton", "ClaimAllButton");
@@ -145,15 +139,13 @@ namespace Game.Tests
             string s = Reach("Base_Open", "Button_Others", "BtnItem");
             var slf = Seeded.gd.slf;
             foreach (var n in new[] { slf.kb, slf.lp, slf.zn, slf.pf }) Assert.Contains("\"" + n.ToString("#,##0") + "\"", s);
-            s = Tap("RecoverButton");
+            s = Go("RecoverButton");
             var it = Seeded.gd.it;
             Assert.Equal(3, s.Split('\n').Count(l => l.Trim() == "[UseBtn]"));
             foreach (var n in new[] { it.frs, it.frm, it.frl }) Assert.Contains("\"" + n + "\"", s);
             Assert.DoesNotContain("[ShopBtn]", s);                     // the resources' rows are gone
-            Tap("ResourceButton");
-            Tap("ShopBtn");
-            EngineHost.RunUntil(() => SceneIs(GameScene.ShopMain), 3000);
-            Assert.True(SceneIs(GameScene.ShopMain));
+            Go("ResourceButton");
+            Tap("ShopBtn", GameScene.ShopMain);
             Assert.Equal(GameScene.ItemMain, ShopMain.backScene);
         }
 
@@ -179,9 +171,25 @@ namespace Game.Tests
             Assert.True(SceneIs(GameScene.CationReward), s);
             Assert.Contains("[rq_17]", s);
             foreach (var t in new[] { "\"x20\"", "\"x1000\"", "300", "100" }) Assert.Contains(t, s);
-            Tap("ToPresent");
-            EngineHost.RunUntil(() => SceneIs(GameScene.Present), 3000);
-            Assert.True(SceneIs(GameScene.Present));
+            Tap("ToPresent", GameScene.Present);
+        }
+
+        // I5: the wrestle banner shows its tiers' place rewards; the war banner its streak, occupy and placement tables.
+        [Fact]
+        public void TheRewardCatalogueShowsTheWrestleAndWarTables()
+        {
+            Reach("Base_Open", "Button_Sortie", "RewardList");
+            int Rows<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Count(r => r.gameObject.activeInHierarchy);
+            string s = Go("wr");
+            Assert.Equal(5, Rows<WrestleRewardItemController>());       // WrestleRankingRewardData version 1
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_WRESTLE_TIER_2") + "\"", s);
+            Go("wa");
+            Assert.Equal(0, Rows<WrestleRewardItemController>());
+            Assert.Equal(5, Rows<WarRewardItem>());                      // placement: 2 daily, 3 total
+            Assert.Contains("\"10" + LocalizationManager.GetValue("MSG_WAR_WIN_STREAK") + "\"", Go("StreakRewardButton"));
+            Assert.Equal(3, Rows<WarRewardItem>());
+            Go("OccupyRewardButton");
+            Assert.Equal(7, Rows<WarRewardItem>());                      // 2 daimyo win, 2 end occupy, 3 occupy
         }
     }
 }

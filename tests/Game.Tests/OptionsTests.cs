@@ -22,6 +22,7 @@ namespace Game.Tests
         {
             Game.Reset();   // a restart is a new process
             Player.Program.Boot(Path.Combine(AppContext.BaseDirectory, "Resources"), save);
+            Game.PastFirstStart();
             string host = "http://127.0.0.1:" + port;
             NetConf.Instance.SetURL(host + "/");
             NetConf.Instance.SetDataURL(host);

@@ -18,14 +18,18 @@ namespace Game.Tests
 
         public static bool SceneIs(GameScene s) { return CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene; }
 
+        // A server stand-in on a free port, for a test to seed before Open.
+        public static GameServer.Server NewServer()
+        {
+            var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            return server;
+        }
+
         // Logs in as the seeded player (its install's session tied to it) and loads the data on the way to `first`.
         public static void Open(ref GameServer.Server server, GameScene first)
         {
-            if (server == null)
-            {
-                server = new GameServer.Server(GameServer.Server.DefaultDataDir);
-                server.Start(0);
-            }
+            if (server == null) server = NewServer();
             Game.Boot();
             string url = "http://127.0.0.1:" + server.Port + "/";
             NetConf.Instance.SetURL(url);
@@ -39,12 +43,13 @@ namespace Game.Tests
             Assert.True(SceneIs(first), HostScreen.Print());
         }
 
-        public static void Tap(string name, GameScene? next = null)
+        public static string Tap(string name, GameScene? next = null)
         {
             Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
             if (next != null) RunUntil(() => SceneIs(next.Value));
             else HostScreen.RunUntilIdle();
             if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+            return HostScreen.Print();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using GameScene = CationGameController.GameScene;
+using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
@@ -12,31 +13,17 @@ namespace Game.Tests
         GameServer.Server server;
         public void Dispose() { server?.Stop(); }
 
-        GameServer.Player Seeded => server.FindPlayer(100001);
-        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
+        GameServer.Player Me => server.FindPlayer(100001);
 
         // The seeded player (koban as given) logs in, closes Home's popups and opens the shop.
         string LogInToShop(int koban = 1000)
         {
-            server = Net.Start();
-            Seeded.publish.Add(NetConf.PublishSession);
-            Seeded.gd.slf.kb = Seeded.gd.slf.kbnp = koban;
-            Seeded.gd.slf.kbp = 0;
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
+            server = Seeded.NewServer();
+            Me.gd.slf.kb = Me.gd.slf.kbnp = koban;
+            Me.gd.slf.kbp = 0;
+            Seeded.Open(ref server, GameScene.CationHome);
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
             return Tap("ShopButton", GameScene.ShopMain);
-        }
-
-        static string Tap(string name, GameScene? next = null)
-        {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
-            HostScreen.RunUntilIdle();
-            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
-            return HostScreen.Print();
         }
 
         // Names one row of a list (rows are copies of one template), so that a tap can reach its buttons as "name/button".
@@ -59,8 +46,8 @@ namespace Game.Tests
             NameRow<ShopItemDesc>(d => d.shopCommandData.nCid == (int)KobanCommandType.SCOUT_FEED, "Fish");
             Assert.Contains("小判10枚で購入しますか", Tap("Fish/BuyBtn"));
             Assert.Contains("購入しました", Tap("Yes"));
-            Assert.Equal(11, Seeded.gd.it.sf);
-            Assert.Equal(990, Seeded.gd.slf.kb);
+            Assert.Equal(11, Me.gd.it.sf);
+            Assert.Equal(990, Me.gd.slf.kb);
             Assert.Equal(990, GameData.Instance.playerData.nKoban);
         }
 
@@ -69,16 +56,16 @@ namespace Game.Tests
         public void AnItemPastItsLimitIsRefused()
         {
             LogInToShop();
-            Seeded.gd.rtd[2] = 2;                                    // the top trainer (limit 3): one more can be bought
+            Me.gd.rtd[2] = 2;                                    // the top trainer (limit 3): one more can be bought
             Tap("ItemShop");
             Tap("Add");
-            Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<ShopItemDesc>().Count(d => d.transform.Find("amountText").GetComponent<TMPro.TMP_Text>().text == "1" && d.shopCommandData.nCid == 18));
+            Assert.Equal(1, UnityEngine.Object.FindObjectsOfType<ShopItemDesc>().Count(d => d.transform.Find("amountText").GetComponent<TMPro.TMP_Text>().text == "1" && d.shopCommandData.nCid == (int)KobanCommandType.REFINE_TRAINER_SUPERRARE));
             Tap("BuyBtn");
-            Seeded.gd.rtd[2] = 3;                                    // meanwhile the limit was reached
+            Me.gd.rtd[2] = 3;                                    // meanwhile the limit was reached
             string screen = Tap("Yes");
             Assert.DoesNotContain("購入しました", screen);
-            Assert.Equal(1000, Seeded.gd.slf.kb);
-            Assert.Equal(3, Seeded.gd.rtd[2]);
+            Assert.Equal(1000, Me.gd.slf.kb);
+            Assert.Equal(3, Me.gd.rtd[2]);
         }
 
         // K2: card storage bought with koban raises the card limit.
@@ -86,13 +73,13 @@ namespace Game.Tests
         public void CardStorageExpansionRaisesTheCardLimit()
         {
             LogInToShop();
-            int before = Seeded.gd.slf.cdl;
+            int before = Me.gd.slf.cdl;
             Assert.Contains("\"" + before + "/400\"", Tap("Expansion"));
             Tap("BuyBtn");
             Tap("Yes");
-            Assert.Equal(before + 5, Seeded.gd.slf.cdl);
+            Assert.Equal(before + 5, Me.gd.slf.cdl);
             Assert.Equal(before + 5, GameData.Instance.playerData.nCardLimit);
-            Assert.Equal(950, Seeded.gd.slf.kb);
+            Assert.Equal(950, Me.gd.slf.kb);
         }
 
         // From Home's koban "+" through the birth date (year and month) to the billing list.
@@ -111,15 +98,15 @@ namespace Game.Tests
         public void BuyingKobanAsksTheBirthDateThenTheStoreAnswersNotPaid()
         {
             string screen = OpenBillingAsNewBuyer();
-            Assert.Equal(DateTime.Now.Year, Seeded.birthYear);
+            Assert.Equal(DateTime.Now.Year, Me.birthYear);
             Assert.Contains("(BillingDialogController)", screen);
             Assert.Contains("\"500枚\"", screen);
             Tap("Buy");
             Tap("Decide");
-            Assert.Equal(1000, Seeded.gd.slf.kb);
+            Assert.Equal(1000, Me.gd.slf.kb);
             Assert.Equal(1000, GameData.Instance.playerData.nKoban);
             Assert.Empty(UnityEngine.Purchasing.StandardPurchasingModule.ConfirmedProductIds);
-            Assert.Empty(Seeded.receipts);
+            Assert.Empty(Me.receipts);
             // with the birth date registered, the list opens at once
             Tap("Cancel");
             Assert.Contains("(BillingDialogController)", Tap("KobanBuyButton"));
@@ -134,7 +121,7 @@ namespace Game.Tests
             UnityEngine.Purchasing.StandardPurchasingModule.TestPaysNextPurchase = true;
             string screen = Tap("Decide");
             Assert.Contains("小判500枚を購入しました", screen);
-            Assert.Equal(1600, Seeded.gd.slf.kb);
+            Assert.Equal(1600, Me.gd.slf.kb);
             Assert.Equal(new[] { "jp.cation.koban500" }, UnityEngine.Purchasing.StandardPurchasingModule.ConfirmedProductIds);
         }
 
@@ -146,7 +133,7 @@ namespace Game.Tests
             Tap("ItemShop");
             Assert.Contains("(KobanLackConfirmYesNo)", Tap("BuyBtn"));
             Assert.Contains("(BillingAgeConfirmController)", Tap("Yes") + Tap("Close"));
-            Assert.Equal(5, Seeded.gd.slf.kb);
+            Assert.Equal(5, Me.gd.slf.kb);
         }
 
         // K5: food recovered with koban (10 food for 5 koban) and with a large ticket (30 food).
@@ -155,17 +142,17 @@ namespace Game.Tests
         {
             LogInToShop();
             Tap("Back", GameScene.CationHome);
-            Seeded.gd.slf.fo = 20;
+            Me.gd.slf.fo = 20;
             Tap("FoodRecoverButton");
             NameRow<ShopFoodRecoverItemDesc>(d => d.shopCommandData?.nCid == (int)KobanCommandType.RECOVER_FOOD, "KobanRow");
             Tap("KobanRow/Btn");
             Assert.Contains("兵糧が10回復しました", Tap("Yes"));
-            Assert.Equal(995, Seeded.gd.slf.kb);
-            Assert.Equal(30, Seeded.gd.slf.fo);
+            Assert.Equal(995, Me.gd.slf.kb);
+            Assert.Equal(30, Me.gd.slf.fo);
             Tap("Btn");                                              // the last row: the large ticket (1 held)
             Tap("Yes");
-            Assert.Equal(0, Seeded.gd.it.frl);
-            Assert.Equal(60, Seeded.gd.slf.fo);
+            Assert.Equal(0, Me.gd.it.frl);
+            Assert.Equal(60, Me.gd.slf.fo);
         }
     }
 }

@@ -1,68 +1,27 @@
 using System;
-using System.Collections;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Seeded;
+using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    public class ShrineTests
+    public class ShrineTests : IDisposable
     {
-        // Until the title's login runs end to end: the seeded account's session, GetData_All and the master data as
-        // GameDataLoadMain loads them, then ProceedShrineStage as the event screen's start button sends it.
-        static GameServer.Server EnterDungeon(int requestDetailId)
-        {
-            var server = LogIn();
-            GameWorkData.Instance.chosenRequestDetailId = requestDetailId;
-            Enter(new NetworkSendData_ProceedShrineStage(requestDetailId, 0, 0, 1));
-            return server;
-        }
+        GameServer.Server server;
+        public void Dispose() { server?.Stop(); }
+        GameServer.Player Me => server.FindPlayer(100001);
 
-        static GameServer.Server LogIn()
+        // The seeded player opens the event hub, picks the daimyo's dungeon stage (request detail 2) and a helper, and starts it.
+        void EnterDungeon()
         {
-            Game.Boot();
-            var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
-            string url = "http://127.0.0.1:" + server.Start(0) + "/";
-            NetConf.Instance.SetURL(url);
-            NetConf.Instance.SetDataURL(url);
-            NetConf.Instance.SetBundleURL(url + "bundle/");
-            string session = server.NewSession(server.Players[0]);
-            NetConf.Instance.SaveSessionID(session);
-            NetworkSendData.SetSessionID(session);
-            ConstData.Instance.Reload(new ZipData(server.Master.Bytes, GameServer.MasterData.Password));
-            LocalizationManager.instance.LoadLocalizedTextFromConstData();
-            return server;
-        }
-
-        // ProceedShrineStage (the event screen's start) or DungeonResume (Home's resume), then the scene.
-        static void Enter<TSend>(TSend send) where TSend : NetworkSendData
-        {
-            bool done = false;
-            CationGameController.Instance.StartCoroutine(Proceed(send, () => done = true));
-            EngineHost.RunUntil(() => done, 600);
-            CationGameController.Instance.SceneReply_GoShrineBattle();
-        }
-
-        static IEnumerator Proceed<TSend>(TSend send, Action done) where TSend : NetworkSendData
-        {
-            var all = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_GetData_All, NetworkRecieveData_GetData>(new NetworkSendData_GetData_All()));
-            yield return all.WaitEnd();
-            GameData.Instance.RecieveData((all.GetResult(0) as AsyncProcess_ResultData_Network<NetworkRecieveData_GetData>).recieveData.gd);
-            var ap = new AsyncProcess(new AsyncProcess_Network<TSend, NetworkRecieveData_ProceedShrineStage>(send));
-            yield return ap.WaitEnd();
-            var r = (ap.GetResult(0) as AsyncProcess_ResultData_Network<NetworkRecieveData_ProceedShrineStage>).recieveData;
-            GameData.Instance.RecieveData(r.gd);
-            HelperFactory.activeHelperCard = new CardData();
-            HelperFactory.activeHelperCard.RecieveData(r.hc);
-            ShrineBattleData.ReleaseInstance();
-            ShrineBattleData.Instance.RecieveData(r.ds);
-            for (int i = 0; i < 6; i++)
-            {
-                if (i < 5) ShrineBattleData.Instance.playerUnitData[i].RecieveData(r.du[i]);
-                else if (GameData.Instance.playerData.isTutorialComplete()) ShrineBattleData.Instance.friendUnitData.RecieveData(r.du[i]);
-                ShrineBattleData.Instance.enemyUnitData[i].RecieveData(r.du[i + 6]);
-            }
-            done();
+            Open(ref server, GameScene.EventMain);
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            Tap("Item_1", GameScene.ShrineFriendSelect);
+            Tap("Decide_0", GameScene.EventPrep);
+            Tap("StartEventButton", GameScene.ShrineBattle);
         }
 
         static string Screen() { HostScreen.RunUntilIdle(); return HostScreen.Print(); }
@@ -71,23 +30,19 @@ namespace Game.Tests
         [Fact]
         public void EnteringTheDungeonShowsTheMapBothArmiesAndTheWinCondition()
         {
-            var server = EnterDungeon(2);
-            try
-            {
-                string screen = Screen();
-                Assert.Contains("dialog PrefabStartStageInfo(Clone) (ShrineStageStart)", screen);
-                Assert.Contains("\"敵大将を倒せ\"", screen);
-                Assert.Contains("[PlayerUnit1]", screen);
-                Assert.Contains("[EnemyUnit7]", screen);
-                var sb = ShrineBattle.Instance;
-                Assert.Equal(6, sb.listPlayerShrineUnits.Count);                 // the deck's five and the helper
-                Assert.Equal(4, sb.listEnemyShrineUnits.Count);
-                Assert.Equal(38, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
-                Assert.Same(sb.listEnemyShrineUnits[0], sb.getTile(38).unit);
-                Assert.True(HostInput.Tap("StartStageTap"));
-                Assert.DoesNotContain("ShrineStageStart", Screen());
-            }
-            finally { server.Stop(); }
+            EnterDungeon();
+            string screen = Screen();
+            Assert.Contains("dialog PrefabStartStageInfo(Clone) (ShrineStageStart)", screen);
+            Assert.Contains("\"敵大将を倒せ\"", screen);
+            Assert.Contains("[PlayerUnit1]", screen);
+            Assert.Contains("[EnemyUnit7]", screen);
+            var sb = ShrineBattle.Instance;
+            Assert.Equal(6, sb.listPlayerShrineUnits.Count);                 // the deck's five and the helper
+            Assert.Equal(4, sb.listEnemyShrineUnits.Count);
+            Assert.Equal(38, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
+            Assert.Same(sb.listEnemyShrineUnits[0], sb.getTile(38).unit);
+            Assert.True(HostInput.Tap("StartStageTap"));
+            Assert.DoesNotContain("ShrineStageStart", Screen());
         }
 
         static void ToPlayerTurn()
@@ -101,92 +56,258 @@ namespace Game.Tests
         [Fact]
         public void TappingAUnitShowsWhereItCanMove()
         {
-            var server = EnterDungeon(2);
-            try
-            {
-                ToPlayerTurn();
-                var sb = ShrineBattle.Instance;
-                var unit = sb.listPlayerShrineUnits[0];
-                Assert.True(HostInput.Tap("PlayerUnit1"));
-                HostScreen.RunUntilIdle();
-                var movable = sb.getPossibleMovePositions(unit).Where(m => m.isMoveable).Select(m => m.id).ToList();
-                Assert.NotEmpty(movable);
-                Assert.All(movable, id => Assert.True(sb.getTile(id).MovePossibleHighlight.gameObject.activeSelf));
-            }
-            finally { server.Stop(); }
+            EnterDungeon();
+            ToPlayerTurn();
+            var sb = ShrineBattle.Instance;
+            var unit = sb.listPlayerShrineUnits[0];
+            Assert.True(HostInput.Tap("PlayerUnit1"));
+            HostScreen.RunUntilIdle();
+            var movable = sb.getPossibleMovePositions(unit).Where(m => m.isMoveable).Select(m => m.id).ToList();
+            Assert.NotEmpty(movable);
+            Assert.All(movable, id => Assert.True(sb.getTile(id).MovePossibleHighlight.gameObject.activeSelf));
         }
 
         [Fact]
         public void EndingTheTurnRunsTheEnemyTurnAndCountsATurnDown()
         {
-            var server = EnterDungeon(2);
-            try
-            {
-                ToPlayerTurn();
-                Assert.True(HostInput.Tap("ShrineTurnEnd"));
-                Assert.Contains("\"ターン終了\"", Screen());
-                Assert.True(HostInput.Tap("Decide"));
-                EngineHost.RunUntil(() => false, 300);
-                Assert.Contains("\"9\"", Screen());
-                var d = server.Players[0].dungeon;
-                Assert.Equal(9, d.ds.t_rm);
-                // the enemy that goes for the nearest enemy has left its start tile, and the server knows where it went
-                var walker = ShrineBattle.Instance.listEnemyShrineUnits[0].shrineUnitData;
-                Assert.Equal((int)ShrineMoveAlgoPattern.NEAREST_ENEMY, walker.getMoveAlgo());
-                Assert.NotEqual(38, walker.tileId);
-                Assert.Equal(walker.tileId, (int)d.du[6].tid);
-            }
-            finally { server.Stop(); }
+            EnterDungeon();
+            ToPlayerTurn();
+            Assert.True(HostInput.Tap("ShrineTurnEnd"));
+            Assert.Contains("\"ターン終了\"", Screen());
+            Assert.True(HostInput.Tap("Decide"));
+            EngineHost.RunUntil(() => false, 300);
+            Assert.Contains("\"9\"", Screen());
+            var d = Me.dungeon;
+            Assert.Equal(9, d.ds.t_rm);
+            // the enemy that goes for the nearest enemy has left its start tile, and the server knows where it went
+            var walker = ShrineBattle.Instance.listEnemyShrineUnits[0].shrineUnitData;
+            Assert.Equal((int)ShrineMoveAlgoPattern.NEAREST_ENEMY, walker.getMoveAlgo());
+            Assert.NotEqual(38, walker.tileId);
+            Assert.Equal(walker.tileId, (int)d.du[6].tid);
         }
 
         [Fact]
         public void ThePauseMenuShowsTheWinConditionAndSuspendsToHomeAndTheStageResumes()
         {
-            var server = EnterDungeon(2);
-            try
-            {
-                ToPlayerTurn();
-                Assert.True(HostInput.Tap("Options"));
-                string menu = Screen();
-                Assert.Contains("dialog PrefabPauseMenu(Clone) (ShrinePauseMenuController)", menu);
-                Assert.Contains("\"敵大将を倒せ\"", menu);
-                Assert.True(HostInput.Tap("Pause"));
-                Assert.Contains("(ShrinePauseConfirmController)", Screen());
-                Assert.True(HostInput.Tap("Yes"));
-                HostScreen.RunUntilIdle();
-                Assert.Equal("CationHome", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-                Assert.NotNull(server.Players[0].dungeon);      // the stage waits on the server
+            EnterDungeon();
+            ToPlayerTurn();
+            Assert.True(HostInput.Tap("Options"));
+            string menu = Screen();
+            Assert.Contains("dialog PrefabPauseMenu(Clone) (ShrinePauseMenuController)", menu);
+            Assert.Contains("\"敵大将を倒せ\"", menu);
+            Assert.True(HostInput.Tap("Pause"));
+            Assert.Contains("(ShrinePauseConfirmController)", Screen());
+            Assert.True(HostInput.Tap("Yes"));
+            HostScreen.RunUntilIdle();
+            Assert.Equal("CationHome", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.NotNull(Me.dungeon);      // the stage waits on the server
 
-                Enter(new NetworkSendData_DungeonResume());
-                HostScreen.RunUntilIdle();
-                var sb = ShrineBattle.Instance;
-                Assert.Equal(1, sb.nStageNum);
-                Assert.Equal(38, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
-                Assert.Contains("[PlayerUnit1]", Screen());
-            }
-            finally { server.Stop(); }
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();     // Home's notices
+            Tap("Base_Open");
+            Tap("Button_Sortie", GameScene.EventMain);
+            Assert.Contains("(EventContinueController)", Screen());
+            Tap("Next", GameScene.ShrineBattle);
+            var sb = ShrineBattle.Instance;
+            Assert.Equal(1, sb.nStageNum);
+            Assert.Equal(38, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
+            Assert.Contains("[PlayerUnit1]", Screen());
         }
 
         [Fact]
         public void GivingUpFromThePauseMenuEndsTheDungeonOnTheResultScreen()
         {
-            var server = EnterDungeon(2);
-            try
+            EnterDungeon();
+            ToPlayerTurn();
+            HostInput.Tap("Options");
+            Assert.Contains("\"敵大将を倒せ\"", Screen());
+            Assert.True(HostInput.Tap("Clear"));
+            Assert.Contains("(ShrineGiveUpConfirmController)", Screen());
+            Assert.True(HostInput.Tap("Yes"));
+            Assert.Contains("(ShrineGiveUpDoneController)", Screen());
+            Assert.True(HostInput.Tap("GiveUp"));
+            string result = Screen();
+            Assert.Equal("DaimyoResult", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Contains("\"撤退しました\"", result);                 // the defeat reason: given up
+            Assert.Null(Me.dungeon);                         // SaveShrineResult closed it
+        }
+    
+        // The second player turn: the enemy going for the nearest foe has come within reach (tile 26) of unit 5.
+        void ToSecondTurn()
+        {
+            EnterDungeon();
+            ToPlayerTurn();
+            Tap("ShrineTurnEnd");
+            Tap("Decide");
+            EngineHost.RunUntil(() => false, 300);
+            HostScreen.RunUntilIdle();
+        }
+
+        // M3: a unit taps an enemy out of reach, steps next to it, taps it again and fights; the fight plays on the map and its
+        // result shows, and both units keep the health the server decided.
+        [Fact]
+        public void AttackingAnEnemyPlaysTheFightAndShowsItsResult()
+        {
+            ToSecondTurn();
+            var sb = ShrineBattle.Instance;
+            var unit = sb.listPlayerShrineUnits[4].shrineUnitData;
+            var foe = sb.listEnemyShrineUnits[0].shrineUnitData;
+            Assert.Equal(26, foe.tileId);
+            Tap("PlayerUnit5");
+            Tap("EnemyUnit7");
+            Assert.NotEqual(9, unit.tileId);                          // it stepped toward the enemy
+            Assert.True(sb.isValidAttack(sb.listPlayerShrineUnits[4], sb.getTile(unit.tileId), sb.getTile(26)));
+            Tap("EnemyUnit7");
+            RunUntil(() => HostScreen.Print().Contains("(BattleResult)"), 120);
+            string screen = HostScreen.Print();
+            Assert.Contains("dialog masterBattleResult(Clone) (BattleResult)", screen);
+            var d = Me.dungeon;
+            Assert.Equal(d.du[4].hp, unit.nHp);
+            Assert.Equal(d.du[6].hp, foe.nHp);
+            Assert.True(foe.nHp < 500);
+            Assert.Contains(foe.nHp > 0 ? "\"DRAW\"" : "\"WIN\"", screen);
+            Tap("Cancel");
+            Assert.DoesNotContain("(BattleResult)", Screen());
+            Assert.True(unit.isActionFinished);
+        }
+
+        // M4: by the third enemy turn an enemy goes for the player's leader: the group battle window opens (its Back disabled),
+        // Fight plays the full replay, and after it the fighters keep the health the server decided.
+        [Fact]
+        public void AnAttackOnTheLeaderOpensTheGroupBattleAndWinningItClearsTheStage()
+        {
+            EnterDungeon();
+            ToPlayerTurn();
+            for (int turn = 0; turn < 3 && !HostScreen.Print().Contains("(BattleSetup)"); turn++)
             {
-                ToPlayerTurn();
-                HostInput.Tap("Options");
-                Assert.Contains("\"敵大将を倒せ\"", Screen());
-                Assert.True(HostInput.Tap("Clear"));
-                Assert.Contains("(ShrineGiveUpConfirmController)", Screen());
-                Assert.True(HostInput.Tap("Yes"));
-                Assert.Contains("(ShrineGiveUpDoneController)", Screen());
-                Assert.True(HostInput.Tap("GiveUp"));
-                string result = Screen();
-                Assert.Equal("DaimyoResult", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-                Assert.Contains("\"撤退しました\"", result);                 // the defeat reason: given up
-                Assert.Null(server.Players[0].dungeon);                         // SaveShrineResult closed it
+                Tap("ShrineTurnEnd");
+                Tap("Decide");
+                EngineHost.RunUntil(() => HostScreen.Print().Contains("(BattleSetup)"), 300);
             }
-            finally { server.Stop(); }
+            Assert.Contains("(BattleSetup)", Screen());
+            var setup = BattleSetup.Instance;
+            Assert.False(setup.battleOrg.activeIsPlayer);
+            Assert.Contains(1, setup.battleOrg.pu_id);                             // the leader, unit 1
+            int foe = setup.battleOrg.eu_id[0];
+            Tap("Fight");
+            RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+            Tap("Back");
+            RunUntil(() => !HostScreen.Print().Contains("(BattleSetup)"), 30);
+            var d = Me.dungeon;
+            var sb = ShrineBattle.Instance;
+            Assert.Equal(d.du[0].hp, sb.listPlayerShrineUnits[0].shrineUnitData.nHp);
+            Assert.Equal(d.du[foe - 1].hp, sb.listEnemyShrineUnits[foe - 7].shrineUnitData.nHp);
+
+            // M7: the fallen enemy is the stage's target (the first enemy, as the client picks it): the stage is won, and its
+            // banner leads to the dungeon's second stage, where the shrine god is to be purified
+            Assert.True(sb.listEnemyShrineUnits[0].shrineUnitData.isDead);
+            HostInput.Tap("Cancel");                                              // its drop's window, if it has not closed
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
+            Tap("StartTurnTap");
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageStart)"), 60);
+            Assert.Equal(2, d.ds.stg_n);
+            Assert.Equal(2, ShrineBattle.Instance.nStageNum);
+            Assert.Contains("\"猫神様を浄化せよ\"", HostScreen.Print());
+        }
+
+        // M5: a unit breaks the rock on tile 21 and another opens the treasure box on tile 16 (map items of stage 2); the box's drop
+        // shows and joins the dungeon's drops on the server.
+        [Fact]
+        public void AUnitBreaksARockAndAnotherOpensTheTreasureBox()
+        {
+            EnterDungeon();
+            ToPlayerTurn();
+            var sb = ShrineBattle.Instance;
+            Assert.Equal((int)StageArrangementItemType.NYANKOWARROCK, sb.getTile(21).mapItemId);
+            Tap("PlayerUnit5");
+            Tap("MapTile21");
+            Tap("MapTile21");
+            RunUntil(() => sb.listPlayerShrineUnits[4].shrineUnitData.isActionFinished, 20);
+            Assert.Equal(0, sb.getTile(21).mapItemId);
+            Assert.Equal(0, Me.dungeon.ds.siaf[1]);
+
+            Assert.Equal((int)StageArrangementItemType.TREASUREBOX, sb.getTile(16).mapItemId);
+            Tap("PlayerUnit6");
+            Tap("MapTile16");
+            Assert.Equal(16, sb.listPlayerShrineUnits[5].shrineUnitData.tileId);
+            Tap("MapTile16");
+            RunUntil(() => HostScreen.Print().Contains("(BattleResult)"), 20);
+            Assert.Contains("\"x1\"", HostScreen.Print());
+            Assert.Single(Me.dungeon.ds.dl);
+            RunUntil(() => !HostScreen.Print().Contains("(BattleResult)"), 20);       // the drop flies to the counter and the window closes
+            Assert.Equal(0, sb.getTile(16).mapItemId);
+            Assert.True(sb.listPlayerShrineUnits[5].shrineUnitData.isActionFinished);
+        }
+        // P1: the fight's result offers its replay, kept in a local file: the replay scene reads it back, plays its turns and ends
+        // on its end window.
+        [Fact]
+        public void TheFightsReplayPlaysFromItsLocalFileToItsEnd()
+        {
+            ToSecondTurn();
+            Tap("PlayerUnit5");
+            Tap("EnemyUnit7");
+            Tap("EnemyUnit7");
+            RunUntil(() => HostScreen.Print().Contains("(BattleResult)"), 120);
+            var header = CationBattleReplayFactory.latestHeader;
+            Assert.True(header.uID > 0);                                       // kept locally under its index
+            Tap("ViewReplay", GameScene.BattleReplay);
+            RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+            string screen = HostScreen.Print();
+            Assert.Contains("(CationBattleReplayEndController)", screen);
+            Assert.Equal(Me.dungeon.ds.rid, ShrineBattleData.Instance.nRequestId);
+            Assert.Contains("\"" + CationBattleReplayFactory.cbrd.total_turn + "\"", screen);     // the last turn's number
+            Assert.True(HostInput.Tap("Replay"));                              // the end window jumps back to turn 1
+            var turn = CationBattleReplayController.Instance.turnNum.text;
+            for (int i = 0; i < 300 && turn.text != "1"; i++) EngineHost.Step();
+            Assert.Equal("1", turn.text);
+        }
+        // M2: a tap on a tile out of reach is refused; a tap on a reachable one moves the unit there, and CommandReturn undoes it.
+        [Fact]
+        public void AUnitMovesToAReachableTileAndUndoesButNotToAnUnreachableOne()
+        {
+            EnterDungeon();
+            ToPlayerTurn();
+            var sb = ShrineBattle.Instance;
+            var unit = sb.listPlayerShrineUnits[1];
+            Assert.Equal(3, unit.shrineUnitData.tileId);
+            Tap("PlayerUnit2");
+            var reachable = sb.getPossibleMovePositions(unit).Where(m => m.isMoveable && sb.getTile(m.id).unit == null).Select(m => m.id).ToList();
+            Assert.DoesNotContain(42, reachable);
+            Tap("MapTile42");
+            Assert.Equal(3, unit.shrineUnitData.tileId);
+            Tap("PlayerUnit2");
+            int to = reachable.Max();
+            Tap("MapTile" + to);
+            Assert.Equal(to, unit.shrineUnitData.tileId);
+            Assert.Same(unit, sb.getTile(to).unit);
+            Tap("CommandReturn");
+            Assert.Equal(3, unit.shrineUnitData.tileId);
+            Assert.Null(sb.getTile(to).unit);
+        }
+
+        // M7: on the stage's last turn the enemy turn ends it lost; the defeat window offers to continue for the price of
+        // koban command 2, which buys the stage's turns back; giving up stays possible.
+        [Fact]
+        public void LosingOnTheLastTurnOffersToContinueForKoban()
+        {
+            EnterDungeon();
+            Me.dungeon.ds.t_rm = 1;
+            ToPlayerTurn();
+            Tap("ShrineTurnEnd");
+            Tap("Decide");
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 60);
+            Tap("StartTurnTap");                                                 // the defeat banner
+            RunUntil(() => HostScreen.Print().Contains("(ShrineDefeatContinueController)"), 20);
+            string screen = HostScreen.Print();
+            Assert.Contains("(ShrineDefeatContinueController)", screen);
+            Assert.Contains("[GiveUp]", screen);
+            int koban = Me.gd.slf.kb;
+            Assert.Contains("\"" + koban.ToString("#,##0") + "\"", screen);        // koban owned, and the price
+            Assert.Contains("\"50\"", screen);
+            Tap("Retry");
+            Tap("Decide");
+            RunUntil(() => Me.gd.slf.kb != koban && SceneIs(GameScene.ShrineBattle), 60);
+            Assert.Equal(koban - 50, Me.gd.slf.kb);
+            Assert.Equal(10, Me.dungeon.ds.t_rm);
         }
     }
 }

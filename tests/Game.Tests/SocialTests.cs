@@ -1,8 +1,11 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 using GameScene = CationGameController.GameScene;
+
+using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
@@ -13,28 +16,17 @@ namespace Game.Tests
         public void Dispose() { server?.Stop(); }
 
         GameServer.Player Seeded => server.FindPlayer(100001);
-        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
 
-        // The seeded player's install logs in, closes Home's popups and opens the Others menu.
-        void LogInToMenu()
-        {
-            server = Net.Start();
-            Seeded.publish.Add(NetConf.PublishSession);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
-            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
-            Tap("Base_Open");
-            Tap("Button_Others", GameScene.Menu);
-        }
+        // The seeded player's Others menu.
+        void LogInToMenu() { Open(ref server, GameScene.Menu); }
 
-        static string Tap(string name, GameScene? next = null)
+        // Another player's profile, as a ranking or friend row opens it.
+        string OpenProfile(string uid)
         {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
-            HostScreen.RunUntilIdle();
-            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
+            LogInToMenu();
+            global::Profile.pId = uid;
+            CationGameController.Instance.ChangeScene(GameScene.Profile);
+            RunUntil(() => SceneIs(GameScene.Profile));
             return HostScreen.Print();
         }
 
@@ -67,12 +59,7 @@ namespace Game.Tests
         [Fact]
         public void AnotherPlayersProfileIsFollowedAndUnfollowed()
         {
-            LogInToMenu();
-            global::Profile.pId = "100003";                                   // as a ranking or friend row sets it
-            CationGameController.Instance.ChangeScene(GameScene.Profile);
-            EngineHost.RunUntil(() => SceneIs(GameScene.Profile), 3000);
-            HostScreen.RunUntilIdle();
-            var s = HostScreen.Print();
+            var s = OpenProfile("100003");
             Assert.Contains("Kotaro", s);
             Assert.DoesNotContain("[UnfollowButton]", s);
             Tap("FollowButton");
@@ -89,16 +76,22 @@ namespace Game.Tests
         [Fact]
         public void FollowingPastTheLimitIsRefused()
         {
-            LogInToMenu();
+            OpenProfile("100003");
             Seeded.gd.slf.fol = 0;
-            global::Profile.pId = "100003";
-            CationGameController.Instance.ChangeScene(GameScene.Profile);
-            EngineHost.RunUntil(() => SceneIs(GameScene.Profile), 3000);
-            HostScreen.RunUntilIdle();
             Tap("FollowButton");
             var s = Tap("Decide");
             Assert.Empty(Seeded.follows);
             Assert.Contains("[FollowButton]", s);
+        }
+
+        // A player below level 7 has no village yet: their profile's village button gives the code's notice, no visit.
+        [Fact]
+        public void AVillageBelowLevelSevenIsNotVisited()
+        {
+            OpenProfile("100004");                                            // Mikan, level 5
+            var s = Tap("GoVillageButton");
+            Assert.Contains("Mikanの村はまだありません", s);
+            Assert.True(SceneIs(GameScene.Profile));
         }
 
         // S2: followers are listed; a search by name finds a seeded player, who is followed from the row (after a YesNo),
@@ -131,8 +124,39 @@ namespace Game.Tests
             Assert.Contains("\"Mikan\"", Tap("PlayerIdSearch"));
         }
 
+        // S2: the follower tab sorted by player level both ways (a cancelled sort changes nothing), then filtered to one
+        // property of the helper cards (Mikan's card 2 is earth, Hanako's card 3 wind).
+        [Fact]
+        public void FriendsSortByLevelAndFilterByProperty()
+        {
+            LogInToMenu();
+            Tap("BtnFriend", GameScene.Friend);
+            Tap("FollowerButton");
+            Tap("SortButton");
+            Tap("PLAYER_LEVEL");
+            Tap("Ascending");
+            Tap("No");                                                        // cancelled: the tab keeps its order
+            Tap("FollowButton");
+            var s = Tap("FollowerButton");
+            Assert.InRange(s.IndexOf("\"Hanako\""), 0, s.IndexOf("\"Mikan\""));
+            Tap("SortButton");
+            Tap("PLAYER_LEVEL");
+            Tap("Ascending");
+            s = Tap("Yes");
+            Assert.InRange(s.IndexOf("\"Mikan\""), 0, s.IndexOf("\"Hanako\""));
+            Tap("SortButton");
+            Tap("Descending");
+            s = Tap("Yes");
+            Assert.InRange(s.IndexOf("\"Hanako\""), 0, s.IndexOf("\"Mikan\""));
+            Tap("FilterButton");
+            Tap("Property_1");
+            s = Tap("FriendFilterYes");
+            Assert.Contains("\"Mikan\"", s);
+            Assert.DoesNotContain("\"Hanako\"", s);
+        }
+
         // S3: the daimyo friendship table opens at the player's own page with its row; Right pages on, ToPlayer jumps back,
-        // and a row opens that player's profile.
+        // a table's banner shows that table, and a row opens that player's profile.
         [Fact]
         public void RankingsPageJumpToSelfAndOpenAProfile()
         {
@@ -148,16 +172,22 @@ namespace Game.Tests
             s = Tap("ToPlayer");
             Assert.Contains("\"Tester\"", s);
             Assert.DoesNotContain("\"Mikan\"", s);
-            s = Tap("RankingItem(Clone)", GameScene.Profile);                 // the page's last row: Kotaro, third
-            Assert.Contains("Kotaro", s);
+            Assert.Contains("\"2100\"", s);                                    // Kotaro's friendship
+            Assert.Contains("[RankingType2]", s);                             // a banner a table
+            s = Tap("RankingType2");
+            Assert.Contains("\"2600\"", s);                                    // his mock battle points
+            Assert.DoesNotContain("\"2100\"", s);
+            s = Tap("RankingItem(Clone)", GameScene.Profile);                 // the page's last row: Hanako, third
+            Assert.Contains("Hanako", s);
         }
 
-        // S4: the report list shows the seeded reports; protect keeps a report from Delete, and without it Delete removes it.
+        // S4: the report list shows the seeded reports; protect keeps a report from Delete, and without it Delete removes it;
+        // a report's replay button hands it to the replay scene, loaded over the list.
         [Fact]
         public void ReportsProtectAndDelete()
         {
             LogInToMenu();
-            UnityEngine.SceneManagement.SceneManager.LoadScene("ReportMain");
+            SceneManager.LoadScene("ReportMain");
             HostScreen.RunUntilIdle();
             var s = HostScreen.Print();
             Assert.Equal(3, s.Split('\n').Count(l => l.Trim() == "[ReportBanner(Clone)]"));
@@ -169,6 +199,11 @@ namespace Game.Tests
             Tap("Delete");
             Assert.DoesNotContain(Seeded.reports, r => r.id == 3);
             Assert.Equal(2, HostScreen.Print().Split('\n').Count(l => l.Trim() == "[ReportBanner(Clone)]"));
+            Tap("BattlePlay");                                                // now report 2
+            Assert.Equal(2u, CationBattleReplayFactory.latestHeader.reportData.id);
+            Assert.True(CationBattleReplayController.replayingBattle);
+            Assert.True(SceneManager.GetSceneByName("BattleReplay").isLoaded);
+            Assert.True(SceneManager.GetSceneByName("ReportMain").isLoaded);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace Game.Tests
     {
         // The title tap of this install (Net.Start booted it), the terms agreed on an earlier run; seeded: the install is the
         // seeded account's (a new player otherwise). Returns the server's player.
-        static GameServer.Player LogIn(GameServer.Server server, bool seeded)
+        internal static GameServer.Player LogIn(GameServer.Server server, bool seeded)
         {
             var player = seeded ? server.FindPlayer(100001) : null;
             if (seeded) player.publish.Add(NetConf.PublishSession);

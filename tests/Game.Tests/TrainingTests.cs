@@ -85,6 +85,102 @@ namespace Game.Tests
             Assert.Equal(saved.param, card.nParameters);
         }
 
+        // R7: recruiting from Home's ring menu: an offer's + stops at the count that may still be employed; Employ asks, and
+        // yes adds that many of its card to the list and takes their property points.
+        [Fact]
+        public void RecruitingACardWithPropertyPointsAddsItToTheCardList()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            var slf = Seeded.gd.slf;
+            slf.pf = slf.pe = slf.pwi = slf.pwa = slf.ps = 1000;
+            int owned = Seeded.gd.cd.Length;
+            Open(GameScene.CationHome);
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            Tap("Base_Open");
+            Tap("Button_Shop", GameScene.Employment);
+            Assert.Contains("\"" + owned + "/200\"", HostScreen.Print());
+            for (int i = 0; i < GameServer.Server.EmployablePerCard + 1; i++) Tap("Add");
+            Tap("Employ");
+            Assert.Contains("を雇いますか？（" + GameServer.Server.EmployablePerCard + "）", HostScreen.Print());
+            Tap("Yes");
+            var added = Seeded.gd.cd.Skip(owned).ToArray();
+            Assert.Equal(GameServer.Server.EmployablePerCard, added.Length);
+            var card = ConstData.Instance.cardData[added[0].id];
+            Assert.All(added, c => Assert.Equal(card.id, c.id));
+            Assert.Equal(1000 - added.Length * GameServer.Server.EmployPricePerRank * card.nRank, GameData.Instance.playerData.GetProperty((int)card.nProperty));
+            Assert.Contains("\"" + (owned + added.Length) + "/200\"", HostScreen.Print());
+        }
+
+        // R4: a skill level-up with a trainer card holding the same skill: the server's rate shows, Proceed with zeni asks, and
+        // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way.
+        [Fact]
+        public void SkillLevelUpWithATrainerRaisesTheSkillOrReportsTheFailure()
+        {
+            Open(GameScene.CardMenu);
+            Tap("Button_SkillUp", GameScene.SkillUpMain);
+            Tap("SelectCardBase", GameScene.TrainingSelectTargetCard);
+            Tap(CellOf(1), GameScene.SkillUpMain);                  // 火炎斬 Lv1
+            Tap("SelectTrainer", GameScene.TrainingSelectMaterialCard);
+            Tap(CellOf(7), GameScene.SkillUpMain);                  // the trainer: 火炎斬 too
+            var main = UnityEngine.Object.FindObjectOfType<SkillUpMain>();
+            RunUntil(() => main.probValueZeni.text.Length > 0, 10);
+            Assert.Equal("50.00 %", main.probValueZeni.text);       // skill_lv_1: 5000 / 10000
+            int zeni = Seeded.gd.slf.zn, cost = ConstTrainingCostData.GetCardDataSkillLevelUpCost(main.trainerCardData);
+            Tap("ProceedZeni");
+            Tap("Decide");
+            RunUntil(() => main.resultText.text.Length > 0, 20);
+            var card = Seeded.gd.cd.First(c => c.uid == 1);
+            Assert.Contains(card.sk[0] == 2 ? "タマの火炎斬が上がった！" : "タマの火炎斬は上がりませんでした", main.resultText.text);
+            Assert.Contains(card.sk[0], new[] { 1, 2 });
+            Assert.Equal(card.sk[0], GameData.Instance.cardData.GetCardFromUniqueID(1).nSkillIndex[0]);
+            Assert.DoesNotContain(Seeded.gd.cd, c => c.uid == 7);
+            Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
+        }
+
+        // R5: a skill transfer copies the trainer's skill into the target's first empty slot (or reports the failure, as the
+        // server drew); the trainer and the zeni are spent.
+        [Fact]
+        public void SkillTransferCopiesASkillIntoAnEmptySlot()
+        {
+            Open(GameScene.CardMenu);
+            Tap("Button_SkillTransfer", GameScene.SkillTransferMain);
+            Tap("SelectCardBase", GameScene.TrainingSelectTargetCard);
+            Tap(CellOf(7), GameScene.SkillTransferMain);            // 火炎斬, two empty slots
+            Tap("SelectTrainer", GameScene.TrainingSelectMaterialCard);
+            Tap(CellOf(9), GameScene.SkillTransferMain);            // 岩壁 Lv1 (skill 4): any property, spear
+            var main = UnityEngine.Object.FindObjectOfType<SkillTransferMain>();
+            RunUntil(() => main.probValueZeni.text.Length > 0, 10);
+            Assert.Equal("80.00 %", main.probValueZeni.text);       // prop_same: the skill's property is the target's
+            int zeni = Seeded.gd.slf.zn, cost = ConstTrainingCostData.GetCardDataSkillTransferCost(main.trainerCardData);
+            Tap("ProceedZeni");
+            Tap("Decide");
+            RunUntil(() => main.resultText.text.Length > 0, 20);
+            var card = Seeded.gd.cd.First(c => c.uid == 7);
+            Assert.Contains(card.sk[1], new[] { 0, 4 });
+            Assert.Contains(card.sk[1] == 4 ? "岩壁" : "失敗", main.resultText.text);
+            Assert.Equal(card.sk[1], GameData.Instance.cardData.GetCardFromUniqueID(7).nSkillIndex[1]);
+            Assert.DoesNotContain(Seeded.gd.cd, c => c.uid == 9);
+            Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
+        }
+
+        // R6: in a card's skill order popup, dragging the second skill to the top and closing saves the new order.
+        [Fact]
+        public void DraggingASkillToTheTopSavesTheNewOrder()
+        {
+            Open(GameScene.CardMenu);
+            Tap("Button_ManageCard", GameScene.ManageCard);
+            Tap(CellOf(1));                                          // 火炎斬, 疾風
+            Tap("SkillDetail");
+            Assert.True(HostInput.Drag("Skill_1", 0, 80));
+            Tap("Close");
+            RunUntil(() => Seeded.gd.cd.First(c => c.uid == 1).sk[0] == 7, 10);
+            Assert.Equal(new[] { 7, 1, 0 }, Seeded.gd.cd.First(c => c.uid == 1).sk);
+            Assert.Equal(new[] { 7, 1, 0 }, GameData.Instance.cardData.GetCardFromUniqueID(1).nSkillIndex.Take(3));
+        }
+
+        static string CellOf(uint uid) { return CardList.Instance.cardStillList.First(s => s.cardData.uniqueID == uid).name; }
+
         // Material cards: the first n free cards other than the target.
         static CardData[] FreeCards(CardData target, int n, Func<uint, bool> inTeam)
         {
@@ -156,6 +252,46 @@ namespace Game.Tests
             p.gd.slf.zn = zeni;
             Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_CATION_TRAINING, new { target = target.uid, materials = new[] { free[1].uid }, trainers = new int[0] }));
             Assert.DoesNotContain(p.gd.cd, c => c.uid == free[1].uid);
+        }
+
+        // A skill level-up needs a trainer holding a skill of the same base and a skill below its top level.
+        [Fact]
+        public void TheServerRefusesASkillLevelUpWithoutATrainerOfTheSameSkill()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            int bad = (int)E_ERROR.INVALID_DATA;
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_GET_LV5REFINEPROB, new { tg = 1, mt = 7, sk = 1, sc = new uint[0], rt = new int[0] }));
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_GET_LV5REFINEPROB, new { tg = 1, mt = 10, sk = 1, sc = new uint[0], rt = new int[0] }));   // 10: 猫槍 only
+            Seeded.gd.cd.First(c => c.uid == 1).sk[0] = 3;                                                                                       // 火炎斬 at its top level
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_GET_LV5REFINEPROB, new { tg = 1, mt = 7, sk = 3, sc = new uint[0], rt = new int[0] }));
+        }
+
+        // A skill moves only to a card whose property, military type and job its base allows.
+        [Fact]
+        public void TheServerRefusesATransferTheSkillsConditionsForbid()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            int bad = (int)E_ERROR.INVALID_DATA;
+            object Send(uint mt, int sk) => new { tg = 9, mt, sk, sc = new uint[0], rt = new int[0] };   // 9: earth, spear, job 1
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_GETREFINEPROB, Send(6, 16)));      // 猫槍: any property, spear, any job
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_GETREFINEPROB, Send(6, 1)));     // 火炎斬: fire only
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_GETREFINEPROB, Send(4, 10)));    // 水鏡: job 2 only
+        }
+
+        // A slot takes only a skill the card has learned and holds in no other slot; a new order holds the same skills.
+        [Fact]
+        public void TheServerLearnsOnlyLearnedSkillsAndReordersOnlyTheSameSkills()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            int bad = (int)E_ERROR.INVALID_DATA;
+            var card = Seeded.gd.cd.First(c => c.uid == 7);                                                    // slots 1, 0, 0; learned 1, 10
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 4, 0 }, o_sk = new[] { 1, 0, 0 } }));
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 1, 0 }, o_sk = new[] { 1, 0, 0 } }));
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 10, 0 }, o_sk = new[] { 1, 0, 0 } }));
+            Assert.Equal(new[] { 1, 10, 0 }, card.sk);
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_DO_SKILL_SWAP, new { uid = 7, sk = new[] { 10, 13, 0 } }));
+            Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_DO_SKILL_SWAP, new { uid = 7, sk = new[] { 0, 1, 10 } }));
+            Assert.Equal(new[] { 0, 1, 10 }, card.sk);
         }
 
         [Fact]

@@ -12,25 +12,19 @@ namespace Game.Tests
         GameServer.Server server;
         public void Dispose() { server?.Stop(); }
 
-        GameServer.Player Seeded => server.FindPlayer(100001);
+        GameServer.Player Tester => server.FindPlayer(100001);
 
-        // The seeded player logs in, closes Home's popups and taps Home's Village button.
+        // The seeded player reaches Home, closes its popups and taps Home's Village button.
         string EnterVillage()
         {
-            server = Net.Start();
-            Seeded.publish.Add(NetConf.PublishSession);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => CationGameController.Instance.IsSceneNow(GameScene.CationHome) && !CationGameController.Instance.isChangingScene, 3000);
-            HostScreen.RunUntilIdle();
+            Seeded.Open(ref server, GameScene.CationHome);
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
             return Tap("Village");
         }
 
         static string Tap(string name)
         {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            HostScreen.RunUntilIdle();
+            Seeded.Tap(name);
             return HostScreen.Print();
         }
 
@@ -43,7 +37,7 @@ namespace Game.Tests
             Assert.False(v.isHome, s);
             Assert.Contains("\"Testerの村\"", s);
             Assert.Contains("\"2/2\"", s);
-            Assert.Equal(Seeded.more["vlg"]["bd"].Count(), v.BuildingDataList.Count);
+            Assert.Equal(Tester.more["vlg"]["bd"].Count(), v.BuildingDataList.Count);
             foreach (var b in v.BuildingDataList) Assert.Contains("[Building_" + b.nUniqueID + "]", s);
             Assert.True(HostInput.Tap("Home"), s);
             EngineHost.RunUntil(() => v.isHome, 600);
@@ -68,7 +62,7 @@ namespace Game.Tests
             Tap("Close");
             Tap("Institution_9/BuildingStill(Clone)");
             s = Tap("InstitutionClose");
-            var bd = Seeded.more["vlg"]["bd"];
+            var bd = Tester.more["vlg"]["bd"];
             Assert.Equal(before + 1, bd.Count());
             var added = bd.Last();
             Assert.Equal(9, (int)added["tp"]);
@@ -83,7 +77,7 @@ namespace Game.Tests
             Tap("BackgroundButton");
             Tap("BackgroundStill_2");
             Tap("BackgroundDecide");
-            Assert.Equal(2, (int)Seeded.more["vlg"]["bid"]);
+            Assert.Equal(2, (int)Tester.more["vlg"]["bid"]);
         }
 
         // V5: Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters.
@@ -91,7 +85,7 @@ namespace Game.Tests
         public void CollectAddsTheBuildingsResourcesToTheCounters()
         {
             EnterVillage();
-            var slf = Seeded.gd.slf;
+            var slf = Tester.gd.slf;
             int fire = slf.pf, zeni = slf.zn;
             EngineHost.RunFrames(60);
             Tap("CollectButton");
@@ -120,14 +114,89 @@ namespace Game.Tests
             Tap("Building_5");
             Tap("Hide");
             string s = Tap("Decide");
-            Assert.Equal(1, (int)Seeded.more["vlg"]["bd"].First(b => (int)b["uid"] == 5)["ih"]);
+            Assert.Equal(1, (int)Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 5)["ih"]);
             Assert.DoesNotContain("[Building_5]", s);
             Tap("Building_1");
             s = Tap("Upgrade");
-            var castle = Seeded.more["vlg"]["bd"].First(b => (int)b["uid"] == 1);
+            var castle = Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 1);
             Assert.Equal(2, (int)castle["cm"]["cm"]);
             Assert.Contains(UnityEngine.Object.FindObjectsOfType<Builder>(), b => b.name == "Builder_1");
             Assert.Contains("\"1/2\"", s);
+        }
+
+        // V3: a construction's Finish asks for FINISH_BUILD's koban price; yes completes the level at once and takes the koban.
+        [Fact]
+        public void FinishingAConstructionWithKobanCompletesItAndTakesTheKoban()
+        {
+            EnterVillage();
+            Tap("Building_1");
+            Tap("Upgrade");
+            int koban = Tester.gd.slf.kb, price = Village.Instance().KobanCommandLookup[KobanCommandType.FINISH_BUILD].nPrice;
+            Tap("Builder_1");
+            Assert.Contains("小判" + price + "枚ですぐに完成させますか？", Tap("Finish"));
+            string s = Tap("Decide");
+            Assert.Contains("Lv2からLv3になりました", s);
+            Assert.Equal(3, (int)Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 1)["lv"]);
+            Assert.Equal(koban - price, Tester.gd.slf.kb);
+            Assert.Equal(koban - price, GameData.Instance.playerData.nKoban);
+            Tap("Close");
+            Assert.Contains("[Building_1]", HostScreen.Print());
+        }
+
+        // V4: the + by the builders buys one more builder for INCREASE_BUILD_CAT's price; a palette's free slot buys one
+        // more slot of that building type for the village's price of it.
+        [Fact]
+        public void BuyingABuilderAndABuildingSlotTakeKoban()
+        {
+            EnterVillage();
+            int koban = Tester.gd.slf.kb, price = Village.Instance().KobanCommandLookup[KobanCommandType.INCREASE_BUILD_CAT].nPrice;
+            Assert.Contains("小判" + price + "枚で大工猫を増やしますか？", Tap("AddBuilder"));
+            Assert.Contains("大工猫が2匹から3匹になりました", Tap("Decide"));
+            Assert.Equal(3, (int)Tester.more["vlg"]["cl"]);
+            Assert.Equal(koban - price, Tester.gd.slf.kb);
+            Assert.Contains("\"3/3\"", Tap("Close"));
+            Tap("InstitutionButton");
+            Tap("Institution_2/AddSlot");
+            Tap("Decide");
+            Assert.Equal(3, (int)Tester.more["vlg"]["bnu"][2]);
+            Assert.Equal(koban - price - 50, GameData.Instance.playerData.nKoban);
+        }
+
+        // V5: tapping the spa with a visitor shows the visiting card and its gift; the server adds the zeni and sends the next visitor.
+        [Fact]
+        public void TheSpaVisitorGivesItsReward()
+        {
+            EnterVillage();
+            int zeni = Tester.gd.slf.zn;
+            EngineHost.RunFrames(10);
+            Tap("Building_6");
+            Seeded.RunUntil(() => UnityEngine.Object.FindObjectOfType<VisitorPopup>() != null, 20);
+            string s = HostScreen.Print();
+            // spa lv1: 100 zeni a day, times the castle's 140 %
+            Assert.Equal(zeni + 140, Tester.gd.slf.zn);
+            Assert.Contains("X140", s);
+            Assert.Equal(2, (int)Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 6)["vcid"]);
+        }
+
+        // V7: another player's village from their profile: their buildings, no build menu, Back instead of Home.
+        [Fact]
+        public void AnotherPlayersVillageShowsWithoutEditButtons()
+        {
+            Seeded.Open(ref server, GameScene.CationHome);
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            global::Profile.pId = "100003";
+            CationGameController.Instance.ChangeScene(GameScene.Profile);
+            Seeded.RunUntil(() => Seeded.SceneIs(GameScene.Profile));
+            Seeded.Tap("GoVillageButton", GameScene.Village);
+            Seeded.RunUntil(() => Village.Instance() != null && !Village.Instance().isHome, 20);
+            string s = HostScreen.Print();
+            Assert.False(Village.Instance().isSelf);
+            Assert.Contains("\"Kotaroの村\"", s);
+            Assert.Contains("[Building_2]", s);
+            Assert.Contains("[Back]", s);
+            Assert.DoesNotContain("[InstitutionButton]", s);
+            Assert.DoesNotContain("[AddBuilder]", s);
+            Assert.DoesNotContain("[Home]", s);
         }
     }
 }

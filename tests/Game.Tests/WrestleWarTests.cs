@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using GameScene = CationGameController.GameScene;
+using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
@@ -12,19 +13,14 @@ namespace Game.Tests
         GameServer.Server server;
         public void Dispose() { server?.Stop(); }
 
-        GameServer.Player Seeded => server.FindPlayer(100001);
-        static bool SceneIs(GameScene s) => CationGameController.Instance.IsSceneNow(s) && !CationGameController.Instance.isChangingScene;
+        GameServer.Player Me => server.FindPlayer(100001);
 
+        // The seeded player at Home (the server set up first), Home's popups closed.
         void LogInToHome(Action<GameServer.Server> setUp = null)
         {
-            server = Net.Start();
+            server = Seeded.NewServer();
             setUp?.Invoke(server);
-            Seeded.publish.Add(NetConf.PublishSession);
-            ClientSettingData.Instance.nLicenseAgreeID = 1;
-            Net.TitleTap();
-            EngineHost.RunUntil(() => SceneIs(GameScene.CationHome), 3000);
-            HostScreen.RunUntilIdle();
-            Assert.True(SceneIs(GameScene.CationHome), HostScreen.Print());
+            Seeded.Open(ref server, GameScene.CationHome);
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
         }
 
@@ -33,15 +29,6 @@ namespace Game.Tests
         {
             EngineHost.RunUntil(() => UnityEngine.Object.FindObjectsOfType<FlashPlayingController>().Length == 0, 3000);
             HostScreen.RunUntilIdle();
-            return HostScreen.Print();
-        }
-
-        string Tap(string name, GameScene? next = null)
-        {
-            Assert.True(HostInput.Tap(name), "no " + name + " on\n" + HostScreen.Print());
-            if (next != null) EngineHost.RunUntil(() => SceneIs(next.Value), 3000);
-            HostScreen.RunUntilIdle();
-            if (next != null) Assert.True(SceneIs(next.Value), "not on " + next + ":\n" + HostScreen.Print());
             return HostScreen.Print();
         }
 
@@ -70,7 +57,7 @@ namespace Game.Tests
             Assert.False(RegistEnabled);
             Tap("Regist");
             Assert.DoesNotContain("dialog YesNo", HostScreen.Print());
-            Assert.Null(Seeded.wr);
+            Assert.Null(Me.wr);
         }
 
         // W2: a team of spear units meets the theme: registered after the yes/no, back on the registration screen with its faces.
@@ -88,8 +75,8 @@ namespace Game.Tests
             Assert.True(RegistEnabled);
             Tap("Regist");
             Tap("Decide", GameScene.WrestleRegist);
-            Assert.Equal(1, Seeded.wr.reg);
-            Assert.Equal(1, Seeded.wr.reg_ph);
+            Assert.Equal(1, Me.wr.reg);
+            Assert.Equal(1, Me.wr.reg_ph);
             Assert.True(GameWorkData.Instance.wrestlePlayer.isRegisteredPhase(WrestlePhase.PHASE_FIRST_DAY));
             Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<CardFace>().Length);
         }
@@ -123,7 +110,7 @@ namespace Game.Tests
             int up = lines.IndexOf("\"" + LocalizationManager.GetValue("MSG_WRESTLE_RANK_UP_HERE") + "\"");
             int down = lines.IndexOf("\"" + LocalizationManager.GetValue("MSG_WRESTLE_RANK_DOWN_HERE") + "\"");
             Assert.True(up > Row("Ikeda") && up < Row("Niwa"), screen);                  // grade 4: top 2 go up
-            Assert.True(Row(Seeded.gd.slf.nm) > Row("Niwa") && Row(Seeded.gd.slf.nm) < Row("Sassa"), screen);   // 250 points: 4th
+            Assert.True(Row(Me.gd.slf.nm) > Row("Niwa") && Row(Me.gd.slf.nm) < Row("Sassa"), screen);   // 250 points: 4th
             Assert.True(down > Row("Maeda") && down < Row("Kanamori"), screen);          // after rank max(8 - 2, 2 + 2) = 6
             Assert.Contains("\"" + string.Format(LocalizationManager.GetValue("MSG_WRESTLE_MATCHES_REQUIRED"), 3) + "\"", screen);
             Assert.Equal(4, GameWorkData.Instance.wrestlePlayer.rank);
@@ -134,19 +121,87 @@ namespace Game.Tests
         public void BuyingFeverFillsTheGaugeAndStartsFever()
         {
             EnterWrestleMain();
-            int koban = Seeded.gd.slf.kb;
+            int koban = Me.gd.slf.kb;
             Tap("BillingFever");
             string dialog = HostScreen.Print();
             Assert.Contains("\"" + koban.ToString("N0") + "\"", dialog);
             Assert.Contains("\"" + (koban - 10).ToString("N0") + "\"", dialog);
             string screen = Tap("Yes");
-            Assert.Equal(koban - 10, Seeded.gd.slf.kb);
+            Assert.Equal(koban - 10, Me.gd.slf.kb);
             Assert.Contains("\"20/20\"", screen);
             Tap("FeverBase");
             Tap("Decide");
             Assert.True(GameWorkData.Instance.wrestlePlayer.fever);
-            Assert.Equal(1, Seeded.wr.fv_rm);
+            Assert.Equal(1, Me.wr.fv_rm);
             Assert.True(CationWrestleController.Instance.inFeverText.activeInHierarchy);
+        }
+
+        // In session with a team of spear units (the theme's) registered: the main screen's start button, the prep screen.
+        void ToMatch(Action<GameServer.Player> setUp)
+        {
+            LogInToHome(s =>
+            {
+                InSession(s);
+                var d = s.FindPlayer(100001).gd.dd[0];
+                d.cid1 = 1; d.cid2 = 2; d.cid3 = 7; d.cid4 = 9; d.cid5 = 0;
+                setUp(s.FindPlayer(100001));
+            });
+            Tap("eventBannerCanvasBasho", GameScene.WrestleMain);
+            AfterMovie();
+            Tap("StartButton", GameScene.DaimyoPrep);
+        }
+
+        // W6: the start button leads to the prep screen against the rival placed below; a match takes stew, plays, shows its result
+        // and the main screen the new standing.
+        [Fact]
+        public void AMatchTakesStewPlaysAndShowsItsResultAndTheNewStanding()
+        {
+            ToMatch(p => p.wr.bp = p.wr.tbp = 295);                             // 4th, 5 points behind Niwa
+            Tap("Battle");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Tap("Back", GameScene.CationBattleResult);
+            Assert.Equal(19, Me.wr.stew);
+            var result = UnityEngine.Object.FindObjectOfType<CationBattleResultController>();
+            var done = typeof(CationBattleResultController).GetField("finishAnim", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            Seeded.RunUntil(() => (bool)done.GetValue(result));
+            Assert.True(result.winResult.activeSelf);
+            Assert.Equal("10", result.battlePointValue.text);
+            Assert.Equal("305", result.bottom3Value.text);
+            string screen = HostScreen.Print();
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_MOCKBATTLE_OPPONENT_NAME"), "Sassa"), screen);
+            Assert.Contains("\"" + string.Format(LocalizationManager.GetValue("MSG_GENERAL_NTH_PLACE"), 3) + "\"", screen);
+            var lines = Tap("InviNext", GameScene.WrestleMain).Split('\n').Select(l => l.Trim()).ToList();
+            int me = lines.IndexOf("\"" + Me.gd.slf.nm + "\"");
+            Assert.True(me > lines.IndexOf("\"Ikeda\"") && me < lines.IndexOf("\"Niwa\""), string.Join("\n", lines));
+        }
+
+        // W6: a powered-up match costs 3 stew (2 in fever) and triples the points.
+        [Fact]
+        public void APoweredUpMatchCostsThreeStewAndTriplesThePoints()
+        {
+            ToMatch(p => { });
+            Tap("PowerUpBattle");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Assert.Equal(17, Me.wr.stew);
+            Assert.Equal(280, Me.wr.bp);                                        // 250 and a win's 10 x 3
+            Assert.Equal(1, Me.wr.fv_gg);
+        }
+
+        // K5, W6: with no stew a match offers the stew recovery; stew bought there with koban is added.
+        [Fact]
+        public void WithNoStewAMatchOffersItForKoban()
+        {
+            ToMatch(p => p.wr.stew = 0);
+            int koban = Me.gd.slf.kb;
+            Tap("Battle");
+            Assert.Contains(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_STEW_LACKING"), HostScreen.Print());
+            Tap("Decide");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("[Btn]"));
+            Tap("Btn");
+            Tap("Yes");
+            Assert.Equal(1, Me.wr.stew);
+            Assert.Equal(koban - 5, Me.gd.slf.kb);
+            Assert.Equal(1, GameWorkData.Instance.wrestlePlayer.stew);
         }
 
         // W3: on the first day the toggle opts in or out of the second day; it shows what the server keeps.
@@ -158,10 +213,10 @@ namespace Game.Tests
             var reg = UnityEngine.Object.FindObjectOfType<CationWrestleRegistController>();
             Assert.False(reg.registeredOn.activeSelf);
             Tap("RegistToggle");
-            Assert.Equal(3, Seeded.wr.reg_ph);
+            Assert.Equal(3, Me.wr.reg_ph);
             Assert.True(reg.registeredOn.activeSelf);
             Tap("RegistToggle");
-            Assert.Equal(1, Seeded.wr.reg_ph);
+            Assert.Equal(1, Me.wr.reg_ph);
             Assert.False(reg.registeredOn.activeSelf);
         }
 
@@ -175,14 +230,14 @@ namespace Game.Tests
                 s.WrestleStart = DateTime.Today.AddDays(-1);
                 s.FindPlayer(100001).wr.reg_ph = 3;
             });
-            int presents = Seeded.prs.Count;
+            int presents = Me.prs.Count;
             Tap("eventBannerCanvasBasho", GameScene.WrestleMain);
             string screen = AfterMovie();
             Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT"), LocalizationManager.GetValue("MSG_WRESTLE_TIER_4"),
                 string.Format(LocalizationManager.GetValue("MSG_GENERAL_NTH_PLACE"), "4")), screen);
             Assert.Contains(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT_UNCHANGED"), screen);
-            Assert.Equal(presents + 1, Seeded.prs.Count);
-            Assert.Equal(50, Seeded.prs.Last().rn);
+            Assert.Equal(presents + 1, Me.prs.Count);
+            Assert.Equal(50, Me.prs.Last().rn);
             Tap("Close");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<WrestlePhaseRewardController>());
         }
@@ -229,12 +284,128 @@ namespace Game.Tests
             Tap("Daimyo_2/Join");
             Assert.Contains("dialog YesNo", HostScreen.Print());
             string screen = Tap("Decide");
-            Assert.Equal(2, Seeded.war.side);
+            Assert.Equal(2, Me.war.side);
             Assert.DoesNotContain("[Join]", screen);
             Tap("Lane_2/Gauge");
             Tap("Decide", GameScene.WarPrep);
-            Assert.Equal(2, Seeded.war.ln);
+            Assert.Equal(2, Me.war.ln);
             Assert.Equal(WarLane.LANE_2, GameWorkData.Instance.warPlayer.lane);
+        }
+
+        // Joins side 2, then lane 2, from the war field: battle preparation.
+        void JoinWar()
+        {
+            Tap("eventBannerCanvasKassen", GameScene.WarMain);
+            AfterMovie();
+            Tap("Daimyo_2/Join");
+            Tap("Decide");
+            Tap("Lane_2/Gauge");
+            Tap("Decide", GameScene.WarPrep);
+        }
+
+        static string Battle(string button)
+        {
+            var prep = CationWarPrepController.Instance;
+            Tap(button);
+            if (button == "NormalPower") Tap("Decide");
+            Seeded.RunUntil(() => prep.nextButton.gameObject.activeInHierarchy);
+            Assert.True(prep.nextButton.gameObject.activeInHierarchy, HostScreen.Print());
+            return HostScreen.Print();
+        }
+
+        // A4, A6: a battle against the middle opponent takes a riceball and is won; the next ones go on with the same team until
+        // it falls; the chain's result then lists each battle and the streak of wins.
+        [Fact]
+        public void AChainOfWarBattlesEndsInItsResultWithTheStreak()
+        {
+            LogInToHome();
+            JoinWar();
+            var prep = CationWarPrepController.Instance;
+            string screen = Battle("NormalPower");
+            Assert.Equal(7, Me.war.rb);
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_POINTS_EARNED"), 20), screen);
+            Assert.Equal("1", prep.streakValue.text);
+            Tap("NextBattle");
+            Seeded.RunUntil(() => prep.startButton.gameObject.activeInHierarchy);
+            Battle("StartButton");
+            Assert.Equal("2", prep.streakValue.text);
+            Tap("NextBattle");
+            Seeded.RunUntil(() => prep.startButton.gameObject.activeInHierarchy);
+            Battle("StartButton");
+            Assert.Equal(WarBattlePlayerStatus.CONSEC_BTL_ENDED, GameWorkData.Instance.warPlayer.battleStatus);
+            Assert.Equal(7, Me.war.rb);
+            Tap("NextBattle", GameScene.WarResult);
+            Seeded.RunUntil(() => CationWarResultController.Instance.centerGrp.blocksRaycasts);
+            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<WarBattleResultItemController>().Length);
+            Assert.Equal("2", CationWarResultController.Instance.streakValue.text);
+            Assert.Equal(40, GameWorkData.Instance.warPlayer.totalWarPoint);
+            Tap("ToWar", GameScene.WarMain);
+            Assert.Equal(WarBattlePlayerStatus.NONE, GameWorkData.Instance.warPlayer.battleStatus);
+        }
+
+        // A5: with no riceball the departure offers the recovery list; a riceball bought there takes its koban.
+        [Fact]
+        public void WithNoRiceballTheDepartureOffersThemForKoban()
+        {
+            LogInToHome(s => s.FindPlayer(100001).war = new WarPlayerData.NetworkData { rb = 0 });
+            JoinWar();
+            int koban = Me.gd.slf.kb;
+            Tap("NormalPower");
+            Tap("Decide");
+            Assert.Contains(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_RICEBALL_LACKING"), HostScreen.Print());
+            Tap("Decide");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("[Btn]"));
+            Tap("Btn");
+            Assert.Contains("おにぎりが1回復しました", Tap("Yes"));
+            Assert.Equal(1, Me.war.rb);
+            Assert.Equal(koban - 10, Me.gd.slf.kb);
+            Assert.Equal(1, GameWorkData.Instance.warPlayer.riceball);
+        }
+
+        // A8: the first visit after a war day ended shows that day's rewards page by page: the top-seven reward of the side's
+        // daimyo, then the occupation reward for the cells the side holds; both went to the present box.
+        [Fact]
+        public void AWarDaysEndShowsItsRewards()
+        {
+            LogInToHome(s =>
+            {
+                s.WarStart = DateTime.Today.AddDays(-1);
+                s.FindPlayer(100001).war = new WarPlayerData.NetworkData { side = 2, rnk = 3, rb = 8 };
+            });
+            int presents = Me.prs.Count;
+            Tap("eventBannerCanvasKassen", GameScene.WarMain);
+            string screen = AfterMovie();
+            string side = LocalizationManager.GetValue("MSG_DAIMYO_NAME_2");
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_TOP_SEVEN"), side), screen);
+            Assert.Contains("\"x50\"", screen);
+            screen = Tap("Close");
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_OCCUPY"), side, 6), screen);
+            Assert.Contains("\"x30\"", screen);                   // 5 koban for each of the 6 cells
+            Tap("Close");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<WarPhaseRewardController>());
+            Assert.Equal(presents + 2, Me.prs.Count);
+        }
+
+        // A8: after the war's end, the notice shows the placement reward, then the victory reward of the side that holds more cells.
+        [Fact]
+        public void TheWarsEndShowsPlacementThenVictory()
+        {
+            LogInToHome(s =>
+            {
+                s.WarStart = DateTime.Today.AddDays(-3);
+                var p = s.FindPlayer(100001);
+                p.war = new WarPlayerData.NetworkData { side = 1, rnk = 3, rb = 8 };
+                p.warRewarded = 3;                                              // the days' rewards were noticed
+            });
+            Tap("eventBannerCanvasKassen", GameScene.WarMain);
+            string screen = AfterMovie();
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_PLACEMENT"), 3), screen);
+            Assert.Contains("\"x80\"", screen);
+            screen = Tap("Close");
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_VICTORY"), LocalizationManager.GetValue("MSG_DAIMYO_NAME_1")), screen);
+            Assert.Contains("\"x100\"", screen);                  // side 1 holds 12 of the 18 cells
+            Tap("Close");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<WarRewardController>());
         }
 
         // A war day is 23 hours of battle and an hour of rest: in the rest hour the field says so, shows the rest window and

@@ -58,6 +58,16 @@ public class CationGameController : MonoBehaviour
 		WarResult = 44,
 		SCN_CARD = 45,
 		WarPrep = 46,
+		// 開発用 (__DebugSceneExecuter から起動)
+		DebugMain = 47,
+		DebugView = 48,
+		DebugZenvelio = 49,
+		DebugSoundMain = 50,
+		FontViewer = 51,
+		CardCharaSpineViewer = 52,
+		AssetLoader = 53,
+		BattleDebug = 54,
+		DebugFunctions = 55,
 	}
 
 	// ログイン結果の特殊エラーコード

@@ -271,6 +271,7 @@ public class GameDataLoadMain : CameraBase
                         {
                             KTUIRoot.ShowProcessing(false, progressShow);
                         }
+                        else yield break;
                     }
 
                     if (dataLogin.recieveData.l_c_version > NetConf.Instance.VERSION)

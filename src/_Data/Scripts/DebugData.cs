@@ -88,10 +88,10 @@ public class DebugData : SavedBaseData
 
 	public byte[] GetSaveData() {
 		var data = DataRW.CreateWriter ();
-		return data.GetBinary ();
+		RW(data); return data.GetBinary ();
 	}
 	public bool SetSaveData ( byte[] buffer ) {
-		DataRW.CreateReader ( buffer );
+		RW(DataRW.CreateReader ( buffer ));
 		return true;
 	}
 }

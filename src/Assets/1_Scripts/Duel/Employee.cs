@@ -125,7 +125,7 @@ public class Employee : MonoBehaviour
             }
             else if (name == "Add")
             {
-                if (count < 99 || count < employData.nEmployableNum)
+                if (count < 99 && count < employData.nEmployableNum)
                 {
                     count++;
                 }

@@ -634,6 +634,7 @@ public class CationHomeMain : SceneMainBase {
 		if (wrestleChangePhase > 0) {
 				KTUIConfirm.Blocked confirm = new KTUIConfirm.Blocked ();
 				yield return StartCoroutine (confirm.Confirm (LocalizationManager.instance.GetLocalizedValue ("MSG_WRESTLE_PHASE_CHANGE"), LocalizationManager.instance.GetLocalizedValue ("MSG_GENERAL_WRESTLE")));
+				wrestleChangePhase = -1;
 		}
 
 		if (wrestleRewards != null && wrestleRewards.Length > 0) {

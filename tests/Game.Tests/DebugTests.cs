@@ -1,0 +1,80 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using GameScene = CationGameController.GameScene;
+
+namespace Game.Tests
+{
+    // Job X1: the developer tools, started as the editor's __DebugSceneExecuter does.
+    public class DebugTests
+    {
+        readonly string Save = Path.Combine(Path.GetTempPath(), "cation-test-" + Guid.NewGuid().ToString("N"));
+
+        void Start(GameScene s)
+        {
+            Game.Reset();
+            Player.Program.Boot(Path.Combine(AppContext.BaseDirectory, "Resources"), Save, s.ToString());
+            Game.PastFirstStart();
+            Seeded.RunUntil(() => Seeded.SceneIs(s), 10);
+            Assert.True(Seeded.SceneIs(s), HostScreen.Print());
+        }
+
+        // The debug start goes straight into the named scene; the sound test plays the BGM and the SE chosen with its buttons.
+        [Fact]
+        public void TheDebugStartOpensTheSoundTestWhichPlaysAChosenBgmAndSe()
+        {
+            var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);    // the sounds' asset bundles come from the server
+            try
+            {
+                Start(GameScene.DebugSoundMain);
+                NetConf.Instance.SetBundleURL("http://127.0.0.1:" + server.Port + "/bundle");
+                Assert.Equal(GameScene.None, GameWorkData.Instance.prevScene);    // no Title, no login on the way
+                Seeded.Tap("BGM_Next");
+                Seeded.Tap("BGM_Play");
+                Seeded.RunUntil(() => SoundManager.Instance.BGM_SOURCES.isPlaying, 5);
+                Assert.Equal((BGM_PACK_ID)2, SoundManager.Instance.GetNowBGM());
+                Assert.True(SoundManager.Instance.BGM_SOURCES.isPlaying);
+                Seeded.Tap("SE_Next");
+                Seeded.Tap("SE_Play");
+                var se = SoundManager.Instance.SEData[1];
+                Assert.Contains(SoundManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.clip == se && a.isPlaying);
+            }
+            finally { server.Stop(); }
+        }
+
+        // A debug charge is refused: no koban without a paid purchase.
+        [Fact]
+        public void ADebugChargeIsRefusedAndCreditsNothing()
+        {
+            GameServer.Server server = null;
+            try
+            {
+                Seeded.Open(ref server, GameScene.CationHome);
+                var p = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_DebugCharge, NetworkRecieveData_DebugCharge>(new NetworkSendData_DebugCharge(1)));
+                Net.Run(p, () => HostScreen.Print().Contains("no debug charges"));
+                Assert.True(HostInput.Tap("Close"));
+                Net.Run(p);
+                Assert.Equal((false, (int)E_ERROR.INVALID_DATA), (p.isSuccess, p.m_nErrorCode));
+                Assert.Equal(1000, server.FindPlayer(100001).gd.slf.kb);
+            }
+            finally { server?.Stop(); }
+        }
+
+        // The debug settings are written as "DebugSetting" when the scene is left and read back by the next run.
+        [Fact]
+        public void TheDebugSettingsAreSavedAndReadBack()
+        {
+            Start(GameScene.DebugSoundMain);
+            Seeded.Tap("DebugBattleMenu");
+            Seeded.Tap("Back");
+            Seeded.RunUntil(() => !Seeded.SceneIs(GameScene.DebugSoundMain), 5);
+            Start(GameScene.DebugSoundMain);
+            Assert.True(DebugData.Instance.isDebugBattleMenu);
+            Assert.False(DebugData.Instance.isEffectDebug);
+            Assert.True(UnityEngine.Object.FindObjectOfType<DebugSoundMain>().btnDebugBattleMenu.on);
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using GameScene = CationGameController.GameScene;
+
+namespace Game.Tests
+{
+    // B6 (the beginner tutorial from the first draw into the tutorial dungeon, its end at Home) and the first-visit guides.
+    public class TutorialTests
+    {
+        // The seeded account at this tutorial state, logged in with the title tap.
+        static GameServer.Player At(GameServer.Server server, TutorialState state)
+        {
+            var p = server.FindPlayer(100001);
+            p.gd.slf.ppt = (int)state;
+            if (state == TutorialState.LOTTERY_CARDS) p.tutorialCards = p.gd.cd.Take(3).Select(c => c.uid).ToList();
+            StoryLotteryTests.LogIn(server, true);
+            return p;
+        }
+
+        // Taps through the open talk to its end.
+        static void Talk()
+        {
+            var talk = Object.FindObjectOfType<TalkController>();
+            Assert.True(talk != null, HostScreen.Print());
+            for (int i = 0; i < 80 && talk != null && !talk.isEnd; i++)
+            {
+                HostInput.Tap("TapWindow");
+                HostScreen.RunUntilIdle();
+            }
+            Assert.True(talk == null || talk.isEnd);
+        }
+
+        [Theory]
+        [InlineData(TutorialState.INIT, GameScene.Story)]
+        [InlineData(TutorialState.REGISTERED, GameScene.Story)]
+        [InlineData(TutorialState.LOTTERY_CARDS, GameScene.LotteryResult)]
+        [InlineData(TutorialState.CARDS_CONFIRMED, GameScene.LotteryResult)]
+        [InlineData(TutorialState.REQUEST_CLEARED, GameScene.EventPrep)]
+        [InlineData(TutorialState.DUNGEON_CLEARED, GameScene.CationHome)]
+        public void AGameStartedAgainResumesTheTutorialAtTheSceneItsStateNames(TutorialState state, GameScene scene)
+        {
+            var server = Net.Start();
+            try
+            {
+                At(server, state);
+                Assert.True(Seeded.SceneIs(scene), HostScreen.Print());
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheDrawnCardsAreKeptThenTheBanditBattleIsReplayedAndTheEventPreparedUpToTheTutorialDungeon()
+        {
+            var server = Net.Start();
+            try
+            {
+                var p = At(server, TutorialState.LOTTERY_CARDS);
+                var cards = p.tutorialCards.ToArray();
+                for (int i = 0; i < 30 && !HostScreen.Print().Contains("[TutorialScreenBlock]") && HostInput.Tap("Continue"); i++) HostScreen.RunUntilIdle();
+                Seeded.Tap("TutorialScreenBlock");
+                Seeded.Tap("RedrawNo");
+                Seeded.Tap("ConfirmYes");
+                Assert.Equal(new[] { cards[0], cards[1], cards[2], 0u, 0u }, new[] { p.gd.dd[0].cid1, p.gd.dd[0].cid2, p.gd.dd[0].cid3, p.gd.dd[0].cid4, p.gd.dd[0].cid5 });
+                Talk();     // LOTTERY_2, then the request battle
+                Seeded.RunUntil(() => HostScreen.Print().Contains("山賊が現れたにゃ！"));
+                Assert.True(Seeded.SceneIs(GameScene.BattleReplay));
+                Assert.Equal((int)TutorialState.REQUEST_BATTLE, p.gd.slf.ppt);
+                Assert.NotNull(p.tutorialReport);
+                // quit and start again: the replay of the same battle
+                Seeded.Open(ref server, GameScene.BattleReplay);
+                Seeded.RunUntil(() => HostScreen.Print().Contains("山賊が現れたにゃ！"));
+                Assert.Contains("山賊が現れたにゃ！", HostScreen.Print());
+                Talk();     // BANDIT
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+                Seeded.Tap("Back");
+                Talk();     // REQUEST
+                Seeded.RunUntil(() => Seeded.SceneIs(GameScene.EventPrep));
+                Assert.Equal((int)TutorialState.REQUEST_CLEARED, p.gd.slf.ppt);
+                var screen = HostScreen.Print();
+                Assert.Contains("はじめての神社", screen);
+                Assert.DoesNotContain("[Back]", screen);
+                Seeded.Tap("StartEventButton", GameScene.ShrineBattle);
+                Assert.Equal((int)TutorialState.IN_DUNGEON_1, p.gd.slf.ppt);
+                Assert.Equal(GameDefine.TUTORIAL_DUNGEON_ID, p.dungeon.ds.rid);
+
+                // the dungeon's first lesson: the arrow points at a general; a tap on another does nothing, the lit tile goes on
+                Seeded.Tap("StartStageTap");
+                Seeded.RunUntil(() => HostScreen.Print().Contains("武将をタップして選ぶにゃ。"));
+                var arrow = Object.FindObjectOfType<TutorialArrow>();
+                Assert.Equal("PlayerUnit2", arrow.parentObjectName);
+                Talk();     // DUNGEON_1
+                Seeded.RunUntil(() => HostScreen.Print().Contains("光るマスへ移動するにゃ。"));
+                Talk();     // DUNGEON_2
+                object Field(string name) => typeof(ShrineBattle).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ShrineBattle.Instance);
+                Seeded.Tap("PlayerUnit1");
+                Assert.Equal("None", Field("currentTutorialStep").ToString());
+                Assert.Null(Field("activeShrineUnit"));
+                Seeded.Tap("MapTile22");
+                Assert.Equal("ChoosePlayerFirst", Field("currentTutorialStep").ToString());
+
+                // quit and start again: the dungeon resumes
+                Seeded.Open(ref server, GameScene.ShrineBattle);
+                Assert.True(ShrineBattle.Instance.isTutorialMode);
+                Assert.Contains("[PlayerUnit1]", HostScreen.Print());
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AfterTheDungeonTheEndingTalkFinishesTheTutorialAndHomeExplainsItselfOnce()
+        {
+            var server = Net.Start();
+            try
+            {
+                server.FindPlayer(100001).gd.slf.tut_f = 0;     // no guide seen yet
+                var p = At(server, TutorialState.DUNGEON_CLEARED);
+                Talk();     // ENDING
+                Seeded.RunUntil(() => p.gd.slf.ppt == 99 && Seeded.SceneIs(GameScene.CationHome));
+                Assert.Equal(99, p.gd.slf.ppt);
+                Assert.True(GameData.Instance.playerData.isTutorialComplete());
+                Assert.True(Seeded.SceneIs(GameScene.CationHome), HostScreen.Print());
+                // then Home explains itself once
+                Seeded.RunUntil(() => HostScreen.Print().Contains("ここがお家にゃ。"));
+                Assert.Contains("ここがお家にゃ。", HostScreen.Print());
+                Talk();     // FIRST_HOME
+                Seeded.RunUntil(() => p.gd.slf.tut_f != 0);
+                Assert.Equal(1u << ((int)TutorialFirstView.HOME - 1), p.gd.slf.tut_f);
+                Seeded.Open(ref server, GameScene.CationHome);
+                Seeded.RunUntil(() => false, 3);
+                Assert.Null(Object.FindObjectOfType<TalkController>());
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void TheTrainingGuideShowsOnTheFirstVisitOnly()
+        {
+            var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            try
+            {
+                var p = server.FindPlayer(100001);
+                uint bit = 1u << ((int)TutorialFirstView.TRAINING_MAIN - 1);
+                p.gd.slf.tut_f &= ~bit;
+                Seeded.Open(ref server, GameScene.CardMenu);
+                Seeded.Tap("Button_Training", GameScene.TrainingSelectTargetCard);
+                Assert.Contains("(TalkController)", HostScreen.Print());
+                Talk();     // FIRST_TRAINING_1: on to the training screen
+                Seeded.RunUntil(() => Seeded.SceneIs(GameScene.TrainingMain));
+                Talk();     // FIRST_TRAINING_2
+                Seeded.RunUntil(() => (p.gd.slf.tut_f & bit) != 0);
+                Assert.NotEqual(0u, p.gd.slf.tut_f & bit);
+                Seeded.Tap("Back");
+                Seeded.RunUntil(() => !CationGameController.Instance.isChangingScene);
+                Seeded.Open(ref server, GameScene.CardMenu);
+                Seeded.Tap("Button_Training", GameScene.TrainingSelectTargetCard);
+                Assert.DoesNotContain("(TalkController)", HostScreen.Print());
+            }
+            finally { server.Stop(); }
+        }
+    }
+}
