@@ -33,6 +33,8 @@ namespace Player
             [typeof(MemoriesController)] = new[] { "Close", "*masterMemoriesItem" },
             [typeof(MemoriesItemController)] = new[] { "*masterTalk" },
             [typeof(TalkLogController)] = new[] { "Close" },
+            [typeof(CationDaimyoResultController)] = new[] { "Back", "inviNextBtn=InviNext", "nextBtn=Next" },
+            [typeof(PlayerLevelUpController)] = new[] { "Close" },
         };
 
         // Called from Scenes.Register: the windows' buttons join the prefab rules.
@@ -92,6 +94,7 @@ namespace Player
             if (main is CationEventDiffController) EngineHost.CreatePlaceholderChild(main.gameObject, "RequestList").AddComponent<DaimyoRequestList>();
             // the helper list panel of the scene
             if (main is CationFriendSelectController) EngineHost.CreatePlaceholderChild(main.gameObject, "FriendList").AddComponent<EventFriendListPanelController>();
+            if (main is CationDaimyoResultController result) result.nextBtn.SetActive(false);   // shown once the result is told
             if (main is CationDaimyoController daimyo)
             {
                 // the next reward's item icon sits in its own frame inside the next reward box (the script hides the frame)

@@ -86,6 +86,7 @@ namespace Player
             EventScenes.Build(s, main);
             ShopScenes.Build(s, main);
             PvpScenes.Build(s, main);
+            BattleScenes.Build(s, main);
             BootScenes.Build(s, main);
             SocialScenes.Build(main);
             if (main is CationHomeMain home) HomeScene.Build(home);

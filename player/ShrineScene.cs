@@ -122,6 +122,8 @@ namespace Player
             return sheet;
         }
 
+        static bool s_detailFilling;
+
         // Runs when a script on a placeholder got its fields filled (as Prefabs.Fill).
         public static void Fill(Component c)
         {
@@ -158,6 +160,21 @@ namespace Player
             // an action's sprite animation plays once (the battle replay waits for its end); blanks do not loop
             if (c is SpriteAnime sprite) sprite.loop = false;
             if (c is ParticleAnime particle) particle.loop = false;
+            if (c is ShrineRequestDetailController detail && !s_detailFilling)
+            {
+                // the detail window's banner and stage hints are prefabs of their own (filled below the window's depth; the
+                // banner's own detail window stays as it is)
+                s_detailFilling = true;
+                if (detail.masterDaimyoBanner == null || detail.masterDaimyoBanner.titleTextDungeon == null)
+                    detail.masterDaimyoBanner = (DaimyoBannerController)EngineHost.CreateBlank(typeof(DaimyoBannerController), "DaimyoBanner");
+                if (detail.masterStageHint == null || detail.masterStageHint.stageText == null)
+                    detail.masterStageHint = (StageHintItemController)EngineHost.CreateBlank(typeof(StageHintItemController), "StageHint");
+                if (detail.dropList != null && detail.dropList.masterDrop == null)
+                    detail.dropList.masterDrop = (ShrineDropDetailController)EngineHost.CreateBlank(typeof(ShrineDropDetailController), "ShrineDropDetail");
+                if (detail.dropList != null && detail.dropList.content == null)
+                    detail.dropList.content = EngineHost.CreatePlaceholderChild(detail.dropList.gameObject, "content").transform;
+                s_detailFilling = false;
+            }
             if (c is DaimyoBannerController banner)
                 banner.difficultyStars = Blanks(banner.difficultyStars, 7, "difficultyStars");  // one for each difficulty step
             if (c is BattleReplayResultSwfController result)

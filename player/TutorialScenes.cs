@@ -9,7 +9,7 @@ namespace Player
     {
         static TutorialScenes()
         {
-            Prefabs.s_windows[typeof(CationBattleReplayController)] = new[] { "Skip" };
+            Prefabs.s_windows[typeof(CationBattleReplayController)] = new[] { "Skip", "Prev", "Next", "Turn_1", "Turn_2", "Turn_3", "Turn_4", "Turn_5" };
             Prefabs.s_windows[typeof(CationBattleReplayEndController)] = new[] { "Replay", "Back" };
         }
 

@@ -94,8 +94,16 @@ namespace Player
             if (f.GetValue(v) is GameObject blank) Object.DestroyImmediate(blank);
             var go = GameObject.CreatePlaceholder("Building", true);
             if (kind != null) go.AddComponent(kind);
-            go.AddComponent<Building>();
-            go.AddComponent<KTUIButton>().messageReciever = go;
+            var drag = Get<BuildingDrag>(go.AddComponent<Building>(), "buildingDrag");
+            var button = go.AddComponent<KTUIButton>();
+            button.messageReciever = go;
+            // it doesn't sink when pressed (its release would put it back where a drag started); its move handle carries
+            // it, the handle's four base tiles show each cell under it free or taken
+            button.isDepressedOnPush = false;
+            var tiles = new SpriteRenderer[4];
+            for (int i = 0; i < 4; i++) tiles[i] = Child(drag.transform, "Base_" + i).AddComponent<SpriteRenderer>();
+            Field(drag, "baseImage").SetValue(drag, tiles);
+            Field(drag, "target").SetValue(drag, go.transform);
             f.SetValue(v, go);
         }
 
@@ -118,7 +126,9 @@ namespace Player
             go.AddComponent<KTUIButton>().messageReciever = receiver;
         }
 
-        static T Get<T>(object o, string name) where T : class
-            => (T)o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+        static System.Reflection.FieldInfo Field(object o, string name)
+            => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+
+        static T Get<T>(object o, string name) where T : class => (T)Field(o, name).GetValue(o);
     }
 }

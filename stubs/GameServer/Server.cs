@@ -70,6 +70,7 @@ namespace GameServer
             DataDir = dataDir;
             Conf = ReadConf(Path.Combine(dataDir, "server.conf"));
             LoadPlayers();
+            SeedReplays();
             Master = MasterData.Build(Path.Combine(dataDir, "master"));
             foreach (var m in GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
             {

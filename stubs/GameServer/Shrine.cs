@@ -109,7 +109,7 @@ namespace GameServer
         }
 
         // Puts the stage's enemies and the living units on the stage's start tiles.
-        void EnterStage(Player p, int stageNum)
+        public void EnterStage(Player p, int stageNum)
         {
             var d = p.dungeon;
             var row = StageRow(d.ds.rid, stageNum);
@@ -271,7 +271,8 @@ namespace GameServer
             if (s.cl > 0 && p.dungeon != null) TutorialDungeon(p, p.dungeon.ds.rid, 0, true);
             p.dungeon = null;
             if (p.gd.pr != null) p.gd.pr.cr = 0;
-            return new NetworkReceiveData_SaveShrineResult { gd = PartOf(p.gd, new[] { "slf", "pr" }), dl = s.cl > 0 ? dl : new DropListData[0], aid = new int[0] };
+            var (apt, fcl) = EndRequest(p, s.rid, s.cl > 0);
+            return new NetworkReceiveData_SaveShrineResult { gd = PartOf(p.gd, new[] { "slf", "pr" }), dl = s.cl > 0 ? dl : new DropListData[0], aid = new int[0], apt = apt, fcl = fcl };
         }
     }
 }

@@ -13,6 +13,7 @@ namespace GameServer
         public List<uint> favs = new List<uint>();                       // favourite follows
         public Dictionary<int, int> score = new Dictionary<int, int>();  // ranking type -> points
         public List<ReportData.NetworkData> reports = new List<ReportData.NetworkData>();
+        public Dictionary<uint, Newtonsoft.Json.Linq.JToken> replays;    // seeded reports' replays, by report id
         public int lastSeen = 3600;                                       // seconds since last seen
     }
 
@@ -173,6 +174,14 @@ namespace GameServer
                     .Select(t => new BannerData.NetworkData { type = (int)BannerType.RANKING, id = t, bnr = "banner_ranking_" + t }).ToArray(),
                 gnr = "{}",
             };
+        }
+
+        // The seeded reports' replays join the replay table (their ids come first: the fights' replays number on from them).
+        void SeedReplays()
+        {
+            foreach (var p in Players.Where(p => p.replays != null))
+                foreach (var r in p.reports.Where(r => p.replays.ContainsKey(r.id)))
+                    replays[r.id] = (r.dt.Replace('/', '-'), p.replays[r.id].ToString(Newtonsoft.Json.Formatting.None));
         }
 
         [Protocol(E_PROTOCOL.E_PROTOCOL_GETREPORT)]

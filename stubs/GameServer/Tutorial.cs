@@ -54,12 +54,13 @@ namespace GameServer
         }
 
         // The tutorial's request battle (deck 1 against the bandits of NpcCardData 1-3; CARDS_CONFIRMED -> REQUEST_BATTLE),
-        // fought here and shown as a replay. Other daimyo battles are not answered here.
+        // fought here and shown as a replay. Other daimyo battles: DaimyoBattle (Events.cs).
         [Protocol(E_PROTOCOL.E_PROTOCOL_GETDAIMYOBATTLERESULTDATA)]
         NetworkRecieveData GetDaimyoBattleResultData(Request q)
         {
             var s = q.Send<NetworkSendData_GetDaimyoBattleResultData>();
             var p = q.Player;
+            if (s.rd_id != 0) return DaimyoBattle(p, s);
             if (s.rd_id != 0 || p.gd.slf.ppt != (int)TutorialState.CARDS_CONFIRMED) throw new ServerError(E_ERROR.INVALID_DATA, "no such battle");
             var deck = p.gd.dd.First(d => d.did == s.pd_id);
             var units = new List<(int cat, int[] p)>();
@@ -137,7 +138,31 @@ namespace GameServer
             var slf = p.gd.slf;
             if (rid != GameDefine.TUTORIAL_DUNGEON_ID || slf.ppt < (int)TutorialState.REQUEST_CLEARED || slf.ppt > (int)TutorialState.IN_DUNGEON_2) return;
             slf.ppt = cleared ? (int)TutorialState.DUNGEON_CLEARED : stage == 1 ? (int)TutorialState.IN_DUNGEON_1 : (int)TutorialState.IN_DUNGEON_2;
+            if (cleared || stage != 1 || p.dungeon == null) return;
+            // the lessons' fixed party of five (so the enemies are units 7-9): the player's own card of each id, else a new one;
+            // their board: stage 4 (no map items), general 2 on the lit tile 22, enemies 9 and 7 on the tiles the lessons light (9, 2)
+            var d = p.dungeon;
+            var st = Table<ConstShrineStageData>("ShrineStageData")[TutorialStageId];
+            int[] tiles = { st.allyPos1, st.allyPos2, st.allyPos3, st.allyPos4, st.allyPos5, st.allyPos6,
+                st.enemyPos1, st.enemyPos2, st.enemyPos3, st.enemyPos4, st.enemyPos5, st.enemyPos6 };
+            d.ds.stg_id = TutorialStageId;
+            d.ds.wc_rm_1 = 0;
+            uint uid = p.gd.cd.Select(c => c.uid).DefaultIfEmpty(0u).Max();
+            for (int i = 0; i < 12; i++)
+            {
+                var u = d.du[i];
+                u.tid = u.otid = (short)tiles[i];
+                if (i > 5) continue;
+                var c = i == 5 ? null : p.gd.cd.FirstOrDefault(x => x.id == TutorialParty[i]);
+                if (i < 5 && c == null) p.gd.cd = p.gd.cd.Append(c = NewCard(++uid, TutorialParty[i])).ToArray();
+                u.uid = c?.uid ?? 0;
+                u.hp = u.max_hp = (short)(c == null ? 0 : c.max_hp > 0 ? c.max_hp : 100);
+                u.ldr = (byte)(i == 2 ? 1 : 0);     // general 3 leads: its attack in the second lesson is a group battle
+            }
         }
+
+        const int TutorialStageId = 4;
+        static readonly int[] TutorialParty = { 203, 86, 50, 51, 1344 };
 
         // The ending talk at Home: the tutorial is finished (DUNGEON_CLEARED -> 99); before its end: an error.
         [Protocol(E_PROTOCOL.E_PROTOCOL_FINISHTUTORIAL)]

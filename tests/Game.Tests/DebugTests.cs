@@ -45,6 +45,19 @@ namespace Game.Tests
             finally { server.Stop(); }
         }
 
+        // The Spine viewer shows the card id typed; a text that is no number only logs its error, as Unity's event system does.
+        [Fact]
+        public void TheSpineViewerShowsATypedIdAndOutlivesOneThatIsNoNumber()
+        {
+            Start(GameScene.CardCharaSpineViewer);
+            var v = UnityEngine.Object.FindObjectOfType<CardCharaSpineViewerController>();
+            Assert.True(HostInput.Type("inputField", "x"));
+            Assert.True(HostInput.Type("inputField", "12"));
+            HostScreen.RunUntilIdle();
+            Assert.Equal("00012", v.cardIdText.text);
+            Assert.All(v.cardCharas, c => Assert.Equal(12, c.faceID));
+        }
+
         // A debug charge is refused: no koban without a paid purchase.
         [Fact]
         public void ADebugChargeIsRefusedAndCreditsNothing()

@@ -149,6 +149,56 @@ namespace Game.Tests
             Assert.Contains("dialog masterMemoriesController", HostScreen.Print());
         }
 
+        // E7, I4: a daimyo battle stage takes its rice, plays its replay, and the result shows the friendship and exp gained; the
+        // level reached opens the level-up dialog.
+        [Fact]
+        public void ADaimyoBattlePlaysItsReplayAndTheResultShowsTheGains()
+        {
+            LogInToEventMain(p => p.gd.slf.ex = 46500 - 50);                // stage 1's 50 exp reach level 31
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            int rice = Me.gd.slf.fo, fl = Me.gd.dr.fl[0];
+            Tap("Item_0", GameScene.DaimyoPrep);
+            Tap("Battle");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Assert.Equal(rice - 10, Me.gd.slf.fo);
+            Tap("Back", GameScene.DaimyoResult);
+            var result = UnityEngine.Object.FindObjectOfType<CationDaimyoResultController>();
+            Seeded.RunUntil(() => HostScreen.Print().Contains("PlayerLevelUpController"), 30);
+            Assert.Equal(1, CationDaimyoResultController.isClear);
+            Assert.Equal("+10", result.friendPointAddValue.text);
+            Assert.Equal(fl + 10, Me.gd.dr.fl[0]);
+            Assert.Equal("+1", result.playerLvAddValue.text);
+            Assert.Equal((31, 46500), (GameData.Instance.playerData.nLevel, GameData.Instance.playerData.nExp));
+            Assert.Contains("\"" + string.Format(LocalizationManager.GetValue("MSG_PLAYER_DIALOGBODY_LEVELUP"), 31) + "\"", HostScreen.Print());
+            while (HostInput.Tap("Close")) HostScreen.RunUntilIdle();     // the level-up dialog's pages
+            Seeded.RunUntil(() => !HostScreen.Print().Contains("PlayerLevelUpController"), 10);
+            Tap("InviNext");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("[Next]"), 10);
+            Tap("Next", GameScene.DaimyoMain);
+        }
+
+        // E8: a dungeon stage's clear result shows the friendship gained (SaveShrineResult gives the stage's rewards).
+        [Fact]
+        public void ADungeonClearsResultShowsTheFriendshipGained()
+        {
+            LogInToEventMain();
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            int fl = Me.gd.dr.fl[0], ex = Me.gd.slf.ex;
+            Tap("Item_1", GameScene.ShrineFriendSelect);
+            Tap("Decide_0", GameScene.EventPrep);
+            Tap("StartEventButton", GameScene.ShrineBattle);
+            CationDaimyoResultController.isClear = 1;                     // as ShrineBattle does at the last stage's win
+            CationDaimyoResultController.deckId = ShrineBattleData.Instance.nDeckId;
+            CationGameController.Instance.SceneReply_DaimyoResult();
+            Seeded.RunUntil(() => Seeded.SceneIs(GameScene.DaimyoResult) && Me.dungeon == null);
+            var result = UnityEngine.Object.FindObjectOfType<CationDaimyoResultController>();
+            Seeded.RunUntil(() => result.friendPointAddValue.text == "+20", 30);
+            Assert.Equal((fl + 20, ex + 80), (Me.gd.dr.fl[0], Me.gd.slf.ex));
+            Assert.Equal(ex + 80, GameData.Instance.playerData.nExp);
+        }
+
         // A stage's end: a loss gives nothing; a clear gives its exp (and the level it reaches, with that level's max rice), its zeni
         // and its friendship (daimyo) or contribution (event) points; only the first clear is told as one.
         [Fact]

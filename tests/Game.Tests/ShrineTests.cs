@@ -309,5 +309,99 @@ namespace Game.Tests
             Assert.Equal(koban - 50, Me.gd.slf.kb);
             Assert.Equal(10, Me.dungeon.ds.t_rm);
         }
+
+        // Enters the dungeon, suspends it to Home, changes the stage waiting on the server, and resumes it.
+        void ResumeChanged(Action change)
+        {
+            EnterDungeon();
+            ToPlayerTurn();
+            Tap("Options");
+            Tap("Pause");
+            Tap("Yes");
+            while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
+            change();
+            Tap("Base_Open");
+            Tap("Button_Sortie", GameScene.EventMain);
+            Tap("Next", GameScene.ShrineBattle);
+        }
+
+        // M4: the player's leader attacks an enemy next to it: the group battle window opens with the player as the attacker,
+        // Fight plays the replay, and the fighters keep the health the server decided.
+        [Fact]
+        public void TheLeaderAttackingOpensThePlayersGroupBattle()
+        {
+            ResumeChanged(() => Me.dungeon.du[0].tid = Me.dungeon.du[0].otid = 32);      // next to enemy 7 on tile 38
+            ToPlayerTurn();
+            var sb = ShrineBattle.Instance;
+            Assert.Equal(32, sb.listPlayerShrineUnits[0].shrineUnitData.tileId);
+            Tap("PlayerUnit1");
+            Tap("EnemyUnit7");
+            if (!HostScreen.Print().Contains("(BattleSetup)")) Tap("EnemyUnit7");
+            RunUntil(() => HostScreen.Print().Contains("(BattleSetup)"), 30);
+            var setup = BattleSetup.Instance;
+            Assert.True(setup.battleOrg.activeIsPlayer);
+            Assert.Equal(1, setup.battleOrg.pu_id[0]);
+            Assert.Contains(7, setup.battleOrg.eu_id);
+            Tap("Fight");
+            RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+            Tap("Back");
+            RunUntil(() => !HostScreen.Print().Contains("(BattleSetup)"), 30);
+            var d = Me.dungeon;
+            Assert.True(d.du[6].hp < 500);
+            Assert.Equal(d.du[0].hp, sb.listPlayerShrineUnits[0].shrineUnitData.nHp);
+            Assert.Equal(d.du[6].hp, sb.listEnemyShrineUnits[0].shrineUnitData.nHp);
+        }
+
+        // M11: the dungeon's detail, opened from its banner before entering, lists its two stages with their enemies on one tab
+        // and its drops on the other.
+        [Fact]
+        public void TheDungeonsDetailShowsItsStagesEnemiesAndDrops()
+        {
+            Open(ref server, GameScene.EventMain);
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            Tap("Item_1", GameScene.ShrineFriendSelect);
+            Tap("Decide_0", GameScene.EventPrep);
+            Assert.Contains("(ShrineRequestDetailController)", Tap("Details"));
+            var w = UnityEngine.Object.FindObjectOfType<ShrineRequestDetailController>();
+            Tap("EnemyDetailsBtn");
+            Assert.True(w.enemyDetailBase.activeSelf);
+            Assert.False(w.rewardDetailBase.activeSelf);
+            Assert.Equal(2, w.hintListContent.childCount);
+            var hints = w.hintListContent.GetComponentsInChildren<StageHintItemController>();
+            Assert.Equal(new[] { "ステージ1", "ステージ2" }, hints.Select(h => h.stageText.text));
+            Assert.Equal(new[] { 4, 3 }, hints.Select(h => h.cardListContent.childCount));        // RequestDungeonData's enemies
+            Tap("RewardDetailsBtn");
+            Assert.True(w.rewardDetailBase.activeSelf);
+            Assert.False(w.enemyDetailBase.activeSelf);
+            Assert.Contains("\"x500\"", Screen());                                  // RequestDropData 2: 500 coins
+        }
+
+        // M6, M8: the dungeon's last stage (stage 2) is won by purifying the shrine god on tile 33. With the stage waiting on the
+        // server and unit 5 standing next to the god, the stage resumes; unit 5 purifies the god, the stage is won, and as the last
+        // one it ends on the dungeon's result, which closes the dungeon as cleared.
+        [Fact]
+        public void PurifyingTheShrineGodWinsTheLastStageAndEndsOnTheResult()
+        {
+            ResumeChanged(() =>
+            {
+                server.EnterStage(Me, 2);
+                Me.dungeon.du[4].tid = Me.dungeon.du[4].otid = 32;
+            });
+            Assert.Contains("\"猫神様を浄化せよ\"", Screen());
+            ToPlayerTurn();
+            var sb = ShrineBattle.Instance;
+            Assert.Equal((int)StageArrangementItemType.NEKOGAMI, sb.getTile(33).mapItemId);
+            Assert.Equal(1, ShrineBattleData.Instance.nWinConditionRemaining_1);
+            Tap("PlayerUnit5");
+            Tap("MapTile33");
+            Tap("MapTile33");
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
+            Assert.Equal(0, Me.dungeon.ds.wc_rm_1);
+            Tap("StartTurnTap", GameScene.DaimyoResult);
+            RunUntil(() => Me.dungeon == null, 20);
+            Assert.Null(Me.dungeon);
+            Assert.Equal(1, CationDaimyoResultController.isClear);
+        }
     }
 }

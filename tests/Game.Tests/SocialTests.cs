@@ -182,9 +182,9 @@ namespace Game.Tests
         }
 
         // S4: the report list shows the seeded reports; protect keeps a report from Delete, and without it Delete removes it;
-        // a report's replay button hands it to the replay scene, loaded over the list.
+        // a report's replay button hands it to the replay scene, loaded over the list, which plays its seeded replay to the end window.
         [Fact]
-        public void ReportsProtectAndDelete()
+        public void ReportsProtectDeleteAndReplay()
         {
             LogInToMenu();
             SceneManager.LoadScene("ReportMain");
@@ -204,6 +204,13 @@ namespace Game.Tests
             Assert.True(CationBattleReplayController.replayingBattle);
             Assert.True(SceneManager.GetSceneByName("BattleReplay").isLoaded);
             Assert.True(SceneManager.GetSceneByName("ReportMain").isLoaded);
+            RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+            Assert.Contains("(CationBattleReplayEndController)", HostScreen.Print());
+            Assert.Equal(2, CationBattleReplayFactory.cbrd.total_turn);
+            Assert.Equal(new[] { 240, 0 }, new[] { CationBattleReplayFactory.healths[0], CationBattleReplayFactory.healths[5] });   // its blows were dealt
+            Tap("Back");                                                      // back to the list
+            Assert.False(SceneManager.GetSceneByName("BattleReplay").isLoaded);
+            Assert.Equal(2, HostScreen.Print().Split('\n').Count(l => l.Trim() == "[ReportBanner(Clone)]"));
         }
     }
 }

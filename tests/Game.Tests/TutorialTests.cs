@@ -84,7 +84,7 @@ namespace Game.Tests
                 Assert.Equal((int)TutorialState.IN_DUNGEON_1, p.gd.slf.ppt);
                 Assert.Equal(GameDefine.TUTORIAL_DUNGEON_ID, p.dungeon.ds.rid);
 
-                // the dungeon's first lesson: the arrow points at a general; a tap on another does nothing, the lit tile goes on
+                // the dungeon's lessons: the arrow points at a general; a tap on another does nothing, then the enemy it points at
                 Seeded.Tap("StartStageTap");
                 Seeded.RunUntil(() => HostScreen.Print().Contains("武将をタップして選ぶにゃ。"));
                 var arrow = Object.FindObjectOfType<TutorialArrow>();
@@ -93,11 +93,39 @@ namespace Game.Tests
                 Seeded.RunUntil(() => HostScreen.Print().Contains("光るマスへ移動するにゃ。"));
                 Talk();     // DUNGEON_2
                 object Field(string name) => typeof(ShrineBattle).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(ShrineBattle.Instance);
+                Assert.Equal(5, p.dungeon.du.Take(5).Count(u => u.uid != 0));
                 Seeded.Tap("PlayerUnit1");
                 Assert.Equal("None", Field("currentTutorialStep").ToString());
                 Assert.Null(Field("activeShrineUnit"));
-                Seeded.Tap("MapTile22");
+                Seeded.Tap("PlayerUnit2");
                 Assert.Equal("ChoosePlayerFirst", Field("currentTutorialStep").ToString());
+                Assert.Equal("PlayerUnit2", ((ShrineUnitInterface)Field("activeShrineUnit")).thisGameObject.name);
+                Assert.Equal("EnemyUnit9", Object.FindObjectOfType<TutorialArrow>().parentObjectName);
+                Seeded.Tap("EnemyUnit9");
+                Assert.Equal("ChooseEnemyFirst", Field("currentTutorialStep").ToString());
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"));
+                Talk();     // DUNGEON_3
+                Seeded.RunUntil(() => Field("currentTutorialStep").ToString() == "WaitEnemyFirst");
+                Seeded.Tap("EnemyUnit9");
+                Assert.Equal("FirstSingleBattle", Field("currentTutorialStep").ToString());
+                Seeded.RunUntil(() => HostScreen.Print().Contains("[ViewReplay]"), 60);
+                Seeded.Tap("Cancel");
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"));
+                Talk();     // DUNGEON_4
+                Assert.Equal("EnemyUnit7", Object.FindObjectOfType<TutorialArrow>().parentObjectName);
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"));
+                Talk();     // DUNGEON_5
+                Seeded.RunUntil(() => Field("currentTutorialStep").ToString() == "BeforeChoosePlayerSecond");
+                Assert.Equal("PlayerUnit3", Object.FindObjectOfType<TutorialArrow>().parentObjectName);
+                Seeded.Tap("PlayerUnit3");
+                Assert.Equal("ChoosePlayerSecond", Field("currentTutorialStep").ToString());
+                Assert.Equal("EnemyUnit7", Object.FindObjectOfType<TutorialArrow>().parentObjectName);
+                Seeded.Tap("EnemyUnit7");
+                Seeded.Tap("EnemyUnit7");       // the leader's attack: a group battle
+                Assert.Equal("StartGroupBattle", Field("currentTutorialStep").ToString());
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"));
+                Talk();     // DUNGEON_6
+                Assert.Contains("[Fight]", HostScreen.Print());
 
                 // quit and start again: the dungeon resumes
                 Seeded.Open(ref server, GameScene.ShrineBattle);

@@ -69,6 +69,36 @@ namespace Game.Tests
             Assert.Contains("[Building_" + (int)added["uid"] + "]", s);
         }
 
+        // V2: in build mode a building dragged onto another's cells is refused and goes back; dragged to free cells it stays
+        // there and the move is saved at once.
+        [Fact]
+        public void DraggingABuildingRefusesAnOccupiedCellAndKeepsAFreeOne()
+        {
+            EnterVillage();
+            var v = Village.Instance();
+            Tap("InstitutionButton");
+            var lantern = v.BuildingDataList.First(b => b.nUniqueID == 5);
+            DragTo("Building_5", 4, 0);
+            Assert.Equal((6, 0), (lantern.nPosX, lantern.nPosY));
+            Assert.Equal(v.gridPos[6][0], GameObject.Find("Building_5").transform.localPosition);
+            DragTo("Building_5", 6, 2);
+            Assert.Equal((6, 2), (lantern.nPosX, lantern.nPosY));
+            Assert.Equal(v.gridPos[6][2], GameObject.Find("Building_5").transform.localPosition);
+            var saved = Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 5);
+            Assert.Equal((6, 2), ((int)saved["px"], (int)saved["py"]));
+        }
+
+        // Drags a building by the screen distance from where it stands to the grid cell (x, y).
+        static void DragTo(string name, int x, int y)
+        {
+            var b = GameObject.Find(name).transform;
+            var cam = Village.Instance().GetComponent<Camera>();
+            var d = cam.WorldToScreenPoint(b.parent.TransformPoint(Village.Instance().gridPos[x][y])) - cam.WorldToScreenPoint(b.position);
+            Assert.True(HostInput.Drag(name, d.x, d.y));
+            HostScreen.RunUntilIdle();
+            EngineHost.RunFrames(30);
+        }
+
         // V6: a background chosen from the list and decided is saved as the village's background.
         [Fact]
         public void ChoosingABackgroundAndDecidingSavesIt()

@@ -38,8 +38,9 @@ namespace TMPro
         {
             if (!interactable) return;
             typed ??= string.Empty;
-            text = m_CharacterLimit > 0 && typed.Length > m_CharacterLimit ? typed.Substring(0, m_CharacterLimit) : typed;
-            m_OnEndEdit.Invoke(m_Text);
+            // as under Unity's event system, a listener's exception is logged and the game goes on
+            try { text = m_CharacterLimit > 0 && typed.Length > m_CharacterLimit ? typed.Substring(0, m_CharacterLimit) : typed; } catch (Exception e) { Debug.LogException(e); }
+            try { m_OnEndEdit.Invoke(m_Text); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 

@@ -37,8 +37,9 @@ namespace UnityEngine.UI
         public void HostType(string typed)
         {
             if (!interactable) return;
-            text = typed;
-            m_OnEndEdit.Invoke(m_Text);
+            // as under Unity's event system, a listener's exception is logged and the game goes on
+            try { text = typed; } catch (Exception e) { Debug.LogException(e); }
+            try { m_OnEndEdit.Invoke(m_Text); } catch (Exception e) { Debug.LogException(e); }
         }
     }
 }

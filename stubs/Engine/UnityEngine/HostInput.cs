@@ -56,16 +56,20 @@ namespace UnityEngine
             return null;
         }
 
+        static Camera LayerCamera(GameObject go)
+        {
+            foreach (var cam in Object.FindObjectsOfType<Camera>())
+                if ((cam.cullingMask & (1 << go.layer)) != 0) return cam;
+            return null;
+        }
+
         // Where the object is on the screen, through the first camera that shows its layer.
         static Vector2 TouchPoint(GameObject go)
         {
-            foreach (var cam in Object.FindObjectsOfType<Camera>())
-                if ((cam.cullingMask & (1 << go.layer)) != 0)
-                {
-                    var p = cam.WorldToScreenPoint(go.transform.position);
-                    return new Vector2(p.x, p.y);
-                }
-            return ScreenPoint(go);
+            var cam = LayerCamera(go);
+            if (cam == null) return ScreenPoint(go);
+            var p = cam.WorldToScreenPoint(go.transform.position);
+            return new Vector2(p.x, p.y);
         }
 
         // One finger: down at the object, then held or moved by (dx, dy) pixels over the frames, then up.
@@ -94,7 +98,16 @@ namespace UnityEngine
             var p = new PointerEventData(EventSystem.current);
             p.position = p.pressPosition = ScreenPoint(go);
             p.pointerPress = go;
+            // a sprite under no canvas is hit in the world, as a physics raycaster reports it: at its place, with its camera
+            if (go.GetComponentRaw(typeof(SpriteRenderer)) != null && !UnderCanvas(go.transform) && (p.pressEventCamera = LayerCamera(go)) != null)
+                p.position = p.pressPosition = TouchPoint(go);
             return p;
+        }
+
+        static bool UnderCanvas(Transform t)
+        {
+            for (; t != null; t = t.parent) if (t.gameObject.GetComponentRaw(typeof(Canvas)) != null) return true;
+            return false;
         }
 
         static Vector2 ScreenPoint(GameObject go) => new Vector2(Screen.width / 2f, Screen.height / 2f);
