@@ -70,51 +70,8 @@ namespace GameServer
             var deck = p.gd.dd?.FirstOrDefault(x => x.did == s.pd_id);
             if (npc == null || deck == null || !OpenStages(p).Contains(d.id)) throw new ServerError(E_ERROR.INVALID_DATA, "no such battle");
             p.gd.slf.fo = Math.Max(0, p.gd.slf.fo - d.rice_start);
-            var units = new List<(int cat, int[] p)>();
-            foreach (var uid in new[] { deck.cid1, deck.cid2, deck.cid3, deck.cid4, deck.cid5 }.Where(u => u != 0))
-            {
-                var c = Table<ConstCardData>("CardData")[p.gd.cd.First(x => x.uid == uid).id];
-                units.Add((c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg }));
-            }
-            int allies = units.Count;
-            foreach (var n in Enumerable.Range(0, 5).Select(i => Table<ConstNpcCardData>("NpcCardData")[npc.GetNpcId(i)]).Where(n => n != null))
-                units.Add((n.nCardId, new[] { n.nMaxHp, n.nAtk, n.nDef, n.nSpd, n.nVir, n.nStg }));
-            int No(int i) => i < allies ? i + 1 : i - allies + 6;
-            var hp = units.Select(u => u.p[0]).ToArray();
-            var turns = new List<object>();
-            int scene = 0;
-            for (int t = 1; t <= 5 && hp.Take(allies).Any(h => h > 0) && hp.Skip(allies).Any(h => h > 0); t++)
-            {
-                var scenes = new List<object>();
-                foreach (int a in Enumerable.Range(0, units.Count).OrderByDescending(i => units[i].p[3]))
-                {
-                    int b = Enumerable.Range(0, units.Count).FirstOrDefault(i => (i < allies) != (a < allies) && hp[i] > 0, -1);
-                    if (hp[a] <= 0 || b < 0) continue;
-                    int dmg = Math.Min(hp[b], Math.Max(10, units[a].p[1] - units[b].p[2] / 2));
-                    hp[b] -= dmg;
-                    var none = new { id = 0, damage = 0, effect = 0, dot = 0 };
-                    scenes.Add(new { scene = ++scene, active = No(a), partner = 0, skill = 1, x = 0, y = 0, dot = 0, charge = 0, state = 0, extra = 0,
-                        targets = new[] { new { id = No(b), damage = dmg, effect = 0, dot = 0 }, none, none } });
-                }
-                turns.Add(new { turn = t, scenes });
-            }
-            bool won = hp.Skip(allies).All(h => h <= 0);
-            var stats = Enumerable.Range(0, 10).Select(i => (object)new { cat = 0, maxhealth = 0, atk = 0, def = 0, spd = 0, vir = 0, stg = 0 }).ToArray();
-            for (int i = 0; i < units.Count; i++)
-            {
-                var u = units[i].p;
-                stats[No(i) - 1] = new { cat = units[i].cat, maxhealth = u[0], atk = u[1], def = u[2], spd = u[3], vir = u[4], stg = u[5] };
-            }
-            var replay = new
-            {
-                result = won ? 1 : 2, weather = npc.weather, land_type = 1, player_side = 1, player_formation = 1, opponent_formation = 1,
-                player_leader = (int)Math.Max((byte)1, deck.ldr), opponent_leader = Math.Max(1, npc.leader),
-                player_healths = units.Take(allies).Select(u => u.p[0]).ToArray(), opponent_healths = units.Skip(allies).Select(u => u.p[0]).ToArray(),
-                stats, total_turn = turns.Count, turns,
-            };
-            uint id = (uint)(replays.Count + 1);
-            string dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            replays[id] = (dt.Replace('/', '-'), JsonConvert.SerializeObject(replay));
+            var (id, dt, won, units, hp, allies) = FightDeck(p, deck, Enumerable.Range(0, 5).Select(i => Table<ConstNpcCardData>("NpcCardData")[npc.GetNpcId(i)])
+                .Where(n => n != null).Select(n => (n.nCardId, new[] { n.nMaxHp, n.nAtk, n.nDef, n.nSpd, n.nVir, n.nStg })), npc.weather, Math.Max(1, npc.leader));
             var (apt, fcl) = EndRequest(p, d.id, won);
             int[] Hp(IEnumerable<int> h) => h.Concat(new int[5]).Take(5).ToArray();
             return new NetworkRecieveData_GetDaimyoBattleResultData

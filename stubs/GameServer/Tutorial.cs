@@ -61,8 +61,26 @@ namespace GameServer
             var s = q.Send<NetworkSendData_GetDaimyoBattleResultData>();
             var p = q.Player;
             if (s.rd_id != 0) return DaimyoBattle(p, s);
-            if (s.rd_id != 0 || p.gd.slf.ppt != (int)TutorialState.CARDS_CONFIRMED) throw new ServerError(E_ERROR.INVALID_DATA, "no such battle");
+            if (p.gd.slf.ppt != (int)TutorialState.CARDS_CONFIRMED) throw new ServerError(E_ERROR.INVALID_DATA, "no such battle");
             var deck = p.gd.dd.First(d => d.did == s.pd_id);
+            var (id, dt, won, units, hp, allies) = FightDeck(p, deck, Enumerable.Range(1, 3).Select(i => Table<ConstNpcCardData>("NpcCardData")[i])
+                .Select(n => (n.nCardId, new[] { n.nMaxHp / 4, n.nAtk / 2, n.nDef / 2, n.nSpd, n.nVir, n.nStg })), 0, 1);
+            p.tutorialReport = new ReportData.NetworkData { id = id, pid = p.id, dt = dt };
+            p.gd.slf.ppt = (int)TutorialState.REQUEST_BATTLE;
+            int[] Hp(IEnumerable<int> h) => h.Concat(new int[5]).Take(5).ToArray();
+            return new NetworkRecieveData_GetDaimyoBattleResultData
+            {
+                gd = PartOf(p.gd, new[] { "slf" }), rep = p.tutorialReport, dl = new DropListData[0], cl = (byte)(won ? 1 : 0), aid = new int[0],
+                pu_st_hp = Hp(units.Take(allies).Select(u => u.p[0])), eu_st_hp = Hp(units.Skip(allies).Select(u => u.p[0])),
+                pu_ed_hp = Hp(hp.Take(allies)), eu_ed_hp = Hp(hp.Skip(allies)),
+            };
+        }
+
+        // Deck `deck` against `enemies` (card id; hp, atk, def, spd, vir, stg), each side striking by speed for up to 5 turns;
+        // the replay is stored under a new id. The tutorial's request battle and the daimyo battles (Events.cs) are fought so.
+        (uint id, string dt, bool won, List<(int cat, int[] p)> units, int[] hp, int allies) FightDeck(Player p, DeckData.NetworkData deck,
+            IEnumerable<(int cat, int[] p)> enemies, int weather, int opponentLeader)
+        {
             var units = new List<(int cat, int[] p)>();
             foreach (var uid in new[] { deck.cid1, deck.cid2, deck.cid3, deck.cid4, deck.cid5 }.Where(u => u != 0))
             {
@@ -70,11 +88,7 @@ namespace GameServer
                 units.Add((c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg }));
             }
             int allies = units.Count;
-            for (int i = 1; i <= 3; i++)
-            {
-                var n = Table<ConstNpcCardData>("NpcCardData")[i];
-                units.Add((n.nCardId, new[] { n.nMaxHp / 4, n.nAtk / 2, n.nDef / 2, n.nSpd, n.nVir, n.nStg }));
-            }
+            units.AddRange(enemies);
             int No(int i) => i < allies ? i + 1 : i - allies + 6;
             var hp = units.Select(u => u.p[0]).ToArray();
             var turns = new List<object>();
@@ -104,23 +118,15 @@ namespace GameServer
             }
             var replay = new
             {
-                result = won ? 1 : 2, weather = 0, land_type = 1, player_side = 1, player_formation = 1, opponent_formation = 1,
-                player_leader = (int)Math.Max((byte)1, deck.ldr), opponent_leader = 1,
+                result = won ? 1 : 2, weather, land_type = 1, player_side = 1, player_formation = 1, opponent_formation = 1,
+                player_leader = (int)Math.Max((byte)1, deck.ldr), opponent_leader = opponentLeader,
                 player_healths = units.Take(allies).Select(u => u.p[0]).ToArray(), opponent_healths = units.Skip(allies).Select(u => u.p[0]).ToArray(),
                 stats, total_turn = turns.Count, turns,
             };
             uint id = (uint)(replays.Count + 1);
             string dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
             replays[id] = (dt.Replace('/', '-'), Newtonsoft.Json.JsonConvert.SerializeObject(replay));
-            p.tutorialReport = new ReportData.NetworkData { id = id, pid = p.id, dt = dt };
-            p.gd.slf.ppt = (int)TutorialState.REQUEST_BATTLE;
-            int[] Hp(IEnumerable<int> h) => h.Concat(new int[5]).Take(5).ToArray();
-            return new NetworkRecieveData_GetDaimyoBattleResultData
-            {
-                gd = PartOf(p.gd, new[] { "slf" }), rep = p.tutorialReport, dl = new DropListData[0], cl = (byte)(won ? 1 : 0), aid = new int[0],
-                pu_st_hp = Hp(units.Take(allies).Select(u => u.p[0])), eu_st_hp = Hp(units.Skip(allies).Select(u => u.p[0])),
-                pu_ed_hp = Hp(hp.Take(allies)), eu_ed_hp = Hp(hp.Skip(allies)),
-            };
+            return (id, dt, won, units, hp, allies);
         }
 
         // Event preparation after the request battle (REQUEST_BATTLE -> REQUEST_CLEARED; later calls leave the state).
