@@ -26,8 +26,7 @@ namespace GameServer
         {
             get
             {
-                var path = Path.Combine(DataDir, "events.json");
-                return events ??= File.Exists(path) ? JsonConvert.DeserializeObject<EventsConf>(File.ReadAllText(path)) : new EventsConf();
+                return events ??= DataFile<EventsConf>("events.json");
             }
         }
 

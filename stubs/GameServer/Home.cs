@@ -55,9 +55,15 @@ namespace GameServer
         {
             get
             {
-                var path = Path.Combine(DataDir, "home.json");
-                return home ??= File.Exists(path) ? JsonConvert.DeserializeObject<HomeConf>(File.ReadAllText(path)) : new HomeConf();
+                return home ??= DataFile<HomeConf>("home.json");
             }
+        }
+
+        // A settings file of data/ (or the defaults when there is none).
+        T DataFile<T>(string file) where T : new()
+        {
+            var path = Path.Combine(DataDir, file);
+            return File.Exists(path) ? JsonConvert.DeserializeObject<T>(File.ReadAllText(path)) : new T();
         }
 
         List<ConstLoginBonusData> loginBonusDays;

@@ -30,12 +30,7 @@ namespace GameServer
         {
             get
             {
-                if (lotteries == null)
-                {
-                    var path = Path.Combine(DataDir, "lotteries.json");
-                    lotteries = File.Exists(path) ? JsonConvert.DeserializeObject<List<LotteryRow>>(File.ReadAllText(path)) : new List<LotteryRow>();
-                }
-                return lotteries;
+                return lotteries ??= DataFile<List<LotteryRow>>("lotteries.json");
             }
         }
 

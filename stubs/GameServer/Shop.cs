@@ -50,12 +50,7 @@ namespace GameServer
         {
             get
             {
-                if (shop == null)
-                {
-                    var path = Path.Combine(DataDir, "shop.json");
-                    shop = File.Exists(path) ? JsonConvert.DeserializeObject<List<ShopRow>>(File.ReadAllText(path)) : new List<ShopRow>();
-                }
-                return shop;
+                return shop ??= DataFile<List<ShopRow>>("shop.json");
             }
         }
 

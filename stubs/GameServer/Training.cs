@@ -105,6 +105,12 @@ namespace GameServer
                 throw new ServerError(E_ERROR.INVALID_DATA, "skill level-up");
             var r = Rows<ConstSkillRefineProbabilityData>("SkillRefineProbabilityData")[1];
             int rp = ByRank(skill.nLevel, r.skill_lv_1, r.skill_lv_2, r.skill_lv_3, r.skill_lv_4, r.skill_lv_5);
+            return KobanRates(p, r, rp, sc, rt);
+        }
+
+        // rp, and krp: rp plus the support cards by rank and the refine trainers (rt 1-3), each at most 10000.
+        int[] KobanRates(Player p, ConstSkillRefineProbabilityData r, int rp, uint[] sc, int[] rt)
+        {
             int krp = rp + (sc ?? new uint[0]).Sum(u => ByRank(CardMaster(Card(p, u)).nRank, r.support_common, r.support_uncommon, r.support_rare_,
                 r.support_superrare, r.support_treasure, r.support_honor, r.support_ultrarare))
                 + (rt ?? new int[0]).Sum(t => ByRank(t, r.refine_trainer_uncommon, r.refine_trainer_rare, r.refine_trainer_superrare));
@@ -182,10 +188,7 @@ namespace GameServer
                 throw new ServerError(E_ERROR.INVALID_DATA, "skill transfer condition");
             var r = Rows<ConstSkillRefineProbabilityData>("SkillRefineProbabilityData")[1];
             int rp = b.nProperty == m.nProperty + 1 ? r.prop_same : r.prop_diff;
-            int krp = rp + (sc ?? new uint[0]).Sum(u => ByRank(CardMaster(Card(p, u)).nRank, r.support_common, r.support_uncommon, r.support_rare_,
-                r.support_superrare, r.support_treasure, r.support_honor, r.support_ultrarare))
-                + (rt ?? new int[0]).Sum(t => ByRank(t, r.refine_trainer_uncommon, r.refine_trainer_rare, r.refine_trainer_superrare));
-            return new[] { Math.Min(10000, rp), Math.Min(10000, krp) };
+            return KobanRates(p, r, rp, sc, rt);
         }
 
         [Protocol(E_PROTOCOL.E_PROTOCOL_GETREFINEPROB)]

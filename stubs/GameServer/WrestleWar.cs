@@ -50,8 +50,7 @@ namespace GameServer
         {
             get
             {
-                var path = Path.Combine(DataDir, "wrestle_war.json");
-                return pvp ??= File.Exists(path) ? JsonConvert.DeserializeObject<WrestleWarConf>(File.ReadAllText(path)) : new WrestleWarConf();
+                return pvp ??= DataFile<WrestleWarConf>("wrestle_war.json");
             }
         }
 
