@@ -19,6 +19,7 @@ namespace Game.Tests
         void LogInToHome(Action<GameServer.Server> setUp = null)
         {
             server = Seeded.NewServer();
+            server.WarStart = DateTime.Now.AddHours(-1);    // an hour into the war's first day, whatever the clock (23:00 is the rest hour)
             setUp?.Invoke(server);
             Seeded.Open(ref server, GameScene.CationHome);
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
@@ -369,7 +370,7 @@ namespace Game.Tests
         {
             LogInToHome(s =>
             {
-                s.WarStart = DateTime.Today.AddDays(-1);
+                s.WarStart = s.WarStart.AddDays(-1);
                 s.FindPlayer(100001).war = new WarPlayerData.NetworkData { side = 2, rnk = 3, rb = 8 };
             });
             int presents = Me.prs.Count;
@@ -392,7 +393,7 @@ namespace Game.Tests
         {
             LogInToHome(s =>
             {
-                s.WarStart = DateTime.Today.AddDays(-3);
+                s.WarStart = s.WarStart.AddDays(-3);
                 var p = s.FindPlayer(100001);
                 p.war = new WarPlayerData.NetworkData { side = 1, rnk = 3, rb = 8 };
                 p.warRewarded = 3;                                              // the days' rewards were noticed
