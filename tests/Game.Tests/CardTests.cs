@@ -341,6 +341,8 @@ namespace Game.Tests
         [Fact]
         public void AWarOpponentsDetailShowsTheEnemyTeam()
         {
+            server = global::Game.Tests.Seeded.NewServer();
+            server.WarStart = DateTime.Now.AddHours(-1);    // not in the 23:00 rest hour
             Open(GameScene.CationHome);
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();
             Tap("eventBannerCanvasKassen", GameScene.WarMain);
