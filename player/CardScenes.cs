@@ -73,9 +73,81 @@ namespace Player
         public static void Fill(Component c)
         {
             if (c is WarOpponentButtonController o) Child(o.gameObject, "Detail").AddComponent<KTUIButton>().messageReciever = o.gameObject;
+            if (c is ManageSkillConfirmController m && m.chooseButton != null) LearnSkill(m);     // not the copies past the filling's depth
+            if (c is NewSkillListController n)
+            {
+                n.masterSkillDetailMini = Prefab(n, n.masterSkillDetailMini, "SkillDetailMini");
+                n.gameObject.AddComponent<ScrollRect>();     // the rows scroll
+                foreach (var r in n.listSkillDetailMini) Object.DestroyImmediate(r.gameObject);     // made by Init
+                n.listSkillDetailMini.Clear();
+            }
+            if (c is SkillDetailMiniController s) s.messageReciever = s.gameObject;     // its own OnPushButton tells its displayer
+            if (c is ManageChangeSkillConfirmController y && y.transform.Find("Yes") is Transform yes)
+            {
+                yes.name = "Choose";
+                y.transform.Find("No").name = "Cancel";
+            }
+            if (c is SkillDetailListController l) Child(l.gameObject, "Close").AddComponent<KTUIButton>().messageReciever = l.gameObject;
             if (!(c is DeckDetailController d)) return;
             Child(d.gameObject, "Close").AddComponent<KTUIButton>().messageReciever = d.gameObject;
             Prep(d.deck, _ => { });
+        }
+
+        // The learn-skill window: Decide and Close, the three slots (Slot_0..2, a unit apart) with their revert buttons, the
+        // learnable list beside them, and its prefabs (the list, the change confirm and the learned popup) as assets.
+        // (The learned popup's own learn window, for the level-up's list, stays as filled: prefabs point at each other.)
+        static bool s_learnSkill;
+
+        static void LearnSkill(ManageSkillConfirmController m)
+        {
+            if (s_learnSkill) return;
+            s_learnSkill = true;
+            Named(m, "chooseButton", "Decide", m.gameObject);
+            Named(m, "cancelBtn", "Close", m.gameObject);
+            m.gameObject.AddComponent<Canvas>();
+            m.transform.localScale = Vector3.one * 0.01f;     // the canvas's scale: places below are in its units
+            m.newSkillListPos.localPosition = new Vector3(500, 0, 0);
+            m.skillNameMaster.gameObject.SetActive(false);     // the older list's row, unused
+            Trim(m.skillDetailMiniPos, t => t.gameObject);
+            Trim(m.revertSkill, b => b.gameObject);
+            Trim(m.transferredSkill, g => g);
+            for (int i = 0; i < 3; i++)
+            {
+                if (m.skillDetailMiniPos.Count <= i) m.skillDetailMiniPos.Add(Child(m.gameObject, "").transform);
+                m.skillDetailMiniPos[i].name = "Slot_" + i;
+                m.skillDetailMiniPos[i].SetParent(m.transform, false);
+                m.skillDetailMiniPos[i].localPosition = new Vector3(0, -100 * i, 0);
+                if (m.revertSkill.Count <= i) m.revertSkill.Add(Child(m.gameObject, "").AddComponent<KTUIButton>());
+                m.revertSkill[i].name = "BtnReturnSkill_" + i;
+                m.revertSkill[i].messageReciever = m.gameObject;
+                if (m.transferredSkill.Count <= i) m.transferredSkill.Add(Child(m.gameObject, "Transferred_" + i));
+                m.transferredSkill[i].SetActive(false);
+            }
+            m.masterNewSkillList = Prefab(m, m.masterNewSkillList, "NewSkillList");
+            m.masterSkillDetailLearnedList = Prefab(m, m.masterSkillDetailLearnedList, "SkillDetailLearnedList");
+            s_learnSkill = false;
+            var yesNo = Prefab(m, (ManageChangeSkillConfirmController)null, "ManageChangeSkillConfirm");
+            foreach (var a in new[] { yesNo.newSkillPos, yesNo.oldSkillPos }) foreach (var t in a) t.SetParent(yesNo.transform, false);
+            yesNo.forgottenSkills.SetActive(false);
+            yesNo.transferWarningText.SetActive(false);
+            if (m.PrefabChangeSkillYesNo != null && m.PrefabChangeSkillYesNo.transform.parent == m.transform) Object.DestroyImmediate(m.PrefabChangeSkillYesNo);
+            m.PrefabChangeSkillYesNo = yesNo.gameObject;
+        }
+
+        static void Trim<T>(System.Collections.Generic.List<T> list, System.Func<T, GameObject> go)
+        {
+            while (list.Count > 3)
+            {
+                Object.DestroyImmediate(go(list[3]));
+                list.RemoveAt(3);
+            }
+        }
+
+        // A prefab the field points at (an asset, not one of the window's own objects).
+        static T Prefab<T>(Component owner, T old, string name) where T : Component
+        {
+            if (old != null && old.transform.parent == owner.transform) Object.DestroyImmediate(old.gameObject);
+            return (T)EngineHost.CreateBlank(typeof(T), name);
         }
 
         // A prep screen's team pages: each team a page of the list's own snap (a swipe, or the screen's start page, calls

@@ -41,6 +41,16 @@ namespace Player
             foreach (var n in new[] { "EffectDebug", "DebugBattleMenu", "Btn_AutoWeaponUse", "Btn_UseWeaponWithSkill", "Btn_TimeCost" })
                 if (main.transform.Find(n) is Transform t) t.GetComponent<KTUIButton>().type = ZENNEDEXButton.Type.Toggle;
             if (main is DebugMain) EngineHost.CreatePlaceholderChild(main.gameObject, "Slider_TimeCost").AddComponent<KTUISlider>();
+            // the font viewer's run buttons: OnRun(font) on a uGUI button's click, which its ZENNEDEX button invokes while the uGUI one is not interactable
+            if (main is FontViewer f)
+                foreach (var (n, type) in new[] { ("Run_NewRodinPro", 0), ("Run_SkipStd", 1), ("Run_KsoFugen", 2) })
+                {
+                    var go = EngineHost.CreatePlaceholderChild(main.gameObject, n);
+                    var b = go.AddComponent<UnityEngine.UI.Button>();
+                    b.interactable = false;
+                    b.onClick.AddListener(() => f.OnRun(type));
+                    go.AddComponent<KTUIButton>().messageReciever = main.gameObject;
+                }
             // the viewer's characters (the field's type is abstract: the scene holds Spine characters)
             if (main is CardCharaSpineViewerController v)
                 v.cardCharas = Enumerable.Range(1, 2).Select(i => (CardCharaSpineBase)EngineHost.CreatePlaceholderChild(main.gameObject, "Chara" + i).AddComponent<CardCharaSpine>()).ToArray();

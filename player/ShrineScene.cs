@@ -24,6 +24,7 @@ namespace Player
             [typeof(ShrineGiveUpDoneController)] = new[] { "GiveUp" },
             [typeof(EventContinueController)] = new[] { "Next", "Back", "GiveUp" },
             [typeof(BattleResult)] = new[] { "Yes=ViewReplay", "No=Cancel" },
+            [typeof(Scout)] = new[] { "btnClose=Close", "btnAccept=Accept", "btnCancel=Cancel", "btnBuy=BuyBtn", "feedMore=FeedMore", "feedLess=FeedLess", "CardStatus" },
         };
 
         // Called from Scenes.Build.
@@ -71,6 +72,10 @@ namespace Player
             setup.battleButton.name = "Fight";
             setup.backButton.name = "Back";
             setup.saveDeck.name = "Save";
+            // the deck, formation and joint skill tabs' buttons, and the tutorial's highlight on Fight
+            foreach (var n in new[] { "ManageDeck", "FormationChange", "JointSkillChange" })
+                Child(setup.gameObject, n).AddComponent<KTUIButton>().messageReciever = setup.gameObject;
+            Child(setup.battleButton.gameObject, "TutorialFightChild").SetActive(false);
             // the card cells are prefabs of their own (filled below the window's depth); the team's cells are made by Deck.Init
             var still = (CardStill)EngineHost.CreateBlank(typeof(CardStill), "CardStill");
             setup.masterDeck.cardStillPrefab = setup.cardListEdit.cardStillPrefab = still;
@@ -156,6 +161,13 @@ namespace Player
                     foreach (var a in e.animations ?? new AnimeBase[0]) if (a != null && a.GetType() == typeof(AnimeBase)) Object.DestroyImmediate(a.gameObject);
                     e.animations = new AnimeBase[Math.Max(e.animations?.Length ?? 0, 19)];
                 }
+            }
+            if (c is Scout scout)
+            {
+                // its buttons answer to the window; Close and the manga lines show once the scout is decided
+                foreach (var btn in new[] { scout.btnClose, scout.btnAccept, scout.btnCancel, scout.btnBuy, scout.feedMore, scout.feedLess }) btn.messageReciever = c.gameObject;
+                scout.btnClose.gameObject.SetActive(false);
+                scout.mangaLines.SetActive(false);
             }
             // an action's sprite animation plays once (the battle replay waits for its end); blanks do not loop
             if (c is SpriteAnime sprite) sprite.loop = false;

@@ -7,7 +7,7 @@ namespace Player
 {
     public static class SocialScenes
     {
-        // The battle reports' Unity scene (no GameScene value: the debug scene launcher loads it by name).
+        // The battle reports' Unity scene (GameScene.ReportMain: nothing in the menus opens it, only the debug start).
         public static void Register()
         {
             EngineHost.RegisterScene("ReportMain", () =>

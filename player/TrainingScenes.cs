@@ -62,6 +62,16 @@ namespace Player
                     CardScenes.Buttons(go, go, "Back", "Help", "SortButton", "FilterButton", "PossessionBilling");
                     Employ(m);
                     break;
+                case TrainingResult m:
+                    CardScenes.Buttons(go, go, "Back");
+                    m.Next.AddComponent<KTUIButton>().messageReciever = go;
+                    m.Next.name = "Next";
+                    Named(m.Decide, "Decide", go);
+                    m.LevelUpWindowObject.SetActive(false);     // shown by Next
+                    m.PrefabLevelUpParam = StatRow().gameObject;
+                    m.PrefabTrainingLevelUpYesNo = LevelUpYesNo().gameObject;
+                    m.PrefabTrainingLevelUpConfirm = LevelUpConfirm();
+                    break;
                 case LevelUp m:
                     CardScenes.Buttons(go, go, "Back", "SkillChart", "AutoDistribute");
                     Named(m.decideBtn, "Decide", go);
@@ -147,6 +157,38 @@ namespace Player
             while (w.listPropLevelDetailPos.Count < 10) w.listPropLevelDetailPos.Add(GameObject.CreatePlaceholder("Row_" + w.listPropLevelDetailPos.Count).transform);
             foreach (var t in w.listPropLevelDetailPos) t.SetParent(w.transform, false);
             return w;
+        }
+
+        // The training result's stat row (Up and Down) and the stat icon prefab it and the confirm hold.
+        static TrainingLevelUpParamController StatRow()
+        {
+            var row = (TrainingLevelUpParamController)EngineHost.CreateBlank(typeof(TrainingLevelUpParamController), "LevelUpParam");
+            Named(row.upButton, "Up", row.gameObject);
+            Named(row.downButton, "Down", row.gameObject);
+            row.PrefabParamDetail = ParamDetail();
+            return row;
+        }
+
+        static GameObject ParamDetail()
+        {
+            var d = (GameObject)EngineHost.CreateBlank(typeof(GameObject), "ParamDetail");
+            EngineHost.CreatePlaceholderChild(d, "icon").AddComponent<SpriteRenderer>();
+            return d;
+        }
+
+        // The level-up result window: its stat icons go under WindowParent/WindowPars; Close; the new skills' window (Choose,
+        // Cancel).
+        static GameObject LevelUpConfirm()
+        {
+            var w = Window<TrainingLevelUpConfirmController>("TrainingLevelUpConfirm", "Close");
+            w.PrefabParamDetail = ParamDetail();
+            EngineHost.CreatePlaceholderChild(w.objWindowParent, "WindowPars");
+            w.objWindowParent.name = "WindowParent";
+            w.objWindowParent.transform.SetParent(w.transform, false);
+            var learn = Window<LearnSkillConfirmController>("LearnSkillConfirm", "Choose");
+            Named(learn.CancelBtn, "Cancel", learn.gameObject);
+            w.PrefabLearnSkillConfirm = learn.gameObject;
+            return w.gameObject;
         }
 
         static T Named<T>(T b, string name, GameObject receiver) where T : ZENNEDEXButton

@@ -68,6 +68,13 @@ namespace Player
             Set(toggle, "m_selected", selected);
             Set(v, "backgroundStill", bs);
             Get<Transform>(v, "backgroundContent").gameObject.AddComponent<KTUIToggleGroup>();
+            // an avatar tile: a toggle in its list's group, its own button (a building's option lists a type's avatars)
+            var avatar = Asset<AvatarStill>("AvatarStill");
+            avatar.gameObject.AddComponent<KTUIToggle>();
+            avatar.gameObject.AddComponent<KTUIButton>().messageReciever = avatar.gameObject;
+            Set(v, "avatarStillPrefab", avatar);
+            Set(option, "avatarStillPrefab", avatar);
+            Get<Transform>(option, "avatarContent").gameObject.AddComponent<KTUIToggleGroup>();
         }
 
         static GameObject Child(Transform parent, string name)

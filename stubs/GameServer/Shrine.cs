@@ -251,14 +251,34 @@ namespace GameServer
             return new NetworkReceiveData_ContinueDungeon { gd = PartOf(p.gd, new[] { "slf" }), ds = d.ds, du = d.du };
         }
 
+        // The scout of the boss the last fight left pending (its row found by its NPC, as Scout.Init finds it). Refused (ds 0): nothing
+        // is spent. Tried: the fish fed are spent, and it succeeds at the rate the scout window shows (Scout.UpdateSuccessRate): the
+        // boss's nRewardProb plus ScoutFeedRankData 1's chance for the card's rank per fish. The scouted card joins the player's cards
+        // and the dungeon's drops (as the client lists it).
         [Protocol(E_PROTOCOL.E_PROTOCOL_DO_DUNGEON_SCOUT)]
         NetworkRecieveData DoDungeonScout(Request q)
         {
             var s = q.Send<NetworkSendData_DoDungeonScout>();
+            var p = q.Player;
+            var d = CurrentDungeon(q);
             var boss = Rows(Table<ConstShrineBossData>("ShrineBossData")).FirstOrDefault(b => b.nShrineNpcDataId == s.sid);
-            bool scouted = s.ds > 0 && boss != null && random.Next(10000) < boss.nScoutProb;
-            if (q.Player.dungeon != null) q.Player.dungeon.ds.sid = 0;
-            return new NetworkReceiveData_DoDungeonScout { sc = scouted ? 1 : 0, sid = s.sid };
+            if (boss == null || d.ds.sid != s.sid) throw new ServerError(E_ERROR.INVALID_DATA, "no scout of " + s.sid);
+            if (s.itc < 0 || s.itc > p.gd.it.sf) throw new ServerError(E_ERROR.INVALID_DATA, "not enough scout feed");
+            d.ds.sid = 0;
+            bool scouted = false;
+            if (s.ds > 0)
+            {
+                int card = Table<ConstNpcCardData>("NpcCardData")[Table<ConstShrineNpcData>("ShrineNpcData")[s.sid].nNpcDataId].nCardId;
+                int rate = boss.nRewardProb + Table<ConstScoutFeedRankData>("ScoutFeedRankData")[1].GetProbability(Rank(card)) * s.itc;
+                p.gd.it.sf -= (short)s.itc;
+                scouted = random.Next(10000) < rate;
+                if (scouted)
+                {
+                    p.gd.cd = p.gd.cd.Append(NewCard(p.gd.cd.Select(c => c.uid).DefaultIfEmpty(0u).Max() + 1, card)).ToArray();
+                    d.ds.dl = d.ds.dl.Append(new DropListData(2, card, 1)).ToArray();
+                }
+            }
+            return new NetworkReceiveData_DoDungeonScout { sc = scouted ? 1 : 0, sid = s.sid, it = p.gd.it };
         }
 
         // The dungeon ends (cleared or given up): its drops are the player's, and it is no longer in progress.
@@ -307,6 +327,7 @@ namespace GameServer
         {
             var d = CurrentDungeon(q);
             Apply(d, Minis(q));
+            if (TutorialGroupBattle(q, d) is NetworkRecieveData lesson) return lesson;
             int init = (int?)q.Data["init_id"] ?? 0, tgt = (int?)q.Data["tgt_id"] ?? 0;
             if (init < 1 || init > 12 || tgt < 1 || tgt > 12) throw new ServerError(E_ERROR.INVALID_DATA, "no such unit");
             var a = d.du[init - 1];
@@ -346,7 +367,7 @@ namespace GameServer
             if (eu.hp <= 0)     // the fallen stay on their tile in the answer: the client takes them off the map
             {
                 var boss = Table<ConstShrineBossData>("ShrineBossData")[eu.bid];
-                if (boss != null && boss.type == 2) sid.Add(eu.npc_id);
+                if (boss != null && boss.type == 2) { if (random.Next(10000) < boss.nScoutProb) sid.Add(eu.npc_id); }     // the boss offers itself
                 else if (boss != null && boss.type == 1 && random.Next(10000) < boss.nRewardProb) drops.Add(new DropListData(boss.nRewardType, boss.nRewardId, boss.nRewardNum));
                 else
                 {
@@ -355,7 +376,7 @@ namespace GameServer
                     if (slots.Length > 0 && random.Next(2) == 0) drops.Add(dr.getDropData(slots[random.Next(slots.Length)]));
                 }
                 d.ds.dl = d.ds.dl.Concat(drops).ToArray();
-                d.ds.sid = sid.FirstOrDefault();
+                if (sid.Count > 0) d.ds.sid = sid[0];
             }
             var stats = Enumerable.Range(0, 10).Select(i => new { cat = 0, maxhealth = 0, atk = 0, def = 0, spd = 0, vir = 0, stg = 0 }).ToArray();
             stats[0] = new { cat = pf.cat, maxhealth = (int)pu.max_hp, atk = pf.p[0], def = pf.p[1], spd = pf.p[2], vir = pf.p[3], stg = pf.p[4] };

@@ -68,7 +68,7 @@ namespace GameServer
         }
 
         // Stat points: each stat level 0 to 20 and not below the current one, their total within the card's level; the stats
-        // follow (base + trainExt x expansion x 5 / 100 per level, TrainingLevelData).
+        // follow (base + trainExt x expansion x 5 / 100 per level, TrainingLevelData); l_sk: the skills the new levels unlock.
         [Protocol(E_PROTOCOL.E_PROTOCOL_LEVELUP)]
         NetworkRecieveData LevelUp(Request q)
         {
@@ -88,8 +88,33 @@ namespace GameServer
                     add += (long)m.getParamTrainExtValue((CardParameter)i) * (levels.FirstOrDefault(t => t.parameter == i + 1 && t.level == l)?.expansion ?? 0) * 5;
                 c.param[i] = m.getParamValue((CardParameter)i) + (int)(add / 100);
             }
+            var learned = NewSkills(m, cur, lv).Where(x => !(c.l_sk ?? new int[0]).Contains(x)).ToArray();
+            var known = (c.l_sk ?? new int[0]).Where(x => x != 0).Concat(learned).ToList();
+            while (known.Count < Math.Max(26, c.l_sk?.Length ?? 0)) known.Add(0);
+            c.l_sk = known.ToArray();
             c.t_lv = (short[])lv.Clone();
-            return new NetworkReceiveData_LevelUp { cd = c, l_sk = new int[0] };
+            return new NetworkReceiveData_LevelUp { cd = c, l_sk = learned };
+        }
+
+        // Skills a card learns as a property's stat level passes the chart's mark (SkillAcquireEnum.HIDDEN_SKILL, by the
+        // skill's place 1-10 in the card's row and its level; the base's property picks the stat), as SkillChartController shows.
+        IEnumerable<int> NewSkills(ConstCardData m, short[] before, short[] after)
+        {
+            var skills = Rows<ConstSkillData>("SkillData");
+            var bases = Rows<ConstSkillBaseData>("SkillBaseData");
+            for (int i = 1; i <= 10; i++)
+            {
+                if (m.getSkillIndex(i) <= 0 || !skills.TryGetValue(m.getSkillIndex(i), out var first) || !bases.TryGetValue(first.nSkillBaseId, out var b)) continue;
+                int prop = b.nProperty - 1;
+                if (prop < 0 || prop >= after.Length) continue;
+                for (int level = first.nLevel; level <= 3; level++)
+                {
+                    var s = skills.Values.FirstOrDefault(x => x.nSkillBaseId == b.id && x.nLevel == level);
+                    if (s == null || (level > first.nLevel && (b.nSkillFlag & 1) != 0) || (level == first.nLevel && s.id == m.nInitSkill)) continue;
+                    int mark = SkillAcquireEnum.HIDDEN_SKILL[i - 1, level == first.nLevel ? 0 : level - 1];
+                    if ((prop < before.Length ? before[prop] : 0) < mark && after[prop] >= mark) yield return s.id;
+                }
+            }
         }
 
         // Skill level-up (SkillUpMain): a skill of the target goes one level up with a trainer card holding a skill of the same
@@ -211,15 +236,17 @@ namespace GameServer
             });
         }
 
-        // Learning: each slot's new skill (0: unchanged) is one the card has learned (l_sk) and not in another slot; o_sk must be
-        // the slots as they are. Not while the card is out.
+        // Learning: each slot's new skill (0: unchanged) is one the card has learned (l_sk); no two slots hold skills of one base
+        // (SkillData); o_sk must be the slots as they are. Not while the card is out.
         [Protocol(E_PROTOCOL.E_PROTOCOL_LEARNSKILL)]
         NetworkRecieveData LearnSkill(Request q)
         {
             var s = q.Send<NetworkSendData_LearnSkill>();
             var c = Card(q.Player, s.target);
+            var skills = Rows<ConstSkillData>("SkillData");
             var next = Enumerable.Range(0, 3).Select(i => s.n_sk != null && i < s.n_sk.Length && s.n_sk[i] != 0 ? s.n_sk[i] : c.sk[i]).ToArray();
-            if (c.is_act || s.o_sk == null || !s.o_sk.Take(3).SequenceEqual(c.sk.Take(3)) || next.Where(x => x != 0).Distinct().Count() != next.Count(x => x != 0)
+            var bases = next.Where(x => x != 0).Select(x => skills.TryGetValue(x, out var k) ? k.nSkillBaseId : -x).ToList();
+            if (c.is_act || s.o_sk == null || !s.o_sk.Take(3).SequenceEqual(c.sk.Take(3)) || bases.Distinct().Count() != bases.Count
                 || next.Where((x, i) => x != c.sk[i]).Any(x => !(c.l_sk ?? new int[0]).Contains(x)))
                 throw new ServerError(E_ERROR.INVALID_DATA, "learn skill");
             c.sk = next;

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the tutorial (name registration, the first three cards, the request battle against the
-// bandits, the tutorial dungeon's state, the end) and the first-visit guides (tut_f bit scid - 1).
+// bandits, the tutorial dungeon's state and its lesson's group battle, the end) and the first-visit guides (tut_f bit scid - 1).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,6 +87,13 @@ namespace GameServer
                 var c = Table<ConstCardData>("CardData")[p.gd.cd.First(x => x.uid == uid).id];
                 units.Add((c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg }));
             }
+            return Fight(units, enemies, weather, Math.Max((byte)1, deck.ldr), opponentLeader);
+        }
+
+        // `units` (the allies) against `enemies`, as FightDeck; `leader`, `opponentLeader`: 1-based.
+        (uint id, string dt, bool won, List<(int cat, int[] p)> units, int[] hp, int allies) Fight(List<(int cat, int[] p)> units,
+            IEnumerable<(int cat, int[] p)> enemies, int weather, int leader, int opponentLeader)
+        {
             int allies = units.Count;
             units.AddRange(enemies);
             int No(int i) => i < allies ? i + 1 : i - allies + 6;
@@ -119,7 +126,7 @@ namespace GameServer
             var replay = new
             {
                 result = won ? 1 : 2, weather, land_type = 1, player_side = 1, player_formation = 1, opponent_formation = 1,
-                player_leader = (int)Math.Max((byte)1, deck.ldr), opponent_leader = opponentLeader,
+                player_leader = leader, opponent_leader = opponentLeader,
                 player_healths = units.Take(allies).Select(u => u.p[0]).ToArray(), opponent_healths = units.Skip(allies).Select(u => u.p[0]).ToArray(),
                 stats, total_turn = turns.Count, turns,
             };
@@ -146,7 +153,8 @@ namespace GameServer
             slf.ppt = cleared ? (int)TutorialState.DUNGEON_CLEARED : stage == 1 ? (int)TutorialState.IN_DUNGEON_1 : (int)TutorialState.IN_DUNGEON_2;
             if (cleared || stage != 1 || p.dungeon == null) return;
             // the lessons' fixed party of five (so the enemies are units 7-9): the player's own card of each id, else a new one;
-            // their board: stage 4 (no map items), general 2 on the lit tile 22, enemies 9 and 7 on the tiles the lessons light (9, 2)
+            // their board: stage 4 (no map items), general 2 on the lit tile 22, enemies 9 and 7 on the tiles the lessons light (9, 2).
+            // Stage 2 (free play) is ShrineStageData 5: the same board, the shrine god on tile 17 beside general 1
             var d = p.dungeon;
             var st = Table<ConstShrineStageData>("ShrineStageData")[TutorialStageId];
             int[] tiles = { st.allyPos1, st.allyPos2, st.allyPos3, st.allyPos4, st.allyPos5, st.allyPos6,
@@ -165,6 +173,28 @@ namespace GameServer
                 u.hp = u.max_hp = (short)(c == null ? 0 : c.max_hp > 0 ? c.max_hp : 100);
                 u.ldr = (byte)(i == 2 ? 1 : 0);     // general 3 leads: its attack in the second lesson is a group battle
             }
+        }
+
+        // The second lesson's group battle (the tutorial dungeon's first stage): the two groups fight it out (as FightDeck), so the
+        // leader's attack ends the stage. Other fights: GetShrineBattleResultData (Shrine.cs), which calls this first.
+        NetworkRecieveData TutorialGroupBattle(Request q, Dungeon d)
+        {
+            int[] pid = q.Data["pu_id"]?.ToObject<int[]>() ?? new int[0], eid = q.Data["eu_id"]?.ToObject<int[]>() ?? new int[0];
+            if (d.ds.rid != GameDefine.TUTORIAL_DUNGEON_ID || d.ds.stg_n != 1 || pid.Count(i => i > 0) + eid.Count(i => i > 0) < 3) return null;
+            var pu = pid.Where(i => i > 0).Select(i => d.du[i - 1]).ToList();
+            var eu = eid.Where(i => i > 0).Select(i => d.du[i - 1]).ToList();
+            (int cat, int[] p) Unit(ShrineUnitData.NetworkData u) { var f = Fighter(q.Player, d, u); return (f.cat, new[] { (int)u.hp }.Concat(f.p).ToArray()); }
+            int[] St(int[] ids) => ids.Select(i => i > 0 ? (int)d.du[i - 1].hp : 0).Concat(new int[5]).Take(5).ToArray();
+            var r = new NetworkRecieveData_GetShrineBattleResultData { pu_st_hp = St(pid), eu_st_hp = St(eid), dl = new DropListData[0], sid = new int[0] };
+            var (id, dt, _, _, hp, allies) = Fight(pu.Select(Unit).ToList(), eu.Select(Unit), (int?)q.Data["weather"] ?? 0,
+                Math.Max(1, pu.FindIndex(u => u.ldr > 0) + 1), Math.Max(1, eu.FindIndex(u => u.ldr > 0) + 1));
+            for (int i = 0; i < hp.Length; i++) (i < allies ? pu[i] : eu[i - allies]).hp = (short)hp[i];
+            r.pu_ed_hp = St(pid);
+            r.eu_ed_hp = St(eid);
+            r.rep = new ReportData.NetworkData { id = id, pid = q.Player.id, dt = dt };
+            r.gd = PartOf(q.Player.gd, new[] { "slf" });
+            r.du = d.du;
+            return r;
         }
 
         const int TutorialStageId = 4;

@@ -76,6 +76,27 @@ namespace Game.Tests
             finally { server?.Stop(); }
         }
 
+        static string Shown(Component c, string field) => c.transform.Find(field).GetComponent<TMPro.TextMeshProUGUI>().text;
+
+        // With the master data loaded, the font viewer passes every text through NewRodin, and only the skill names through KsoFugen.
+        [Fact]
+        public void TheFontViewerPassesEveryTextThroughTheChosenFont()
+        {
+            GameServer.Server server = null;
+            try
+            {
+                Seeded.Open(ref server, GameScene.FontViewer);
+                var v = UnityEngine.Object.FindObjectOfType<FontViewer>();
+                var mes = ConstData.Instance.sysMesData;
+                var texts = Enumerable.Range(1, mes.Length - 1).Select(i => mes[i]).TakeWhile(m => m != null).ToList();
+                Seeded.Tap("Run_NewRodinPro");
+                Assert.Equal(texts.Last().text_JP, Shown(v, "newRodinPro"));
+                Seeded.Tap("Run_KsoFugen");
+                Assert.Equal(texts.Last(m => m.label.Contains("MSG_SKILL_NAME_")).text_JP, Shown(v, "ksoFugen"));
+            }
+            finally { server?.Stop(); }
+        }
+
         // The debug settings are written as "DebugSetting" when the scene is left and read back by the next run.
         [Fact]
         public void TheDebugSettingsAreSavedAndReadBack()

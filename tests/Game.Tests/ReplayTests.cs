@@ -31,7 +31,7 @@ namespace Game.Tests
         }
 
         // The replay's turn buttons (P1): Turn_3 plays turns 1 and 2 at once and goes on from turn 3; Prev goes back a turn, Next
-        // on one, Skip to the end.
+        // on one, Skip to the end. The camera follows the fight from the first turn (before any jump).
         [Fact]
         public void TheTurnJumpLandsOnTheAskedTurn()
         {
@@ -56,6 +56,8 @@ namespace Game.Tests
                 Assert.True(EngineHost.RunUntil(() => CationBattleReplayController.replayState == 1, 3000), HostScreen.Print());     // turn 1 plays
                 var turn = CationBattleReplayController.Instance.turnNum.text;
                 Assert.Equal("1", turn.text);
+                var cam = CationBattleReplayController.Instance.fakeCam.transform;
+                Assert.True(EngineHost.RunUntil(() => cam.localPosition.y > 0, 30));     // the camera moves to the fight from the start
 
                 Assert.True(HostInput.Tap("Turn_3"));
                 EngineHost.RunUntil(() => turn.text == "3", 30);

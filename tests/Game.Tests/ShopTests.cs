@@ -7,7 +7,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs K1-K6: the shop, koban purchases with real money (the store stand-in), the lack prompt, food recovery, premium status.
+    // Jobs K1-K6: the shop, koban purchases with real money (the store stand-in), the lack prompt, food recovery.
     public class ShopTests : IDisposable
     {
         GameServer.Server server;

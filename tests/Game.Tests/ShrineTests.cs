@@ -238,7 +238,7 @@ namespace Game.Tests
             Assert.True(sb.listPlayerShrineUnits[5].shrineUnitData.isActionFinished);
         }
         // P1: the fight's result offers its replay, kept in a local file: the replay scene reads it back, plays its turns and ends
-        // on its end window.
+        // on its end window; its Back brings the dungeon back.
         [Fact]
         public void TheFightsReplayPlaysFromItsLocalFileToItsEnd()
         {
@@ -249,6 +249,7 @@ namespace Game.Tests
             RunUntil(() => HostScreen.Print().Contains("(BattleResult)"), 120);
             var header = CationBattleReplayFactory.latestHeader;
             Assert.True(header.uID > 0);                                       // kept locally under its index
+            int tile = ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.tileId;
             Tap("ViewReplay", GameScene.BattleReplay);
             RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
             string screen = HostScreen.Print();
@@ -259,6 +260,13 @@ namespace Game.Tests
             var turn = CationBattleReplayController.Instance.turnNum.text;
             for (int i = 0; i < 300 && turn.text != "1"; i++) EngineHost.Step();
             Assert.Equal("1", turn.text);
+            Assert.True(HostInput.Tap("Skip"));
+            RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+            Tap("Back", GameScene.ShrineBattle);                               // "ps" 9, which BattleResult sets: the dungeon as the fight left it
+            RunUntil(() => ShrineBattle.Instance.listEnemyShrineUnits.Count == 4, 10);
+            Assert.Equal(Me.dungeon.du[6].hp, ShrineBattle.Instance.listEnemyShrineUnits[0].shrineUnitData.nHp);
+            Assert.Equal(tile, ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.tileId);
+            Assert.True(ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.isActionFinished);
         }
         // M2: a tap on a tile out of reach is refused; a tap on a reachable one moves the unit there, and CommandReturn undoes it.
         [Fact]
@@ -402,6 +410,72 @@ namespace Game.Tests
             RunUntil(() => Me.dungeon == null, 20);
             Assert.Null(Me.dungeon);
             Assert.Equal(1, CationDaimyoResultController.isClear);
+        }
+
+        // Stage 2's EnemyUnit9 on tile 39 is a scout boss (ShrineBossData 3). With the leader next to it (tile 38) the stage
+        // resumes; the leader attacks, the boss falls in the group battle and offers itself: the scout window opens. The player
+        // holds `fish` scout fish.
+        void ToScout(short fish)
+        {
+            ResumeChanged(() =>
+            {
+                server.EnterStage(Me, 2);
+                Me.dungeon.du[0].tid = Me.dungeon.du[0].otid = 38;
+                Me.gd.it.sf = fish;
+                GameData.Instance.playerItemData.nScoutFeed = fish;
+            });
+            ToPlayerTurn();
+            Tap("PlayerUnit1");
+            Tap("EnemyUnit9");
+            if (!HostScreen.Print().Contains("(BattleSetup)")) Tap("EnemyUnit9");
+            RunUntil(() => HostScreen.Print().Contains("(BattleSetup)"), 30);
+            Tap("Fight");
+            RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+            Tap("Back");
+            RunUntil(() => HostScreen.Print().Contains("(Scout)"), 60);
+        }
+
+        // M9: the scout starts at the boss's rate, each fish fed raises it by the card's rank, and at 100% the scout succeeds,
+        // spends the fish, and the card is the player's and the dungeon's drop.
+        [Fact]
+        public void TheDefeatedBossOffersItsScoutAndAScoutedCardIsThePlayers()
+        {
+            ToScout(20);
+            Assert.Contains("\"30.0 %\"", HostScreen.Print());
+            Tap("FeedMore");
+            Assert.Contains("\"35.0 %\"", HostScreen.Print());          // card 4 is SUPERRARE: ScoutFeedRankData 1 gives 5% a fish
+            for (int i = 0; i < 20; i++) Tap("FeedMore");
+            Assert.Contains("\"100.0 %\"", HostScreen.Print());
+            int cards = Me.gd.cd.Length;
+            Assert.Contains("\"魚を14匹あげます。 / シロをスカウトしますか？\"", Tap("Accept"));
+            Tap("Decide");
+            RunUntil(() => HostScreen.Print().Contains("[Close]"), 30);
+            Assert.Contains("\"シロが仲間になった！\"", HostScreen.Print());
+            Tap("Close");
+            Assert.DoesNotContain("(Scout)", Screen());
+            Assert.Equal(6, Me.gd.it.sf);
+            Assert.Equal(cards + 1, Me.gd.cd.Length);
+            Assert.Equal(4, Me.gd.cd.Last().id);                                  // NpcCardData 5's card
+            Assert.Equal(4, Me.dungeon.ds.dl.Single(x => x.dt == 2).di);
+            Assert.Contains(ShrineBattleData.Instance.dropList, x => x.dt == 2 && x.di == 4);
+            Assert.Equal(0, Me.dungeon.ds.sid);
+        }
+
+        // The fish fed stop at the fish owned; turning the scout down spends none, adds no card and ends the offer.
+        [Fact]
+        public void TurningTheScoutDownSpendsNoFishAndEndsTheOffer()
+        {
+            ToScout(2);
+            for (int i = 0; i < 4; i++) Tap("FeedMore");
+            Assert.Contains("\"40.0 %\"", HostScreen.Print());
+            int cards = Me.gd.cd.Length;
+            Tap("Cancel");
+            Tap("Decide");
+            Assert.DoesNotContain("(Scout)", Screen());
+            Assert.Equal(2, Me.gd.it.sf);
+            Assert.Equal(cards, Me.gd.cd.Length);
+            Assert.Equal(0, Me.dungeon.ds.sid);
+            Assert.False(ShrineBattle.Instance.isPopUpOpen);
         }
     }
 }

@@ -20,6 +20,27 @@ namespace Game.Tests
         // The seeded player's Others menu.
         void LogInToMenu() { Open(ref server, GameScene.Menu); }
 
+        // The seeded player's install started by the debug start (CATION_DEBUG_SCENE), which logs in on its way to the scene; the
+        // install's server is this test's (what its ReleaseServer.txt would name).
+        void DebugStart(GameScene scene)
+        {
+            server = NewServer();
+            Game.Reset();
+            EngineHost.ResourcesRoot = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+            EngineHost.SaveFolder = System.IO.Directory.CreateTempSubdirectory("cation-test-").FullName;
+            NetConf.Instance.Init();
+            string url = "http://127.0.0.1:" + server.Port + "/";
+            NetConf.Instance.SetURL(url);
+            NetConf.Instance.SetDataURL(url);
+            NetConf.Instance.SetBundleURL(url + "bundle/");
+            Seeded.publish.Add(NetConf.PublishSession);
+            Player.Program.Boot(EngineHost.ResourcesRoot, EngineHost.SaveFolder, scene.ToString());
+            Game.PastFirstStart();
+            Tap("Agree");
+            RunUntil(() => SceneIs(scene));
+            Assert.True(SceneIs(scene), HostScreen.Print());
+        }
+
         // Another player's profile, as a ranking or friend row opens it.
         string OpenProfile(string uid)
         {
@@ -181,18 +202,19 @@ namespace Game.Tests
             Assert.Contains("Hanako", s);
         }
 
-        // S4: the report list shows the seeded reports; protect keeps a report from Delete, and without it Delete removes it;
-        // a report's replay button hands it to the replay scene, loaded over the list, which plays its seeded replay to the end window.
+        // S4: the debug start (nothing in the menus opens the reports) logs in and opens the report list, which shows the seeded
+        // reports; public and protect mark a report, protect keeps it from Delete, and without it Delete removes it; a report's
+        // replay button hands it to the replay scene, loaded over the list, which plays its seeded replay to the end window.
         [Fact]
         public void ReportsProtectDeleteAndReplay()
         {
-            LogInToMenu();
-            SceneManager.LoadScene("ReportMain");
-            HostScreen.RunUntilIdle();
+            DebugStart(GameScene.ReportMain);
             var s = HostScreen.Print();
             Assert.Equal(3, s.Split('\n').Count(l => l.Trim() == "[ReportBanner(Clone)]"));
             Tap("Protect");                                                   // the last row: report 3
             Assert.Equal(2, Seeded.reports.Single(r => r.id == 3).flg & 2);
+            Tap("Public");
+            Assert.Equal(32, Seeded.reports.Single(r => r.id == 3).flg & 32);
             Tap("Delete");
             Assert.Equal(3, Seeded.reports.Count);
             Tap("Protect");

@@ -179,6 +179,77 @@ namespace Game.Tests
             Assert.Equal(new[] { 7, 1, 0 }, GameData.Instance.cardData.GetCardFromUniqueID(1).nSkillIndex.Take(3));
         }
 
+        // R3: the training result scene (only the debug start opens it, as ChangeScene here) after a training that raised card 2's
+        // level (main property earth at 2, the rest 0): Next shows the stat rows, whose rules are stricter than the level-up
+        // screen's: no stat passes the main one, and the main one may not drop to another's level. Decide saves them; earth at 14
+        // unlocks 岩壁 Lv2, offered after the result: Choose opens the learn window, where it replaces Lv1 in its slot.
+        [Fact]
+        public void TheTrainingResultKeepsTheMainStatOnTopSavesThePointsAndOffersTheNewSkill()
+        {
+            server = new GameServer.Server(GameServer.Server.DefaultDataDir);
+            server.Start(0);
+            var two = Seeded.gd.cd.First(c => c.uid == 2);                          // skills 岩壁 Lv1, 天眼 Lv1
+            two.exp = server.ExpToLevel(server.Rows<ConstCardData>("CardData")[2].nRank, two.tl_lim + 1) - 1;
+            Open(GameScene.CardMenu);
+            Tap("Button_Training", GameScene.TrainingSelectTargetCard);
+            var target = CardList.Instance.cardStillList.Select(c => c.cardData).First(c => c.uniqueID == 2);
+            Tap(Cell(target), GameScene.TrainingMain);
+            Tap("card_0", GameScene.TrainingSelectMaterialCard);
+            foreach (var c in FreeCards(target, 2, InTeam)) Tap(Cell(c));
+            Tap("Confirm", GameScene.TrainingMain);
+            Tap("Proceed");
+            Tap("Decide");
+            RunUntil(() => GameObject.Find("LevelUpDecide") != null, 30);
+            CationGameController.Instance.ChangeScene(GameScene.TrainingResult);
+            RunUntil(() => SceneIs(GameScene.TrainingResult));
+            Tap("Next");
+            foreach (var r in UnityEngine.Object.FindObjectsOfType<TrainingLevelUpParamController>()) r.name = "Stat_" + (int)r.getParameter();
+            Tap("Stat_1/Up");                                                   // earth 3
+            for (int i = 0; i < 4; i++) Tap("Stat_0/Up");                       // fire 3: the fourth is refused
+            Tap("Stat_1/Down");                                                 // refused: earth would fall to fire's level
+            for (int i = 0; i < 11; i++) Tap("Stat_1/Up");                      // earth 14
+            Tap("Decide");
+            Tap("TrainingLevelUpYesNo(Clone)/Decide");
+            RunUntil(() => two.t_lv[0] != 0, 20);
+            Assert.Equal(new short[] { 3, 14, 0, 0, 0 }, two.t_lv);
+            Assert.Equal(two.t_lv, GameData.Instance.cardData.GetCardFromUniqueID(2).nTrainLevel);
+            Assert.Contains(5, two.l_sk);
+            Tap("Close");
+            Tap("Choose");
+            Tap("LearnSkill_5");
+            Tap("Slot_0/masterSkillDetailMini(Clone)");
+            Tap("Decide");
+            Tap("Choose");
+            Tap("Close", GameScene.TrainingMain);
+            Assert.Equal(new[] { 5, 13, 0 }, two.sk);
+        }
+
+        // R6: from the card's detail, LearnSkill lists the learned skills not in a slot; tapping one and then a slot puts it there
+        // (over 火炎斬 here), and the slot's revert button takes it back; dragging it onto an empty slot puts it there. Decide
+        // (off while no slot changed) and Choose save it, and the learned popup names it.
+        [Fact]
+        public void ANewSkillPutIntoASlotIsLearned()
+        {
+            Open(GameScene.CardMenu);
+            Tap("Button_ManageCard", GameScene.ManageCard);
+            Tap(CellOf(7));                                          // 火炎斬 in slot 0; 水鏡 learned
+            Tap("LearnSkill");
+            var window = UnityEngine.Object.FindObjectOfType<ManageSkillConfirmController>();
+            Assert.True(window.chooseButton.disable);
+            Tap("LearnSkill_10");
+            Assert.Contains("水鏡", Tap("Slot_0/masterSkillDetailMini(Clone)"));
+            Assert.False(window.chooseButton.disable);
+            Tap("BtnReturnSkill_0");
+            Assert.True(window.chooseButton.disable);
+            Assert.True(HostInput.Drag("LearnSkill_10", -5, -1));    // the list sits 5 to the right of slot 0, the slots 1 apart
+            HostScreen.RunUntilIdle();
+            Tap("Decide");
+            Assert.Contains("新しい技能を覚えました", Tap("Choose"));
+            Tap("Close", GameScene.ManageCard);
+            Assert.Equal(new[] { 1, 10, 0 }, Seeded.gd.cd.First(c => c.uid == 7).sk);
+            Assert.Equal(new[] { 1, 10, 0 }, GameData.Instance.cardData.GetCardFromUniqueID(7).nSkillIndex.Take(3));
+        }
+
         static string CellOf(uint uid) { return CardList.Instance.cardStillList.First(s => s.cardData.uniqueID == uid).name; }
 
         // Material cards: the first n free cards other than the target.
@@ -287,6 +358,8 @@ namespace Game.Tests
             var card = Seeded.gd.cd.First(c => c.uid == 7);                                                    // slots 1, 0, 0; learned 1, 10
             Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 4, 0 }, o_sk = new[] { 1, 0, 0 } }));
             Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 1, 0 }, o_sk = new[] { 1, 0, 0 } }));
+            card.l_sk[2] = 2;                                                                                  // 火炎斬 Lv2: the base of slot 0's
+            Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 2, 0 }, o_sk = new[] { 1, 0, 0 } }));
             Assert.Equal(0, Ask(E_PROTOCOL.E_PROTOCOL_LEARNSKILL, new { target = 7, n_sk = new[] { 0, 10, 0 }, o_sk = new[] { 1, 0, 0 } }));
             Assert.Equal(new[] { 1, 10, 0 }, card.sk);
             Assert.Equal(bad, Ask(E_PROTOCOL.E_PROTOCOL_DO_SKILL_SWAP, new { uid = 7, sk = new[] { 10, 13, 0 } }));
@@ -294,6 +367,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 0, 1, 10 }, card.sk);
         }
 
+        // Giving up forgets a learned skill, in its slot too; a skill the card never learned is refused.
         [Fact]
         public void TheServerEmploysWithinThePointsAndTheEmployableCount()
         {

@@ -5,7 +5,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // B6 (the beginner tutorial from the first draw into the tutorial dungeon, its end at Home) and the first-visit guides.
+    // B6 (the beginner tutorial from the first draw through the tutorial dungeon, its end at Home) and the first-visit guides.
     public class TutorialTests
     {
         // The seeded account at this tutorial state, logged in with the title tap.
@@ -16,6 +16,19 @@ namespace Game.Tests
             if (state == TutorialState.LOTTERY_CARDS) p.tutorialCards = p.gd.cd.Take(3).Select(c => c.uid).ToList();
             StoryLotteryTests.LogIn(server, true);
             return p;
+        }
+
+        // Quitting and starting again: a new boot and the title tap, which goes where the tutorial state routes.
+        static void StartAgain(GameServer.Server server, GameScene scene)
+        {
+            Game.Boot();
+            string host = "http://127.0.0.1:" + server.Port;
+            NetConf.Instance.SetURL(host + "/");
+            NetConf.Instance.SetDataURL(host);
+            NetConf.Instance.SetBundleURL(host + "/bundle");
+            StoryLotteryTests.LogIn(server, true);
+            Seeded.RunUntil(() => Seeded.SceneIs(scene));
+            Assert.True(Seeded.SceneIs(scene), HostScreen.Print());
         }
 
         // Taps through the open talk to its end.
@@ -50,7 +63,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDrawnCardsAreKeptThenTheBanditBattleIsReplayedAndTheEventPreparedUpToTheTutorialDungeon()
+        public void FromTheDrawThroughTheBanditReplayEventPrepAndBothDungeonStagesToHome()
         {
             var server = Net.Start();
             try
@@ -68,7 +81,7 @@ namespace Game.Tests
                 Assert.Equal((int)TutorialState.REQUEST_BATTLE, p.gd.slf.ppt);
                 Assert.NotNull(p.tutorialReport);
                 // quit and start again: the replay of the same battle
-                Seeded.Open(ref server, GameScene.BattleReplay);
+                StartAgain(server, GameScene.BattleReplay);
                 Seeded.RunUntil(() => HostScreen.Print().Contains("山賊が現れたにゃ！"));
                 Assert.Contains("山賊が現れたにゃ！", HostScreen.Print());
                 Talk();     // BANDIT
@@ -83,6 +96,9 @@ namespace Game.Tests
                 Seeded.Tap("StartEventButton", GameScene.ShrineBattle);
                 Assert.Equal((int)TutorialState.IN_DUNGEON_1, p.gd.slf.ppt);
                 Assert.Equal(GameDefine.TUTORIAL_DUNGEON_ID, p.dungeon.ds.rid);
+                // quit and start again: the dungeon resumes with its lessons
+                StartAgain(server, GameScene.ShrineBattle);
+                Assert.True(ShrineBattle.Instance.isTutorialMode);
 
                 // the dungeon's lessons: the arrow points at a general; a tap on another does nothing, then the enemy it points at
                 Seeded.Tap("StartStageTap");
@@ -125,12 +141,45 @@ namespace Game.Tests
                 Assert.Equal("StartGroupBattle", Field("currentTutorialStep").ToString());
                 Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"));
                 Talk();     // DUNGEON_6
-                Assert.Contains("[Fight]", HostScreen.Print());
+                // the group battle window: only Fight, highlighted
+                var window = HostScreen.Print();
+                Assert.DoesNotContain("[FormationChange]", window);
+                Assert.DoesNotContain("[JointSkillChange]", window);
+                Assert.True(BattleSetup.Instance.battleButton.transform.Find("TutorialFightChild").gameObject.activeSelf);
+                Seeded.Tap("Fight");
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
+                Seeded.Tap("Back");
+                Talk();     // DUNGEON_7
+                // the two groups fought it out: the stage is won
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 60);
+                Assert.All(p.dungeon.du.Skip(6).Take(3), u => Assert.Equal(0, u.hp));
+                Seeded.Tap("StartTurnTap");
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(ShrineStageStart)"), 60);
+                Assert.Equal((int)TutorialState.IN_DUNGEON_2, p.gd.slf.ppt);
 
-                // quit and start again: the dungeon resumes
-                Seeded.Open(ref server, GameScene.ShrineBattle);
-                Assert.True(ShrineBattle.Instance.isTutorialMode);
-                Assert.Contains("[PlayerUnit1]", HostScreen.Print());
+                // quit and start again: the dungeon's second stage resumes, where the player plays freely
+                StartAgain(server, GameScene.ShrineBattle);
+                Assert.True(ShrineBattle.Instance.isFreeTutorialMode);
+                Assert.Equal(2, ShrineBattle.Instance.nStageNum);
+                Seeded.Tap("StartStageTap");
+                Seeded.RunUntil(() => HostScreen.Print().Contains("猫神様を浄化するにゃ。"), 60);
+                Talk();     // DUNGEON_8
+                Seeded.RunUntil(() => Field("currState").ToString() == "PlayerTurn", 30);
+                Seeded.Tap("PlayerUnit1");
+                Seeded.Tap("MapTile17");
+                Seeded.Tap("MapTile17");        // the god beside it is purified: the stage is won
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
+                Assert.Equal(0, p.dungeon.ds.wc_rm_1);
+                Seeded.Tap("StartTurnTap");
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"), 60);
+                Talk();     // DUNGEON_9
+                Seeded.RunUntil(() => Seeded.SceneIs(GameScene.DaimyoResult));
+                Assert.Equal((int)TutorialState.DUNGEON_CLEARED, p.gd.slf.ppt);
+                Assert.Contains("はじめての神社", HostScreen.Print());
+                Seeded.Tap("Back");
+                Talk();     // RESULTS, then Home (its ending: the test below)
+                Seeded.RunUntil(() => Seeded.SceneIs(GameScene.CationHome), 30);
+                Assert.True(Seeded.SceneIs(GameScene.CationHome), HostScreen.Print());
             }
             finally { server.Stop(); }
         }

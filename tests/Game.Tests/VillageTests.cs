@@ -110,6 +110,22 @@ namespace Game.Tests
             Assert.Equal(2, (int)Tester.more["vlg"]["bid"]);
         }
 
+        // V6: a building's option lists its type's avatars; the castle's last one (set 2) chosen and decided is saved, and after
+        // a restart the castle wears it and its option shows it chosen.
+        [Fact]
+        public void ChoosingABuildingsAvatarAndDecidingKeepsIt()
+        {
+            EnterVillage();
+            Tap("Building_1");
+            Tap("AvatarStill(Clone)");
+            Tap("Decide");
+            Assert.Equal(2, (int)Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 1)["aid"]);
+            EnterVillage();
+            Assert.Equal(2001, GameObject.Find("Building_1").GetComponent<VillageInstitution>().resourceID);
+            Tap("Building_1");
+            Assert.Equal(new[] { false, true }, UnityEngine.Object.FindObjectsOfType<AvatarStill>().Select(a => a.GetComponent<KTUIToggle>().isOn));
+        }
+
         // V5: Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters.
         [Fact]
         public void CollectAddsTheBuildingsResourcesToTheCounters()

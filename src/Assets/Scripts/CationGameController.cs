@@ -20,7 +20,7 @@ public class CationGameController : MonoBehaviour
 		ManageCard = 6,
 		DeleteCard = 7,
 		BattleReplay = 8,
-		CationBattleResult = 9,
+		ShrineBattle = 9,			// BattleResult (ViewReplay) の "ps"
 		EventMain = 10,
 		EventQuest = 11,
 		EventDiff = 12,
@@ -38,7 +38,7 @@ public class CationGameController : MonoBehaviour
 		Lottery = 24,
 		LotteryResult = 25,
 		ShrineFriendSelect = 26,
-		ShrineBattle = 27,
+		CationBattleResult = 27,
 		Story = 28,
 		Village = 29,
 		Menu = 30,
@@ -68,6 +68,7 @@ public class CationGameController : MonoBehaviour
 		AssetLoader = 53,
 		BattleDebug = 54,
 		DebugFunctions = 55,
+		ReportMain = 56,			// 対戦譜 (メニューは未実装: __DebugSceneExecuter から起動)
 	}
 
 	// ログイン結果の特殊エラーコード
@@ -193,6 +194,13 @@ public class CationGameController : MonoBehaviour
 			yield return null;
 		}
 
+		// 開発用シーン以外はログインしてゲームデータを読んでから
+		if (debugExecScene && (debugStartScene < GameScene.DebugMain || debugStartScene > GameScene.DebugFunctions))
+		{
+			loadingInfo = new LoadingInfo.InitGameData(debugStartScene, true);
+			ChangeScene(GameScene.GameDataLoad);
+			yield break;
+		}
 		ChangeScene(debugExecScene ? debugStartScene : GameScene.Title);
 	}
 
@@ -250,6 +258,7 @@ public class CationGameController : MonoBehaviour
 		if (next == GameScene.None) next = GameScene.CationHome;	// 戻り先が無い
 		if (isChangingScene)
 		{
+			if (scene != sceneWithNext && next != GameScene.Title) return;	// 離れるシーンからの二度目の要求: 最初のものが通る (タイトルは別)
 			if (next != sceneWithNext || isReload)
 			{
 				pendingScene = next;

@@ -136,8 +136,9 @@ namespace UnityEngine
             var p = Pointer(go);
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.pointerDownHandler);
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.initializePotentialDrag);
-            ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.beginDragHandler);
             const int steps = 10;
+            p.delta = new Vector2(dx / steps, dy / steps);     // a drag begins with the finger's first move
+            ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.beginDragHandler);
             for (int i = 0; i < steps && go != null; i++)
             {
                 p.delta = new Vector2(dx / steps, dy / steps);

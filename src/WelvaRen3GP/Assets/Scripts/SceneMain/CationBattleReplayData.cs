@@ -45,7 +45,7 @@ public class CationBattleReplayData
 	}
 
 	// 1ユニットの1行動
-	public class Scene
+	public struct Scene
 	{
 		public int scene;
 		public int active;		// 行動するユニット番号
@@ -60,7 +60,8 @@ public class CationBattleReplayData
 		public Target[] targets;
 	}
 
-	public class Turn
+	// 1ターン (値型: 再生前の既定値は turn 0)
+	public struct Turn
 	{
 		public int turn;
 		public List<Scene> scenes;
@@ -131,14 +132,17 @@ public class CationBattleReplayData
 		{
 			data.turns = new List<Turn>();
 		}
-		foreach (Turn turn in data.turns)
+		for (int t = 0; t < data.turns.Count; t++)
 		{
+			Turn turn = data.turns[t];
 			if (turn.scenes == null)
 			{
 				turn.scenes = new List<Scene>();
+				data.turns[t] = turn;
 			}
-			foreach (Scene scene in turn.scenes)
+			for (int s = 0; s < turn.scenes.Count; s++)
 			{
+				Scene scene = turn.scenes[s];
 				if (scene.targets == null || scene.targets.Length < TARGET_NUM)
 				{
 					Target[] targets = new Target[TARGET_NUM];
@@ -147,6 +151,7 @@ public class CationBattleReplayData
 						targets[i] = (scene.targets != null && i < scene.targets.Length) ? scene.targets[i] : new Target();
 					}
 					scene.targets = targets;
+					turn.scenes[s] = scene;
 				}
 			}
 		}
