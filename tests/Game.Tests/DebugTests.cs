@@ -8,41 +8,31 @@ using GameScene = CationGameController.GameScene;
 namespace Game.Tests
 {
     // Job X1: the developer tools, started as the editor's __DebugSceneExecuter does.
-    public class DebugTests
+    public class DebugTests : IDisposable
     {
         readonly string Save = Path.Combine(Path.GetTempPath(), "cation-test-" + Guid.NewGuid().ToString("N"));
 
-        void Start(GameScene s)
-        {
-            Game.Reset();
-            Player.Program.Boot(Path.Combine(AppContext.BaseDirectory, "Resources"), Save, s.ToString());
-            Game.PastFirstStart();
-            Seeded.RunUntil(() => Seeded.SceneIs(s), 10);
-            Assert.True(Seeded.SceneIs(s), HostScreen.Print());
-        }
+        GameServer.Server server;
+        public void Dispose() { server?.Stop(); }
 
-        // The debug start goes straight into the named scene; the sound test plays the BGM and the SE chosen with its buttons.
+        void Start(GameScene s) { Seeded.DebugStart(ref server, s, Save); }
+
+        // The debug start goes into the named scene past the Title (logging in for the data); the sound test plays the BGM and the
+        // SE chosen with its buttons.
         [Fact]
         public void TheDebugStartOpensTheSoundTestWhichPlaysAChosenBgmAndSe()
         {
-            var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
-            server.Start(0);    // the sounds' asset bundles come from the server
-            try
-            {
-                Start(GameScene.DebugSoundMain);
-                NetConf.Instance.SetBundleURL("http://127.0.0.1:" + server.Port + "/bundle");
-                Assert.Equal(GameScene.None, GameWorkData.Instance.prevScene);    // no Title, no login on the way
-                Seeded.Tap("BGM_Next");
-                Seeded.Tap("BGM_Play");
-                Seeded.RunUntil(() => SoundManager.Instance.BGM_SOURCES.isPlaying, 5);
-                Assert.Equal((BGM_PACK_ID)2, SoundManager.Instance.GetNowBGM());
-                Assert.True(SoundManager.Instance.BGM_SOURCES.isPlaying);
-                Seeded.Tap("SE_Next");
-                Seeded.Tap("SE_Play");
-                var se = SoundManager.Instance.SEData[1];
-                Assert.Contains(SoundManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.clip == se && a.isPlaying);
-            }
-            finally { server.Stop(); }
+            Start(GameScene.DebugSoundMain);
+            Assert.Equal(GameScene.GameDataLoad, GameWorkData.Instance.prevScene);    // no Title on the way
+            Seeded.Tap("BGM_Next");
+            Seeded.Tap("BGM_Play");
+            Seeded.RunUntil(() => SoundManager.Instance.BGM_SOURCES.isPlaying, 5);
+            Assert.Equal((BGM_PACK_ID)2, SoundManager.Instance.GetNowBGM());
+            Assert.True(SoundManager.Instance.BGM_SOURCES.isPlaying);
+            Seeded.Tap("SE_Next");
+            Seeded.Tap("SE_Play");
+            var se = SoundManager.Instance.SEData[1];
+            Assert.Contains(SoundManager.Instance.GetComponentsInChildren<AudioSource>(), a => a.clip == se && a.isPlaying);
         }
 
         // The Spine viewer shows the card id typed; a text that is no number only logs its error, as Unity's event system does.
@@ -62,39 +52,29 @@ namespace Game.Tests
         [Fact]
         public void ADebugChargeIsRefusedAndCreditsNothing()
         {
-            GameServer.Server server = null;
-            try
-            {
-                Seeded.Open(ref server, GameScene.CationHome);
-                var p = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_DebugCharge, NetworkRecieveData_DebugCharge>(new NetworkSendData_DebugCharge(1)));
-                Net.Run(p, () => HostScreen.Print().Contains("no debug charges"));
-                Assert.True(HostInput.Tap("Close"));
-                Net.Run(p);
-                Assert.Equal((false, (int)E_ERROR.INVALID_DATA), (p.isSuccess, p.m_nErrorCode));
-                Assert.Equal(1000, server.FindPlayer(100001).gd.slf.kb);
-            }
-            finally { server?.Stop(); }
+            Seeded.Open(ref server, GameScene.CationHome);
+            var p = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_DebugCharge, NetworkRecieveData_DebugCharge>(new NetworkSendData_DebugCharge(1)));
+            Net.Run(p, () => HostScreen.Print().Contains("no debug charges"));
+            Assert.True(HostInput.Tap("Close"));
+            Net.Run(p);
+            Assert.Equal((false, (int)E_ERROR.INVALID_DATA), (p.isSuccess, p.m_nErrorCode));
+            Assert.Equal(1000, server.FindPlayer(100001).gd.slf.kb);
         }
 
         static string Shown(Component c, string field) => c.transform.Find(field).GetComponent<TMPro.TextMeshProUGUI>().text;
 
-        // With the master data loaded, the font viewer passes every text through NewRodin, and only the skill names through KsoFugen.
+        // The font viewer passes every text of the master data through NewRodin, and only the skill names through KsoFugen.
         [Fact]
         public void TheFontViewerPassesEveryTextThroughTheChosenFont()
         {
-            GameServer.Server server = null;
-            try
-            {
-                Seeded.Open(ref server, GameScene.FontViewer);
-                var v = UnityEngine.Object.FindObjectOfType<FontViewer>();
-                var mes = ConstData.Instance.sysMesData;
-                var texts = Enumerable.Range(1, mes.Length - 1).Select(i => mes[i]).TakeWhile(m => m != null).ToList();
-                Seeded.Tap("Run_NewRodinPro");
-                Assert.Equal(texts.Last().text_JP, Shown(v, "newRodinPro"));
-                Seeded.Tap("Run_KsoFugen");
-                Assert.Equal(texts.Last(m => m.label.Contains("MSG_SKILL_NAME_")).text_JP, Shown(v, "ksoFugen"));
-            }
-            finally { server?.Stop(); }
+            Start(GameScene.FontViewer);
+            var v = UnityEngine.Object.FindObjectOfType<FontViewer>();
+            var mes = ConstData.Instance.sysMesData;
+            var texts = Enumerable.Range(1, mes.Length - 1).Select(i => mes[i]).TakeWhile(m => m != null).ToList();
+            Seeded.Tap("Run_NewRodinPro");
+            Assert.Equal(texts.Last().text_JP, Shown(v, "newRodinPro"));
+            Seeded.Tap("Run_KsoFugen");
+            Assert.Equal(texts.Last(m => m.label.Contains("MSG_SKILL_NAME_")).text_JP, Shown(v, "ksoFugen"));
         }
 
         // The debug settings are written as "DebugSetting" when the scene is left and read back by the next run.

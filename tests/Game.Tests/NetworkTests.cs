@@ -14,11 +14,17 @@ namespace Game.Tests
             var server = new GameServer.Server(GameServer.Server.DefaultDataDir);
             server.Start(0);
             Game.Boot();
+            PointAt(server);
+            return server;
+        }
+
+        // Points the game at this test's server (what its ReleaseServer.txt would name).
+        public static void PointAt(GameServer.Server server)
+        {
             string host = "http://127.0.0.1:" + server.Port;
             NetConf.Instance.SetURL(host + "/");
             NetConf.Instance.SetDataURL(host);
             NetConf.Instance.SetBundleURL(host + "/bundle");
-            return server;
         }
 
         // Runs one AsyncProcess as the game's callers do (yield return p.WaitEnd()) until it ends.

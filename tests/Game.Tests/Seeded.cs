@@ -31,16 +31,29 @@ namespace Game.Tests
         {
             if (server == null) server = NewServer();
             Game.Boot();
-            string url = "http://127.0.0.1:" + server.Port + "/";
-            NetConf.Instance.SetURL(url);
-            NetConf.Instance.SetDataURL(url);
-            NetConf.Instance.SetBundleURL(url + "bundle/");
+            Net.PointAt(server);
             server.FindPlayer(100001).publish.Add(NetConf.PublishSession);
             ClientSettingData.Instance.nLicenseAgreeID = 1;
             CationGameController.Instance.loadingInfo = new CationGameController.LoadingInfo.InitGameData(first, true);
             CationGameController.Instance.ChangeScene(GameScene.GameDataLoad);
             RunUntil(() => SceneIs(first));
             Assert.True(SceneIs(first), HostScreen.Print());
+        }
+
+        // The debug start (__DebugSceneExecuter) on the seeded player's install, which logs in and loads the data before the scene.
+        public static void DebugStart(ref GameServer.Server server, GameScene scene, string save = null)
+        {
+            if (server == null) server = NewServer();
+            Game.Reset();
+            EngineHost.ResourcesRoot = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+            EngineHost.SaveFolder = save ?? System.IO.Directory.CreateTempSubdirectory("cation-test-").FullName;
+            NetConf.Instance.Init();
+            Net.PointAt(server);
+            server.FindPlayer(100001).publish.Add(NetConf.PublishSession);
+            Player.Program.Boot(EngineHost.ResourcesRoot, EngineHost.SaveFolder, scene.ToString());
+            Game.PastFirstStart();
+            RunUntil(() => { HostInput.Tap("Agree"); return SceneIs(scene); });    // the terms, on the install's first start
+            Assert.True(SceneIs(scene), HostScreen.Print());
         }
 
         public static string Tap(string name, GameScene? next = null)

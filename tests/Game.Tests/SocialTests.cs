@@ -20,27 +20,6 @@ namespace Game.Tests
         // The seeded player's Others menu.
         void LogInToMenu() { Open(ref server, GameScene.Menu); }
 
-        // The seeded player's install started by the debug start (CATION_DEBUG_SCENE), which logs in on its way to the scene; the
-        // install's server is this test's (what its ReleaseServer.txt would name).
-        void DebugStart(GameScene scene)
-        {
-            server = NewServer();
-            Game.Reset();
-            EngineHost.ResourcesRoot = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
-            EngineHost.SaveFolder = System.IO.Directory.CreateTempSubdirectory("cation-test-").FullName;
-            NetConf.Instance.Init();
-            string url = "http://127.0.0.1:" + server.Port + "/";
-            NetConf.Instance.SetURL(url);
-            NetConf.Instance.SetDataURL(url);
-            NetConf.Instance.SetBundleURL(url + "bundle/");
-            Seeded.publish.Add(NetConf.PublishSession);
-            Player.Program.Boot(EngineHost.ResourcesRoot, EngineHost.SaveFolder, scene.ToString());
-            Game.PastFirstStart();
-            Tap("Agree");
-            RunUntil(() => SceneIs(scene));
-            Assert.True(SceneIs(scene), HostScreen.Print());
-        }
-
         // Another player's profile, as a ranking or friend row opens it.
         string OpenProfile(string uid)
         {
@@ -208,7 +187,7 @@ namespace Game.Tests
         [Fact]
         public void ReportsProtectDeleteAndReplay()
         {
-            DebugStart(GameScene.ReportMain);
+            DebugStart(ref server, GameScene.ReportMain);
             var s = HostScreen.Print();
             Assert.Equal(3, s.Split('\n').Count(l => l.Trim() == "[ReportBanner(Clone)]"));
             Tap("Protect");                                                   // the last row: report 3

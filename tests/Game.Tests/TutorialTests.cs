@@ -22,10 +22,7 @@ namespace Game.Tests
         static void StartAgain(GameServer.Server server, GameScene scene)
         {
             Game.Boot();
-            string host = "http://127.0.0.1:" + server.Port;
-            NetConf.Instance.SetURL(host + "/");
-            NetConf.Instance.SetDataURL(host);
-            NetConf.Instance.SetBundleURL(host + "/bundle");
+            Net.PointAt(server);
             StoryLotteryTests.LogIn(server, true);
             Seeded.RunUntil(() => Seeded.SceneIs(scene));
             Assert.True(Seeded.SceneIs(scene), HostScreen.Print());

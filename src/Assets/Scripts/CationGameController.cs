@@ -194,14 +194,14 @@ public class CationGameController : MonoBehaviour
 			yield return null;
 		}
 
-		// 開発用シーン以外はログインしてゲームデータを読んでから
-		if (debugExecScene && (debugStartScene < GameScene.DebugMain || debugStartScene > GameScene.DebugFunctions))
+		// ログインしてゲームデータ (開発用シーンもマスターデータを使う) を読んでから
+		if (debugExecScene)
 		{
 			loadingInfo = new LoadingInfo.InitGameData(debugStartScene, true);
 			ChangeScene(GameScene.GameDataLoad);
 			yield break;
 		}
-		ChangeScene(debugExecScene ? debugStartScene : GameScene.Title);
+		ChangeScene(GameScene.Title);
 	}
 
 	void OnDestroy()
