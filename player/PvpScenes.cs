@@ -243,7 +243,8 @@ namespace Player
             f.SetValue(o, a);
         }
 
-        static KTUIButton Named(KTUIButton b, string name, GameObject receiver)
+        // A button of the scene's, under the name its OnPushButton reads, reporting to `receiver`.
+        internal static T Named<T>(T b, string name, GameObject receiver) where T : ZENNEDEXButton
         {
             b.name = name;
             b.messageReciever = receiver;

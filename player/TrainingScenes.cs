@@ -19,19 +19,19 @@ namespace Player
                     break;
                 case TrainingSelectMaterialCard m:
                     CardScenes.Buttons(go, go, "Back");
-                    Named(m.confirmButton, "Confirm", go);
-                    Named(m.mikoButton, "ShowMiko", go);
-                    Named(m.bushouButton, "ShowCard", go);
+                    PvpScenes.Named(m.confirmButton, "Confirm", go);
+                    PvpScenes.Named(m.mikoButton, "ShowMiko", go);
+                    PvpScenes.Named(m.bushouButton, "ShowCard", go);
                     CardScenes.List(go, m.cardList, GameWorkData.Instance.cardSelectMode);
                     Trainers(m);
                     break;
                 case TrainingMain m:
                     foreach (var n in new[] { "CommonMenu_New", "RightDemat" }) GameObject.CreatePlaceholder(n).transform.SetParent(go.transform, false);     // backdrop menu, dissolve spot
                     CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "AllClear", "Reappearers", "SkillChart", "AutoDistribute");
-                    Named(m.proceedButton, "Proceed", go);
-                    Named(m.btnAutoSelectOption, "AutoSelectOption", go);
-                    Named(m.btnAutoSelectConfirm, "AutoSelectConfirm", go);
-                    Named(m.levelUpDecide, "LevelUpDecide", go).gameObject.SetActive(false);     // shown after a level gain
+                    PvpScenes.Named(m.proceedButton, "Proceed", go);
+                    PvpScenes.Named(m.btnAutoSelectOption, "AutoSelectOption", go);
+                    PvpScenes.Named(m.btnAutoSelectConfirm, "AutoSelectConfirm", go);
+                    PvpScenes.Named(m.levelUpDecide, "LevelUpDecide", go).gameObject.SetActive(false);     // shown after a level gain
                     var mat = m.materialCardScript;
                     mat.TrainingMainScene = go;
                     foreach (var f in mat.listCardFace) Object.DestroyImmediate(f.gameObject);     // made by updateMaterialCardList
@@ -43,18 +43,12 @@ namespace Player
                     m.masterTrainingLevelUpYesNo = LevelUpYesNo();
                     break;
                 case SkillUpMain m:
-                    GameObject.CreatePlaceholder("CommonMenu_New").transform.SetParent(go.transform, false);     // backdrop menu
-                    CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
-                    Named(m.proceedButtonZeni, "ProceedZeni", go);
-                    Named(m.proceedButtonKoban, "ProceedKoban", go);
+                    SkillScreen(go, m.proceedButtonZeni, m.proceedButtonKoban);
                     m.masterSkillUpConfirmYesNo = Window<SkillUpConfirmYesNo>("SkillUpConfirmYesNo", "Decide", "Cancel");
                     m.masterSkillUpKobanConfirmYesNo = Window<SkillUpConfirmYesNo>("SkillUpKobanConfirmYesNo", "Decide", "Cancel");
                     break;
                 case SkillTransferMain m:
-                    GameObject.CreatePlaceholder("CommonMenu_New").transform.SetParent(go.transform, false);
-                    CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
-                    Named(m.proceedButtonZeni, "ProceedZeni", go);
-                    Named(m.proceedButtonKoban, "ProceedKoban", go);
+                    SkillScreen(go, m.proceedButtonZeni, m.proceedButtonKoban);
                     m.masterSkillTransferConfirmYesNo = Window<SkillTransferConfirmYesNo>("SkillTransferConfirmYesNo", "Decide", "Cancel");
                     m.masterSkillTransferKobanConfirmYesNo = Window<SkillTransferConfirmYesNo>("SkillTransferKobanConfirmYesNo", "Decide", "Cancel");
                     break;
@@ -66,7 +60,7 @@ namespace Player
                     CardScenes.Buttons(go, go, "Back");
                     m.Next.AddComponent<KTUIButton>().messageReciever = go;
                     m.Next.name = "Next";
-                    Named(m.Decide, "Decide", go);
+                    PvpScenes.Named(m.Decide, "Decide", go);
                     m.LevelUpWindowObject.SetActive(false);     // shown by Next
                     m.PrefabLevelUpParam = StatRow().gameObject;
                     m.PrefabTrainingLevelUpYesNo = LevelUpYesNo().gameObject;
@@ -74,7 +68,7 @@ namespace Player
                     break;
                 case LevelUp m:
                     CardScenes.Buttons(go, go, "Back", "SkillChart", "AutoDistribute");
-                    Named(m.decideBtn, "Decide", go);
+                    PvpScenes.Named(m.decideBtn, "Decide", go);
                     Stats(m.propLevelDetailPos, m.masterPropLevelDetail);
                     m.PrefabTrainingLevelUpYesNo = LevelUpYesNo().gameObject;
                     break;
@@ -128,7 +122,7 @@ namespace Player
                 lists[i].transform.SetParent(scrolls[i].transform, false);
             }
             var offer = (Employee)EngineHost.CreateBlank(typeof(Employee), "Employee");
-            Named(Field<ZENNEDEXButton>(offer, "employButton"), "Employ", offer.gameObject);
+            PvpScenes.Named(Field<ZENNEDEXButton>(offer, "employButton"), "Employ", offer.gameObject);
             CardScenes.Buttons(offer.gameObject, offer.gameObject, "Subtract", "Add");
             Field<GameObject>(offer, "caution").SetActive(false);
             Object.DestroyImmediate(Field<Employee>(m, "employeePrefab").gameObject);
@@ -146,8 +140,8 @@ namespace Player
         static void Stats(Transform[] places, PropLevelDetailController row)
         {
             for (int i = 0; i < places.Length; i++) places[i].name = "Prop_" + i;
-            Named(row.btnUp, "BtnUp", row.gameObject);
-            Named(row.btnDn, "BtnDn", row.gameObject);
+            PvpScenes.Named(row.btnUp, "BtnUp", row.gameObject);
+            PvpScenes.Named(row.btnDn, "BtnDn", row.gameObject);
         }
 
         // The stat confirm dialog: five old and five new rows.
@@ -163,8 +157,8 @@ namespace Player
         static TrainingLevelUpParamController StatRow()
         {
             var row = (TrainingLevelUpParamController)EngineHost.CreateBlank(typeof(TrainingLevelUpParamController), "LevelUpParam");
-            Named(row.upButton, "Up", row.gameObject);
-            Named(row.downButton, "Down", row.gameObject);
+            PvpScenes.Named(row.upButton, "Up", row.gameObject);
+            PvpScenes.Named(row.downButton, "Down", row.gameObject);
             row.PrefabParamDetail = ParamDetail();
             return row;
         }
@@ -186,16 +180,18 @@ namespace Player
             w.objWindowParent.name = "WindowParent";
             w.objWindowParent.transform.SetParent(w.transform, false);
             var learn = Window<LearnSkillConfirmController>("LearnSkillConfirm", "Choose");
-            Named(learn.CancelBtn, "Cancel", learn.gameObject);
+            PvpScenes.Named(learn.CancelBtn, "Cancel", learn.gameObject);
             w.PrefabLearnSkillConfirm = learn.gameObject;
             return w.gameObject;
         }
 
-        static T Named<T>(T b, string name, GameObject receiver) where T : ZENNEDEXButton
+        // The skill level-up and transfer screens (twins): the backdrop menu, their buttons, the zeni and koban proceed buttons.
+        static void SkillScreen(GameObject go, KTUIButton zeni, KTUIButton koban)
         {
-            b.name = name;
-            b.messageReciever = receiver;
-            return b;
+            GameObject.CreatePlaceholder("CommonMenu_New").transform.SetParent(go.transform, false);
+            CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
+            PvpScenes.Named(zeni, "ProceedZeni", go);
+            PvpScenes.Named(koban, "ProceedKoban", go);
         }
 
         // A window prefab of type T holding the named buttons (its own receiver).
