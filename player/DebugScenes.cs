@@ -18,6 +18,7 @@ namespace Player
             [typeof(DebugMain)] = new[] { "Btn_AutoWeaponUse", "Btn_UseWeaponWithSkill", "Btn_TimeCost" },
             [typeof(FontViewer)] = new[] { "Back" },
             [typeof(CardCharaSpineViewerController)] = new[] { "Back" },
+            [typeof(AssetLoader)] = new[] { "Back" },
         };
 
         static readonly Dictionary<GameScene, Type> s_main = new Dictionary<GameScene, Type>

@@ -80,9 +80,13 @@ namespace Player
             }
         }
 
-        // A button of a toggle group shows whether it is on (the prefab's selected frame).
+        // A button of a toggle group shows whether it is on (the prefab's selected frame), and so does a switch (a toggle button's
+        // pushed frame, the Wrestle day toggle's tick).
         public static string Describe(Component c)
         {
+            if (c is ZENNEDEXButton z && z.type == ZENNEDEXButton.Type.Toggle) return "[" + c.name + "] " + (z.on ? "on" : "off");
+            if (c is ZENNEDEXButton && c.GetComponentsInParent<CationWrestleRegistController>() is var r && r.Length > 0 && r[0].registerToggle == c.gameObject)
+                return "[" + c.name + "] " + (r[0].registeredOn.activeSelf ? "on" : "off");
             if (!(c is ZENNEDEXButton || c is UnityEngine.UI.Button)) return null;
             var t = c.GetComponents<KTUIToggle>();
             if (t.Length == 0 || t[0].Group == null || t[0].Group.transform.parent == t[0].transform) return null;

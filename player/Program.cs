@@ -1,6 +1,6 @@
 // The start program: does Unity's part for a build of the game and nothing more (DESIGN.md, "The start program").
 // Reads commands from standard input, one a line: tap NAME, hold NAME, drag NAME DX DY, type NAME TEXT, key NAME,
-// wait SECONDS, screen, quit. Prints the screen when the game is idle.
+// wait SECONDS, screen, quit (key Home: the device's Home button). Prints the screen when the game is idle.
 using System;
 using System.IO;
 using UnityEngine;

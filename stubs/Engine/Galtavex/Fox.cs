@@ -1,4 +1,4 @@
-// Stand-in for the F.O.X tracking SDK (renamed Galtavex; plug-in, not rebuilt): Fox records the events it is asked to track and passes
+// Stand-in for the F.O.X tracking SDK (renamed Galtavex; plug-in, not rebuilt): Fox records the install and the events it is asked to track and passes
 // the calls to the game's platform plug-in (whose Java side is the AndroidJavaObject stand-in, which records them).
 using System.Collections.Generic;
 
@@ -47,11 +47,12 @@ namespace Galtavex
     public static class Fox
     {
         public static readonly List<FoxEvent> TrackedEvents = new List<FoxEvent>();
+        public static bool InstallTracked;
 
-        static Fox() { UnityEngine.EngineHost.OnReset += () => TrackedEvents.Clear(); }
+        static Fox() { UnityEngine.EngineHost.OnReset += () => { TrackedEvents.Clear(); InstallTracked = false; }; }
 
         public static void activate(FoxConfig config) { Plugin("activate", config); }
-        public static void trackInstall() { Plugin("trackInstall"); }
+        public static void trackInstall() { InstallTracked = true; Plugin("trackInstall"); }
         public static void trackEvent(FoxEvent e) { TrackedEvents.Add(e); Plugin("trackEvent", e); }
 
         static void Plugin(string method, params object[] args)

@@ -1,4 +1,5 @@
-// Stand-in for Unity's AndroidJavaObject/Class/Proxy (engine host, not rebuilt): no Java; calls are recorded and return defaults.
+// Stand-in for Unity's AndroidJavaObject/Class/Proxy (engine host, not rebuilt): no Java; calls are recorded and return defaults,
+// and the game's notification plug-in books its notifications with the device.
 using System;
 using System.Collections.Generic;
 
@@ -7,9 +8,13 @@ namespace UnityEngine
     public class AndroidJavaObject : IDisposable
     {
         public static readonly List<string> Calls = new List<string>();
+        // The device's notifications, as the game's native plug-in books and clears them: id -> time (Java milliseconds, UTC), title, text.
+        public static readonly SortedDictionary<int, (long time, string title, string text)> Notifications = new SortedDictionary<int, (long, string, string)>();
+        const string NotificationPlugin = "jp.co.welvaren.nyapurinativeplugin.LocalNotification";
         readonly string className;
         readonly Dictionary<string, object> fields = new Dictionary<string, object>();
 
+        static AndroidJavaObject() { EngineHost.OnReset += () => Notifications.Clear(); }
         public AndroidJavaObject(string className, params object[] args) { this.className = className; Record("new", args); }
 
         void Record(string member, object[] args)
@@ -18,7 +23,12 @@ namespace UnityEngine
         }
         static T Default<T>(string member) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(member) : default(T); }
 
-        public void Call(string methodName, params object[] args) { Record(methodName, args); }
+        public void Call(string methodName, params object[] args)
+        {
+            Record(methodName, args);
+            if (className == NotificationPlugin && methodName == "sendNotification") Notifications[(int)args[1]] = ((long)args[0], (string)args[2], (string)args[3]);
+            if (className == NotificationPlugin && methodName == "clearNotification") Notifications.Remove((int)args[0]);
+        }
         public T Call<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { Record(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { Record(methodName, args); return Default<T>(methodName); }

@@ -1,6 +1,6 @@
 // Engine stand-in host API (not Unity's): a player's taps, holds, drags, typing and keys, each reaching the handler
 // a finger would (the pointer handlers of the object under the finger, else touches at an object the game's input
-// plane hit-tests, Android's back button as Escape).
+// plane hit-tests, Android's back button as Escape, the Home button sending the game to the background and back).
 using System;
 using UnityEngine.EventSystems;
 
@@ -9,6 +9,10 @@ namespace UnityEngine
     public static class HostInput
     {
         public static float HoldSeconds = 1.5f;
+        // The game is in the background (the device's Home button was pressed; pressed again, the game comes back).
+        public static bool InBackground { get; private set; }
+
+        static HostInput() { EngineHost.OnReset += () => InBackground = false; }
 
         // The topmost active object of that name that takes a pointer.
         static GameObject Target(string name)
@@ -157,6 +161,7 @@ namespace UnityEngine
             {
                 if (go.GetComponentRaw(typeof(TMPro.TMP_InputField)) is TMPro.TMP_InputField t) { t.HostType(text); return true; }
                 if (go.GetComponentRaw(typeof(UI.InputField)) is UI.InputField f) { f.HostType(text); return true; }
+                if (go.GetComponentRaw(typeof(TMPro.TMP_Dropdown)) is TMPro.TMP_Dropdown d && d.options.FindIndex(o => o.text == text) is int i && i >= 0) { d.value = i; return true; }
             }
             if (TouchScreenKeyboard.visible) { TouchScreenKeyboard.last.text = text; TouchScreenKeyboard.last.done = true; return true; }
             return false;
@@ -164,6 +169,7 @@ namespace UnityEngine
 
         public static bool Key(string name)
         {
+            if (name == "Home") { InBackground = !InBackground; EngineHost.SendToAll("OnApplicationPause", InBackground); return true; }
             if (!Enum.TryParse(name, true, out KeyCode k)) return false;
             Input.PressKey(k);
             return true;

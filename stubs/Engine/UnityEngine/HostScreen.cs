@@ -1,6 +1,7 @@
 // Engine stand-in host API (not Unity's): the screen as text, and running the frame loop until the game is idle.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using UnityEngine.EventSystems;
 
@@ -32,7 +33,7 @@ namespace UnityEngine
         }
 
         // What a player would see: each active object that shows text (with its text), each that takes a tap
-        // ([name]), open dialogs and web views, in hierarchy order.
+        // ([name]), open dialogs and web views, in hierarchy order; then what the game left with the device.
         public static string Print()
         {
             var sb = new StringBuilder();
@@ -41,6 +42,14 @@ namespace UnityEngine
             foreach (var go in EngineHost.s_objects.ToArray())
                 if (!go.m_destroyed && go.transform.m_parent == null && go.IsInScene) Walk(go, sb, 0);
             if (Application.OpenedURLs.Count > 0) sb.Append("browser: ").Append(Application.OpenedURLs[Application.OpenedURLs.Count - 1]).Append('\n');
+            // what the device holds from the game: booked notifications, push tags, what was tracked
+            if (HostInput.InBackground) sb.Append("(in the background: key Home comes back)\n");
+            foreach (var n in AndroidJavaObject.Notifications)
+                sb.Append("notification ").Append(n.Key).Append(" at ").Append(DateTimeOffset.FromUnixTimeMilliseconds(n.Value.time).LocalDateTime.ToString("yyyy/MM/dd HH:mm:ss"))
+                    .Append(": \"").Append(n.Value.title).Append("\" / \"").Append(n.Value.text).Append("\"\n");
+            if (OneSignal.SentTags.Count > 0) sb.Append("push tags: ").Append(string.Join(", ", OneSignal.SentTags.Select(t => t.Key + "=" + t.Value))).Append('\n');
+            var tracked = Galtavex.Fox.TrackedEvents.Select(e => e.eventName).Prepend(Galtavex.Fox.InstallTracked ? "install" : null).Where(e => e != null);
+            if (tracked.Any()) sb.Append("tracked: ").Append(string.Join(", ", tracked)).Append('\n');
             return sb.ToString();
         }
 
@@ -69,6 +78,7 @@ namespace UnityEngine
                 case TMPro.TMP_Text t: return string.IsNullOrEmpty(t.text) ? null : "\"" + t.text.Replace("\n", " / ") + "\"";
                 case UI.Text t: return string.IsNullOrEmpty(t.text) ? null : "\"" + t.text.Replace("\n", " / ") + "\"";
                 case UI.Slider s: return "[" + go.name + "] slider: " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+                case TMPro.TMP_Dropdown d: return "[" + go.name + "] dropdown: " + (d.options.Count > 0 ? d.options[d.value].text : "");
             }
             if (IsDialog(c)) return "dialog " + go.name + " (" + c.GetType().Name + ")";
             if (c is global::WebViewObject w && w.Url != null) return "web: " + w.Url;
