@@ -82,13 +82,21 @@ namespace Game.Tests
         public void TheDebugSettingsAreSavedAndReadBack()
         {
             Start(GameScene.DebugSoundMain);
-            Seeded.Tap("DebugBattleMenu");
+            Assert.Contains("[DebugBattleMenu] on", Seeded.Tap("DebugBattleMenu"));
             Seeded.Tap("Back");
             Seeded.RunUntil(() => !Seeded.SceneIs(GameScene.DebugSoundMain), 5);
             Start(GameScene.DebugSoundMain);
             Assert.True(DebugData.Instance.isDebugBattleMenu);
             Assert.False(DebugData.Instance.isEffectDebug);
             Assert.True(UnityEngine.Object.FindObjectOfType<DebugSoundMain>().btnDebugBattleMenu.on);
+        }
+
+        // The asset preloader's Back goes Home.
+        [Fact]
+        public void TheAssetLoadersBackGoesHome()
+        {
+            Start(GameScene.AssetLoader);
+            Seeded.Tap("Back", GameScene.CationHome);
         }
     }
 }

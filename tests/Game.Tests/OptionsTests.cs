@@ -188,22 +188,20 @@ namespace Game.Tests
             Assert.Equal("CATION-C", wait.text);
         }
 
+        // Food 80 of 100, +1 each 6 minutes: the notification is booked for when the timer shown runs out 19 more times.
         [Fact]
         public void O4_RiceNotificationIsBookedWhenTheGameGoesToTheBackground()
         {
             Start();
-            ToHome();
-            AndroidJavaObject.Calls.Clear();
-            EngineHost.SendToAll("OnApplicationPause", true);
-            Assert.Contains(AndroidJavaObject.Calls, c => c.StartsWith("jp.co.welvaren.nyapurinativeplugin.LocalNotification.sendNotification("));
-            EngineHost.SendToAll("OnApplicationPause", false);
-            Assert.Contains(AndroidJavaObject.Calls, c => c.StartsWith("jp.co.welvaren.nyapurinativeplugin.LocalNotification.clearNotification("));
+            var timer = System.Text.RegularExpressions.Regex.Match(ToHome(), @"""(\d+):(\d\d)""").Groups;
+            var full = DateTime.Now.AddSeconds(19 * 360 + int.Parse(timer[1].Value) * 60 + int.Parse(timer[2].Value));
+            var booked = System.Text.RegularExpressions.Regex.Match(Do("key Home"), @"notification 1 at (\S+ \S+): ""兵糧回復""");
+            Assert.InRange((DateTime.Parse(booked.Groups[1].Value) - full).TotalSeconds, -3, 3);
+            Assert.DoesNotContain("notification", Do("key Home"));
 
             OpenOptions();
             Do("tap RiceNotifyOff", "tap Close");
-            AndroidJavaObject.Calls.Clear();
-            EngineHost.SendToAll("OnApplicationPause", true);
-            Assert.DoesNotContain(AndroidJavaObject.Calls, c => c.Contains("sendNotification"));
+            Assert.DoesNotContain("notification", Do("key Home"));
         }
 
         [Fact]
@@ -213,6 +211,9 @@ namespace Game.Tests
             Start();
             Assert.Contains("co.cyberz.fox.FoxConfig.activate()", AndroidJavaObject.Calls);
             Assert.Contains("co.cyberz.fox.support.unity.Fox.trackInstall()", AndroidJavaObject.Calls);
+            string screen = ToHome();
+            Assert.Contains("push tags: lang=ja", screen);
+            Assert.Contains("tracked: install", screen);
         }
 
         [Fact]

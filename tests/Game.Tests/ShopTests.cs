@@ -88,8 +88,9 @@ namespace Game.Tests
             LogInToShop();
             Tap("Back", GameScene.CationHome);
             Assert.Contains("小判が足りません。購入しますか？", Tap("KobanBuyButton"));
-            Assert.Contains("(BillingAgeConfirmController)", Tap("Close"));
-            Assert.Contains("生年月日は" + DateTime.Now.Year + "年1月でよろしいですか？", Tap("Yes"));
+            Assert.Contains("[yearDropdown] dropdown: " + DateTime.Now.Year, Tap("Close"));
+            Assert.True(HostInput.Type("yearDropdown", "2000") && HostInput.Type("monthDropdown", "5"));
+            Assert.Contains("生年月日は2000年5月でよろしいですか？", Tap("Yes"));
             return Tap("Decide");
         }
 
@@ -98,7 +99,7 @@ namespace Game.Tests
         public void BuyingKobanAsksTheBirthDateThenTheStoreAnswersNotPaid()
         {
             string screen = OpenBillingAsNewBuyer();
-            Assert.Equal(DateTime.Now.Year, Me.birthYear);
+            Assert.Equal((2000, 5), (Me.birthYear, Me.birthMonth));
             Assert.Contains("(BillingDialogController)", screen);
             Assert.Contains("\"500枚\"", screen);
             Tap("Buy");

@@ -210,15 +210,11 @@ namespace Game.Tests
         public void TheDayToggleOptsInAndOutOfTheNextDay()
         {
             EnterWrestleMain();
-            Tap("Regist", GameScene.WrestleRegist);
-            var reg = UnityEngine.Object.FindObjectOfType<CationWrestleRegistController>();
-            Assert.False(reg.registeredOn.activeSelf);
-            Tap("RegistToggle");
+            Assert.Contains("[RegistToggle] off", Tap("Regist", GameScene.WrestleRegist));
+            Assert.Contains("[RegistToggle] on", Tap("RegistToggle"));
             Assert.Equal(3, Me.wr.reg_ph);
-            Assert.True(reg.registeredOn.activeSelf);
-            Tap("RegistToggle");
+            Assert.Contains("[RegistToggle] off", Tap("RegistToggle"));
             Assert.Equal(1, Me.wr.reg_ph);
-            Assert.False(reg.registeredOn.activeSelf);
         }
 
         // W7: the first main screen after a day ends shows that day's place and tier change; its koban went to the present box.
@@ -273,6 +269,19 @@ namespace Game.Tests
             Assert.Contains("\"" + info.GetTerritoryCount(1) + "\"", screen);
             Assert.Contains("\"" + info.GetTerritoryCount(2) + "\"", screen);
             Assert.Equal(18, info.GetTerritoryCount(1) + info.GetTerritoryCount(2));
+        }
+
+        // O4: coming back from the background, the war field reloads the war data.
+        [Fact]
+        public void ComingBackReloadsTheWarField()
+        {
+            LogInToHome();
+            Tap("eventBannerCanvasKassen", GameScene.WarMain);
+            AfterMovie();
+            server.Pvp.war.sides[1].twp = 4321;
+            Assert.Null(Player.Program.Command("key Home"));
+            Assert.Null(Player.Program.Command("key Home"));
+            Assert.Contains("\"4,321\"", HostScreen.Print());
         }
 
         // A2, A3: joining a side, then a lane, goes to battle preparation.
