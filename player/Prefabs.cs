@@ -84,10 +84,11 @@ namespace Player
         // pushed frame, the Wrestle day toggle's tick).
         public static string Describe(Component c)
         {
-            if (c is ZENNEDEXButton z && z.type == ZENNEDEXButton.Type.Toggle) return "[" + c.name + "] " + (z.on ? "on" : "off");
-            if (c is ZENNEDEXButton && c.GetComponentsInParent<CationWrestleRegistController>() is var r && r.Length > 0 && r[0].registerToggle == c.gameObject)
-                return "[" + c.name + "] " + (r[0].registeredOn.activeSelf ? "on" : "off");
             if (!(c is ZENNEDEXButton || c is UnityEngine.UI.Button)) return null;
+            var z = c.GetComponents<ZENNEDEXButton>();
+            if (z.Length > 0 && z[0].type == ZENNEDEXButton.Type.Toggle) return "[" + c.name + "] " + (z[0].on ? "on" : "off");
+            var r = c.GetComponentsInParent<CationWrestleRegistController>();
+            if (r.Length > 0 && r[0].registerToggle == c.gameObject) return "[" + c.name + "] " + (r[0].registeredOn.activeSelf ? "on" : "off");
             var t = c.GetComponents<KTUIToggle>();
             if (t.Length == 0 || t[0].Group == null || t[0].Group.transform.parent == t[0].transform) return null;
             return "[" + c.name + "] " + (t[0].isOn ? "on" : "off");
