@@ -17,28 +17,24 @@ namespace Player
             {
                 case CardMenu m:
                     Buttons(go, go, "Button_ManageDeck", "Button_ManageCard", "Button_DeleteCard", "Button_Training",
-                        "Button_SkillUp", "Button_SkillTransfer", "Back");
+                        "Button_SkillUp", "Button_SkillTransfer");
                     break;
                 case ManageCard m:
-                    Buttons(go, go, "Back");
                     List(go, null, CardList.Mode.ManageCard);
                     break;
                 case DeleteCard m:
-                    Buttons(go, go, "Back");
                     m.confirmButton.name = "Confirm";
                     m.confirmButton.messageReciever = go;
                     m.cardSelectedPopupPrefab = Window<CardSelected>("CardSelected", "Yes", "No");
                     List(go, m.cardList, CardList.Mode.DeleteCard);
                     break;
                 case Collection m:
-                    Buttons(go, go, "Back");
                     Collection(go, m);
                     break;
                 case ManageDeck m:
                     Object.DestroyImmediate(m.selectedDeckCard.gameObject);     // what the player picks: none yet
                     Object.DestroyImmediate(m.selectedCard.gameObject);
                     m.selectedDeckCard = m.selectedCard = null;
-                    Buttons(go, go, "Back", "Help");
                     Named(m, "leaderButton", "Leader", go);
                     Named(m, "saveButton", "Save", go);
                     Named(m, "autoButton", "AutoDistribute", go);

@@ -1,5 +1,6 @@
 // The start program's scene data for Home (CationHome) and the resident bars: the objects Unity's scene files hold besides
 // what the scripts' fields point at (buttons by the names OnPushButton reads, badges around the counters, digit rows).
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Player
@@ -43,7 +44,6 @@ namespace Player
         public static void BuildMenu(MainMenu menu)
         {
             var t = menu.transform;
-            Button(t, "Back");
             foreach (var n in new[] { "BtnNotice", "BtnPresent", "BtnMission", "BtnProfile", "BtnFriend", "BtnRanking", "BtnItem", "BtnShop",
                 "BtnCollection", "BtnOption", "BtnHelp", "BtnFAQ", "BtnEnquiry", "BtnHomePage", "BtnIntro", "BtnTitle" })
                 Button(t, n);
@@ -54,11 +54,54 @@ namespace Player
             Bars(t);
         }
 
-        // The present box's scene: its Back, the bars.
+        // The present box's scene: the bars.
         public static void BuildPresent(Present present)
         {
-            Button(present.transform, "Back");
             Bars(present.transform);
+        }
+
+        // What each scene file sets of SceneMainBase's header fields (sceneTitle, and bHaveHelp where its OnPushButton answers
+        // Help; none is a parent scene): set before the scene wakes, when SceneMainBase.OnAwake makes the header from them.
+        static readonly Dictionary<System.Type, (string title, bool help)> s_headers = new Dictionary<System.Type, (string, bool)>
+        {
+            [typeof(CardMenu)] = ("MSG_BUSHO_HEADER", false), [typeof(ManageCard)] = ("MSG_BUSHO_LIST_HEADER", false),
+            [typeof(DeleteCard)] = ("MSG_BUSHO_DISMISS_HEADER", false), [typeof(Collection)] = ("MSG_COLLECTION_HEADER", false),
+            [typeof(ManageDeck)] = ("MSG_TEAM_CONFIGURE_DECK", true), [typeof(MainMenu)] = ("MSG_MENU_HEADER", false),
+            [typeof(Present)] = ("MSG_PRESENT_HEADER", false), [typeof(CationTask)] = ("MSG_MISSION_HEADER", false),
+            [typeof(ItemMain)] = ("MSG_ITEM_HEADER", false), [typeof(CationRewardController)] = ("MSG_REWARD_HEADER", false),
+            [typeof(CationRankingController)] = ("MSG_GENERAL_RANKING", false), [typeof(Friend)] = ("MSG_FRIEND_HEADER", false),
+            [typeof(Profile)] = ("MSG_PROFILE_HEADER", false), [typeof(CationEventController)] = ("MSG_EVENT_HEADER", true),
+            [typeof(CationDaimyoController)] = ("MSG_DAIMYO_HEADER", true), [typeof(CationEventDiffController)] = ("MSG_DAIMYO_HEADER", true),
+            [typeof(CationFriendSelectController)] = ("MSG_SUPPORTER_HEADER", false), [typeof(CationEventPrepController)] = ("MSG_PREP_HEADER", true),
+            [typeof(CationDaimyoPrepController)] = ("MSG_PREP_HEADER", true), [typeof(ShopMain)] = ("MSG_SHOP_HEADER", false),
+            [typeof(TrainingSelectTargetCard)] = ("MSG_GENERAL_TRAINING_TARGET", false), [typeof(TrainingSelectMaterialCard)] = ("MSG_GENERAL_TRAINING_SUPPORTER", false),
+            [typeof(TrainingMain)] = ("MSG_GENERAL_TRAIN", true), [typeof(SkillUpMain)] = ("MSG_SKILL_UP_HEADER", true),
+            [typeof(SkillTransferMain)] = ("MSG_SKILL_TRANSFER_HEADER", true), [typeof(Employment)] = ("MSG_EMPLOYMENT_HEADER", true),
+            [typeof(CationWrestleRegistController)] = ("MSG_WRESTLE_HEADER", true), [typeof(CationWrestleController)] = ("MSG_WRESTLE_HEADER", true),
+            [typeof(WarMain)] = ("MSG_GENERAL_WAR", true), [typeof(CationWarPrepController)] = ("MSG_GENERAL_WAR", true),
+        };
+
+        // Runs when a script on a placeholder got its fields filled (as Prefabs.Fill).
+        public static void Header(Component c)
+        {
+            if (!(c is SceneMainBase m) || !s_headers.TryGetValue(c.GetType(), out var h)) return;
+            m.sceneTitle = h.title;
+            m.bHaveHelp = h.help;
+        }
+
+        // SpriteCorrecter's SceneMenuRoot prefab (the scene header: title plate and text on its canvas, Back, Help), and the
+        // resident UI camera that its Start looks up by the "GUICamera" tag (it shows the GUI layer only).
+        public static void HeaderPrefab(SpriteCorrecter registry)
+        {
+            var header = (SceneMenuRoot)EngineHost.CreateBlank(typeof(SceneMenuRoot), "SceneMenuRoot");
+            header.backButton.name = "Back";
+            header.helpButton.name = "Help";
+            var prefabs = Field<GameObject[]>(registry, "objectPrefab");
+            Object.DestroyImmediate(prefabs[(int)SpriteCorrecter.Prefab.SceneMenuRoot]);
+            prefabs[(int)SpriteCorrecter.Prefab.SceneMenuRoot] = header.gameObject;
+            var camera = GameObject.CreatePlaceholder("GUICamera").AddComponent<Camera>();
+            camera.gameObject.tag = "GUICamera";
+            camera.cullingMask = 1 << (int)LayerID.GUI;
         }
 
         // The lottery top's banner carousel: five banners (Banner0-4, the centre one picks its lottery), the arrows, the page dots.

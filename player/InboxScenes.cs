@@ -23,7 +23,6 @@ namespace Player
             else if (main is CationTask task)
             {
                 var t = task.transform;
-                Button(t, "Back");
                 var tabs = Field<GameObject[]>(task, "missionTabs");
                 var names = new[] { "SDButton", "NButton", "DButton", "WButton", "LButton" };
                 var selected = Field<GameObject[]>(task, "selectedTabs");
@@ -51,7 +50,6 @@ namespace Player
             else if (main is ItemMain items)
             {
                 var t = items.transform;
-                Button(t, "Back");
                 var tabs = Field<KTUIButton[]>(items, "itemTabs");
                 var selected = Field<GameObject[]>(items, "selectedTabs");
                 var names = new[] { "ResourceButton", "TicketButton", "RecoverButton", "TrainerButton", "OthersButton" };
@@ -76,7 +74,7 @@ namespace Player
             }
             else if (main is CationRewardController reward)
             {
-                foreach (var n in new[] { "Back", "ToPresent", "RankRewardButton", "StreakRewardButton", "OccupyRewardButton", "PlacementRewardButton", "FeaturedCardButton" })
+                foreach (var n in new[] { "ToPresent", "RankRewardButton", "StreakRewardButton", "OccupyRewardButton", "PlacementRewardButton", "FeaturedCardButton" })
                     Button(reward.transform, n);
                 // the rows' reward faces (a season card among them), deeper than the placeholder filling goes
                 Prefab(reward, "masterWrestleRewardItem");

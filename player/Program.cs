@@ -44,6 +44,7 @@ namespace Player
             HostScreen.IsDialog = c => c is KTUIWindowBase || c is ZENNEDEXWindowBase;
             EngineHost.PlaceholderFilled = Scenes.Wire;
             EngineHost.PlaceholderFilled += Prefabs.Fill;
+            EngineHost.PlaceholderFilled += HomeScene.Header;
             HostScreen.DescribeGame = Prefabs.Describe;
             EngineHost.PlaceholderFilled += StoryLotteryScenes.Fill;
             EngineHost.PlaceholderFilled += ShrineScene.Fill;

@@ -17,7 +17,7 @@ namespace Player
         {
             if (main is CationWrestleRegistController reg)
             {
-                CardScenes.Buttons(main.gameObject, main.gameObject, "Back", "Help", "TaskList", "RewardList", "RankingList", "ReplayOp");
+                CardScenes.Buttons(main.gameObject, main.gameObject, "TaskList", "RewardList", "RankingList", "ReplayOp");
                 Named(reg.registerButton, "RegistButton", main.gameObject);
                 Named(reg.registerToggle.AddComponent<KTUIButton>(), "RegistToggle", main.gameObject);
                 Named(reg.toWrestleMainButton.AddComponent<KTUIButton>(), "Main", main.gameObject);
@@ -46,7 +46,7 @@ namespace Player
         static void WarPrep(CationWarPrepController m)
         {
             var go = m.gameObject;
-            CardScenes.Buttons(go, go, "Back", "Help", "ManageDeck", "AutoButton");
+            CardScenes.Buttons(go, go, "ManageDeck", "AutoButton");
             foreach (var (b, n) in new[] { (m.normalButton, "NormalPower"), (m.fullPowerButton, "FullPower"), (m.startButton, "StartButton"),
                 (m.replayBattleButton, "ReplayBattle"), (m.nextButton, "NextBattle") })
             {
@@ -104,7 +104,7 @@ namespace Player
         static void WrestleMain(CationWrestleController m)
         {
             var go = m.gameObject;
-            CardScenes.Buttons(go, go, "Back", "Help", "TaskList", "RewardList", "RankingList", "ReplayOp", "RankDetail");
+            CardScenes.Buttons(go, go, "TaskList", "RewardList", "RankingList", "ReplayOp", "RankDetail");
             Named(m.startButton, "StartButton", go);
             Named(m.feverBase, "FeverBase", go);
             Named(m.toRegistButton.AddComponent<KTUIButton>(), "Regist", go);
@@ -170,7 +170,7 @@ namespace Player
         {
             war.masterWarPhaseReward = RewardWindow<WarPhaseRewardController>("rankingRewardPopup", "occupyRewardPopup");
             war.masterWarReward = RewardWindow<WarRewardController>("rankingRewardPopup", "occupyRewardPopup", "sideRewardPopup");
-            CardScenes.Buttons(war.gameObject, war.gameObject, "Back", "Help", "TaskList", "RewardList", "RankingList", "ReplayOp");
+            CardScenes.Buttons(war.gameObject, war.gameObject, "TaskList", "RewardList", "RankingList", "ReplayOp");
             var field = (RectTransform)Get(war, "field");
             Named(((GameObject)Get(war, "zoomOut")).AddComponent<KTUIButton>(), "ZoomOut", war.gameObject).gameObject.SetActive(false);
             var regist = (WarSide)Get(war, "regist");

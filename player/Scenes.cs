@@ -41,6 +41,7 @@ namespace Player
                 StoryLotteryScenes.Registry(registry);
                 foreach (Transform c in registry.transform) c.gameObject.SetActive(false);
                 CardScenes.Registry(registry);
+                HomeScene.HeaderPrefab(registry);
                 Add<EventSystem>("EventSystem");
                 Add<CameraMain>("CameraMain");
                 // one input plane: the MouseManager prefab's inputPlane is it (a second plane would read each touch again)

@@ -13,7 +13,7 @@ namespace Player
         public static void Register()
         {
             var w = Prefabs.s_windows;
-            w[typeof(ShopMain)] = new[] { "ItemShop", "Expansion", "Back", "*PrefabShopItemDialog" };
+            w[typeof(ShopMain)] = new[] { "ItemShop", "Expansion", "*PrefabShopItemDialog" };
             w[typeof(ShopItemDialogController)] = new[] { "Cancel", "sortObj=Sort", "-Sort" };
             w[typeof(ShopItemDescList)] = new[] { "*shopItemDescMaster" };
             w[typeof(ShopItemDesc)] = new[] { "btnSub=Subtract", "btnAdd=Add", "btnBuy=BuyBtn", "*PrefabItemImage", "*PrefabShopItemConfirmYesNo", "*PrefabKobanLackConfirmYesNo" };

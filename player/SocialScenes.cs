@@ -31,7 +31,6 @@ namespace Player
             if (main is CationRankingController r) BuildRanking(r);
             if (main is not global::Profile p) return;
             var t = p.transform;
-            Button(t, "Back");
             foreach (var (field, name) in new[] { ("nameEditButton", "LeaderNameEdit"), ("introEditButton", "IntroEdit"), ("titleEditButton", "TitleEdit"),
                 ("followButton", "FollowButton"), ("unfollowButton", "UnfollowButton"), ("followerRemoveButton", "RemoveFollowerButton"), ("villageButton", "GoVillageButton") })
                 Field<Component>(p, field).gameObject.name = name;
@@ -53,7 +52,7 @@ namespace Player
         static void BuildFriend(Friend f)
         {
             var t = f.transform;
-            foreach (var n in new[] { "ClearButton", "SearchInput", "SortButton", "FilterButton", "SearchButton", "FollowerButton", "FollowButton", "Back" })
+            foreach (var n in new[] { "ClearButton", "SearchInput", "SortButton", "FilterButton", "SearchButton", "FollowerButton", "FollowButton" })
                 Button(t, n).transform.SetSiblingIndex(0);
             var msg = Field<GameObject>(f, "notFoundMsg");
             var frame = GameObject.CreatePlaceholder("NotFound");
@@ -122,14 +121,13 @@ namespace Player
 
         static void Set(object o, string name, object value) => o.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(o, value);
 
-        // The rankings: the pager's buttons by their names, Back and ToPlayer, the row prefab (a tap opens the row's profile).
+        // The rankings: the pager's buttons by their names, ToPlayer, the row prefab (a tap opens the row's profile).
         static void BuildRanking(CationRankingController r)
         {
             r.leftBtn.name = "Left";
             r.rightBtn.name = "Right";
             r.leftMostBtn.name = "LeftMost";
             Button(r.transform, "ToPlayer");
-            Button(r.transform, "Back");
             var blank = r.masterRankingItem.gameObject;
             r.masterRankingItem = GameObject.CreatePlaceholder("RankingItem", true).AddComponent<RankingItemController>();
             r.masterRankingItem.gameObject.AddComponent<KTUIButton>().messageReciever = r.masterRankingItem.gameObject;

@@ -14,11 +14,9 @@ namespace Player
             switch (main)
             {
                 case TrainingSelectTargetCard m:
-                    CardScenes.Buttons(go, go, "Back");
                     CardScenes.List(go, m.cardList, GameWorkData.Instance.cardSelectMode);
                     break;
                 case TrainingSelectMaterialCard m:
-                    CardScenes.Buttons(go, go, "Back");
                     PvpScenes.Named(m.confirmButton, "Confirm", go);
                     PvpScenes.Named(m.mikoButton, "ShowMiko", go);
                     PvpScenes.Named(m.bushouButton, "ShowCard", go);
@@ -27,7 +25,7 @@ namespace Player
                     break;
                 case TrainingMain m:
                     foreach (var n in new[] { "CommonMenu_New", "RightDemat" }) GameObject.CreatePlaceholder(n).transform.SetParent(go.transform, false);     // backdrop menu, dissolve spot
-                    CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "AllClear", "Reappearers", "SkillChart", "AutoDistribute");
+                    CardScenes.Buttons(go, go, "SelectCardBase", "AllClear", "Reappearers", "SkillChart", "AutoDistribute");
                     PvpScenes.Named(m.proceedButton, "Proceed", go);
                     PvpScenes.Named(m.btnAutoSelectOption, "AutoSelectOption", go);
                     PvpScenes.Named(m.btnAutoSelectConfirm, "AutoSelectConfirm", go);
@@ -53,7 +51,7 @@ namespace Player
                     m.masterSkillTransferKobanConfirmYesNo = Window<SkillTransferConfirmYesNo>("SkillTransferKobanConfirmYesNo", "Decide", "Cancel");
                     break;
                 case Employment m:
-                    CardScenes.Buttons(go, go, "Back", "Help", "SortButton", "FilterButton", "PossessionBilling");
+                    CardScenes.Buttons(go, go, "SortButton", "FilterButton", "PossessionBilling");
                     Employ(m);
                     break;
                 case TrainingResult m:
@@ -189,7 +187,7 @@ namespace Player
         static void SkillScreen(GameObject go, KTUIButton zeni, KTUIButton koban)
         {
             GameObject.CreatePlaceholder("CommonMenu_New").transform.SetParent(go.transform, false);
-            CardScenes.Buttons(go, go, "Back", "Help", "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
+            CardScenes.Buttons(go, go, "SelectCardBase", "SelectMiko", "Reappearers", "ToSkillUp");
             PvpScenes.Named(zeni, "ProceedZeni", go);
             PvpScenes.Named(koban, "ProceedKoban", go);
         }
