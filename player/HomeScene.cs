@@ -46,7 +46,8 @@ namespace Player
             var t = menu.transform;
             foreach (var n in new[] { "BtnNotice", "BtnPresent", "BtnMission", "BtnProfile", "BtnFriend", "BtnRanking", "BtnItem", "BtnShop",
                 "BtnCollection", "BtnOption", "BtnHelp", "BtnFAQ", "BtnEnquiry", "BtnHomePage", "BtnIntro", "BtnTitle" })
-                Button(t, n);
+                Button(Field<GameObject>(menu, "canvas").transform, n);     // the menu's page, which the intro hides
+            foreach (var b in new[] { menu.announceBadge, menu.presentBadge, menu.missionBadge, menu.followerBadge }) b.transform.SetParent(Field<GameObject>(menu, "canvas").transform, false);
             menu.announceCount.transform.SetParent(menu.announceBadge.transform, false);
             menu.presentCount.transform.SetParent(menu.presentBadge.transform, false);
             menu.missionCount.transform.SetParent(menu.missionBadge.transform, false);

@@ -207,6 +207,40 @@ namespace Game.Tests
             Tap("Back", GameScene.CationHome);
         }
 
+        // H4: the intro replay hides the menu, its header and the ring menu, and at its end they are back.
+        [Fact]
+        public void TheIntroReplayHidesTheMenuAndAtItsEndTheMenuAndHeaderAreBack()
+        {
+            LogInToHome();
+            ClosePopups();
+            Tap("Base_Open");
+            Tap("Button_Others", GameScene.Menu);
+            var screen = Tap("BtnIntro");
+            Assert.DoesNotContain("[BtnIntro]", screen);
+            Assert.DoesNotContain("[Back]", screen);
+            RunUntil(() => HostScreen.Print().Contains("[BtnIntro]"), 120);
+            screen = HostScreen.Print();
+            Assert.Contains("[Back]", screen);
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_MENU_HEADER") + "\"", screen);
+            Tap("Back", GameScene.CationHome);
+        }
+
+        // H5: a scene's header shows the scene's title; its Back goes where the scene sends it; Help only where the scene has help.
+        [Fact]
+        public void TheSceneHeaderShowsTheTitleAndItsBackAndHelpGoWhereTheSceneSends()
+        {
+            LogInToHome();
+            ClosePopups();
+            Tap("Base_Open");
+            var screen = Tap("Button_Card", GameScene.CardMenu);
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_BUSHO_HEADER") + "\"", screen);
+            Assert.DoesNotContain("[Help]", screen);
+            Tap("Back", GameScene.CationHome);
+            Tap("Base_Open");
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_EVENT_HEADER") + "\"", Tap("Button_Sortie", GameScene.EventMain));
+            Assert.Contains("(WebViewWindow)", Tap("Help"));
+        }
+
         // H5: the left bar's food timer counts down and the food comes at the tick.
         [Fact]
         public void TheFoodTimerCountsDownAndAddsFoodAtTheTick()

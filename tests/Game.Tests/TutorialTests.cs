@@ -90,6 +90,7 @@ namespace Game.Tests
                 var screen = HostScreen.Print();
                 Assert.Contains("はじめての神社", screen);
                 Assert.DoesNotContain("[Back]", screen);
+                Assert.True(Object.FindObjectOfType<SceneMenuRoot>().backButton.disable);     // the header's Back, during the tutorial
                 Seeded.Tap("StartEventButton", GameScene.ShrineBattle);
                 Assert.Equal((int)TutorialState.IN_DUNGEON_1, p.gd.slf.ppt);
                 Assert.Equal(GameDefine.TUTORIAL_DUNGEON_ID, p.dungeon.ds.rid);
