@@ -40,14 +40,15 @@ namespace Player
             round.masterCardFace = (CardFace)EngineHost.CreateBlank(typeof(CardFace), "masterCardFace");
         }
 
-        // The Others menu: its link buttons, and each counter on its badge.
+        // The Others menu: its link buttons and badges on its page (canvas, which the intro hides), and each counter on its badge.
         public static void BuildMenu(MainMenu menu)
         {
             var t = menu.transform;
+            var page = Field<GameObject>(menu, "canvas").transform;
             foreach (var n in new[] { "BtnNotice", "BtnPresent", "BtnMission", "BtnProfile", "BtnFriend", "BtnRanking", "BtnItem", "BtnShop",
                 "BtnCollection", "BtnOption", "BtnHelp", "BtnFAQ", "BtnEnquiry", "BtnHomePage", "BtnIntro", "BtnTitle" })
-                Button(Field<GameObject>(menu, "canvas").transform, n);     // the menu's page, which the intro hides
-            foreach (var b in new[] { menu.announceBadge, menu.presentBadge, menu.missionBadge, menu.followerBadge }) b.transform.SetParent(Field<GameObject>(menu, "canvas").transform, false);
+                Button(page, n);
+            foreach (var b in new[] { menu.announceBadge, menu.presentBadge, menu.missionBadge, menu.followerBadge }) b.transform.SetParent(page, false);
             menu.announceCount.transform.SetParent(menu.announceBadge.transform, false);
             menu.presentCount.transform.SetParent(menu.presentBadge.transform, false);
             menu.missionCount.transform.SetParent(menu.missionBadge.transform, false);
