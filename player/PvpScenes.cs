@@ -37,6 +37,7 @@ namespace Player
                 Named(dp.wrestleStartButton, "Battle", dp.gameObject);
                 Named(dp.wrestlePowerUpStartButton, "PowerUpBattle", dp.gameObject);
                 Named(dp.miniStartButton, "Battle", dp.gameObject).gameObject.SetActive(false);
+                Named(dp.toManageDeck, "ManageDeck", dp.gameObject);
                 dp.startButton.gameObject.SetActive(false);
                 Registry();
             }
@@ -117,6 +118,12 @@ namespace Player
             foreach (var f in new[] { "masterWrestleRankDetailLarge", "masterWrestleRankDetailSmall", "masterWrestleProdemote", "masterWrestlePhaseRanking",
                 "masterFeverBar", "masterFullFeverGauge" })
                 Prefab(m, f);
+            // the league ranking popup: its page buttons under the names its OnPushButton reads, Close and the jump to the player's page
+            var ranking = (WrestlePhaseRankingController)Prefab(m, "masterWrestlePhaseRanking");
+            Named(ranking.leftBtn, "Left", ranking.gameObject);
+            Named(ranking.rightBtn, "Right", ranking.gameObject);
+            Named(ranking.leftMostBtn, "LeftMost", ranking.gameObject);
+            CardScenes.Buttons(ranking.gameObject, ranking.gameObject, "Close", "ToPlayer");
             m.masterWrestlePhaseReward = PhaseRewardPrefab();
         }
 

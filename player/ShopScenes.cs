@@ -31,6 +31,7 @@ namespace Player
                 "*PrefabFoodRecoverTicketYesNo", "*PrefabKobanLackConfirmYesNo" };
             w[typeof(ShopRecoverKobanYesNo)] = new[] { "Yes", "No" };
             w[typeof(ShopRecoverTicketYesNo)] = new[] { "Yes", "No" };
+            w[typeof(ShopFoodRecoverConfirm)] = new[] { "Close" };
         }
 
         // Runs after Prefabs.Fill: the prefabs that hold a window script, and the list's controller (the dialog itself).

@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Newtonsoft.Json;
 
 namespace GameServer
 {
@@ -157,22 +158,44 @@ namespace GameServer
             return new RankData.NetworkData { rnk = Table(type).IndexOf(p) + 1, name = p.gd.slf.nm, prm = p.score[type].ToString(), uid = p.id.ToString() };
         }
 
-        // pg 0: the page holding the player's own row; a banner for each table that has rows.
+        // pg 0: the page holding the player's own row; a banner for each table that has rows. Wrestle's participants: the player's
+        // league with its grade, dates and size; war: the players of the side (WarRankingType: left, right) by war points, with
+        // the war's period and the player's standing in its own side.
         [Protocol(E_PROTOCOL.E_PROTOCOL_GET_RANKING_DATA)]
         NetworkRecieveData GetRankingData(Request q)
         {
             var s = q.Send<NetworkSendData_GetRankingData>();
-            var table = Table(s.rt);
-            int own = table.IndexOf(q.Player);
+            var me = q.Player;
+            var table = Table(s.rt).Select(p => RankOf(p, s.rt)).ToList();
+            string gnr = "{}";
+            if (s.rt == (int)RankingType.WRESTLE && s.srt == (int)RankingSubType.WRESTLE_PARTICIPATING)
+            {
+                var league = League(me);
+                var info = WrestleInfo();
+                table = league.Select(r => new RankData.NetworkData { rnk = r.wrpd.rnk, name = r.wrpd.name, prm = r.wrpd.bp.ToString(), uid = r.wrpd.uid }).ToList();
+                var mine = league.First(r => r.own == 1).wrpd;
+                gnr = JsonConvert.SerializeObject(new WrestleGenericParam.NetworkData { grade = mine.grade, mbp = mine.tbp, st = info.st, ed = info.ed, cnt = league.Length });
+            }
+            else if (s.rt == (int)RankingType.WAR)
+            {
+                var w = WarPlayer(me);
+                var info = WarInfo();
+                List<RankData.NetworkData> Side(int side) => Players.Where(p => p.war != null && p.war.side == side).OrderByDescending(p => p.war.twp).ThenBy(p => p.id)
+                    .Select((p, i) => new RankData.NetworkData { rnk = i + 1, name = p.gd.slf.nm, prm = p.war.twp.ToString(), uid = p.id.ToString() }).ToList();
+                table = Side(s.srt % 2 == 0 ? 1 : 2);
+                gnr = JsonConvert.SerializeObject(new WarGenericParam.NetworkData { pt = w.twp, side = w.side, rnk = w.side == 0 ? 0 : Side(w.side).FindIndex(r => r.uid == me.id.ToString()) + 1,
+                    ph = info.ph, st = info.st, ed = info.ed, dm_lf = info.dm_lf, dm_rg = info.dm_rg });
+            }
+            int own = table.FindIndex(r => r.uid == me.id.ToString());
             int pages = Math.Max(1, (table.Count + RankingPageSize - 1) / RankingPageSize);
             int pg = s.pg <= 0 ? (own < 0 ? 1 : own / RankingPageSize + 1) : Math.Min(s.pg, pages);
             return new RankingAnswer
             {
                 pg = pg, mpg = pages, st = (byte)(own < 0 ? 0 : 2), rnk = own + 1, tl = 3 * 24 * 60,
-                rdl = table.Skip((pg - 1) * RankingPageSize).Take(RankingPageSize).Select(p => RankOf(p, s.rt)).ToArray(),
+                rdl = table.Skip((pg - 1) * RankingPageSize).Take(RankingPageSize).ToArray(),
                 bnd = Enum.GetValues(typeof(RankingType)).Cast<int>().Where(t => Table(t).Count > 0)
                     .Select(t => new BannerData.NetworkData { type = (int)BannerType.RANKING, id = t, bnr = "banner_ranking_" + t }).ToArray(),
-                gnr = "{}",
+                gnr = gnr,
             };
         }
 

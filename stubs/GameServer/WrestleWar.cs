@@ -32,7 +32,7 @@ namespace GameServer
             public int startInDays = 1, regDays = 2, days = 3, grade = 4, promote = 2, demoteAfter = 6;
             public Rival[] league = new Rival[0];    // the seeded players of the player's league
         }
-        public class Opponent { public string nm; public int df; }
+        public class Opponent { public uint pid; public int df; }   // a player of data/players and the difficulty of fighting it
         public class War : WarInfoData.NetworkData
         {
             public int startInDays, days = 3;
@@ -142,6 +142,8 @@ namespace GameServer
             var cards = ids.Select(id => id == 0 ? null : p.gd.cd.FirstOrDefault(c => c.uid == id)).ToArray();
             if (cards.Count(c => c != null) == 0) throw new ServerError(E_ERROR.SYSTEM_ERROR);
             p.wrdd = new WrestleDeckData.NetworkData { ldr = d.ldr, fid = d.fid, cards = cards, jsid1 = d.jsid1, jsid2 = d.jsid2, jsid3 = d.jsid3, jsid4 = d.jsid4, jsid5 = d.jsid5 };
+            d.did = (byte)s.did;
+            Decks(p)[s.did - 1] = d;                 // the team registered is kept as the player's team did
             p.wr = WrestlePlayer(p);
             p.wr.reg = 1;
             p.wr.reg_ph |= (byte)(1 << (Math.Max(1, (int)info.ph) - 1));
@@ -398,14 +400,18 @@ namespace GameServer
             return new NetworkReceiveData_WarJoinSide { wid = WarInfo(), wpd = w, wdad = WarSides(p) };
         }
 
-        // The three opponents of the lane (their decks: the NPC-like copies of the player's team).
+        // The three opponents of the lane: the players the war's data names, each with its own first team.
         WarOpponentData.NetworkData[] WarOpponents(Player p)
         {
-            var team = p.gd.dd?.FirstOrDefault();
-            var ids = team == null ? new uint[0] : new[] { team.cid1, team.cid2, team.cid3, team.cid4, team.cid5 };
-            var cards = ids.Select(id => id == 0 ? null : p.gd.cd.FirstOrDefault(c => c.uid == id)).ToArray();
-            return Pvp.war.opponents.Select((o, i) => new WarOpponentData.NetworkData { uid = (900001 + i).ToString(), nm = o.nm, df = o.df,
-                wdd = new WarDeckData.NetworkData { ldr = team?.ldr ?? 0, fid = team?.fid ?? 1, cards = cards } }).ToArray();
+            return Pvp.war.opponents.Select(o =>
+            {
+                var op = FindPlayer(o.pid);
+                var team = op.gd.dd?.FirstOrDefault();
+                var ids = team == null ? new uint[0] : new[] { team.cid1, team.cid2, team.cid3, team.cid4, team.cid5 };
+                var cards = ids.Select(id => id == 0 ? null : op.gd.cd.FirstOrDefault(c => c.uid == id)).ToArray();
+                return new WarOpponentData.NetworkData { uid = op.id.ToString(), nm = op.gd.slf.nm, df = o.df,
+                    wdd = new WarDeckData.NetworkData { ldr = team?.ldr ?? 0, fid = team?.fid ?? 1, cards = cards } };
+            }).ToArray();
         }
 
         [Protocol(E_PROTOCOL.E_PROTOCOL_JOIN_WAR_LANE)]

@@ -11,7 +11,7 @@ public class NetworkSendData_GetWarBattleResult : NetworkSendData
     public NetworkSendData_GetWarBattleResult( byte pd_id, bool fp, int dif )
     {
       this.pd_id = pd_id;
-      this.fp = 0;
+      this.fp = (byte)(fp ? 1 : 0);
       this.dif = dif;
     }
 

@@ -462,7 +462,7 @@ public class CationWarPrepController : SceneMainBase
                 yield return StartCoroutine(confirmStartWarBattle());
             }
         }
-        else if (name == "NormalPower")
+        else if (name == "NormalPower" || name == "FullPower")
         {
             ZENNEDEXYesNo.Blocked yesno = new ZENNEDEXYesNo.Blocked();
             yield return yesno.YesNo(ZENNEDEXRoot.YesNo(LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_DEPART"), LocalizationManager.instance.GetLocalizedValue("MSG_WAR_DIALOGBODY_DEPART")));
@@ -471,14 +471,14 @@ public class CationWarPrepController : SceneMainBase
                 PlayerPrefs.SetInt("mdid", deckId);
                 GameData.Instance.playerRequestData.warDeckId = (byte)(deckId + 1);
 
-                fullPower = false;
+                fullPower = name == "FullPower";
                 if (isAuto)
                 {
                     yield return StartCoroutine(autoBattling());
                 }
                 else
                 {
-                    yield return StartCoroutine(confirmStartWarBattle());
+                    yield return StartCoroutine(confirmStartWarBattle(fullPower));
                 }
             }
         }
