@@ -117,6 +117,25 @@ namespace Game.Tests
             Assert.Equal(4, GameWorkData.Instance.wrestlePlayer.rank);
         }
 
+        // W7: the league ranking popup lists the player's league by points, a page at a time (first the player's), and closes.
+        [Fact]
+        public void TheLeagueRankingPopupPagesThroughTheLeagueAndCloses()
+        {
+            EnterWrestleMain();
+            Tap("RankDetail");
+            string Popup() { var s = HostScreen.Print(); return s.Substring(s.IndexOf("(WrestlePhaseRankingController)")); }
+            string page = Popup();
+            Assert.True(page.IndexOf("\"Tester\"") > page.IndexOf("\"4\"") && page.IndexOf("\"Tester\"") < page.IndexOf("\"Sassa\""), page);   // 250 points: 4th
+            Assert.Contains("\"Maeda\"", page);
+            Tap("LeftMost");
+            page = Popup();
+            Assert.Contains("\"Hachisuka\"", page);
+            Assert.Contains("\"420\"", page);
+            Assert.DoesNotContain("\"Tester\"", page);
+            Tap("Close");
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<WrestlePhaseRankingController>());
+        }
+
         // W5: koban buy the fever gauge full (dialog with koban before and after), then a full gauge starts fever.
         [Fact]
         public void BuyingFeverFillsTheGaugeAndStartsFever()
@@ -135,6 +154,32 @@ namespace Game.Tests
             Assert.True(GameWorkData.Instance.wrestlePlayer.fever);
             Assert.Equal(1, Me.wr.fv_rm);
             Assert.True(CationWrestleController.Instance.inFeverText.activeInHierarchy);
+        }
+
+        // W2, W6: a team edited in the editor and registered without saving is the player's team 1: the prep screen shows it and
+        // lets it fight (the theme check passes); the prep screen's team button opens the editor.
+        [Fact]
+        public void TheRegisteredTeamIsThePrepScreensTeam()
+        {
+            LogInToHome(s => s.WrestleStart = DateTime.Today);
+            Tap("eventBannerCanvasBasho", GameScene.WrestleRegist);
+            AfterMovie();
+            Tap("RegistButton", GameScene.ManageDeck);
+            Tap("Deck_0/Card_2");                                               // spear units only: 1, 2 and 7 for 3, 5 and 6
+            Tap("cardList/" + CardList.Instance.cardStillList.First(c => c.cardData.uniqueID == 7).name);
+            Tap("Deck_0/Card_3");
+            Tap("Remove");
+            Tap("Deck_0/Card_4");
+            Tap("Remove");
+            Tap("Regist");
+            Tap("Decide", GameScene.WrestleMain);
+            AfterMovie();
+            Assert.Equal(new uint[] { 1, 2, 7, 0, 0 }, new[] { Me.gd.dd[0].cid1, Me.gd.dd[0].cid2, Me.gd.dd[0].cid3, Me.gd.dd[0].cid4, Me.gd.dd[0].cid5 });
+            Tap("StartButton", GameScene.DaimyoPrep);
+            var prep = UnityEngine.Object.FindObjectOfType<CationDaimyoPrepController>();
+            Assert.Equal(7u, GameData.Instance.deckData[0].cid3);
+            Assert.False(prep.wrestleStartButton.disable);
+            Tap("ManageDeck", GameScene.ManageDeck);
         }
 
         // In session with a team of spear units (the theme's) registered: the main screen's start button, the prep screen.
@@ -203,6 +248,11 @@ namespace Game.Tests
             Assert.Equal(1, Me.wr.stew);
             Assert.Equal(koban - 5, Me.gd.slf.kb);
             Assert.Equal(1, GameWorkData.Instance.wrestlePlayer.stew);
+            Tap("Close");                                                       // the "recovered" dialog, the list; then the match starts
+            Tap("Cancel");
+            Tap("Battle");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Assert.Equal(0, Me.wr.stew);
         }
 
         // W3: on the first day the toggle opts in or out of the second day; it shows what the server keeps.
@@ -237,6 +287,7 @@ namespace Game.Tests
             Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT"), LocalizationManager.GetValue("MSG_WRESTLE_TIER_4"),
                 string.Format(LocalizationManager.GetValue("MSG_GENERAL_NTH_PLACE"), "4")), screen);
             Assert.Contains(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT_UNCHANGED"), screen);
+            Assert.Contains("三段目で4位でした", screen);                       // grade 4's name
             Assert.Equal(presents + 1, Me.prs.Count);
             Assert.Equal(50, Me.prs.Last().rn);
             Tap("Close");
@@ -308,7 +359,7 @@ namespace Game.Tests
         {
             var prep = CationWarPrepController.Instance;
             Tap(button);
-            if (button == "NormalPower") Tap("Decide");
+            if (button != "StartButton") Tap("Decide");
             Seeded.RunUntil(() => prep.nextButton.gameObject.activeInHierarchy);
             Assert.True(prep.nextButton.gameObject.activeInHierarchy, HostScreen.Print());
             return HostScreen.Print();
@@ -344,23 +395,64 @@ namespace Game.Tests
             Assert.Equal(WarBattlePlayerStatus.NONE, GameWorkData.Instance.warPlayer.battleStatus);
         }
 
-        // A5: with no riceball the departure offers the recovery list; a riceball bought there takes its koban.
+        // A4, A5: with fewer than 3 riceballs a full-power departure offers the recovery list; a riceball bought there takes its
+        // koban, its dialog closes and the departure then goes.
         [Fact]
-        public void WithNoRiceballTheDepartureOffersThemForKoban()
+        public void WithTooFewRiceballsTheDepartureOffersThemForKoban()
         {
-            LogInToHome(s => s.FindPlayer(100001).war = new WarPlayerData.NetworkData { rb = 0 });
+            LogInToHome(s => s.FindPlayer(100001).war = new WarPlayerData.NetworkData { rb = 2 });
             JoinWar();
             int koban = Me.gd.slf.kb;
-            Tap("NormalPower");
+            Tap("FullPower");
             Tap("Decide");
             Assert.Contains(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_RICEBALL_LACKING"), HostScreen.Print());
             Tap("Decide");
             Seeded.RunUntil(() => HostScreen.Print().Contains("[Btn]"));
             Tap("Btn");
             Assert.Contains("おにぎりが1回復しました", Tap("Yes"));
-            Assert.Equal(1, Me.war.rb);
+            Assert.Equal(3, Me.war.rb);
             Assert.Equal(koban - 10, Me.gd.slf.kb);
-            Assert.Equal(1, GameWorkData.Instance.warPlayer.riceball);
+            Assert.Equal(3, GameWorkData.Instance.warPlayer.riceball);
+            Tap("Close");
+            Tap("Cancel");
+            Battle("FullPower");
+            Assert.Equal(0, Me.war.rb);
+        }
+
+        // A4: full power asks, takes 3 riceballs and doubles the points; the next battle of the chain goes on at full power. The
+        // opponents each bring their own player's team.
+        [Fact]
+        public void FullPowerTakesThreeRiceballsAndDoublesThePoints()
+        {
+            LogInToHome();
+            JoinWar();
+            Assert.Equal(new[] { 3, 5, 2 }, GameWorkData.Instance.warOpponentList.Select(o => (int)o.deck.cards[0].id));    // Hanako's, Kotaro's, Mikan's
+            string screen = Battle("FullPower");
+            Assert.Equal(5, Me.war.rb);
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_POINTS_EARNED"), 40), screen);
+            Tap("NextBattle");
+            var prep = CationWarPrepController.Instance;
+            Seeded.RunUntil(() => prep.startButton.gameObject.activeInHierarchy);
+            Assert.Equal(LocalizationManager.GetValue("MSG_WAR_FULL_POWER"), prep.startButtonText.text);
+        }
+
+        // A8: the war ranking lists the side's players by war points, with the war's period and the player's place: a won
+        // battle's points put the player above Hanako (15).
+        [Fact]
+        public void TheWarRankingFollowsTheWarPoints()
+        {
+            LogInToHome();
+            JoinWar();
+            Battle("NormalPower");
+            Tap("Back", GameScene.WarMain);
+            AfterMovie();
+            string screen = Tap("RankingList", GameScene.CationRanking);
+            var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
+            Assert.True(lines.IndexOf("\"Tester\"") < lines.IndexOf("\"Hanako\""), screen);
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_GENERAL_PLACEMENT") + "：1\"", screen);
+            Assert.Contains("\"" + LocalizationManager.GetValue("MSG_WAR_POINTS") + "：20\"", screen);
+            var info = GameWorkData.Instance.warInfo;
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_GENERAL_DATES"), info.startDate.ToYearlessShortString(), info.endDate.ToYearlessShortString()), screen);
         }
 
         // A8: the first visit after a war day ended shows that day's rewards page by page: the top-seven reward of the side's
