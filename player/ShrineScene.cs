@@ -179,9 +179,9 @@ namespace Player
                 s_detailFilling = true;
                 if (detail.masterDaimyoBanner == null || detail.masterDaimyoBanner.titleTextDungeon == null)
                     detail.masterDaimyoBanner = (DaimyoBannerController)EngineHost.CreateBlank(typeof(DaimyoBannerController), "DaimyoBanner");
-                if (detail.masterStageHint == null || detail.masterStageHint.stageText == null)
+                if (detail.masterStageHint == null || detail.masterStageHint.masterCardFace == null || detail.masterStageHint.masterCardFace.rank == null)
                     detail.masterStageHint = (StageHintItemController)EngineHost.CreateBlank(typeof(StageHintItemController), "StageHint");
-                if (detail.dropList != null && detail.dropList.masterDrop == null)
+                if (detail.dropList != null && (detail.dropList.masterDrop == null || detail.dropList.masterDrop.firstReward == null))
                     detail.dropList.masterDrop = (ShrineDropDetailController)EngineHost.CreateBlank(typeof(ShrineDropDetailController), "ShrineDropDetail");
                 if (detail.dropList != null && detail.dropList.content == null)
                     detail.dropList.content = EngineHost.CreatePlaceholderChild(detail.dropList.gameObject, "content").transform;
