@@ -49,6 +49,13 @@ namespace Player
             if (c is MemoriesController m) m.nyamons = Nyamons(m.gameObject, m.nyamons);
             // the talk's open log window: none until btnlog makes one
             if (c is TalkController t && t.log != null && t.log.isPlaceholder) { UnityEngine.Object.DestroyImmediate(t.log); t.log = null; }
+            // the talk's auto button carries the toggle under the name its button looks up, so that a tap flips it
+            if (c is TalkController a && a.autoBtn != null && !(a.autoBtn is ZENNEDEXToggle))
+            {
+                var go = a.autoBtn.gameObject;
+                UnityEngine.Object.DestroyImmediate(a.autoBtn);
+                a.autoBtn = go.AddComponent<ZENNEDEXToggle>();
+            }
         }
 
         static Image[] Nyamons(GameObject parent, Image[] blanks)
