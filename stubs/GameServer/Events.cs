@@ -9,11 +9,6 @@ using Newtonsoft.Json;
 
 namespace GameServer
 {
-    public partial class Player
-    {
-        public List<string> fav = new List<string>();   // favourite helpers (their helper uid)
-    }
-
     public class EventsConf
     {
         public HelperData.NetworkData[] npcHelpers = new HelperData.NetworkData[0];
@@ -127,20 +122,11 @@ namespace GameServer
             foreach (var o in Players.Where(o => o != p && o.gd.cd != null))
             {
                 var c = o.gd.cd.FirstOrDefault(x => x.uid == o.gd.slf.hid) ?? o.gd.cd.FirstOrDefault();
-                if (c != null) list.Add(new HelperData.NetworkData { cd = c, hpid = o.id.ToString(), nm = o.gd.slf.nm, lv = o.gd.slf.lv, si = "", lu = DateTime.Now.AddHours(-2).ToString(DateFormat) });
+                if (c != null) list.Add(new HelperData.NetworkData { cd = c, hpid = o.id.ToString(), nm = o.gd.slf.nm, lv = o.gd.slf.lv, si = "", lu = DateTime.Now.AddHours(-2).ToString(DateFormat),
+                    tg = (byte)(p.follows.Contains(o.id) ? 1 : 0), flw = (byte)(o.follows.Contains(p.id) ? 1 : 0), fav = (byte)(p.favs.Contains(o.id) ? 1 : 0) });
             }
             list.AddRange(Events.npcHelpers);
-            foreach (var h in list) h.fav = (byte)(p.fav.Contains(h.hpid) ? 1 : 0);
             return new NetworkReceiveData_GetHelperList { hl = list.ToArray(), ct = DateTime.Now.ToString(DateFormat) };
-        }
-
-        [Protocol(E_PROTOCOL.E_PROTOCOL_TOGGLE_FAVOURITE_STATUS)]
-        NetworkRecieveData ToggleFavoriteStatus(Request q)
-        {
-            var uid = q.Send<NetworkSendData_ToggleFavoriteStatus>().t_uid;
-            var p = q.Player;
-            if (!p.fav.Remove(uid)) p.fav.Add(uid);
-            return new NetworkReceiveData_ToggleFavoriteStatus { istg = 1 };
         }
     }
 }
