@@ -92,12 +92,16 @@ namespace GameServer
             var p = q.Player;
             var wr = WrestleInfo();
             var wa = WarInfo();
+            var war = new NetworkReceiveData_GetWarData();     // the war rewards due, as the war screen would get them
+            WarRewards(p, wa, war);
             return new NetworkRecieveData_GetOngoingRequestTypes
             {
                 rtd = p.gd.rqtd ?? new RequestTypeData.NetworkData[0],
                 gd = PartOf(p.gd, new[] { "slf", "pr" }),
-                wrid = wr, wrpd = wr == null ? null : WrestlePlayer(p),
-                waid = wa, wapd = wa == null ? null : p.war ?? new WarPlayerData.NetworkData(),
+                wrid = wr, wrpd = wr == null ? null : WrestlePlayer(p), wrrd = p.wr == null ? null : PhaseRewards(p, wr),
+                wrpn = (byte)PhaseNotice(ref p.wrph, Home.wrestlePhase >= 0 ? Home.wrestlePhase : WrestleHomePhase()),
+                waid = wa, wapd = wa == null ? null : p.war ?? new WarPlayerData.NetworkData(), warprd = war.warprd, warrd = war.warrd,
+                wapn = (byte)PhaseNotice(ref p.waph, Home.warPhase > 0 ? Home.warPhase : WarHomePhase()),
                 mock = 1, mpd = Mock(p),
             };
         }
