@@ -18,6 +18,9 @@ namespace Player
                 "zenkokuEventButton=eventBannerCanvasZenkoku", "wrestleEventButton=eventBannerCanvasBasho", "warEventButton=eventBannerCanvasKassen",
                 "*masterEventConCon", "*masterMockBattleYesNo", "*masterWrestlePhaseReward", "*masterWarReward", "*masterWarPhaseReward" },
             [typeof(EventList)] = new[] { "*masterBanner" },
+            [typeof(EventBannerController)] = new[] { "details=Details", "*masterRequestInfo" },
+            [typeof(RequestInfoController)] = new[] { "Close", "SkillDetails", "*masterRequestSkillListDetail" },
+            [typeof(RequestSkillListDetailController)] = new[] { "Close", "*masterSkillDetail" },
             [typeof(CationDaimyoController)] = new[] { "Back", "Help", "TaskList", "Memory", "RewardList", "HighlightCard", "NextCard",
                 "*masterMemoriesController", "*masterCardDetail", "*masterFirstClearReward" },
             [typeof(CationEventDiffController)] = new[] { "memoriesList=Memory", "rewardList=RewardList", "Back", "Help", "TaskList", "HighlightCard",
@@ -97,6 +100,8 @@ namespace Player
                 PrepDecks(ep.playerDeck);
                 EngineHost.CreatePlaceholderChild(ep.gameObject, "KoukenTotalBonus").AddComponent<KoukenTotalBonusController>();   // the deck's contribution bonus
             }
+            // the quest list's scene: its event list is the quests' (an event opened there goes back to it)
+            if (s == GameScene.EventQuest) ((CationEventController)main).eventList.isQuest = true;
             // the event page's stage list (its header banner is the event's)
             if (main is CationEventDiffController) EngineHost.CreatePlaceholderChild(main.gameObject, "RequestList").AddComponent<DaimyoRequestList>();
             // the helper list panel of the scene
