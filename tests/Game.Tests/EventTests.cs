@@ -51,7 +51,43 @@ namespace Game.Tests
             Assert.Contains("\"" + Me.gd.rqtd.Single(r => r.id == 17).rel.ToString("#,##0") + "\"", screen);
             Assert.Contains("[Item_0]", screen);
             Assert.DoesNotContain("[Item_1]", screen);                    // event 17 has one stage
+            Tap("nonDaimyoBanner/Details");
+            screen = Tap("SkillDetails");                                 // event 17's contribution skills: bases 1 and 3
+            Assert.Contains("dialog masterRequestSkillListDetail(Clone) (RequestSkillListDetailController)", screen);
+            Assert.Contains("\"火炎斬\"", screen);
+            Assert.Contains("\"疾風\"", screen);
+            Tap("Close");
+            Tap("Close");
             Tap("Back", GameScene.EventMain);
+        }
+
+        // E1: the quest list opens an event page whose Back returns to the quest list.
+        [Fact]
+        public void AnEventOpenedFromTheQuestListGoesBackToIt()
+        {
+            LogInToEventMain();
+            Tap("eventBannerCanvasShrine", GameScene.EventQuest);
+            Tap("Item_17", GameScene.EventDiff);
+            Assert.Equal(1, PlayerPrefs.GetInt("eiq"));
+            Tap("Back", GameScene.EventQuest);
+            Tap("Back", GameScene.EventMain);
+        }
+
+        // E1: a wrestle and a war phase begun since the last notice are noticed once at the hub, not again on the next visit.
+        [Fact]
+        public void TheHubNoticesNewWrestleAndWarPhasesOnce()
+        {
+            string screen = LogInToEventMain(p =>
+            {
+                server.WrestleStart = server.WarStart = DateTime.Today.AddDays(-1);   // both on their second day
+                p.wrph = p.waph = 1;
+            });
+            Assert.Contains(LocalizationManager.GetValue("MSG_WRESTLE_PHASE_CHANGE"), screen);
+            Assert.Contains(LocalizationManager.GetValue("MSG_WAR_PHASE_CHANGE"), Tap("Close"));
+            Assert.DoesNotContain("(KTUIConfirm)", Tap("Close"));
+            Assert.Equal((2, 2), (Me.wrph, Me.waph));
+            Tap("eventBannerCanvasShrine", GameScene.EventQuest);
+            Assert.DoesNotContain("(KTUIConfirm)", HostScreen.Print());
         }
 
         // E3, E4: a daimyo shows its friendship progress and its open stages with their clear marks; a stage's detail shows its points.
@@ -69,6 +105,8 @@ namespace Game.Tests
             Assert.Equal(1, PlayerPrefs.GetInt("cdid"));
             screen = Tap("Details");
             Assert.Contains("ShrineRequestDetailController", screen);
+            Assert.Contains("[masterCardFace(Clone)]", screen);              // the stage's enemies
+            Assert.Contains("[ShrineDropDetail(Clone)]", screen);            // and its drops
         }
 
         // E5, E6: choosing a helper and starting a dungeon stage takes its rice on the server and enters the shrine.
@@ -87,6 +125,24 @@ namespace Game.Tests
             Assert.Equal(rice - ConstData.Instance.requestDetailData[2].rice_start, Me.gd.slf.fo);
             Assert.Equal(2, Me.dungeon.ds.rid);
             Assert.Equal(Me.gd.slf.fo, GameData.Instance.playerData.nFood);
+        }
+
+        // E5: a followed player's helper shows the favourite button; made a favourite, it stays one (listed first) on the next list.
+        [Fact]
+        public void AFollowedHelperMadeAFavouriteStaysOne()
+        {
+            LogInToEventMain(p => p.follows.Add(100003));
+            Tap("eventBannerCanvasDaimyo", GameScene.DaimyoMain);
+            Tap("N1");
+            string screen = Tap("Item_1", GameScene.ShrineFriendSelect);
+            Assert.Equal(1, screen.Split('\n').Count(l => l.Contains("[OkiniOff]")));   // Kotaro's only
+            Tap("OkiniOff");
+            Assert.Contains(100003u, Me.favs);
+            Tap("Back", GameScene.DaimyoMain);
+            Tap("Item_1", GameScene.ShrineFriendSelect);
+            var kotaro = UnityEngine.Object.FindObjectsOfType<EventFriendItemController>().Single(i => i.itemData.uid == "100003");
+            Assert.True(kotaro.favOnBtn.activeSelf);
+            Assert.Equal(0, kotaro.transform.GetSiblingIndex());
         }
 
         // E10: an event stage's preparation shows the contribution bonus the deck's and the helper's skills give.
@@ -127,9 +183,10 @@ namespace Game.Tests
             Assert.Equal(4, screen.Split('\n').Count(l => l.Contains("[masterMemoriesItem(Clone)]")));   // stories at 0 and 20 points (30 held), stage 1's intro and outro
             Assert.Contains("\"戦闘後\"", screen);
 
-            ClientSettingData.Instance.isMessageAuto = true;
             Tap("masterMemoriesItem(Clone)");                             // the outro: two lines
             var talk = TalkController.Instance;
+            Tap("btnauto");                                               // auto on
+            Assert.True(talk.autoBtn.isOn);
             Seeded.RunUntil(() => talk == null, 10);
             Assert.True(talk.isEnd);
             Assert.Contains("見事であった。", talk.logs);
