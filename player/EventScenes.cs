@@ -18,6 +18,9 @@ namespace Player
                 "zenkokuEventButton=eventBannerCanvasZenkoku", "wrestleEventButton=eventBannerCanvasBasho", "warEventButton=eventBannerCanvasKassen",
                 "*masterEventConCon", "*masterMockBattleYesNo", "*masterWrestlePhaseReward", "*masterWarReward", "*masterWarPhaseReward" },
             [typeof(EventList)] = new[] { "*masterBanner" },
+            [typeof(EventBannerController)] = new[] { "details=Details", "*masterRequestInfo" },
+            [typeof(RequestInfoController)] = new[] { "Close", "SkillDetails", "*masterRequestSkillListDetail" },
+            [typeof(RequestSkillListDetailController)] = new[] { "Close", "*masterSkillDetail" },
             [typeof(CationDaimyoController)] = new[] { "TaskList", "Memory", "RewardList", "HighlightCard", "NextCard",
                 "*masterMemoriesController", "*masterCardDetail", "*masterFirstClearReward" },
             [typeof(CationEventDiffController)] = new[] { "memoriesList=Memory", "rewardList=RewardList", "TaskList", "HighlightCard",
@@ -48,6 +51,13 @@ namespace Player
             if (c is MemoriesController m) m.nyamons = Nyamons(m.gameObject, m.nyamons);
             // the talk's open log window: none until btnlog makes one
             if (c is TalkController t && t.log != null && t.log.isPlaceholder) { UnityEngine.Object.DestroyImmediate(t.log); t.log = null; }
+            // the talk's auto button carries the toggle under the name its button looks up, so that a tap flips it
+            if (c is TalkController a && a.autoBtn != null && !(a.autoBtn is ZENNEDEXToggle))
+            {
+                var go = a.autoBtn.gameObject;
+                UnityEngine.Object.DestroyImmediate(a.autoBtn);
+                a.autoBtn = go.AddComponent<ZENNEDEXToggle>();
+            }
         }
 
         static Image[] Nyamons(GameObject parent, Image[] blanks)
@@ -89,6 +99,8 @@ namespace Player
                 PrepDecks(ep.playerDeck);
                 EngineHost.CreatePlaceholderChild(ep.gameObject, "KoukenTotalBonus").AddComponent<KoukenTotalBonusController>();   // the deck's contribution bonus
             }
+            // the quest list's scene: its event list is the quests' (an event opened there goes back to it)
+            if (s == GameScene.EventQuest) ((CationEventController)main).eventList.isQuest = true;
             // the event page's stage list (its header banner is the event's)
             if (main is CationEventDiffController) EngineHost.CreatePlaceholderChild(main.gameObject, "RequestList").AddComponent<DaimyoRequestList>();
             // the helper list panel of the scene
