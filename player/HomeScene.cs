@@ -114,7 +114,12 @@ namespace Player
                 digits.spriteReward = Blanks<Sprite>("reward", 50);  // the reward icons GetReward picks by type and id
                 digits.spriteRewardTW = Blanks<Sprite>("rewardTW", 50);
             }
-            var left = bar.GetComponent<LeftBar>();
+            Counters(bar.GetComponent<LeftBar>());
+        }
+
+        // A left bar's counters (the top bar's, the village's resource panel's).
+        public static void Counters(LeftBar left)
+        {
             Label<SyncFuku>(left.fukuContainer);
             Label<SyncKichi>(left.kichiContainer);
             Label<SyncFire>(left.fireContainer);

@@ -70,6 +70,7 @@ namespace Player
                 var desc = items.PrefabItem.AddComponent<ItemDesc>();
                 Named(Field<GameObject>(desc, "btnToShop"), "ShopBtn");
                 Named(Field<GameObject>(desc, "btnUse"), "UseBtn");
+                Field<GameObject>(desc, "PrefabBillingDialog").AddComponent<ShopFoodRecoverDialogController>();   // a food ticket's Use opens the recovery dialog
                 Object.DestroyImmediate(items.PrefabItemNotAvailable);
                 items.PrefabItemNotAvailable = GameObject.CreatePlaceholder("PrefabItemNotAvailable", true);
                 HomeScene.Bars(t);

@@ -41,6 +41,7 @@ namespace Player
             if (c is FoodRecoverShopButton) Holds<ShopFoodRecoverDialogController>(c, "PrefabBillingDialog");
             if (c is ShopFoodRecoverItemDesc)
             {
+                c.gameObject.AddComponent<RowName>();
                 Holds<ShopRecoverKobanYesNo>(c, "PrefabFoodRecoverKobanYesNo");
                 Holds<ShopRecoverTicketYesNo>(c, "PrefabFoodRecoverTicketYesNo");
                 Holds<KobanLackConfirmYesNo>(c, "PrefabKobanLackConfirmYesNo");
@@ -77,6 +78,16 @@ namespace Player
         public static void Build(GameScene s, Component main)
         {
             if (main is CationHomeMain && IAPManager.Instance == null) GameObject.CreatePlaceholder("IAPManager").AddComponent<IAPManager>();
+        }
+
+        // A recovery row's copy is named by what it uses once the list has filled it ("Koban_13", "Ticket_7"), so that a tap can name it.
+        class RowName : MonoBehaviour
+        {
+            void Start()
+            {
+                var row = GetComponent<ShopFoodRecoverItemDesc>();
+                name = row.shopCommandData != null ? "Koban_" + row.shopCommandData.nCid : "Ticket_" + row.rewardItem.rewardId;
+            }
         }
 
         static void Holds<T>(Component c, string field) where T : Component

@@ -14,6 +14,13 @@ namespace Player
                 Under(Get<Object>(v, n), canvas);
             // the builders sit in the resource panel, Home in the menu: another player's village hides both
             foreach (var n in new[] { "builderText", "addBuilder" }) Under(Get<Object>(v, n), Get<GameObject>(v, "resource").transform);
+            // the resource panel slides out by its toggle and shows the player's counts (the left bar, as the top bar's)
+            var panel = Get<GameObject>(v, "resource").AddComponent<VillageResource>();
+            var left = GameObject.CreatePlaceholder("LeftBar").AddComponent<LeftBar>();
+            left.transform.SetParent(panel.transform, false);
+            Set(panel, "leftBar", left);
+            HomeScene.Counters(left);
+            Button(panel.transform, "ResourceToggle", panel.gameObject);
             Under(Get<Object>(v, "homeButton"), Get<GameObject>(v, "menu").transform);
             var map = Get<Transform>(v, "villageParent");
             foreach (var n in new[] { "backgroundSky", "buildingParent", "grid" }) Under(Get<Object>(v, n), map);
@@ -34,7 +41,11 @@ namespace Player
             var option = Get<BuildingOption>(v, "buildingOption");
             AsButton(Get<GameObject>(option, "upgradeButton"), "Upgrade", option.gameObject);
             AsButton(Get<GameObject>(option, "decideButton"), "Decide", option.gameObject);
-            foreach (var n in new[] { "Hide", "Close" }) Button(option.transform, n, option.gameObject);
+            // Upgrade and Hide sit in the edit part, which another player's village hides
+            var edit = Get<GameObject>(option, "edit").transform;
+            Under(Get<Object>(option, "upgradeButton"), edit);
+            Button(edit, "Hide", option.gameObject);
+            Button(option.transform, "Close", option.gameObject);
             option.gameObject.SetActive(false);
             // the building prefabs (project assets): a building is a button by its own name, its script takes the taps
             Prefab(v, "buildingPrefab", null);
@@ -102,6 +113,10 @@ namespace Player
             var go = GameObject.CreatePlaceholder("Building", true);
             if (kind != null) go.AddComponent(kind);
             var drag = Get<BuildingDrag>(go.AddComponent<Building>(), "buildingDrag");
+            // the move handle ("Selected", shown while the building is moved; a tap on it puts it away)
+            drag.name = "Selected";
+            drag.gameObject.AddComponent<KTUIButton>().messageReciever = drag.gameObject;
+            drag.gameObject.SetActive(false);
             var button = go.AddComponent<KTUIButton>();
             button.messageReciever = go;
             // it doesn't sink when pressed (its release would put it back where a drag started); its move handle carries

@@ -55,7 +55,8 @@ namespace GameServer
             return Rows(Table<ConstRequestDungeonData>("RequestDungeonData")).FirstOrDefault(r => r.request_detail_id == rid && r.stage == stageNum);
         }
 
-        // Koban prices by command id (2: continuing a lost dungeon stage); server.conf KOBAN_COMMAND_<id> overrides.
+        // Koban prices by command id: the shop's price of a command it sells (data/shop.json), else 50 to continue a lost
+        // dungeon stage (2) and 10 for the rest; server.conf KOBAN_COMMAND_<id> overrides.
         [Protocol(E_PROTOCOL.E_PROTOCOL_GETKOBANCOMMAND)]
         NetworkRecieveData GetKobanCommand(Request q)
         {
@@ -66,7 +67,7 @@ namespace GameServer
             };
         }
 
-        static int KobanPrice(int id) { return id == 2 ? 50 : 10; }
+        int KobanPrice(int id) { return Shop.FirstOrDefault(r => r.cid == id)?.pc ?? (id == 2 ? 50 : 10); }
 
         NetworkRecieveData_ProceedShrineStage StageAnswer(Player p)
         {
