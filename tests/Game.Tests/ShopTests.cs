@@ -136,23 +136,46 @@ namespace Game.Tests
             Assert.Equal(5, Me.gd.slf.kb);
         }
 
-        // K5: food recovered with koban (10 food for 5 koban) and with a large ticket (30 food).
+        // K5: food recovered with koban (10 food for 5 koban) and with a medium ticket (20 food, as its row says).
         [Fact]
         public void FoodIsRecoveredWithKobanOrATicket()
         {
             LogInToShop();
             Tap("Back", GameScene.CationHome);
             Me.gd.slf.fo = 20;
-            Tap("FoodRecoverButton");
-            NameRow<ShopFoodRecoverItemDesc>(d => d.shopCommandData?.nCid == (int)KobanCommandType.RECOVER_FOOD, "KobanRow");
-            Tap("KobanRow/Btn");
+            Assert.Contains("\"兵糧を20回復\"", Tap("FoodRecoverButton"));
+            Tap("Koban_13/Btn");
             Assert.Contains("兵糧が10回復しました", Tap("Yes"));
             Assert.Equal(995, Me.gd.slf.kb);
             Assert.Equal(30, Me.gd.slf.fo);
-            Tap("Btn");                                              // the last row: the large ticket (1 held)
+            Tap("Ticket_8/Btn");
             Tap("Yes");
-            Assert.Equal(0, Me.gd.it.frl);
-            Assert.Equal(60, Me.gd.slf.fo);
+            Assert.Equal(1, Me.gd.it.frm);
+            Assert.Equal(50, Me.gd.slf.fo);
+        }
+
+        // K5: too little koban for a food pack: the koban row's button opens the lack prompt and nothing is spent.
+        [Fact]
+        public void TooLittleKobanForFoodOffersToBuySome()
+        {
+            LogInToShop(koban: 3);
+            Tap("Back", GameScene.CationHome);
+            Tap("FoodRecoverButton");
+            Assert.Contains("(KobanLackConfirmYesNo)", Tap("Koban_13/Btn"));
+            Assert.Equal(3, Me.gd.slf.kb);
+        }
+
+        // K2: a builder costs the same in the shop's expansions as the village asks for it.
+        [Fact]
+        public void ABuilderCostsTheSameInTheShopAndTheVillage()
+        {
+            LogInToShop();
+            Tap("Expansion");
+            int price = UnityEngine.Object.FindObjectsOfType<ShopItemDesc>().Single(d => d.shopCommandData.nCid == (int)KobanCommandType.INCREASE_BUILD_CAT).shopCommandData.nPrice;
+            Tap("Cancel");
+            Tap("Back", GameScene.CationHome);
+            Tap("Village");
+            Assert.Contains("小判" + price + "枚で大工猫を増やしますか？", Tap("AddBuilder"));
         }
     }
 }

@@ -28,7 +28,8 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // V1: the village shows the player's name, level, free builders and each building's level; Home leaves it.
+        // V1: the village shows the player's name, level, free builders, each building's level and the resource panel with
+        // the player's counts (its toggle slides it in); Home leaves it.
         [Fact]
         public void EnterShowsTheVillageAndHomeLeavesIt()
         {
@@ -37,6 +38,9 @@ namespace Game.Tests
             Assert.False(v.isHome, s);
             Assert.Contains("\"Testerの村\"", s);
             Assert.Contains("\"2/2\"", s);
+            Assert.Contains("\"" + Tester.gd.slf.zn.ToString("#,##0") + "\"", s);
+            Tap("ResourceToggle");
+            Assert.Equal(0, ((RectTransform)VillageResource.Instance().transform).anchoredPosition.x);
             Assert.Equal(Tester.more["vlg"]["bd"].Count(), v.BuildingDataList.Count);
             foreach (var b in v.BuildingDataList) Assert.Contains("[Building_" + b.nUniqueID + "]", s);
             Assert.True(HostInput.Tap("Home"), s);
@@ -45,8 +49,8 @@ namespace Game.Tests
             Assert.True(v.isHome, HostScreen.Print());
         }
 
-        // V2: build mode places a new lantern on the first free cell; closing build mode saves it (a BUILD command), so it
-        // comes back from the server after a new login; Reset before saving takes an unsaved one away.
+        // V2: build mode places a new lantern on the first free cell with its move handle shown; Reset before saving takes an
+        // unsaved one away; moved to another cell, closing build mode saves it there (a BUILD command).
         [Fact]
         public void BuildModePlacesANewBuildingAndSavingKeepsIt()
         {
@@ -54,18 +58,19 @@ namespace Game.Tests
             var v = Village.Instance();
             int before = v.BuildingDataList.Count;
             Tap("InstitutionButton");
-            string s = Tap("Institution_9/BuildingStill(Clone)");
+            Tap("Institution_9/BuildingStill(Clone)");
             Assert.Equal(before + 1, v.BuildingDataList.Count);
             Tap("ResetButton");
             Tap("Decide");
             Assert.Equal(before, v.BuildingDataList.Count);
             Tap("Close");
-            Tap("Institution_9/BuildingStill(Clone)");
-            s = Tap("InstitutionClose");
+            Assert.Contains("[Building]\n        [Selected]", Tap("Institution_9/BuildingStill(Clone)"));
+            DragTo("Building", 6, 2);
+            string s = Tap("InstitutionClose");
             var bd = Tester.more["vlg"]["bd"];
             Assert.Equal(before + 1, bd.Count());
             var added = bd.Last();
-            Assert.Equal(9, (int)added["tp"]);
+            Assert.Equal((9, 6, 2), ((int)added["tp"], (int)added["px"], (int)added["py"]));
             Assert.Contains("[Building_" + (int)added["uid"] + "]", s);
         }
 
@@ -126,7 +131,8 @@ namespace Game.Tests
             Assert.Equal(new[] { false, true }, UnityEngine.Object.FindObjectsOfType<AvatarStill>().Select(a => a.GetComponent<KTUIToggle>().isOn));
         }
 
-        // V5: Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters.
+        // V5: Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters,
+        // and the resource panel shows them.
         [Fact]
         public void CollectAddsTheBuildingsResourcesToTheCounters()
         {
@@ -134,11 +140,12 @@ namespace Game.Tests
             var slf = Tester.gd.slf;
             int fire = slf.pf, zeni = slf.zn;
             EngineHost.RunFrames(60);
-            Tap("CollectButton");
+            string s = Tap("CollectButton");
             // castle lv2: bonus 140 %; fire hall lv2 makes 200 a day, the exchange lv1 (zeni) 100: a day's worth each
             Assert.Equal(fire + 280, slf.pf);
             Assert.Equal(zeni + 140, slf.zn);
             Assert.Equal(fire + 280, GameData.Instance.playerData.nPropFire);
+            Assert.Contains("\"" + (zeni + 140).ToString("#,##0") + "\"", s);
         }
 
         // The rule: resources grow with the minutes since the last collection (rate a day, times the castle bonus), up to a day's.
@@ -224,7 +231,8 @@ namespace Game.Tests
             Assert.Equal(2, (int)Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 6)["vcid"]);
         }
 
-        // V7: another player's village from their profile: their buildings, no build menu, Back instead of Home.
+        // V7: another player's village from their profile: their buildings, no build menu or resource panel, Back instead of
+        // Home; a building's option shows neither Upgrade nor Hide.
         [Fact]
         public void AnotherPlayersVillageShowsWithoutEditButtons()
         {
@@ -243,6 +251,11 @@ namespace Game.Tests
             Assert.DoesNotContain("[InstitutionButton]", s);
             Assert.DoesNotContain("[AddBuilder]", s);
             Assert.DoesNotContain("[Home]", s);
+            Assert.DoesNotContain("[ResourceToggle]", s);
+            s = Tap("Building_2");
+            Assert.Contains("[Close]", s);
+            Assert.DoesNotContain("[Upgrade]", s);
+            Assert.DoesNotContain("[Hide]", s);
         }
     }
 }
