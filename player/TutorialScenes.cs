@@ -1,5 +1,6 @@
 // The tutorial's scene parts that the missing scene and prefab files hold: the battle replay's buttons, its face list and
 // its prefabs (units, faces, the start banner, the end window), and the units' effect animations.
+using System.Linq;
 using UnityEngine;
 using GameScene = CationGameController.GameScene;
 
@@ -25,6 +26,10 @@ namespace Player
             // the end window's replayCon is set by the scene when it opens the window
             Object.DestroyImmediate(replay.masterReplayEnd.replayCon.gameObject);
             replay.masterReplayEnd.replayCon = null;
+            // the end window's unit rows: ten (five allies, then five enemies)
+            var rows = replay.masterReplayEnd.unitResults;
+            replay.masterReplayEnd.unitResults = rows.Concat(Enumerable.Range(rows.Length, 10 - rows.Length).Select(i =>
+                EngineHost.CreatePlaceholderChild(replay.masterReplayEnd.gameObject, "unitResults[" + i + "]").AddComponent<UnitResultStatController>())).ToArray();
         }
 
         // Runs when a script on a placeholder got its fields filled (as Prefabs.Fill).

@@ -1,9 +1,8 @@
 // Stand-in for the game's server: mock battles (演習). The rival is the player's own five weakest cards under the name Kageyama;
-// a match is won by the side whose cards' attack adds up higher (a draw when even). Rating starts at 1500: +16 a win, -16 a loss;
+// a match is fought as FightDeck fights, and its replay stored (a draw when both sides stand after its turns). Rating starts at 1500: +16 a win, -16 a loss;
 // the rank is among the player and the rival (1500).
 using System;
 using System.Linq;
-using Newtonsoft.Json;
 
 namespace GameServer
 {
@@ -44,16 +43,12 @@ namespace GameServer
             var p = q.Player;
             var s = q.Send<NetworkSendData_GetMockBattleResult>();
             var deck = p.gd.dd.FirstOrDefault(d => d.did == s.pd_id) ?? throw new ServerError(E_ERROR.INVALID_DATA, "no deck " + s.pd_id);
-            int mine = new[] { deck.cid1, deck.cid2, deck.cid3, deck.cid4, deck.cid5 }.Where(u => u != 0).Sum(u => CardMaster(Card(p, u)).nAtk);
-            int theirs = MockRivalCards(p).Sum(c => CardMaster(c).nAtk);
-            byte res = mine > theirs ? (byte)1 : mine < theirs ? (byte)2 : (byte)3;
+            var (id, dt, won, _, hp, allies) = FightDeck(p, deck, MockRivalCards(p).Select(CardMaster)
+                .Select(c => (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })), 0, 1);
+            byte res = won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3;
             var m = Mock(p);
             m.mmr += res == 1 ? 16 : res == 2 ? -16 : 0;
             if (res == 1) m.wnn++;
-            uint id = (uint)(replays.Count + 1);
-            string dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            replays[id] = (dt.Replace('/', '-'), JsonConvert.SerializeObject(new { result = res, weather = 0, land_type = 1, player_side = 1, player_formation = 0,
-                opponent_formation = 0, player_leader = 1, opponent_leader = 1, player_healths = new[] { 1 }, opponent_healths = new[] { 1 }, total_turn = 0, turns = new object[0] }));
             return new NetworkRecieveData_GetMockBattleResult
             {
                 res = res, n_rnk = m.mmr >= 1500 ? 1 : 2, mpd = m,

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the lotteries (data/lotteries.json: LotteryData.NetworkData rows, each with the pool of
-// card ids it draws from; id 0 is the tutorial's three-card draw, never listed) and the draw itself.
+// card ids it draws from; id 0 is the tutorial's three-card draw, listed alone until the tutorial is finished) and the draw itself.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -58,7 +58,7 @@ namespace GameServer
         {
             var r = new NetworkReceiveData_GetOngoingLottery();
             var now = DateTime.Now;
-            foreach (var l in Lotteries.Where(l => l.id != 0 && Date(l.st) <= now && now < Date(l.ed)))
+            foreach (var l in Lotteries.Where(l => (l.id == 0) == (q.Player.gd.slf.ppt < 99) && Date(l.st) <= now && now < Date(l.ed)))
             {
                 var n = JsonConvert.DeserializeObject<LotteryData.NetworkData>(JsonConvert.SerializeObject(l));
                 q.Player.draws.TryGetValue(l.id, out n.pdc);

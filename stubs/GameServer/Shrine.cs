@@ -27,6 +27,7 @@ namespace GameServer
     public partial class Player
     {
         public Dungeon dungeon;
+        public NetworkReceiveData_SaveShrineResult shrineResult;   // a dungeon won at its last god's purification, until its result is asked
     }
 
     public partial class Server
@@ -72,7 +73,7 @@ namespace GameServer
         {
             return new NetworkRecieveData_ProceedShrineStage
             {
-                gd = PartOf(p.gd, new[] { "slf", "cd", "pr" }),
+                gd = PartOf(p.gd, new[] { "slf", "cd", "pr", "rqtd" }),
                 sc = (byte)(p.dungeon != null ? 1 : 0),
                 hc = p.dungeon?.helper ?? new CardData.NetworkData(),
                 ds = p.dungeon != null ? p.dungeon.ds : new ShrineBattleData.NetworkData { dl = new DropListData[0], siaf = new byte[20], wth = new byte[64] },
@@ -221,7 +222,15 @@ namespace GameServer
                     break;
             }
             d.ds.siaf[slot - 1] = 0;
-            return new NetworkRecieveData_InteractItem { ds = d.ds, du = d.du, pr = pr };
+            var r = Newtonsoft.Json.JsonConvert.DeserializeObject<NetworkRecieveData_InteractItem>(Newtonsoft.Json.JsonConvert.SerializeObject(
+                new NetworkRecieveData_InteractItem { ds = d.ds, du = d.du, pr = pr }));   // the stage as the client plays it out
+            // the last god purified wins a purify stage: the win is recorded as the client goes on from it (next stage or result)
+            if (pr == 1 && d.ds.wc_rm_1 == 0 && Table<ConstShrineStageData>("ShrineStageData")[d.ds.stg_id]?.nWinCondition == 4)
+            {
+                if (StageRow(d.ds.rid, d.ds.stg_n + 1) == null) q.Player.shrineResult = EndDungeon(q.Player, d.ds.rid, true);
+                else { EnterStage(q.Player, d.ds.stg_n + 1); TutorialDungeon(q.Player, d.ds.rid, d.ds.stg_n); }
+            }
+            return r;
         }
 
         [Protocol(E_PROTOCOL.E_PROTOCOL_DUNGEON_NEXT_STAGE)]
@@ -281,18 +290,26 @@ namespace GameServer
             return new NetworkReceiveData_DoDungeonScout { sc = scouted ? 1 : 0, sid = s.sid, it = p.gd.it };
         }
 
-        // The dungeon ends (cleared or given up): its drops are the player's, and it is no longer in progress.
+        // The dungeon ends (cleared or given up): its drops are the player's, and it is no longer in progress. A dungeon won by
+        // its last god's purification ended then: its result as recorded.
         [Protocol(E_PROTOCOL.E_PROTOCOL_SAVESHRINERESULT)]
         NetworkRecieveData SaveShrineResult(Request q)
         {
             var s = q.Send<NetworkSendData_SaveShrineResult>();
             var p = q.Player;
+            var won = p.shrineResult;
+            p.shrineResult = null;
+            return won ?? EndDungeon(p, s.rid, s.cl > 0);
+        }
+
+        NetworkReceiveData_SaveShrineResult EndDungeon(Player p, int rid, bool cl)
+        {
             var dl = p.dungeon?.ds.dl ?? new DropListData[0];
-            if (s.cl > 0 && p.dungeon != null) TutorialDungeon(p, p.dungeon.ds.rid, 0, true);
+            if (cl && p.dungeon != null) TutorialDungeon(p, p.dungeon.ds.rid, 0, true);
             p.dungeon = null;
             if (p.gd.pr != null) p.gd.pr.cr = 0;
-            var (apt, fcl) = EndRequest(p, s.rid, s.cl > 0);
-            return new NetworkReceiveData_SaveShrineResult { gd = PartOf(p.gd, new[] { "slf", "pr" }), dl = s.cl > 0 ? dl : new DropListData[0], aid = new int[0], apt = apt, fcl = fcl };
+            var (apt, fcl) = EndRequest(p, rid, cl);
+            return new NetworkReceiveData_SaveShrineResult { gd = PartOf(p.gd, new[] { "slf", "pr" }), dl = cl ? dl : new DropListData[0], aid = new int[0], apt = apt, fcl = fcl };
         }
     }
 }

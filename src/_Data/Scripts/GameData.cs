@@ -210,6 +210,9 @@ public class GameData : SavedBaseData {
 			if ( data.pr != null ) {
 				playerRequestData.RecieveData ( data.pr );
 			}
+			if ( data.rqtd != null ) {
+				requestTypeData.RecieveData ( data.rqtd );
+			}
 
 			// 過去のメンテで格納を忘れていたので再取得
 			if ( data.ml != null ) {
