@@ -33,7 +33,7 @@ namespace Player
             [typeof(MemoriesController)] = new[] { "Close", "*masterMemoriesItem" },
             [typeof(MemoriesItemController)] = new[] { "*masterTalk" },
             [typeof(TalkLogController)] = new[] { "Close" },
-            [typeof(CationDaimyoResultController)] = new[] { "Back", "inviNextBtn=InviNext", "nextBtn=Next" },
+            [typeof(CationDaimyoResultController)] = new[] { "Back", "inviNextBtn=InviNext", "nextBtn=Next", "*masterFirstClearReward" },
             [typeof(PlayerLevelUpController)] = new[] { "Close" },
         };
 
@@ -94,7 +94,13 @@ namespace Player
             if (main is CationEventDiffController) EngineHost.CreatePlaceholderChild(main.gameObject, "RequestList").AddComponent<DaimyoRequestList>();
             // the helper list panel of the scene
             if (main is CationFriendSelectController) EngineHost.CreatePlaceholderChild(main.gameObject, "FriendList").AddComponent<EventFriendListPanelController>();
-            if (main is CationDaimyoResultController result) result.nextBtn.SetActive(false);   // shown once the result is told
+            if (main is CationDaimyoResultController result)
+            {
+                result.nextBtn.SetActive(false);   // shown once the result is told
+                // the first clear's popup: the stage's first clear reward, closed with Close
+                result.masterFirstClearReward.rewardGrp = RewardGroups.DaimyoRequestFirstClearReward;
+                CardScenes.Buttons(result.masterFirstClearReward.gameObject, result.masterFirstClearReward.gameObject, "Close");
+            }
             if (main is CationDaimyoController daimyo)
             {
                 // the next reward's item icon sits in its own frame inside the next reward box (the script hides the frame)

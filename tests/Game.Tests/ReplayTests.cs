@@ -80,7 +80,8 @@ namespace Game.Tests
         }
 
         // P3: a mock battle from the event hub: the confirm window and the setup show the rating and wins, the fight plays its
-        // replay, and the result screen counts the rating from before to after and shows the wins; Back leads to the event hub.
+        // replay (both teams, turn by turn; the end window names the ten units with their HP change), and the result screen
+        // counts the rating from before to after and shows the wins; Back leads to the event hub.
         [Fact]
         public void AMockBattleShowsItsResultWithTheRatingAndWinsBeforeAndAfter()
         {
@@ -96,6 +97,13 @@ namespace Game.Tests
                 Assert.Contains("\"1500\"", screen);
                 Tap("Battle");
                 RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+                var replay = CationBattleReplayFactory.cbrd;
+                Assert.True(replay.total_turn > 0 && replay.turns[0].scenes.Count > 0);
+                Assert.Equal(1, (int)replay.result);                                // the fight won: the rating below follows it
+                var rows = Object.FindObjectOfType<CationBattleReplayEndController>().unitResults;
+                Assert.Equal(10, rows.Length);
+                Assert.All(rows, r => Assert.True(r.gameObject.activeSelf && r.unitName.text.Length > 0, r.name));
+                Assert.Contains(rows, r => r.healthDiff[0].activeSelf && r.healthDiffText[0].text != "0");
                 Tap("Back", GameScene.CationBattleResult);
                 var result = Object.FindObjectOfType<CationBattleResultController>();
                 var done = typeof(CationBattleResultController).GetField("finishAnim", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);

@@ -78,6 +78,7 @@ namespace Game.Tests
                 Tap("btnskip");
                 Assert.True(IsScene(GameScene.Lottery));
                 Assert.Contains("[TutorialDrawThreeButton]", HostScreen.Print());
+                Assert.DoesNotContain("[DrawOneButton]", HostScreen.Print());     // only the tutorial's draw is offered
             }
             finally { server.Stop(); }
         }

@@ -164,14 +164,22 @@ namespace Game.Tests
                 Seeded.RunUntil(() => Field("currState").ToString() == "PlayerTurn", 30);
                 Seeded.Tap("PlayerUnit1");
                 Seeded.Tap("MapTile17");
+                var level = p.gd.slf.lv.ToString();
+                p.gd.pr.cf[0] &= ~(1u << (GameDefine.TUTORIAL_DUNGEON_ID - 1));     // not cleared before: its first clear's reward shows
                 Seeded.Tap("MapTile17");        // the god beside it is purified: the stage is won
                 Seeded.RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
-                Assert.Equal(0, p.dungeon.ds.wc_rm_1);
+                // the win is recorded with the purification: a start from here goes on to Home, not back into the won stage
+                Assert.Null(p.dungeon);
+                Assert.Equal((int)TutorialState.DUNGEON_CLEARED, p.gd.slf.ppt);
                 Seeded.Tap("StartTurnTap");
                 Seeded.RunUntil(() => HostScreen.Print().Contains("(TalkController)"), 60);
                 Talk();     // DUNGEON_9
                 Seeded.RunUntil(() => Seeded.SceneIs(GameScene.DaimyoResult));
-                Assert.Equal((int)TutorialState.DUNGEON_CLEARED, p.gd.slf.ppt);
+                Seeded.RunUntil(() => HostScreen.Print().Contains("(RewardPopupController)"), 30);
+                Seeded.Tap("Close");        // the first clear's reward
+                var result = Object.FindObjectOfType<CationDaimyoResultController>();
+                Seeded.RunUntil(() => result.winResult.activeSelf, 30);
+                Assert.Equal(level, result.playerLevelValue.text);
                 Assert.Contains("はじめての神社", HostScreen.Print());
                 Seeded.Tap("Back");
                 Talk();     // RESULTS, then Home (its ending: the test below)
