@@ -297,7 +297,7 @@ namespace GameServer
         {
             var s = q.Send<NetworkSendData_SaveShrineResult>();
             var p = q.Player;
-            var won = p.shrineResult;
+            var won = p.dungeon == null ? p.shrineResult : null;     // not one left from before the dungeon in progress
             p.shrineResult = null;
             return won ?? EndDungeon(p, s.rid, s.cl > 0);
         }
