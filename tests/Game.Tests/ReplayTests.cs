@@ -41,9 +41,9 @@ namespace Game.Tests
                 Open(ref server, GameScene.CationHome);
                 var replays = (System.Collections.Generic.Dictionary<uint, (string dt, string json)>)typeof(GameServer.Server)
                     .GetField("replays", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(server);
-                var turns = new System.Collections.Generic.List<object>();
+                var turns = new System.Collections.Generic.List<object>();     // skill 4 is cast before it strikes: a jump shows before the strike
                 for (int t = 1; t <= 4; t++)
-                    turns.Add(new { turn = t, scenes = new[] { new { scene = t, active = 1, partner = 0, skill = 1, x = 0, y = 0, dot = 0, charge = 0, state = 0, extra = 0,
+                    turns.Add(new { turn = t, scenes = new[] { new { scene = t, active = 1, partner = 0, skill = 4, x = 0, y = 0, dot = 0, charge = 0, state = 0, extra = 0,
                         targets = new[] { new { id = 6, damage = 10, effect = 0, dot = 0 } } } } });
                 var stat = new { cat = 1, maxhealth = 100, atk = 0, def = 0, spd = 0, vir = 0, stg = 0 };
                 replays[99] = ("2026-12-10 22:00:00", Newtonsoft.Json.JsonConvert.SerializeObject(new { result = 1, weather = 0, land_type = 1, player_side = 1,

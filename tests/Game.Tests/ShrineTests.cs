@@ -405,7 +405,7 @@ namespace Game.Tests
             Tap("MapTile33");
             Tap("MapTile33");
             RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
-            Assert.Equal(0, Me.dungeon.ds.wc_rm_1);
+            Assert.Null(Me.dungeon);        // the win is recorded with the purification: the last stage's, the result
             Tap("StartTurnTap", GameScene.DaimyoResult);
             RunUntil(() => Me.dungeon == null, 20);
             Assert.Null(Me.dungeon);
