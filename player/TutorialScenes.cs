@@ -30,6 +30,9 @@ namespace Player
             var rows = replay.masterReplayEnd.unitResults;
             replay.masterReplayEnd.unitResults = rows.Concat(Enumerable.Range(rows.Length, 10 - rows.Length).Select(i =>
                 EngineHost.CreatePlaceholderChild(replay.masterReplayEnd.gameObject, "unitResults[" + i + "]").AddComponent<UnitResultStatController>())).ToArray();
+            // each row's HP change text sits in its marker (down, up): shown only with a change
+            foreach (var row in replay.masterReplayEnd.unitResults)
+                for (int k = 0; k < 2; k++) row.healthDiffText[k].transform.SetParent(row.healthDiff[k].transform, false);
         }
 
         // Runs when a script on a placeholder got its fields filled (as Prefabs.Fill).
