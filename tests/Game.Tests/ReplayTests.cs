@@ -41,9 +41,9 @@ namespace Game.Tests
                 Open(ref server, GameScene.CationHome);
                 var replays = (System.Collections.Generic.Dictionary<uint, (string dt, string json)>)typeof(GameServer.Server)
                     .GetField("replays", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(server);
-                var turns = new System.Collections.Generic.List<object>();
+                var turns = new System.Collections.Generic.List<object>();     // skill 4 is cast before it strikes: a jump shows before the strike
                 for (int t = 1; t <= 4; t++)
-                    turns.Add(new { turn = t, scenes = new[] { new { scene = t, active = 1, partner = 0, skill = 1, x = 0, y = 0, dot = 0, charge = 0, state = 0, extra = 0,
+                    turns.Add(new { turn = t, scenes = new[] { new { scene = t, active = 1, partner = 0, skill = 4, x = 0, y = 0, dot = 0, charge = 0, state = 0, extra = 0,
                         targets = new[] { new { id = 6, damage = 10, effect = 0, dot = 0 } } } } });
                 var stat = new { cat = 1, maxhealth = 100, atk = 0, def = 0, spd = 0, vir = 0, stg = 0 };
                 replays[99] = ("2026-12-10 22:00:00", Newtonsoft.Json.JsonConvert.SerializeObject(new { result = 1, weather = 0, land_type = 1, player_side = 1,
@@ -80,7 +80,8 @@ namespace Game.Tests
         }
 
         // P3: a mock battle from the event hub: the confirm window and the setup show the rating and wins, the fight plays its
-        // replay, and the result screen counts the rating from before to after and shows the wins; Back leads to the event hub.
+        // replay (both teams, turn by turn; the end window names the ten units with their HP change), and the result screen
+        // counts the rating from before to after and shows the wins; Back leads to the event hub.
         [Fact]
         public void AMockBattleShowsItsResultWithTheRatingAndWinsBeforeAndAfter()
         {
@@ -96,6 +97,13 @@ namespace Game.Tests
                 Assert.Contains("\"1500\"", screen);
                 Tap("Battle");
                 RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+                var replay = CationBattleReplayFactory.cbrd;
+                Assert.True(replay.total_turn > 0 && replay.turns[0].scenes.Count > 0);
+                Assert.Equal(1, (int)replay.result);                                // the fight won: the rating below follows it
+                var rows = Object.FindObjectOfType<CationBattleReplayEndController>().unitResults;
+                Assert.Equal(10, rows.Length);
+                Assert.All(rows, r => Assert.True(r.gameObject.activeSelf && r.unitName.text.Length > 0, r.name));
+                Assert.Contains(rows, r => r.healthDiff[0].activeSelf && r.healthDiffText[0].text != "0");
                 Tap("Back", GameScene.CationBattleResult);
                 var result = Object.FindObjectOfType<CationBattleResultController>();
                 var done = typeof(CationBattleResultController).GetField("finishAnim", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
