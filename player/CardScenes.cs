@@ -82,6 +82,13 @@ namespace Player
                 n.listSkillDetailMini.Clear();
             }
             if (c is SkillDetailMiniController s) s.messageReciever = s.gameObject;     // its own OnPushButton tells its displayer
+            if (c is SkillListController k)
+            {
+                k.masterSkillDetailMini = Prefab(k, k.masterSkillDetailMini, "SkillDetailMini");     // a prefab of its own, filled whole
+                foreach (var r in k.listSkillDetailMini) Object.DestroyImmediate(r.gameObject);     // made by Init
+                k.listSkillDetailMini.Clear();
+            }
+            if (c is SkillChartItemController i) i.masterSkilLDetailMini = Prefab(i, i.masterSkilLDetailMini, "SkillDetailMini");
             if (c is ManageChangeSkillConfirmController y && y.transform.Find("Yes") is Transform yes)
             {
                 yes.name = "Choose";
@@ -186,6 +193,7 @@ namespace Player
             var go = GameObject.CreatePlaceholder("IndividualList");
             go.transform.SetParent(scene.transform, false);
             var list = go.AddComponent<IndividualList>();
+            Field<GameObject>(list, "pool").SetActive(false);     // the hidden holder of the cats the filter leaves out
             Buttons(go, go, "SortButton", "FilterButton");
             var item = (Individual)EngineHost.CreateBlank(typeof(Individual), "Individual");
             item.gameObject.AddComponent<KTUIButton>().messageReciever = item.gameObject;

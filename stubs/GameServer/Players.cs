@@ -37,6 +37,7 @@ namespace GameServer
             var p = JsonConvert.DeserializeObject<Player>(json);
             if (p.gd == null) p.gd = new GameData.NetworkData();
             if (p.gd.slf == null) p.gd.slf = new SelfData.NetworkData();
+            if (p.gd.dd != null) UpdateCardStatus(p);     // the saved teams' cards are in a team
             return p;
         }
 

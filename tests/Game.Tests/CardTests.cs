@@ -131,6 +131,8 @@ namespace Game.Tests
             Tap("Lock");
             RunUntil(() => card.isProtect, 20);
             Assert.True(Seeded.gd.cd.First(c => c.uid == card.uniqueID).is_protect);
+            var chart = Tap("SkillChart");
+            Assert.Contains("\"" + ConstData.Instance.skillBaseData[skill.nSkillBaseId].name + "\"", chart.Substring(chart.IndexOf("(SkillChartController)")));
             Tap("Back");
             Assert.Null(UnityEngine.Object.FindObjectOfType<CardDetail>());
         }
@@ -143,6 +145,7 @@ namespace Game.Tests
             var two = CardList.Instance.cardStillList.Select(s => s.cardData)
                 .Where(c => !c.isProtect && !InTeam(c.uniqueID) && c.uniqueID != GameData.Instance.playerData.uHelperId).Take(2).ToArray();
             Assert.Equal(2, two.Length);
+            Assert.All(CardList.Instance.cardStillList.Where(s => InTeam(s.cardData.uniqueID)), s => Assert.False(s.GetClickable()));
             int zeni = GameData.Instance.playerData.nZeni, owned = CardList.Instance.cardStillList.Count;
             int gain = two.Sum(c => ConstData.Instance.cardDeleteData[0].GetDeleteAmount(c.nRank));
             foreach (var c in two) Tap(Cell(c));
@@ -303,6 +306,7 @@ namespace Game.Tests
             Tap("Filter_1");
             Tap("Yes");
             Assert.All(Listed(), i => Assert.DoesNotContain(i, complete));
+            Assert.All(complete, i => Assert.False(i.gameObject.activeInHierarchy));
             Tap("FilterButton");
             Tap("Filter_0");
             Tap("Filter_1");

@@ -219,7 +219,10 @@ namespace Game.Tests
                 Assert.Equal(500, player.gd.slf.kb);
                 Assert.Equal(21, GameData.Instance.cardData.Count(c => c != null));
                 var last = GameWorkData.Instance.dataLotteryGacha.LotteryGachaResultData.cardIDList.Last();
-                Assert.Contains("\"" + ConstData.Instance.cardData[last].GetCatName() + "\"", Tap("cardFacePrefab(Clone)"));
+                var skill = ConstData.Instance.skillData[ConstData.Instance.cardData[last].nInitSkill];
+                var detail = Tap("cardFacePrefab(Clone)");
+                Assert.Contains("\"" + ConstData.Instance.cardData[last].GetCatName() + "\"", detail);
+                Assert.Contains("\"" + ConstData.Instance.skillBaseData[skill.nSkillBaseId].name + "\"", detail);
             }
             finally { server.Stop(); }
         }
