@@ -100,6 +100,7 @@ namespace Player
             if (!(c is SkillListPopup p)) return;
             var rows = Field<System.Collections.Generic.List<SkillDetail>>(p, "skillDetailList");
             for (int i = rows.Count; i < 3; i++) rows.Add(EngineHost.CreatePlaceholderChild(p.gameObject, "Skill_" + i).AddComponent<SkillDetail>());
+            for (int i = 0; i < 3; i++) rows[i].transform.localPosition = new Vector3(0, -100 * i, 0);     // a list: each row a unit below the last
             EngineHost.CreatePlaceholderChild(p.gameObject, "Close").AddComponent<KTUIButton>().messageReciever = p.gameObject;
         }
 

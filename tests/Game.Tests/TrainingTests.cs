@@ -164,15 +164,15 @@ namespace Game.Tests
             Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
         }
 
-        // R6: in a card's skill order popup, dragging the second skill to the top and closing saves the new order.
+        // R6: in a card's skill order popup, dragging the first skill below the second and closing saves the new order.
         [Fact]
-        public void DraggingASkillToTheTopSavesTheNewOrder()
+        public void DraggingASkillBelowTheNextSavesTheNewOrder()
         {
             Open(GameScene.CardMenu);
             Tap("Button_ManageCard", GameScene.ManageCard);
             Tap(CellOf(1));                                          // 火炎斬, 疾風
             Tap("SkillDetail");
-            Assert.True(HostInput.Drag("Skill_1", 0, 80));
+            Assert.True(HostInput.Drag("Skill_0", 0, -120));
             Tap("Close");
             RunUntil(() => Seeded.gd.cd.First(c => c.uid == 1).sk[0] == 7, 10);
             Assert.Equal(new[] { 7, 1, 0 }, Seeded.gd.cd.First(c => c.uid == 1).sk);
