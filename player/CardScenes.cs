@@ -44,7 +44,6 @@ namespace Player
                     Named(m, "autoButton", "AutoDistribute", go);
                     Named(m, "registerWrestleDeckButton", "Regist", go).gameObject.SetActive(GameWorkData.Instance.isWrestle);
                     Named(m, "viewThemeButton", "ViewTheme", go).gameObject.SetActive(GameWorkData.Instance.isWrestle);
-                    Team(m.deckList);
                     List(go, m.cardList, CardList.Mode.ManageDeck);
                     foreach (var t in m.formationList.formation) Object.DestroyImmediate(t.gameObject);
                     m.formationList.formation = new KTUIToggle[10];
@@ -82,6 +81,8 @@ namespace Player
                 n.listSkillDetailMini.Clear();
             }
             if (c is SkillDetailMiniController s) s.messageReciever = s.gameObject;     // its own OnPushButton tells its displayer
+            if (c is DeckList e) Team(e);
+            if (c is CardStill t && t.status == null) t.status = Child(t.gameObject, "status");     // below the filling's depth: the cell's status tint
             if (c is SkillListController k)
             {
                 k.masterSkillDetailMini = Prefab(k, k.masterSkillDetailMini, "SkillDetailMini");     // a prefab of its own, filled whole
@@ -230,7 +231,8 @@ namespace Player
             return b;
         }
 
-        // The team pages: a team prefab with five card cells (Deck.Init names them Card_0..4 under Deck_0..4).
+        // The team pages: a team prefab with five card cells (Deck.Init names them Card_0..4 under Deck_0..4), in place before
+        // the list wakes.
         static void Team(DeckList list)
         {
             var deck = (Deck)EngineHost.CreateBlank(typeof(Deck), "Deck");
@@ -240,9 +242,7 @@ namespace Player
             deck.cardStillList = null;
             deck.deckDragList = null;
             list.deckPrefab = deck;
-            // The list woke when the scene's filling added it, before its prefab was in place: it wakes again with it.
-            foreach (var d in list.deckList) if (d != null) Object.DestroyImmediate(d.gameObject);
-            typeof(DeckList).GetMethod("Awake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(list, null);
+            foreach (var d in list.deckList) if (d != null) Object.DestroyImmediate(d.gameObject);     // made by Awake, empty in the scene
         }
 
         // The joint skill list: an item prefab whose equip toggle is its Equip button and whose body is its detail button.
@@ -331,6 +331,8 @@ namespace Player
             var s = (CardStill)EngineHost.CreateBlank(typeof(CardStill), "CardStill");
             s.gameObject.AddComponent<KTUIButton>();
             s.cardFacePrefab = FacePrefab();
+            s.statusBase.transform.SetParent(s.status.transform, false);     // the status tint holds its frame and text
+            s.statusText.transform.SetParent(s.status.transform, false);
             Object.DestroyImmediate(s.cardFace.gameObject);     // set by Init, empty in the prefab
             s.cardFace = null;
             foreach (var t in s.skillName) Object.DestroyImmediate(t.gameObject);

@@ -231,6 +231,19 @@ namespace Game.Tests
             return dir;
         }
 
+        // D1: the team editor opens and a team's card is removed from its slot (the leader button off again) with no script failing.
+        [Fact]
+        public void RemovingATeamsCardEmptiesItsSlotWithoutErrors()
+        {
+            lock (UnityEngine.Debug.Messages) UnityEngine.Debug.Messages.Clear();
+            OpenTeam2();
+            Tap("Deck_1/Card_2");
+            Tap("Remove");
+            Assert.Equal(0u, Editing.cid3);
+            Assert.True(GameObject.Find("Leader").GetComponent<KTUIButton>().disable);
+            lock (UnityEngine.Debug.Messages) Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.StartsWith("Exception"));
+        }
+
         [Fact]
         public void AutoBuildFillsAnEmptyTeamWithinTheRules()
         {

@@ -382,7 +382,7 @@ public class ManageDeck : SceneMainBase
             {
                 deck.RemoveFromDeck(selectedDeckCard.cardFace.cardData);
             }
-            ClearSelectedDeckCard();
+            if (selectedDeckCard != null) ClearSelectedDeckCard();     // a removed card was cleared by OnDragRemove
         }
     }
 
