@@ -64,6 +64,9 @@ namespace Player
                 case CationDaimyoPrepController m:
                     Prep(Field<PrepDeckList>(m, "playerDeck"), m.OnChangeDeck);
                     Prep(Field<PrepDeckList>(m, "opponentDeck"), _ => { });
+                    var snap = Field<PrepDeckList>(m, "playerDeck").horizontalScrollSnap;
+                    snap.PrevButton = Arrow(m.prevDeck, go);
+                    snap.NextButton = Arrow(m.nextDeck, go);
                     break;
             }
         }
@@ -182,6 +185,15 @@ namespace Player
                 }
             }
             snap.OnSelectionPageChangedEvent.AddListener(onPage);
+        }
+
+        // A team arrow: its uGUI button's click (the snap's NextButton/PrevButton) pages, which its ZENNEDEX button invokes
+        // while the uGUI one is not interactable.
+        static GameObject Arrow(KTUIButton b, GameObject receiver)
+        {
+            b.gameObject.AddComponent<Button>().interactable = false;
+            b.messageReciever = receiver;
+            return b.gameObject;
         }
 
         // The collection: the list of cats (IndividualList, with its sort and filter popups) and the detail's buttons.

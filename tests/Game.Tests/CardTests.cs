@@ -331,7 +331,7 @@ namespace Game.Tests
         }
 
         // D3: a daimyo stage's prep screen previews the player's team (header, faces with health, formation, joint skill) and
-        // the enemy's NPC team; a swipe shows the next team, and an empty team cannot start.
+        // the enemy's NPC team; a swipe or an arrow shows the next team, and an empty team cannot start.
         [Fact]
         public void ThePrepScreenPreviewsBothTeamsAndASwipeShowsTheNext()
         {
@@ -348,9 +348,9 @@ namespace Game.Tests
             Assert.Contains("\"第2部隊\"", s);
             Assert.Contains("\"合体・猫城\"", s);
             Assert.DoesNotContain("\"第1部隊\"", s);
-            Assert.True(HostInput.Drag("playerDeck", -2000, 0));
-            HostScreen.RunUntilIdle();
+            Tap("nextDeck");                                                   // the arrows page too
             Assert.True(prep.startButton.disable);
+            Assert.Contains("\"第2部隊\"", Tap("prevDeck"));
         }
 
         // D3: in the war's battle preparation, an opponent's Detail opens the enemy team window: its faces with health and

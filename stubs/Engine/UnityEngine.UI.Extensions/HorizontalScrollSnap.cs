@@ -38,6 +38,8 @@ namespace UnityEngine.UI.Extensions
             // A page chosen by another script before this Start is kept (Start order between objects is not fixed).
             if (!_pageChosen) _currentPage = Mathf.Clamp(StartingScreen, 0, Mathf.Max(0, ChildObjects.Length - 1));
             UpdateLayout();
+            if (NextButton) NextButton.GetComponent<Button>().onClick.AddListener(NextScreen);     // the arrows page, as the plug-in joins them
+            if (PrevButton) PrevButton.GetComponent<Button>().onClick.AddListener(PreviousScreen);
         }
 
         void Setup()
