@@ -113,7 +113,8 @@ namespace Game.Tests
         }
 
         // R4: a skill level-up with a trainer card holding the same skill: the server's rate shows, Proceed with zeni asks, and
-        // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way.
+        // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way;
+        // Back starts the screen afresh.
         [Fact]
         public void SkillLevelUpWithATrainerRaisesTheSkillOrReportsTheFailure()
         {
@@ -136,6 +137,9 @@ namespace Game.Tests
             Assert.Equal(card.sk[0], GameData.Instance.cardData.GetCardFromUniqueID(1).nSkillIndex[0]);
             Assert.DoesNotContain(Seeded.gd.cd, c => c.uid == 7);
             Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
+            Tap("Back");
+            RunUntil(() => main == null && SceneIs(GameScene.SkillUpMain), 20);
+            Assert.True(main == null && SceneIs(GameScene.SkillUpMain));     // Back after the result reloads the screen
         }
 
         // R5: a skill transfer copies the trainer's skill into the target's first empty slot (or reports the failure, as the

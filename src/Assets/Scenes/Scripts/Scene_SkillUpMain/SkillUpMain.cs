@@ -472,7 +472,7 @@ public class SkillUpMain : SceneMainBase
         {
             if (resultShowed)
             {
-                CationGameController.Instance.ChangeScene(CationGameController.GameScene.SkillUpMain);
+                CationGameController.Instance.ChangeScene(CationGameController.GameScene.SkillUpMain, true);
             }
             else
             {
