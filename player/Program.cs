@@ -54,8 +54,10 @@ namespace Player
             EngineHost.PlaceholderFilled += TutorialScenes.Fill;
             EngineHost.PlaceholderFilled += EventScenes.Fill;
             EngineHost.PlaceholderFilled += TrainingScenes.Fill;
-            // A window's open and close animations are added by code, never held by scene or prefab data.
-            EngineHost.PlaceholderLacks = t => t == typeof(AnimationShow) || t == typeof(AnimationShow2) || t == typeof(AnimationHide);
+            // A window's open and close animations are added by code, never held by scene or prefab data; a window mesh
+            // (KTUIDrawWindow) only where a script's field points at one: probing a UI object for one finds none.
+            EngineHost.PlaceholderLacks = t => t == typeof(AnimationShow) || t == typeof(AnimationShow2) || t == typeof(AnimationHide)
+                || typeof(KTUIDrawWindow).IsAssignableFrom(t);
             // Windows a scene holds for later start closed.
             EngineHost.PlaceholderStartsInactive = t => typeof(KTUIWindowBase).IsAssignableFrom(t) || typeof(ZENNEDEXWindowBase).IsAssignableFrom(t);
             if (debugScene != null) DebugScenes.Launch(debugScene);

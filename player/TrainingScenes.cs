@@ -81,7 +81,6 @@ namespace Player
         {
             var list = m.mikoList;
             foreach (var i in list.content.GetComponentsInChildren<MikoListItem>(true)) Object.DestroyImmediate(i.gameObject);
-            list.masterMikoListItem = (MikoListItem)EngineHost.CreateBlank(typeof(MikoListItem), "MikoListItem");
             var mode = m.cardList.mode;
             list.Init(mode == CardList.Mode.TrainingMaterial ? RewardTypeEnum.TrainingMaterial : RewardTypeEnum.SkillUpTrainingMaterial);
             list.Turn(false);
@@ -93,10 +92,11 @@ namespace Player
             if (mode == CardList.Mode.SkillUpMaterial || mode == CardList.Mode.SkillTransferMaterial) m.OnPushButton("ShowMiko");
         }
 
-        // Prefab contents beyond the scripts' fields (EngineHost.PlaceholderFilled): the skill order popup's three skill rows
-        // and its Close button.
+        // Prefab contents beyond the scripts' fields (EngineHost.PlaceholderFilled): the trainer list's row prefab, the skill
+        // order popup's three skill rows and its Close button.
         public static void Fill(Component c)
         {
+            if (c is MikoList l) l.masterMikoListItem = (MikoListItem)EngineHost.CreateBlank(typeof(MikoListItem), "MikoListItem");     // the row prefab, filled whole before the list wakes
             if (!(c is SkillListPopup p)) return;
             var rows = Field<System.Collections.Generic.List<SkillDetail>>(p, "skillDetailList");
             for (int i = rows.Count; i < 3; i++) rows.Add(EngineHost.CreatePlaceholderChild(p.gameObject, "Skill_" + i).AddComponent<SkillDetail>());

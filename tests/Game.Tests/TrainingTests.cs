@@ -114,10 +114,11 @@ namespace Game.Tests
 
         // R4: a skill level-up with a trainer card holding the same skill: the server's rate shows, Proceed with zeni asks, and
         // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way;
-        // Back starts the screen afresh.
+        // Back starts the screen afresh; no script fails on the way.
         [Fact]
         public void SkillLevelUpWithATrainerRaisesTheSkillOrReportsTheFailure()
         {
+            lock (UnityEngine.Debug.Messages) UnityEngine.Debug.Messages.Clear();
             Open(GameScene.CardMenu);
             Tap("Button_SkillUp", GameScene.SkillUpMain);
             Tap("SelectCardBase", GameScene.TrainingSelectTargetCard);
@@ -140,6 +141,7 @@ namespace Game.Tests
             Tap("Back");
             RunUntil(() => main == null && SceneIs(GameScene.SkillUpMain), 20);
             Assert.True(main == null && SceneIs(GameScene.SkillUpMain));     // Back after the result reloads the screen
+            lock (UnityEngine.Debug.Messages) Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.StartsWith("Exception"));     // the trainer rows, the card's push
         }
 
         // R5: a skill transfer copies the trainer's skill into the target's first empty slot (or reports the failure, as the
