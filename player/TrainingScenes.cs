@@ -123,6 +123,7 @@ namespace Player
                 lists[i].transform.SetParent(scrolls[i].transform, false);
             }
             var offer = (Employee)EngineHost.CreateBlank(typeof(Employee), "Employee");
+            offer.gameObject.AddComponent<OfferName>();
             PvpScenes.Named(Field<ZENNEDEXButton>(offer, "employButton"), "Employ", offer.gameObject);
             CardScenes.Buttons(offer.gameObject, offer.gameObject, "Subtract", "Add");
             Field<GameObject>(offer, "caution").SetActive(false);
@@ -131,6 +132,12 @@ namespace Player
             var card = Field<EmployedCard>(m, "employedCard").gameObject;
             card.AddComponent<KTUIButton>().messageReciever = card;
             card.SetActive(false);
+        }
+
+        // An offer's copy is named by its offer id once Init has set it ("Offer_3"), so that a tap can name its row.
+        class OfferName : MonoBehaviour
+        {
+            void Start() { name = "Offer_" + GetComponent<Employee>().employData.nID; }
         }
 
         const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;

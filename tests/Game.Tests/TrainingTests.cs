@@ -85,8 +85,8 @@ namespace Game.Tests
             Assert.Equal(saved.param, card.nParameters);
         }
 
-        // R7: recruiting from Home's ring menu: an offer's + stops at the count that may still be employed; Employ asks, and
-        // yes adds that many of its card to the list and takes their property points.
+        // R7: recruiting from Home's ring menu: a chosen offer's + stops at the count that may still be employed; Employ asks,
+        // and yes adds that many of its card to the list and takes their property points.
         [Fact]
         public void RecruitingACardWithPropertyPointsAddsItToTheCardList()
         {
@@ -100,13 +100,13 @@ namespace Game.Tests
             Tap("Base_Open");
             Tap("Button_Shop", GameScene.Employment);
             Assert.Contains("\"" + owned + "/200\"", HostScreen.Print());
-            for (int i = 0; i < GameServer.Server.EmployablePerCard + 1; i++) Tap("Add");
-            Tap("Employ");
+            for (int i = 0; i < GameServer.Server.EmployablePerCard + 1; i++) Tap("Offer_2/Add");     // ミケ's row
+            Tap("Offer_2/Employ");
             Assert.Contains("を雇いますか？（" + GameServer.Server.EmployablePerCard + "）", HostScreen.Print());
             Tap("Yes");
             var added = Seeded.gd.cd.Skip(owned).ToArray();
             Assert.Equal(GameServer.Server.EmployablePerCard, added.Length);
-            var card = ConstData.Instance.cardData[added[0].id];
+            var card = ConstData.Instance.cardData[2];
             Assert.All(added, c => Assert.Equal(card.id, c.id));
             Assert.Equal(1000 - added.Length * GameServer.Server.EmployPricePerRank * card.nRank, GameData.Instance.playerData.GetProperty((int)card.nProperty));
             Assert.Contains("\"" + (owned + added.Length) + "/200\"", HostScreen.Print());
