@@ -61,10 +61,10 @@ namespace Player
             Bars(present.transform);
         }
 
-        // The lottery top's banner carousel: five banners (Banner0-4, the centre one picks its lottery), the arrows, the page dots.
-        public static void BuildLotteryCarousel(Lottery lottery)
+        // Home's lottery banner carousel: five banners (Banner0-4, the centre one opens its lottery), the arrows, the page dots.
+        public static void BuildLotteryCarousel(CationHomeMain home)
         {
-            var go = Child(lottery.transform, "BannerRotate");
+            var go = Child(home.transform, "BannerRotate");
             var rotate = go.AddComponent<BannerRotateController>();
             // slot 2 is the centre, where the carousel's current item 0 starts: the slots hold Banner3, Banner4, Banner0, Banner1, Banner2
             for (int i = 0; i < rotate.bannerGameObjects.Length; i++) rotate.bannerGameObjects[i].name = "Banner" + (i + 3) % 5;

@@ -90,10 +90,10 @@ namespace Player
             BootScenes.Build(s, main);
             SocialScenes.Build(main);
             if (main is CationHomeMain home) HomeScene.Build(home);
+            if (main is CationHomeMain lotteryHome) HomeScene.BuildLotteryCarousel(lotteryHome);
             if (main is Village village) VillageScene.Build(village);
             if (main is MainMenu menu) HomeScene.BuildMenu(menu);
             if (main is Present present) HomeScene.BuildPresent(present);
-            if (main is Lottery lottery) HomeScene.BuildLotteryCarousel(lottery);
             if (s != GameScene.Title) return;
             var t = main.transform;
             t.Find("flashingTapText").gameObject.AddComponent<LocalizationResponder>().key = "MSG_GENERAL_TAP_TO_START";

@@ -227,21 +227,19 @@ namespace Game.Tests
             Assert.StartsWith((fo + Seeded.gd.slf.arf) + "<size=24>/", food.text);
         }
 
-        // H6: the lottery banner carousel turns with its arrows; the centred banner picks its lottery, a side one turns to the centre.
+        // H6: Home's lottery banner carousel turns with its arrows; a side banner turns to the centre, the centred one opens its lottery.
         [Fact]
-        public void TheLotteryBannerCarouselTurnsAndTheCentreBannerPicksItsLottery()
+        public void TheLotteryBannerCarouselTurnsAndTheCentreBannerOpensItsLottery()
         {
             LogInToHome();
             ClosePopups();
-            Tap("Base_Open");
-            Tap("Button_Lottery", GameScene.Lottery);
             Tap("scrRgt");
+            Tap("Banner2");                         // a side banner: turns to the centre, opens nothing
             Tap("Banner1");
+            Assert.True(CationGameController.Instance.IsSceneNow(GameScene.CationHome));
+            Tap("Banner1", GameScene.Lottery);
             Assert.Equal(2, Lottery.START_SCREEN);
-            Tap("Banner2");                         // a side banner: turns to the centre, picks nothing
-            Assert.Equal(2, Lottery.START_SCREEN);
-            Tap("Banner2");
-            Assert.Equal(0, Lottery.START_SCREEN);
+            Assert.Contains("\"A kirameki card in every ten.\"", HostScreen.Print());
         }
     }
 }
