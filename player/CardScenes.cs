@@ -40,7 +40,6 @@ namespace Player
                     Named(m, "autoButton", "AutoDistribute", go);
                     Named(m, "registerWrestleDeckButton", "Regist", go).gameObject.SetActive(GameWorkData.Instance.isWrestle);
                     Named(m, "viewThemeButton", "ViewTheme", go).gameObject.SetActive(GameWorkData.Instance.isWrestle);
-                    Team(m.deckList);
                     List(go, m.cardList, CardList.Mode.ManageDeck);
                     foreach (var t in m.formationList.formation) Object.DestroyImmediate(t.gameObject);
                     m.formationList.formation = new KTUIToggle[10];
@@ -61,6 +60,9 @@ namespace Player
                 case CationDaimyoPrepController m:
                     Prep(Field<PrepDeckList>(m, "playerDeck"), m.OnChangeDeck);
                     Prep(Field<PrepDeckList>(m, "opponentDeck"), _ => { });
+                    var snap = Field<PrepDeckList>(m, "playerDeck").horizontalScrollSnap;
+                    snap.PrevButton = Arrow(m.prevDeck, go);
+                    snap.NextButton = Arrow(m.nextDeck, go);
                     break;
             }
         }
@@ -78,6 +80,15 @@ namespace Player
                 n.listSkillDetailMini.Clear();
             }
             if (c is SkillDetailMiniController s) s.messageReciever = s.gameObject;     // its own OnPushButton tells its displayer
+            if (c is DeckList e) Team(e);
+            if (c is CardStill t && t.status == null) t.status = Child(t.gameObject, "status");     // below the filling's depth: the cell's status tint
+            if (c is SkillListController k)
+            {
+                k.masterSkillDetailMini = Prefab(k, k.masterSkillDetailMini, "SkillDetailMini");     // a prefab of its own, filled whole
+                foreach (var r in k.listSkillDetailMini) Object.DestroyImmediate(r.gameObject);     // made by Init
+                k.listSkillDetailMini.Clear();
+            }
+            if (c is SkillChartItemController i) i.masterSkilLDetailMini = Prefab(i, i.masterSkilLDetailMini, "SkillDetailMini");
             if (c is ManageChangeSkillConfirmController y && y.transform.Find("Yes") is Transform yes)
             {
                 yes.name = "Choose";
@@ -172,6 +183,15 @@ namespace Player
             snap.OnSelectionPageChangedEvent.AddListener(onPage);
         }
 
+        // A team arrow: its uGUI button's click (the snap's NextButton/PrevButton) pages, which its ZENNEDEX button invokes
+        // while the uGUI one is not interactable.
+        static GameObject Arrow(KTUIButton b, GameObject receiver)
+        {
+            b.gameObject.AddComponent<Button>().interactable = false;
+            b.messageReciever = receiver;
+            return b.gameObject;
+        }
+
         // The collection: the list of cats (IndividualList, with its sort and filter popups) and the detail's buttons.
         static void Collection(GameObject scene, Collection m)
         {
@@ -182,6 +202,7 @@ namespace Player
             var go = GameObject.CreatePlaceholder("IndividualList");
             go.transform.SetParent(scene.transform, false);
             var list = go.AddComponent<IndividualList>();
+            Field<GameObject>(list, "pool").SetActive(false);     // the hidden holder of the cats the filter leaves out
             Buttons(go, go, "SortButton", "FilterButton");
             var item = (Individual)EngineHost.CreateBlank(typeof(Individual), "Individual");
             item.gameObject.AddComponent<KTUIButton>().messageReciever = item.gameObject;
@@ -218,7 +239,8 @@ namespace Player
             return b;
         }
 
-        // The team pages: a team prefab with five card cells (Deck.Init names them Card_0..4 under Deck_0..4).
+        // The team pages: a team prefab with five card cells (Deck.Init names them Card_0..4 under Deck_0..4), in place before
+        // the list wakes.
         static void Team(DeckList list)
         {
             var deck = (Deck)EngineHost.CreateBlank(typeof(Deck), "Deck");
@@ -228,9 +250,7 @@ namespace Player
             deck.cardStillList = null;
             deck.deckDragList = null;
             list.deckPrefab = deck;
-            // The list woke when the scene's filling added it, before its prefab was in place: it wakes again with it.
-            foreach (var d in list.deckList) if (d != null) Object.DestroyImmediate(d.gameObject);
-            typeof(DeckList).GetMethod("Awake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(list, null);
+            foreach (var d in list.deckList) if (d != null) Object.DestroyImmediate(d.gameObject);     // made by Awake, empty in the scene
         }
 
         // The joint skill list: an item prefab whose equip toggle is its Equip button and whose body is its detail button.
@@ -319,6 +339,8 @@ namespace Player
             var s = (CardStill)EngineHost.CreateBlank(typeof(CardStill), "CardStill");
             s.gameObject.AddComponent<KTUIButton>();
             s.cardFacePrefab = FacePrefab();
+            s.statusBase.transform.SetParent(s.status.transform, false);     // the status tint holds its frame and text
+            s.statusText.transform.SetParent(s.status.transform, false);
             Object.DestroyImmediate(s.cardFace.gameObject);     // set by Init, empty in the prefab
             s.cardFace = null;
             foreach (var t in s.skillName) Object.DestroyImmediate(t.gameObject);

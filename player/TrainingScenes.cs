@@ -79,7 +79,6 @@ namespace Player
         {
             var list = m.mikoList;
             foreach (var i in list.content.GetComponentsInChildren<MikoListItem>(true)) Object.DestroyImmediate(i.gameObject);
-            list.masterMikoListItem = (MikoListItem)EngineHost.CreateBlank(typeof(MikoListItem), "MikoListItem");
             var mode = m.cardList.mode;
             list.Init(mode == CardList.Mode.TrainingMaterial ? RewardTypeEnum.TrainingMaterial : RewardTypeEnum.SkillUpTrainingMaterial);
             list.Turn(false);
@@ -91,13 +90,15 @@ namespace Player
             if (mode == CardList.Mode.SkillUpMaterial || mode == CardList.Mode.SkillTransferMaterial) m.OnPushButton("ShowMiko");
         }
 
-        // Prefab contents beyond the scripts' fields (EngineHost.PlaceholderFilled): the skill order popup's three skill rows
-        // and its Close button.
+        // Prefab contents beyond the scripts' fields (EngineHost.PlaceholderFilled): the trainer list's row prefab, the skill
+        // order popup's three skill rows and its Close button.
         public static void Fill(Component c)
         {
+            if (c is MikoList l) l.masterMikoListItem = (MikoListItem)EngineHost.CreateBlank(typeof(MikoListItem), "MikoListItem");     // the row prefab, filled whole before the list wakes
             if (!(c is SkillListPopup p)) return;
             var rows = Field<System.Collections.Generic.List<SkillDetail>>(p, "skillDetailList");
             for (int i = rows.Count; i < 3; i++) rows.Add(EngineHost.CreatePlaceholderChild(p.gameObject, "Skill_" + i).AddComponent<SkillDetail>());
+            for (int i = 0; i < 3; i++) rows[i].transform.localPosition = new Vector3(0, -100 * i, 0);     // a list: each row a unit below the last
             EngineHost.CreatePlaceholderChild(p.gameObject, "Close").AddComponent<KTUIButton>().messageReciever = p.gameObject;
         }
 
@@ -120,6 +121,7 @@ namespace Player
                 lists[i].transform.SetParent(scrolls[i].transform, false);
             }
             var offer = (Employee)EngineHost.CreateBlank(typeof(Employee), "Employee");
+            offer.gameObject.AddComponent<OfferName>();
             PvpScenes.Named(Field<ZENNEDEXButton>(offer, "employButton"), "Employ", offer.gameObject);
             CardScenes.Buttons(offer.gameObject, offer.gameObject, "Subtract", "Add");
             Field<GameObject>(offer, "caution").SetActive(false);
@@ -128,6 +130,12 @@ namespace Player
             var card = Field<EmployedCard>(m, "employedCard").gameObject;
             card.AddComponent<KTUIButton>().messageReciever = card;
             card.SetActive(false);
+        }
+
+        // An offer's copy is named by its offer id once Init has set it ("Offer_3"), so that a tap can name its row.
+        class OfferName : MonoBehaviour
+        {
+            void Start() { name = "Offer_" + GetComponent<Employee>().employData.nID; }
         }
 
         const System.Reflection.BindingFlags Flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;

@@ -131,6 +131,8 @@ namespace Game.Tests
             Tap("Lock");
             RunUntil(() => card.isProtect, 20);
             Assert.True(Seeded.gd.cd.First(c => c.uid == card.uniqueID).is_protect);
+            var chart = Tap("SkillChart");
+            Assert.Contains("\"" + ConstData.Instance.skillBaseData[skill.nSkillBaseId].name + "\"", chart.Substring(chart.IndexOf("(SkillChartController)")));
             Tap("Back");
             Assert.Null(UnityEngine.Object.FindObjectOfType<CardDetail>());
         }
@@ -143,6 +145,7 @@ namespace Game.Tests
             var two = CardList.Instance.cardStillList.Select(s => s.cardData)
                 .Where(c => !c.isProtect && !InTeam(c.uniqueID) && c.uniqueID != GameData.Instance.playerData.uHelperId).Take(2).ToArray();
             Assert.Equal(2, two.Length);
+            Assert.All(CardList.Instance.cardStillList.Where(s => InTeam(s.cardData.uniqueID)), s => Assert.False(s.GetClickable()));
             int zeni = GameData.Instance.playerData.nZeni, owned = CardList.Instance.cardStillList.Count;
             int gain = two.Sum(c => ConstData.Instance.cardDeleteData[0].GetDeleteAmount(c.nRank));
             foreach (var c in two) Tap(Cell(c));
@@ -228,6 +231,19 @@ namespace Game.Tests
             return dir;
         }
 
+        // D1: the team editor opens and a team's card is removed from its slot (the leader button off again) with no script failing.
+        [Fact]
+        public void RemovingATeamsCardEmptiesItsSlotWithoutErrors()
+        {
+            lock (UnityEngine.Debug.Messages) UnityEngine.Debug.Messages.Clear();
+            OpenTeam2();
+            Tap("Deck_1/Card_2");
+            Tap("Remove");
+            Assert.Equal(0u, Editing.cid3);
+            Assert.True(GameObject.Find("Leader").GetComponent<KTUIButton>().disable);
+            lock (UnityEngine.Debug.Messages) Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.StartsWith("Exception"));
+        }
+
         [Fact]
         public void AutoBuildFillsAnEmptyTeamWithinTheRules()
         {
@@ -303,6 +319,7 @@ namespace Game.Tests
             Tap("Filter_1");
             Tap("Yes");
             Assert.All(Listed(), i => Assert.DoesNotContain(i, complete));
+            Assert.All(complete, i => Assert.False(i.gameObject.activeInHierarchy));
             Tap("FilterButton");
             Tap("Filter_0");
             Tap("Filter_1");
@@ -314,7 +331,7 @@ namespace Game.Tests
         }
 
         // D3: a daimyo stage's prep screen previews the player's team (header, faces with health, formation, joint skill) and
-        // the enemy's NPC team; a swipe shows the next team, and an empty team cannot start.
+        // the enemy's NPC team; a swipe or an arrow shows the next team, and an empty team cannot start.
         [Fact]
         public void ThePrepScreenPreviewsBothTeamsAndASwipeShowsTheNext()
         {
@@ -331,9 +348,9 @@ namespace Game.Tests
             Assert.Contains("\"第2部隊\"", s);
             Assert.Contains("\"合体・猫城\"", s);
             Assert.DoesNotContain("\"第1部隊\"", s);
-            Assert.True(HostInput.Drag("playerDeck", -2000, 0));
-            HostScreen.RunUntilIdle();
+            Tap("nextDeck");                                                   // the arrows page too
             Assert.True(prep.startButton.disable);
+            Assert.Contains("\"第2部隊\"", Tap("prevDeck"));
         }
 
         // D3: in the war's battle preparation, an opponent's Detail opens the enemy team window: its faces with health and

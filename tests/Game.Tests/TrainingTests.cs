@@ -85,8 +85,8 @@ namespace Game.Tests
             Assert.Equal(saved.param, card.nParameters);
         }
 
-        // R7: recruiting from Home's ring menu: an offer's + stops at the count that may still be employed; Employ asks, and
-        // yes adds that many of its card to the list and takes their property points.
+        // R7: recruiting from Home's ring menu: a chosen offer's + stops at the count that may still be employed; Employ asks,
+        // and yes adds that many of its card to the list and takes their property points.
         [Fact]
         public void RecruitingACardWithPropertyPointsAddsItToTheCardList()
         {
@@ -100,23 +100,25 @@ namespace Game.Tests
             Tap("Base_Open");
             Tap("Button_Shop", GameScene.Employment);
             Assert.Contains("\"" + owned + "/200\"", HostScreen.Print());
-            for (int i = 0; i < GameServer.Server.EmployablePerCard + 1; i++) Tap("Add");
-            Tap("Employ");
+            for (int i = 0; i < GameServer.Server.EmployablePerCard + 1; i++) Tap("Offer_2/Add");     // ミケ's row
+            Tap("Offer_2/Employ");
             Assert.Contains("を雇いますか？（" + GameServer.Server.EmployablePerCard + "）", HostScreen.Print());
             Tap("Yes");
             var added = Seeded.gd.cd.Skip(owned).ToArray();
             Assert.Equal(GameServer.Server.EmployablePerCard, added.Length);
-            var card = ConstData.Instance.cardData[added[0].id];
+            var card = ConstData.Instance.cardData[2];
             Assert.All(added, c => Assert.Equal(card.id, c.id));
             Assert.Equal(1000 - added.Length * GameServer.Server.EmployPricePerRank * card.nRank, GameData.Instance.playerData.GetProperty((int)card.nProperty));
             Assert.Contains("\"" + (owned + added.Length) + "/200\"", HostScreen.Print());
         }
 
         // R4: a skill level-up with a trainer card holding the same skill: the server's rate shows, Proceed with zeni asks, and
-        // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way.
+        // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way;
+        // Back starts the screen afresh; no script fails on the way.
         [Fact]
         public void SkillLevelUpWithATrainerRaisesTheSkillOrReportsTheFailure()
         {
+            lock (UnityEngine.Debug.Messages) UnityEngine.Debug.Messages.Clear();
             Open(GameScene.CardMenu);
             Tap("Button_SkillUp", GameScene.SkillUpMain);
             Tap("SelectCardBase", GameScene.TrainingSelectTargetCard);
@@ -136,6 +138,10 @@ namespace Game.Tests
             Assert.Equal(card.sk[0], GameData.Instance.cardData.GetCardFromUniqueID(1).nSkillIndex[0]);
             Assert.DoesNotContain(Seeded.gd.cd, c => c.uid == 7);
             Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
+            Tap("Back");
+            RunUntil(() => main == null && SceneIs(GameScene.SkillUpMain), 20);
+            Assert.True(main == null && SceneIs(GameScene.SkillUpMain));     // Back after the result reloads the screen
+            lock (UnityEngine.Debug.Messages) Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.StartsWith("Exception"));     // the trainer rows, the card's push
         }
 
         // R5: a skill transfer copies the trainer's skill into the target's first empty slot (or reports the failure, as the
@@ -164,15 +170,15 @@ namespace Game.Tests
             Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
         }
 
-        // R6: in a card's skill order popup, dragging the second skill to the top and closing saves the new order.
+        // R6: in a card's skill order popup, dragging the first skill below the second and closing saves the new order.
         [Fact]
-        public void DraggingASkillToTheTopSavesTheNewOrder()
+        public void DraggingASkillBelowTheNextSavesTheNewOrder()
         {
             Open(GameScene.CardMenu);
             Tap("Button_ManageCard", GameScene.ManageCard);
             Tap(CellOf(1));                                          // 火炎斬, 疾風
             Tap("SkillDetail");
-            Assert.True(HostInput.Drag("Skill_1", 0, 80));
+            Assert.True(HostInput.Drag("Skill_0", 0, -120));
             Tap("Close");
             RunUntil(() => Seeded.gd.cd.First(c => c.uid == 1).sk[0] == 7, 10);
             Assert.Equal(new[] { 7, 1, 0 }, Seeded.gd.cd.First(c => c.uid == 1).sk);
