@@ -132,6 +132,6 @@ public class ShrineDefeatContinueController : KTUIWindowBase
             ShrineBattleData.Instance.enemyUnitData[j].RecieveData(data.recieveData.du[j+6]);
 		}
 
-		CationGameController.Instance.ChangeScene(CationGameController.GameScene.ShrineBattle);
+		CationGameController.Instance.ChangeScene(CationGameController.GameScene.ShrineBattle, true);
 	}
 }

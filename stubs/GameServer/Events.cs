@@ -126,12 +126,23 @@ namespace GameServer
             var list = new List<HelperData.NetworkData>();
             foreach (var o in Players.Where(o => o != p && o.gd.cd != null))
             {
-                var c = o.gd.cd.FirstOrDefault(x => x.uid == o.gd.slf.hid) ?? o.gd.cd.FirstOrDefault();
+                var c = OfferedHelper(o);
                 if (c != null) list.Add(new HelperData.NetworkData { cd = c, hpid = o.id.ToString(), nm = o.gd.slf.nm, lv = o.gd.slf.lv, si = "", lu = DateTime.Now.AddHours(-2).ToString(DateFormat) });
             }
             list.AddRange(Events.npcHelpers);
             foreach (var h in list) h.fav = (byte)(p.fav.Contains(h.hpid) ? 1 : 0);
             return new NetworkReceiveData_GetHelperList { hl = list.ToArray(), ct = DateTime.Now.ToString(DateFormat) };
+        }
+
+        // A player's helper card as the helper list offers it: a copy under the player's id (card uids are per player; the
+        // dungeon asks for the chosen helper by this id).
+        CardData.NetworkData OfferedHelper(Player o)
+        {
+            var c = o.gd.cd.FirstOrDefault(x => x.uid == o.gd.slf.hid) ?? o.gd.cd.FirstOrDefault();
+            if (c == null) return null;
+            c = JsonConvert.DeserializeObject<CardData.NetworkData>(JsonConvert.SerializeObject(c));
+            c.uid = o.id;
+            return c;
         }
 
         [Protocol(E_PROTOCOL.E_PROTOCOL_TOGGLE_FAVOURITE_STATUS)]

@@ -91,9 +91,10 @@ namespace GameServer
             p.dungeon.ds = new ShrineBattleData.NetworkData { rid = s.rid, did = (byte)p.dungeon.deck, dl = new DropListData[0] };   // did: 1-based (CationDaimyoResultController.deckId)
             var deck = p.gd.dd?.FirstOrDefault(d => d.did == p.dungeon.deck) ?? p.gd.dd?.FirstOrDefault();
             uint[] cards = deck == null ? new uint[0] : new[] { deck.cid1, deck.cid2, deck.cid3, deck.cid4, deck.cid5 };
-            // the helper: the card asked for (any player's), else one of the player's cards outside the deck
-            var all = Players.SelectMany(x => x.gd.cd ?? new CardData.NetworkData[0]);
-            p.dungeon.helper = (s.hid != 0 ? all.FirstOrDefault(c => c.uid == s.hid) : null)
+            // the helper: the one the helper list offered under the id asked for (another player's, or an NPC helper), else one of
+            // the player's cards outside the deck
+            var owner = Players.FirstOrDefault(o => o != p && o.id == s.hid && o.gd.cd != null);
+            p.dungeon.helper = (owner != null ? OfferedHelper(owner) : Events.npcHelpers.FirstOrDefault(h => s.hid != 0 && h.cd.uid == s.hid)?.cd)
                 ?? p.gd.cd?.FirstOrDefault(c => !cards.Contains(c.uid)) ?? p.gd.cd?.FirstOrDefault();
             for (int i = 0; i < 6; i++)
             {
