@@ -39,8 +39,8 @@ namespace Game.Tests
             var sb = ShrineBattle.Instance;
             Assert.Equal(6, sb.listPlayerShrineUnits.Count);                 // the deck's five and the helper
             Assert.Equal(4, sb.listEnemyShrineUnits.Count);
-            Assert.Equal(38, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
-            Assert.Same(sb.listEnemyShrineUnits[0], sb.getTile(38).unit);
+            Assert.Equal(33, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);           // the leader first: the stage's target
+            Assert.Same(sb.listEnemyShrineUnits[0], sb.getTile(33).unit);
             Assert.True(HostInput.Tap("StartStageTap"));
             Assert.DoesNotContain("ShrineStageStart", Screen());
         }
@@ -80,17 +80,29 @@ namespace Game.Tests
             var d = Me.dungeon;
             Assert.Equal(9, d.ds.t_rm);
             // the enemy that goes for the nearest enemy has left its start tile, and the server knows where it went
-            var walker = ShrineBattle.Instance.listEnemyShrineUnits[0].shrineUnitData;
+            var walker = ShrineBattle.Instance.listEnemyShrineUnits[3].shrineUnitData;
             Assert.Equal((int)ShrineMoveAlgoPattern.NEAREST_ENEMY, walker.getMoveAlgo());
             Assert.NotEqual(38, walker.tileId);
-            Assert.Equal(walker.tileId, (int)d.du[6].tid);
+            Assert.Equal(walker.tileId, (int)d.du[9].tid);
         }
 
+        // The helper chosen (Hanako's クロ) is unit 6 with its own stats, on the map and on the server.
+        void AssertHanakosHelper()
+        {
+            var card = server.FindPlayer(100002).gd.cd[0];
+            var helper = ShrineBattle.Instance.listPlayerShrineUnits[5].shrineUnitData;
+            Assert.Equal((card.id, card.id, card.max_hp), (helper.nCardId, Me.dungeon.helper.id, Me.dungeon.du[5].max_hp));
+            Assert.Equal(card.param, helper.getCardData().nParameters);
+            Assert.Equal(card.param, Me.dungeon.helper.param);
+        }
+
+        // M1, M8: the stage suspends and resumes with the helper chosen, and the pause menu lists the drops so far.
         [Fact]
         public void ThePauseMenuShowsTheWinConditionAndSuspendsToHomeAndTheStageResumes()
         {
             EnterDungeon();
             ToPlayerTurn();
+            AssertHanakosHelper();
             Assert.True(HostInput.Tap("Options"));
             string menu = Screen();
             Assert.Contains("dialog PrefabPauseMenu(Clone) (ShrinePauseMenuController)", menu);
@@ -101,6 +113,7 @@ namespace Game.Tests
             HostScreen.RunUntilIdle();
             Assert.Equal("CationHome", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             Assert.NotNull(Me.dungeon);      // the stage waits on the server
+            Me.dungeon.ds.dl = new[] { new DropListData(4, 0, 500) };      // a drop so far: 500 coins
 
             while (HostInput.Tap("Click") || HostInput.Tap("Cancel")) HostScreen.RunUntilIdle();     // Home's notices
             Tap("Base_Open");
@@ -109,8 +122,13 @@ namespace Game.Tests
             Tap("Next", GameScene.ShrineBattle);
             var sb = ShrineBattle.Instance;
             Assert.Equal(1, sb.nStageNum);
-            Assert.Equal(38, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
+            Assert.Equal(33, sb.listEnemyShrineUnits[0].shrineUnitData.tileId);
             Assert.Contains("[PlayerUnit1]", Screen());
+            AssertHanakosHelper();
+            ToPlayerTurn();
+            Tap("Options");
+            Assert.Contains("\"ここまでの報酬\"", HostScreen.Print());
+            Assert.Contains("\"x500\"", HostScreen.Print());
         }
 
         [Fact]
@@ -122,8 +140,10 @@ namespace Game.Tests
             Assert.Contains("\"敵大将を倒せ\"", Screen());
             Assert.True(HostInput.Tap("Clear"));
             Assert.Contains("(ShrineGiveUpConfirmController)", Screen());
+            lock (Debug.Messages) Debug.Messages.Clear();
             Assert.True(HostInput.Tap("Yes"));
             Assert.Contains("(ShrineGiveUpDoneController)", Screen());
+            lock (Debug.Messages) Assert.DoesNotContain(Debug.Messages, m => m.StartsWith("Exception"));       // its window opens
             Assert.True(HostInput.Tap("GiveUp"));
             string result = Screen();
             Assert.Equal("DaimyoResult", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -150,19 +170,19 @@ namespace Game.Tests
             ToSecondTurn();
             var sb = ShrineBattle.Instance;
             var unit = sb.listPlayerShrineUnits[4].shrineUnitData;
-            var foe = sb.listEnemyShrineUnits[0].shrineUnitData;
+            var foe = sb.listEnemyShrineUnits[3].shrineUnitData;
             Assert.Equal(26, foe.tileId);
             Tap("PlayerUnit5");
-            Tap("EnemyUnit7");
+            Tap("EnemyUnit10");
             Assert.NotEqual(9, unit.tileId);                          // it stepped toward the enemy
             Assert.True(sb.isValidAttack(sb.listPlayerShrineUnits[4], sb.getTile(unit.tileId), sb.getTile(26)));
-            Tap("EnemyUnit7");
+            Tap("EnemyUnit10");
             RunUntil(() => HostScreen.Print().Contains("(BattleResult)"), 120);
             string screen = HostScreen.Print();
             Assert.Contains("dialog masterBattleResult(Clone) (BattleResult)", screen);
             var d = Me.dungeon;
             Assert.Equal(d.du[4].hp, unit.nHp);
-            Assert.Equal(d.du[6].hp, foe.nHp);
+            Assert.Equal(d.du[9].hp, foe.nHp);
             Assert.True(foe.nHp < 500);
             Assert.Contains(foe.nHp > 0 ? "\"DRAW\"" : "\"WIN\"", screen);
             Tap("Cancel");
@@ -173,7 +193,7 @@ namespace Game.Tests
         // M4: by the third enemy turn an enemy goes for the player's leader: the group battle window opens (its Back disabled),
         // Fight plays the full replay, and after it the fighters keep the health the server decided.
         [Fact]
-        public void AnAttackOnTheLeaderOpensTheGroupBattleAndWinningItClearsTheStage()
+        public void AnAttackOnTheLeaderOpensTheGroupBattleAndAFallenGuardDoesNotWinTheStage()
         {
             EnterDungeon();
             ToPlayerTurn();
@@ -181,7 +201,9 @@ namespace Game.Tests
             {
                 Tap("ShrineTurnEnd");
                 Tap("Decide");
-                EngineHost.RunUntil(() => HostScreen.Print().Contains("(BattleSetup)"), 300);
+                EngineHost.RunUntil(() => HostScreen.Print().Contains("(BattleSetup)") || HostScreen.Print().Contains("(BattleResult)"), 300);
+                HostScreen.RunUntilIdle();
+                if (HostInput.Tap("Cancel")) EngineHost.RunUntil(() => HostScreen.Print().Contains("(BattleSetup)"), 300);     // a fight on the way
             }
             Assert.Contains("(BattleSetup)", Screen());
             var setup = BattleSetup.Instance;
@@ -197,16 +219,13 @@ namespace Game.Tests
             Assert.Equal(d.du[0].hp, sb.listPlayerShrineUnits[0].shrineUnitData.nHp);
             Assert.Equal(d.du[foe - 1].hp, sb.listEnemyShrineUnits[foe - 7].shrineUnitData.nHp);
 
-            // M7: the fallen enemy is the stage's target (the first enemy, as the client picks it): the stage is won, and its
-            // banner leads to the dungeon's second stage, where the shrine god is to be purified
-            Assert.True(sb.listEnemyShrineUnits[0].shrineUnitData.isDead);
+            // M7: the fallen enemy is not the stage's target (the leader, the first enemy): the stage goes on
+            Assert.True(sb.listEnemyShrineUnits[foe - 7].shrineUnitData.isDead);
+            Assert.False(sb.listEnemyShrineUnits[0].shrineUnitData.isDead);
             HostInput.Tap("Cancel");                                              // its drop's window, if it has not closed
             RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
-            Tap("StartTurnTap");
-            RunUntil(() => HostScreen.Print().Contains("(ShrineStageStart)"), 60);
-            Assert.Equal(2, d.ds.stg_n);
-            Assert.Equal(2, ShrineBattle.Instance.nStageNum);
-            Assert.Contains("\"猫神様を浄化せよ\"", HostScreen.Print());
+            Assert.DoesNotContain("(ShrineStageClear)", HostScreen.Print());
+            Assert.Equal(1, d.ds.stg_n);
         }
 
         // M5: a unit breaks the rock on tile 21 and another opens the treasure box on tile 16 (map items of stage 2); the box's drop
@@ -244,8 +263,8 @@ namespace Game.Tests
         {
             ToSecondTurn();
             Tap("PlayerUnit5");
-            Tap("EnemyUnit7");
-            Tap("EnemyUnit7");
+            Tap("EnemyUnit10");
+            Tap("EnemyUnit10");
             RunUntil(() => HostScreen.Print().Contains("(BattleResult)"), 120);
             var header = CationBattleReplayFactory.latestHeader;
             Assert.True(header.uID > 0);                                       // kept locally under its index
@@ -264,7 +283,7 @@ namespace Game.Tests
             RunUntil(() => HostScreen.Print().Contains("(CationBattleReplayEndController)"), 120);
             Tap("Back", GameScene.ShrineBattle);                               // "ps" 9, which BattleResult sets: the dungeon as the fight left it
             RunUntil(() => ShrineBattle.Instance.listEnemyShrineUnits.Count == 4, 10);
-            Assert.Equal(Me.dungeon.du[6].hp, ShrineBattle.Instance.listEnemyShrineUnits[0].shrineUnitData.nHp);
+            Assert.Equal(Me.dungeon.du[9].hp, ShrineBattle.Instance.listEnemyShrineUnits[3].shrineUnitData.nHp);
             Assert.Equal(tile, ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.tileId);
             Assert.True(ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.isActionFinished);
         }
@@ -292,13 +311,14 @@ namespace Game.Tests
             Assert.Null(sb.getTile(to).unit);
         }
 
-        // M7: on the stage's last turn the enemy turn ends it lost; the defeat window offers to continue for the price of
-        // koban command 2, which buys the stage's turns back; giving up stays possible.
+        // M7: on the stage's last turn the enemy turn ends it lost; the defeat window lists the drops so far and offers to continue
+        // for the price of koban command 2, which buys the stage's turns back and resumes it; giving up stays possible.
         [Fact]
         public void LosingOnTheLastTurnOffersToContinueForKoban()
         {
             EnterDungeon();
             Me.dungeon.ds.t_rm = 1;
+            Me.dungeon.ds.dl = new[] { new DropListData(4, 0, 500) };           // a drop so far: 500 coins
             ToPlayerTurn();
             Tap("ShrineTurnEnd");
             Tap("Decide");
@@ -311,11 +331,14 @@ namespace Game.Tests
             int koban = Me.gd.slf.kb;
             Assert.Contains("\"" + koban.ToString("#,##0") + "\"", screen);        // koban owned, and the price
             Assert.Contains("\"50\"", screen);
+            Assert.Contains("\"x500\"", screen);
             Tap("Retry");
             Tap("Decide");
-            RunUntil(() => Me.gd.slf.kb != koban && SceneIs(GameScene.ShrineBattle), 60);
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageStart)"), 60);       // the stage loads again
+            Assert.DoesNotContain("(ShrineDefeatContinueController)", HostScreen.Print());
             Assert.Equal(koban - 50, Me.gd.slf.kb);
             Assert.Equal(10, Me.dungeon.ds.t_rm);
+            Assert.Contains("\"10\"", HostScreen.Print());
         }
 
         // Enters the dungeon, suspends it to Home, changes the stage waiting on the server, and resumes it.
@@ -333,12 +356,17 @@ namespace Game.Tests
             Tap("Next", GameScene.ShrineBattle);
         }
 
-        // M4: the player's leader attacks an enemy next to it: the group battle window opens with the player as the attacker,
-        // Fight plays the replay, and the fighters keep the health the server decided.
+        // M4: the player's leader attacks the enemy leader next to it: the group battle window opens with the player as the
+        // attacker, Fight plays the replay, and the fighters keep the health the server decided. M7: the enemy leader falls and the
+        // stage is won; its banner leads to the dungeon's second stage, where the shrine god is to be purified.
         [Fact]
-        public void TheLeaderAttackingOpensThePlayersGroupBattle()
+        public void TheLeaderAttackingOpensThePlayersGroupBattleAndBeatingTheEnemyLeaderWinsTheStage()
         {
-            ResumeChanged(() => Me.dungeon.du[0].tid = Me.dungeon.du[0].otid = 32);      // next to enemy 7 on tile 38
+            ResumeChanged(() =>
+            {
+                Me.dungeon.du[0].tid = Me.dungeon.du[0].otid = 32;                // next to the enemy leader (unit 7) on tile 33
+                Me.dungeon.du[6].hp = 10;                                          // at its last gasp
+            });
             ToPlayerTurn();
             var sb = ShrineBattle.Instance;
             Assert.Equal(32, sb.listPlayerShrineUnits[0].shrineUnitData.tileId);
@@ -355,9 +383,16 @@ namespace Game.Tests
             Tap("Back");
             RunUntil(() => !HostScreen.Print().Contains("(BattleSetup)"), 30);
             var d = Me.dungeon;
-            Assert.True(d.du[6].hp < 500);
+            Assert.Equal(0, d.du[6].hp);
             Assert.Equal(d.du[0].hp, sb.listPlayerShrineUnits[0].shrineUnitData.nHp);
-            Assert.Equal(d.du[6].hp, sb.listEnemyShrineUnits[0].shrineUnitData.nHp);
+            Assert.True(sb.listEnemyShrineUnits[0].shrineUnitData.isDead);
+            HostInput.Tap("Cancel");                                              // its drop's window, if it has not closed
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageClear)"), 30);
+            Tap("StartTurnTap");
+            RunUntil(() => HostScreen.Print().Contains("(ShrineStageStart)"), 60);
+            Assert.Equal(2, d.ds.stg_n);
+            Assert.Equal(2, ShrineBattle.Instance.nStageNum);
+            Assert.Contains("\"猫神様を浄化せよ\"", HostScreen.Print());
         }
 
         // M11: the dungeon's detail, opened from its banner before entering, lists its two stages with their enemies on one tab
