@@ -187,12 +187,6 @@ namespace Player
                     detail.dropList.content = EngineHost.CreatePlaceholderChild(detail.dropList.gameObject, "content").transform;
                 s_detailFilling = false;
             }
-            // the drops so far of the pause menu and the defeat window: the drop is a prefab of its own (filled below the window's depth)
-            var drops = (c as ShrinePauseMenuController)?.dropList ?? (c as ShrineDefeatContinueController)?.dropList;
-            if (drops != null && (drops.masterDrop == null || drops.masterDrop.explosion == null))
-                drops.masterDrop = (ShrineDropDetailController)EngineHost.CreateBlank(typeof(ShrineDropDetailController), "ShrineDropDetail");
-            // the give-up window's frame (below the filling's depth)
-            if (c is ShrineGiveUpDoneController done && done.objWindowParent == null) done.objWindowParent = Child(c.gameObject, "WindowParent", false);
             if (c is DaimyoBannerController banner)
                 banner.difficultyStars = Blanks(banner.difficultyStars, 7, "difficultyStars");  // one for each difficulty step
             if (c is BattleReplayResultSwfController result)
@@ -219,6 +213,12 @@ namespace Player
                 }
                 face.statsUpDown = Blanks(face.statsUpDown, 11, "statsUpDown");     // one for each of FaceController._statsUpDowns
             }
+            // the drops so far of the pause menu and the defeat window: the drop is a prefab of its own (filled below the window's depth)
+            var drops = (c as ShrinePauseMenuController)?.dropList ?? (c as ShrineDefeatContinueController)?.dropList;
+            if (drops != null && (drops.masterDrop == null || drops.masterDrop.explosion == null))
+                drops.masterDrop = (ShrineDropDetailController)EngineHost.CreateBlank(typeof(ShrineDropDetailController), "ShrineDropDetail");
+            // the give-up window's frame (below the filling's depth)
+            if (c is ShrineGiveUpDoneController done && done.objWindowParent == null) done.objWindowParent = Child(c.gameObject, "WindowParent", false);
         }
 
         static GameObject[] Blanks(GameObject[] have, int n, string name)
