@@ -99,9 +99,9 @@ namespace GameServer
                 rtd = p.gd.rqtd ?? new RequestTypeData.NetworkData[0],
                 gd = PartOf(p.gd, new[] { "slf", "pr" }),
                 wrid = wr, wrpd = wr == null ? null : WrestlePlayer(p), wrrd = p.wr == null ? null : PhaseRewards(p, wr),
-                wrpn = (byte)PhaseNotice(ref p.wrph, Home.wrestlePhase >= 0 ? Home.wrestlePhase : WrestleHomePhase()),
+                wrpn = (byte)PhaseNotice(ref p.wrph, WrestlePhaseNow()),
                 waid = wa, wapd = wa == null ? null : p.war ?? new WarPlayerData.NetworkData(), warprd = war.warprd, warrd = war.warrd,
-                wapn = (byte)PhaseNotice(ref p.waph, Home.warPhase > 0 ? Home.warPhase : WarHomePhase()),
+                wapn = (byte)PhaseNotice(ref p.waph, WarPhaseNow()),
                 mock = 1, mpd = Mock(p),
             };
         }

@@ -95,6 +95,10 @@ namespace GameServer
             return true;
         }
 
+        // The wrestle and war phases Home and the event hub announce (data/home.json may fix them).
+        int WrestlePhaseNow() { return Home.wrestlePhase >= 0 ? Home.wrestlePhase : WrestleHomePhase(); }
+        int WarPhaseNow() { return Home.warPhase > 0 ? Home.warPhase : WarHomePhase(); }
+
         // The phase notice: the phase now when the last Home saw an earlier one (the first Home only notes it); else 0.
         static int PhaseNotice(ref int seen, int phase)
         {
@@ -149,8 +153,8 @@ namespace GameServer
                 lgb = LoginBonusToday(p, now).ToArray(),
                 bnd = conf.banners,
                 lfid = conf.lotteryFeatureCards.Where(c => Once(p, "talk:" + c)).ToArray(),
-                wrpid = conf.wrestlePhase >= 0 ? conf.wrestlePhase : WrestleHomePhase(),
-                wapid = conf.warPhase > 0 ? conf.warPhase : WarHomePhase(),
+                wrpid = WrestlePhaseNow(),
+                wapid = WarPhaseNow(),
             };
             r.wrpn = PhaseNotice(ref p.wrph, r.wrpid);
             r.wapn = PhaseNotice(ref p.waph, r.wapid);

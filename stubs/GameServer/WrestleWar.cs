@@ -407,7 +407,7 @@ namespace GameServer
             {
                 var op = FindPlayer(o.pid);
                 var team = op.gd.dd?.FirstOrDefault();
-                var ids = team == null ? new uint[0] : new[] { team.cid1, team.cid2, team.cid3, team.cid4, team.cid5 };
+                var ids = team == null ? new uint[0] : TeamCards(team);
                 var cards = ids.Select(id => id == 0 ? null : op.gd.cd.FirstOrDefault(c => c.uid == id)).ToArray();
                 return new WarOpponentData.NetworkData { uid = op.id.ToString(), nm = op.gd.slf.nm, df = o.df,
                     wdd = new WarDeckData.NetworkData { ldr = team?.ldr ?? 0, fid = team?.fid ?? 1, cards = cards } };
