@@ -26,10 +26,10 @@ namespace GameServer
 
     public class WrestleWarConf
     {
-        public class Rival { public string name; public int bp; }
+        public class Rival { public string name; public int bp; public byte ldr = 1; public int[] team = new int[0]; }   // team: its cards' CardData ids
         public class Wrestle : WrestleInfoData.NetworkData
         {
-            public int startInDays = 1, regDays = 2, days = 3, grade = 4, promote = 2, demoteAfter = 6;
+            public int startInDays = 1, regDays = 2, days = 3, grade = 4;
             public Rival[] league = new Rival[0];    // the seeded players of the player's league
         }
         public class Opponent { public uint pid; public int df; }   // a player of data/players and the difficulty of fighting it
@@ -165,7 +165,16 @@ namespace GameServer
             return new NetworkReceiveData_WrestleRegisterPhase { wrpd = p.wr };
         }
 
-        // The player's league: the seeded rivals and the player, ranked by battle points (the player first on a tie).
+        // A seeded rival's team: its cards as newly drawn ones.
+        CardData.NetworkData[] RivalCards(WrestleWarConf.Rival r)
+        {
+            return r.team.Select((id, i) => NewCard((uint)(i + 1), id)).ToArray();
+        }
+
+        WrestleWarConf.Rival Rival(WrestleEntryPlayerData.NetworkData row) { return Pvp.wrestle.league[int.Parse(row.wrpd.uid) - 800001]; }
+
+        // The player's league: the seeded rivals (each with its team's leader as helper) and the player, ranked by battle points
+        // (the player first on a tie).
         public WrestleEntryPlayerData.NetworkData[] League(Player p)
         {
             var me = WrestlePlayer(p);
@@ -173,7 +182,7 @@ namespace GameServer
             var rows = Pvp.wrestle.league.Select((r, i) => new WrestleEntryPlayerData.NetworkData
             {
                 wrpd = new WrestlePlayerData.NetworkData { uid = (800001 + i).ToString(), name = r.name, reg = 1, grade = me.grade, bp = r.bp, tbp = r.bp },
-                hc = cards.Length == 0 ? new CardData.NetworkData() : cards[i % cards.Length],
+                hc = RivalCards(r).ElementAtOrDefault(r.ldr - 1) ?? new CardData.NetworkData(),
             }).ToList();
             var helper = cards.FirstOrDefault(c => c.is_helper) ?? cards.FirstOrDefault() ?? new CardData.NetworkData();
             rows.Add(new WrestleEntryPlayerData.NetworkData { wrpd = me, hc = helper, own = 1 });
@@ -195,7 +204,8 @@ namespace GameServer
         }
 
         // The rewards of each phase that ended since the last notice and in which the player took part: the place in the league,
-        // koban by place (to the present box), and the tier up or down by the league's lines (ConstWrestleRankingData rules).
+        // koban by place (to the present box), and the tier up or down by the grade's lines in WrestleRankingData as the main
+        // screen draws them: up within the top grade_up, down past rank max(count - grade_down, grade_remain + grade_up).
         PhaseRewardData.NetworkData[] PhaseRewards(Player p, WrestleInfoData.NetworkData info)
         {
             int ended = info.stt == (byte)WrestleStatus.FINISHED ? 3 : info.stt == (byte)WrestleStatus.IN_SESSION ? info.ph - 1 : 0;
@@ -207,8 +217,9 @@ namespace GameServer
                 int rank = p.wr.rnk, start = p.wr.grade;
                 var reward = new RewardData.NetworkData { rt = (byte)RewardTypeEnum.KOBAN, num = 10 * (league.Length + 1 - rank), src = 1 };
                 p.AddPresent(reward);
-                if (rank <= Pvp.wrestle.promote) p.wr.grade++;
-                else if (rank > Pvp.wrestle.demoteAfter) p.wr.grade--;
+                var lines = Table<ConstWrestleRankingData>("WrestleRankingData").getWrestleRankingDataFromVersionAndGrade(info.rkv, start);
+                if (rank <= lines.grade_up) p.wr.grade++;
+                else if (league.Length > lines.grade_remain + lines.grade_up && rank > Math.Max(league.Length - lines.grade_down, lines.grade_remain + lines.grade_up)) p.wr.grade--;
                 list.Add(new PhaseRewardData.NetworkData { rdl = new[] { reward }, st_gr = start, ed_gr = p.wr.grade, rnk = rank });
             }
             p.wrRewarded = Math.Max(p.wrRewarded, ended);
@@ -263,7 +274,7 @@ namespace GameServer
             return (short)(n + got);
         }
 
-        // The next match: the rival placed just below the player (the one above when the player is last), with the player's deck.
+        // The next match: the rival placed just below the player (the one above when the player is last), with its own team.
         [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WRESTLE_SETUP_DATA)]
         NetworkRecieveData GetWrestleSetupData(Request q)
         {
@@ -273,25 +284,31 @@ namespace GameServer
             int me = Array.FindIndex(league, r => r.own == 1);
             var opp = league[me + 1 < league.Length ? me + 1 : Math.Max(0, me - 1)];
             p.wrOpponent = opp.wrpd.rnk;
+            var rival = Rival(opp);
             return new NetworkReceiveData_GetWrestleSetupData { wrpd = Stew(p), wrid = WrestleInfo(), e_wrpd = opp.wrpd, bf = 1, wt = 0,
-                e_wrdd = new WrestleDeckData.NetworkData { ldr = p.wrdd?.ldr ?? 1, fid = p.wrdd?.fid ?? 1, cards = p.wrdd?.cards ?? new CardData.NetworkData[5] } };
+                e_wrdd = new WrestleDeckData.NetworkData { ldr = rival.ldr, fid = 1, cards = RivalCards(rival).Concat(new CardData.NetworkData[5]).Take(5).ToArray() } };
         }
 
-        // A match against the set-up rival: stew 1 (power-up 3, 2 in fever); won against a rival with fewer points, else lost.
-        // Points: 10 a win, 3 a loss, x3 powered up, x2 in fever; one match fewer still required; out of fever the gauge grows by one.
+        // A match of team pd_id against the set-up rival's team, fought as FightDeck fights (a draw when both sides stand after its
+        // turns): stew 1 (power-up 3, 2 in fever). Points: 10 a win, 3 a loss or a draw, x3 powered up, x2 in fever; one match
+        // fewer still required; out of fever the gauge grows by one.
         [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WRESTLE_BATTLE_RESULT)]
         NetworkRecieveData GetWrestleBattleResult(Request q)
         {
             var p = q.Player;
             var s = q.Send<NetworkSendData_GetWrestleBattleResult>();
             var w = InSession(p);
+            var deck = p.gd.dd?.FirstOrDefault(d => d.did == s.pd_id) ?? throw new ServerError(E_ERROR.INVALID_DATA, "no deck " + s.pd_id);
             Stew(p);
             int cost = s.fp > 0 ? (w.fv != 0 ? 2 : 3) : 1;
             if (w.stew < cost) throw new ServerError(E_ERROR.INVALID_DATA);
             if (w.stew >= StewMax) p.stewAt = DateTime.Now;
             w.stew -= (short)cost;
             var opp = League(p).FirstOrDefault(r => r.wrpd.rnk == p.wrOpponent && r.own == 0) ?? League(p).First(r => r.own == 0);
-            byte res = opp.wrpd.bp < w.bp ? (byte)1 : (byte)2;
+            var rival = Rival(opp);
+            var (id, dt, won, _, hp, allies) = FightDeck(p, deck, RivalCards(rival).Select(CardMaster)
+                .Select(c => (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })), 0, rival.ldr);
+            byte res = won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3;
             bool fever = w.fv != 0;
             int bp = (res == 1 ? 10 : 3) * (s.fp > 0 ? 3 : 1) * (fever ? 2 : 1);
             w.bp += bp;
@@ -300,10 +317,6 @@ namespace GameServer
             if (fever && --w.fv_bt_rm <= 0) { w.fv = 0; w.fv_bt_rm = 0; }
             else if (!fever) w.fv_gg = Math.Min(FeverGaugeMax, w.fv_gg + 1);
             League(p);
-            uint id = (uint)(replays.Count + 1);
-            string dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
-            replays[id] = (dt.Replace('/', '-'), JsonConvert.SerializeObject(new { result = res, weather = 0, land_type = 1, player_side = 1, player_formation = 0,
-                opponent_formation = 0, player_leader = 1, opponent_leader = 1, player_healths = new[] { 1 }, opponent_healths = new[] { 1 }, total_turn = 0, turns = new object[0] }));
             return new NetworkRecieveData_GetWrestleBattleResult { gd = PartOf(p.gd, new[] { "slf" }), res = res, bp = bp, fev = (byte)(fever ? 1 : 0), wrpd = w,
                 rep = new ReportData.NetworkData { id = id, pid = p.id, dt = dt } };
         }

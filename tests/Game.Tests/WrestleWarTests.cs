@@ -197,14 +197,20 @@ namespace Game.Tests
             Tap("StartButton", GameScene.DaimyoPrep);
         }
 
-        // W6: the start button leads to the prep screen against the rival placed below; a match takes stew, plays, shows its result
-        // and the main screen the new standing.
+        // W6: the start button leads to the prep screen against the rival placed below, with the rival's own team; a match takes
+        // stew, plays the fight of the registered team against that team, shows its result and the main screen the new standing.
         [Fact]
         public void AMatchTakesStewPlaysAndShowsItsResultAndTheNewStanding()
         {
             ToMatch(p => p.wr.bp = p.wr.tbp = 295);                             // 4th, 5 points behind Niwa
+            string prep = HostScreen.Print();
+            prep = prep.Substring(prep.IndexOf("\"Sassa\""));
+            prep = prep.Substring(0, prep.IndexOf("[PrevButton]"));
+            Assert.Equal(new[] { "\"/900\"", "\"/600\"", "\"/600\"" }, prep.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("\"/")));  // her cards 1, 2, 2
             Tap("Battle");
             Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Assert.Equal(new[] { 1, 2, 7, 2, 0, 1, 2, 2, 0, 0 }, CationBattleReplayFactory.cbrd.stats.Select(u => u.cat));
+            Assert.True(CationBattleReplayFactory.cbrd.total_turn > 0);
             Tap("Back", GameScene.CationBattleResult);
             Assert.Equal(19, Me.wr.stew);
             var result = UnityEngine.Object.FindObjectOfType<CationBattleResultController>();
@@ -219,6 +225,17 @@ namespace Game.Tests
             var lines = Tap("InviNext", GameScene.WrestleMain).Split('\n').Select(l => l.Trim()).ToList();
             int me = lines.IndexOf("\"" + Me.gd.slf.nm + "\"");
             Assert.True(me > lines.IndexOf("\"Ikeda\"") && me < lines.IndexOf("\"Niwa\""), string.Join("\n", lines));
+        }
+
+        // W6: the fight decides the match, not the points: first, 10 points ahead of Hachisuka, the player loses to her stronger team.
+        [Fact]
+        public void TheFightDecidesTheMatch()
+        {
+            ToMatch(p => p.wr.bp = p.wr.tbp = 430);
+            Tap("Battle");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Assert.Equal(2, CationBattleResultController.battleResult);
+            Assert.Equal(433, Me.wr.bp);
         }
 
         // W6: a powered-up match costs 3 stew (2 in fever) and triples the points.
@@ -267,7 +284,8 @@ namespace Game.Tests
             Assert.Equal(1, Me.wr.reg_ph);
         }
 
-        // W7: the first main screen after a day ends shows that day's place and tier change; its koban went to the present box.
+        // W7: the first main screen after a day ends shows that day's place and tier change (first place: up, by grade 4's lines,
+        // to grade 5), then the league of the new grade; its koban went to the present box.
         [Fact]
         public void TheDayEndNoticeShowsPlacementAndReward()
         {
@@ -275,17 +293,19 @@ namespace Game.Tests
             {
                 InSession(s);
                 s.WrestleStart = DateTime.Today.AddDays(-1);
-                s.FindPlayer(100001).wr.reg_ph = 3;
+                var w = s.FindPlayer(100001).wr;
+                w.reg_ph = 3;
+                w.bp = w.tbp = 430;
             });
             int presents = Me.prs.Count;
             Tap("eventBannerCanvasBasho", GameScene.WrestleMain);
             string screen = AfterMovie();
-            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT"), LocalizationManager.GetValue("MSG_WRESTLE_TIER_4"),
-                string.Format(LocalizationManager.GetValue("MSG_GENERAL_NTH_PLACE"), "4")), screen);
-            Assert.Contains(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT_UNCHANGED"), screen);
-            Assert.Contains("三段目で4位でした", screen);                       // grade 4's name
+            Assert.Contains("幕下で1位でした", screen);                         // grade 4's name
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WRESTLE_DIALOGBODY_REWARD_PLACEMENT_RISE"), "十両"), screen);
+            Assert.Equal(5, Me.wr.grade);
+            Assert.Contains("\"Hachisuka\"", screen);
             Assert.Equal(presents + 1, Me.prs.Count);
-            Assert.Equal(50, Me.prs.Last().rn);
+            Assert.Equal(80, Me.prs.Last().rn);
             Tap("Close");
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<WrestlePhaseRewardController>());
         }
