@@ -93,6 +93,7 @@ namespace Player
             var f = typeof(PrepDeck).GetField("cardFaces", Any);
             foreach (var old in (CardFace[])f.GetValue(deck) ?? new CardFace[0]) if (old != null) UnityEngine.Object.DestroyImmediate(old.gameObject);
             var face = (CardFace)EngineHost.CreateBlank(typeof(CardFace), "CardFace");
+            EngineHost.CreatePlaceholderChild(face.gameObject, "Health").AddComponent<CardFrameHealthController>();   // the hp each unit has left
             var faces = new CardFace[5];
             for (int i = 0; i < 5; i++)
             {

@@ -55,7 +55,7 @@ namespace GameServer
         }
 
         // The count the player holds of what a command sells (curc), or -1 when it is not kept here.
-        static int Held(Player p, int cid)
+        int Held(Player p, int cid)
         {
             var it = p.gd.it ?? (p.gd.it = new PlayerItemData.NetworkData());
             switch ((KobanCommandType)cid)

@@ -308,10 +308,12 @@ namespace GameServer
                 rep = new ReportData.NetworkData { id = id, pid = p.id, dt = dt } };
         }
 
-        static WarPlayerData.NetworkData WarPlayer(Player p)
+        // The player's war standing: riceballs regenerated, and the place in the side by war points (as the war ranking counts it).
+        WarPlayerData.NetworkData WarPlayer(Player p)
         {
             var w = p.war ??= new WarPlayerData.NetworkData { rb = RiceballMax };
             w.rb = Regen(w.rb, ref p.riceballAt, out w.rbrs, RiceballSeconds, RiceballMax, DateTime.Now);
+            if (w.side != 0) w.rnk = Players.Where(o => o.war != null && o.war.side == w.side).OrderByDescending(o => o.war.twp).ThenBy(o => o.id).ToList().IndexOf(p) + 1;
             return w;
         }
 
@@ -396,8 +398,7 @@ namespace GameServer
             if (side != 1 && side != 2) throw new ServerError(E_ERROR.SYSTEM_ERROR);
             w.side = (byte)side;
             p.warRewarded = WarInfo().ph - 1;
-            w.rnk = Players.Count(o => o.war != null && o.war.side != 0);
-            return new NetworkReceiveData_WarJoinSide { wid = WarInfo(), wpd = w, wdad = WarSides(p) };
+            return new NetworkReceiveData_WarJoinSide { wid = WarInfo(), wpd = WarPlayer(p), wdad = WarSides(p) };
         }
 
         // The three opponents of the lane: the players the war's data names, each with its own first team.
@@ -442,8 +443,9 @@ namespace GameServer
         }
 
         // A battle of the chain against the opponent of difficulty dif. The first one takes riceballs (1, or 3 at full power)
-        // and the team pd_id; each battle takes dif fifths of every unit's hp: a win while the leader stands (points 10 x dif,
-        // doubled at full power, the streak goes on), else a loss that ends the chain.
+        // and the team pd_id at full hp. The team's standing units fight the opponent's team from the hp they have left, as
+        // FightDeck fights, on the lane's weather; the replay is stored and the hp left goes on to the next battle. A win (points
+        // 10 x dif, doubled at full power) goes on with the streak, a draw (both sides standing) goes on, a loss ends the chain.
         [Protocol(E_PROTOCOL.E_PROTOCOL_GET_WAR_BATTLE_RESULT)]
         NetworkRecieveData GetWarBattleResult(Request q)
         {
@@ -469,9 +471,12 @@ namespace GameServer
                 p.warMatches.Clear();
                 w.btls = (byte)WarBattlePlayerStatus.IN_CONSEC_BTL;
             }
-            foreach (var u in p.warDeck.cards) u.hp = (short)Math.Max(0, u.hp - (u.max_hp * s.dif + 4) / 5);
-            var leader = p.warDeck.cards[Math.Max(1, (int)p.warDeck.ldr) - 1];
-            byte res = leader.hp > 0 ? (byte)1 : (byte)2;
+            var team = p.warDeck.cards.Where(u => u.hp > 0).ToList();
+            var (id, dt, won, _, hp, allies) = Fight(team.Select(u => Table<ConstCardData>("CardData")[u.id]).Select((c, i) => (c.id, new[] { (int)team[i].hp, c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })).ToList(),
+                opp.wdd.cards.Where(c => c != null).Select(CardMaster).Select(c => (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })),
+                (Pvp.war.wt_flg >> (w.ln - 1)) & 1, team.IndexOf(p.warDeck.cards[Math.Max(1, (int)p.warDeck.ldr) - 1]) + 1, Math.Max(1, (int)opp.wdd.ldr));
+            for (int i = 0; i < allies; i++) team[i].hp = (short)hp[i];
+            byte res = won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3;
             int bp = 0;
             if (res == 1)
             {
@@ -480,11 +485,11 @@ namespace GameServer
                 w.twp += bp;
                 if (w.ln == 1) w.pt_1 += (uint)bp; else if (w.ln == 2) w.pt_2 += (uint)bp; else w.pt_3 += (uint)bp;
             }
-            else w.btls = (byte)WarBattlePlayerStatus.CONSEC_BTL_ENDED;
+            else if (res == 2) w.btls = (byte)WarBattlePlayerStatus.CONSEC_BTL_ENDED;
             var ol = opp.wdd.cards.ElementAtOrDefault(Math.Max(1, (int)opp.wdd.ldr) - 1);
             p.warMatches.Add(new WarBattleHistoryMatchDetailData.NetworkData { ename = opp.nm, ldr_cid = ol?.id ?? 0, res = res });
-            return new NetworkRecieveData_GetWarBattleResult { gd = PartOf(p.gd, new[] { "slf" }), res = res, bp = bp, wpd = w, wpdd = p.warDeck,
-                rep = new ReportData.NetworkData { pid = p.id, dt = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") } };
+            return new NetworkRecieveData_GetWarBattleResult { gd = PartOf(p.gd, new[] { "slf" }), res = res, bp = bp, wpd = WarPlayer(p), wpdd = p.warDeck,
+                rep = new ReportData.NetworkData { id = id, pid = p.id, dt = dt } };
         }
 
         // The ended chain's matches and streak; the player may take a lane again.
