@@ -374,8 +374,9 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // A4, A6: a battle against the middle opponent takes a riceball and is won; the next ones go on with the same team until
-        // it falls; the chain's result then lists each battle and the streak of wins.
+        // A4, A6: a battle against the middle opponent takes a riceball and is fought: ReplayBattle plays the team against Kotaro's,
+        // and the hp the team has left there goes on to the next battle of the chain, where only the units still standing fight;
+        // a lost battle ends the chain, whose result then lists each battle and the streak of wins.
         [Fact]
         public void AChainOfWarBattlesEndsInItsResultWithTheStreak()
         {
@@ -386,20 +387,26 @@ namespace Game.Tests
             Assert.Equal(7, Me.war.rb);
             Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_POINTS_EARNED"), 20), screen);
             Assert.Equal("1", prep.streakValue.text);
+            Tap("ReplayBattle");
+            Seeded.RunUntil(() => HostScreen.Print().Contains("CationBattleReplayEndController"));
+            Assert.Equal(new[] { 1, 2, 3, 5, 6, 5 }, CationBattleReplayFactory.cbrd.stats.Take(6).Select(u => u.cat));      // the team, then Kotaro's card
+            Assert.Equal(Me.warDeck.cards.Select(u => (int)u.hp), CationBattleReplayFactory.healths.Take(5));
+            Assert.True(Me.warDeck.cards[0].hp < 900);
+            Tap("Back");
             Tap("NextBattle");
             Seeded.RunUntil(() => prep.startButton.gameObject.activeInHierarchy);
-            Battle("StartButton");
-            Assert.Equal("2", prep.streakValue.text);
-            Tap("NextBattle");
-            Seeded.RunUntil(() => prep.startButton.gameObject.activeInHierarchy);
+            Assert.Contains("\"" + Me.warDeck.cards[0].hp + "\"", HostScreen.Print());
+            foreach (var u in Me.warDeck.cards) u.hp = 0;                          // the team worn down to its leader's last 10 hp
+            Me.warDeck.cards[0].hp = 10;
             Battle("StartButton");
             Assert.Equal(WarBattlePlayerStatus.CONSEC_BTL_ENDED, GameWorkData.Instance.warPlayer.battleStatus);
+            Assert.Equal(0, Me.warDeck.cards[0].hp);
             Assert.Equal(7, Me.war.rb);
             Tap("NextBattle", GameScene.WarResult);
             Seeded.RunUntil(() => CationWarResultController.Instance.centerGrp.blocksRaycasts);
-            Assert.Equal(3, UnityEngine.Object.FindObjectsOfType<WarBattleResultItemController>().Length);
-            Assert.Equal("2", CationWarResultController.Instance.streakValue.text);
-            Assert.Equal(40, GameWorkData.Instance.warPlayer.totalWarPoint);
+            Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<WarBattleResultItemController>().Length);
+            Assert.Equal("1", CationWarResultController.Instance.streakValue.text);
+            Assert.Equal(20, GameWorkData.Instance.warPlayer.totalWarPoint);
             Tap("ToWar", GameScene.WarMain);
             Assert.Equal(WarBattlePlayerStatus.NONE, GameWorkData.Instance.warPlayer.battleStatus);
         }
@@ -445,16 +452,18 @@ namespace Game.Tests
             Assert.Equal(LocalizationManager.GetValue("MSG_WAR_FULL_POWER"), prep.startButtonText.text);
         }
 
-        // A8: the war ranking lists the side's players by war points, with the war's period and the player's place: a won
-        // battle's points put the player above Hanako (15).
+        // A3, A8: the war ranking lists the side's players by war points, with the war's period and the player's place, and the
+        // war field shows that place: second behind Hanako (15) on joining, first once a won battle's points put the player above her.
         [Fact]
         public void TheWarRankingFollowsTheWarPoints()
         {
             LogInToHome();
             JoinWar();
+            Assert.Equal(2, GameWorkData.Instance.warPlayer.rank);
             Battle("NormalPower");
             Tap("Back", GameScene.WarMain);
             AfterMovie();
+            Assert.Equal(1, GameWorkData.Instance.warPlayer.rank);
             string screen = Tap("RankingList", GameScene.CationRanking);
             var lines = screen.Split('\n').Select(l => l.Trim()).ToList();
             Assert.True(lines.IndexOf("\"Tester\"") < lines.IndexOf("\"Hanako\""), screen);
@@ -501,8 +510,8 @@ namespace Game.Tests
             });
             Tap("eventBannerCanvasKassen", GameScene.WarMain);
             string screen = AfterMovie();
-            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_PLACEMENT"), 3), screen);
-            Assert.Contains("\"x80\"", screen);
+            Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_PLACEMENT"), 2), screen);     // behind Kotaro (40)
+            Assert.Contains("\"x90\"", screen);
             screen = Tap("Close");
             Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_WAR_DIALOGBODY_REWARD_VICTORY"), LocalizationManager.GetValue("MSG_DAIMYO_NAME_1")), screen);
             Assert.Contains("\"x100\"", screen);                  // side 1 holds 12 of the 18 cells
