@@ -12,7 +12,6 @@ namespace Player
         public static void Build(GameScene s, Component main)
         {
             var go = main.gameObject;
-            if (main is ManageCard || main is DeleteCard || main is ManageDeck || main is Profile) CardDetailPrefab();
             switch (main)
             {
                 case CardMenu m:
@@ -274,10 +273,8 @@ namespace Player
         }
 
         // KTUIRoot's card detail window (KTUIRoot.CardDetail instantiates it) with the buttons CardDetail.OnPushButton answers.
-        static void CardDetailPrefab()
+        public static void CardDetailPrefab(KTUIRoot root)
         {
-            var root = Object.FindObjectOfType<KTUIRoot>();
-            if (root == null || root.cardDetailObject != null && root.cardDetailObject.name == "CardDetail") return;
             var d = (CardDetail)EngineHost.CreateBlank(typeof(CardDetail), "CardDetail");
             foreach (var n in new[] { "Back", "Help", "Lock", "Helper", "TotalLevel", "LearnSkill", "SkillDetail", "SkillChart", "Zoom", "History" })
                 Child(d.gameObject, n).AddComponent<KTUIButton>().messageReciever = d.gameObject;

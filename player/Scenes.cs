@@ -57,6 +57,7 @@ namespace Player
                 ui.msgPopupObject = Template<KTUIYesNo>("Message", YesNoPrefab);
                 ui.msgPopupLObject = Template<KTUIYesNo>("MessageL", YesNoPrefab);
                 ui.confirmObject = Template<KTUIConfirm>("Confirm", ConfirmPrefab);
+                CardScenes.CardDetailPrefab(ui);
                 ui.processingFade.SetActive(false);                 // shown by ShowProcessing
                 ui.processingText.gameObject.SetActive(false);
                 var bar = Add<CommonTopBar>("CommonTopBar");

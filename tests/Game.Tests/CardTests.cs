@@ -328,6 +328,11 @@ namespace Game.Tests
 
             Tap(complete.Last().name);
             Assert.Equal(complete.Last().cardBaseData.GetCatName(), UnityEngine.Object.FindObjectOfType<IndividualDetail>().GetComponentsInChildren<TMPro.TextMeshProUGUI>().First().text);
+            Tap("Card_" + released.First(c => c.nCardBaseId == complete.Last().cardBaseData.id).id);     // its card's detail, closed by its own Back
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<CardDetail>());
+            Tap("Back");
+            Assert.Null(UnityEngine.Object.FindObjectOfType<CardDetail>());
+            Assert.True(SceneIs(GameScene.Collection));
         }
 
         // D3: a daimyo stage's prep screen previews the player's team (header, faces with health, formation, joint skill) and

@@ -224,6 +224,9 @@ namespace Game.Tests
                 var detail = Tap("cardFacePrefab(Clone)");
                 Assert.Contains("\"" + ConstData.Instance.cardData[last].GetCatName() + "\"", detail);
                 Assert.Contains("\"" + ConstData.Instance.skillBaseData[skill.nSkillBaseId].name + "\"", detail);
+                Tap("Back");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<CardDetail>());
+                Assert.True(IsScene(GameScene.LotteryResult));
             }
             finally { server.Stop(); }
         }
