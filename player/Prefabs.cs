@@ -48,6 +48,7 @@ namespace Player
                 "ReplayFeature", "drawThreeButton/TutorialDrawThreeButton", "-drawThreeButton", "*lotteryBuyPopup" },
             [typeof(LotteryResult)] = new[] { "continueButton=Continue", "tutorialScreenBlock=TutorialScreenBlock", "-TutorialScreenBlock", "command/Back",
                 "againButton=Again", "*lotteryBuyPopup", "*lotteryStillPrefab" },
+            [typeof(CardSplash)] = new[] { "button=Button", "-Button" },
         };
 
         public static void Fill(Component c)

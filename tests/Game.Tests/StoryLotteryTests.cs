@@ -193,6 +193,9 @@ namespace Game.Tests
                 Assert.Equal(950, GameData.Instance.playerData.nKoban);
                 Assert.Equal(11, GameData.Instance.cardData.Count(c => c != null));
                 Assert.Contains(GameData.Instance.cardData, c => c != null && c.uniqueID == 11 && c.id == drawn);
+                Assert.Contains("\"" + (ConstData.Instance.cardData[drawn].nCost / 2.0f).ToString("N1") + "\"", Tap("Button"));     // its detail
+                Tap("Back");
+                Assert.Null(UnityEngine.Object.FindObjectOfType<CardDetail>());
 
                 Assert.Contains("\"900\"", Tap("Again"));
                 Tap("Yes");
