@@ -103,8 +103,8 @@ namespace Player
         }
 
         // Recruiting: the tabs sit in a bar of their own (the scene hides the bar when one tab is enough) and start hidden
-        // (the scene shows those with offers), each list in its scroll view; the offer prefab, a project asset, holds its count
-        // and employ buttons; the employed card closes on a tap.
+        // (the scene shows those with offers), each list in its scroll view; the offer prefab, a project asset, holds its count,
+        // employ and card face buttons; the employed card closes on a tap.
         static void Employ(Employment m)
         {
             var bar = GameObject.CreatePlaceholder("Tabs");
@@ -123,7 +123,7 @@ namespace Player
             var offer = (Employee)EngineHost.CreateBlank(typeof(Employee), "Employee");
             offer.gameObject.AddComponent<OfferName>();
             PvpScenes.Named(Field<ZENNEDEXButton>(offer, "employButton"), "Employ", offer.gameObject);
-            CardScenes.Buttons(offer.gameObject, offer.gameObject, "Subtract", "Add");
+            CardScenes.Buttons(offer.gameObject, offer.gameObject, "Subtract", "Add", "CardFace");
             Field<GameObject>(offer, "caution").SetActive(false);
             Object.DestroyImmediate(Field<Employee>(m, "employeePrefab").gameObject);
             typeof(Employment).GetField("employeePrefab", Flags).SetValue(m, offer);

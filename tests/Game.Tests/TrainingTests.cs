@@ -100,6 +100,8 @@ namespace Game.Tests
             Tap("Base_Open");
             Tap("Button_Shop", GameScene.Employment);
             Assert.Contains("\"" + owned + "/200\"", HostScreen.Print());
+            Assert.Contains("\"" + (ConstData.Instance.cardData[2].nCost / 2.0f).ToString("N1") + "\"", Tap("Offer_2/CardFace"));     // ミケ's detail
+            Tap("Back");
             for (int i = 0; i < GameServer.Server.EmployablePerCard + 1; i++) Tap("Offer_2/Add");     // ミケ's row
             Tap("Offer_2/Employ");
             Assert.Contains("を雇いますか？（" + GameServer.Server.EmployablePerCard + "）", HostScreen.Print());
