@@ -52,6 +52,7 @@ namespace Player
                         m.formationList.formation[i] = Grouped(f.AddComponent<KTUIToggle>(), formations);
                     }
                     JointSkills(m.jointSkillList);
+                    m.deckList.horizontalScrollSnap.OnSelectionPageChangedEvent.AddListener(m.deckList.OnPageChange);     // the scene's page event
                     break;
                 case CationEventPrepController m:
                     Prep(m.playerDeck, m.OnChangeDeck);

@@ -161,14 +161,25 @@ namespace Game.Tests
             Assert.Contains((owned - 2) + "/" + GameData.Instance.playerData.nCardLimit, HostScreen.Print());
         }
 
-        // The team editor on team 2 (swiped to; team 1 is the war team the seeded player has out).
+        // The team editor on team 2 (swiped to; team 1 is the war team the seeded player has out), each team's name and cost shown.
         void OpenTeam2()
         {
             OpenCardMenu();
-            Tap("Button_ManageDeck", GameScene.ManageDeck);
+            var s = Tap("Button_ManageDeck", GameScene.ManageDeck);
+            Assert.Contains("\"第1部隊\"", s);
+            Assert.Contains("\"" + TeamCost(0) + "\"", s);
             Assert.True(HostInput.Drag("horizontalScrollSnap", -400, 0));
             HostScreen.RunUntilIdle();
             Assert.Equal(1, ManageDeck.CURRENT_DECK);
+            s = HostScreen.Print();
+            Assert.Contains("\"第2部隊\"", s);
+            Assert.Contains("\"" + TeamCost(1) + "\"", s);
+        }
+
+        static string TeamCost(int team)
+        {
+            var d = GameData.Instance.deckData[team];
+            return (Enumerable.Range(0, 5).Where(i => d.GetCardUniqueID(i) != 0).Sum(i => GameData.Instance.cardData.GetCardFromUniqueID(d.GetCardUniqueID(i)).nCost) / 2f).ToString();
         }
 
         static DeckData Editing { get { return ManageDeck.Instance().deckList.deckList[ManageDeck.CURRENT_DECK].deckData; } }
