@@ -37,7 +37,12 @@ namespace Player
         // Runs after Prefabs.Fill: the prefabs that hold a window script, and the list's controller (the dialog itself).
         public static void Fill(Component c)
         {
-            if (c is ShopItemDesc) { Holds<ShopItemConfirmYesNo>(c, "PrefabShopItemConfirmYesNo"); Holds<KobanLackConfirmYesNo>(c, "PrefabKobanLackConfirmYesNo"); }
+            if (c is ShopItemDesc)
+            {
+                c.gameObject.AddComponent<RowName>();
+                Holds<ShopItemConfirmYesNo>(c, "PrefabShopItemConfirmYesNo");
+                Holds<KobanLackConfirmYesNo>(c, "PrefabKobanLackConfirmYesNo");
+            }
             if (c is KobanLackConfirmYesNo || c is BillingButton) Holds<BillingDialogController>(c, "PrefabBillingDialog");
             if (c is FoodRecoverShopButton) Holds<ShopFoodRecoverDialogController>(c, "PrefabBillingDialog");
             if (c is ShopFoodRecoverItemDesc)
@@ -81,11 +86,14 @@ namespace Player
             if (main is CationHomeMain && IAPManager.Instance == null) GameObject.CreatePlaceholder("IAPManager").AddComponent<IAPManager>();
         }
 
-        // A recovery row's copy is named by what it uses once the list has filled it ("Koban_13", "Ticket_7"), so that a tap can name it.
+        // A shop or recovery row's copy is named by what it uses once the list has filled it ("Koban_11", "Koban_13", "Ticket_7"),
+        // so that a tap can name it.
         class RowName : MonoBehaviour
         {
             void Start()
             {
+                var item = GetComponents<ShopItemDesc>();
+                if (item.Length > 0) { name = "Koban_" + item[0].shopCommandData.nCid; return; }
                 var row = GetComponent<ShopFoodRecoverItemDesc>();
                 name = row.shopCommandData != null ? "Koban_" + row.shopCommandData.nCid : "Ticket_" + row.rewardItem.rewardId;
             }

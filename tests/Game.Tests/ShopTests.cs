@@ -26,12 +26,6 @@ namespace Game.Tests
             return Tap("ShopButton", GameScene.ShopMain);
         }
 
-        // Names one row of a list (rows are copies of one template), so that a tap can reach its buttons as "name/button".
-        static void NameRow<T>(Func<T, bool> which, string name) where T : Component
-        {
-            UnityEngine.Object.FindObjectsOfType<T>().First(which).gameObject.name = name;
-        }
-
         // K1: the item list with prices; sorted by amount held the scout fish comes last; buying it takes its koban.
         [Fact]
         public void ItemShopListsPricesAndBuyingTakesKobanAndAddsTheItem()
@@ -43,8 +37,7 @@ namespace Game.Tests
             Assert.True(screen.IndexOf("スカウト用の魚") < screen.IndexOf("技能巫女（特上）"));
             screen = Tap("Sort");                                    // by amount held: the fish (10 held) last
             Assert.True(screen.IndexOf("スカウト用の魚") > screen.IndexOf("技能巫女（特上）"));
-            NameRow<ShopItemDesc>(d => d.shopCommandData.nCid == (int)KobanCommandType.SCOUT_FEED, "Fish");
-            Assert.Contains("小判10枚で購入しますか", Tap("Fish/BuyBtn"));
+            Assert.Contains("小判10枚で購入しますか", Tap("Koban_7/BuyBtn"));     // the fish's row (SCOUT_FEED)
             Assert.Contains("購入しました", Tap("Yes"));
             Assert.Equal(11, Me.gd.it.sf);
             Assert.Equal(990, Me.gd.slf.kb);
@@ -68,18 +61,30 @@ namespace Game.Tests
             Assert.Equal(3, Me.gd.rtd[2]);
         }
 
-        // K2: card storage bought with koban raises the card limit.
+        // K2: each expansion row buys its own: card storage raises the card limit, then a builder and a fire slot; the earth
+        // slot's row, costing more than is left, offers to buy koban.
         [Fact]
-        public void CardStorageExpansionRaisesTheCardLimit()
+        public void EachExpansionRowBuysItsOwnExpansion()
         {
-            LogInToShop();
+            LogInToShop(koban: 200);
             int before = Me.gd.slf.cdl;
+            var village = Me.more["vlg"];
             Assert.Contains("\"" + before + "/400\"", Tap("Expansion"));
-            Tap("BuyBtn");
+            Tap("Koban_6/BuyBtn");
             Tap("Yes");
             Assert.Equal(before + 5, Me.gd.slf.cdl);
             Assert.Equal(before + 5, GameData.Instance.playerData.nCardLimit);
-            Assert.Equal(950, Me.gd.slf.kb);
+            Tap("Close");
+            Tap("Koban_11/BuyBtn");
+            Tap("Yes");
+            Assert.Equal(3, (int)village["cl"]);
+            Tap("Close");
+            Tap("Koban_14/BuyBtn");
+            Tap("Yes");
+            Assert.Equal((3, 2), ((int)village["bnu"][2], (int)village["bnu"][3]));
+            Assert.Equal(0, Me.gd.slf.kb);
+            Tap("Close");
+            Assert.Contains("(KobanLackConfirmYesNo)", Tap("Koban_15/BuyBtn"));
         }
 
         // From Home's koban "+" through the birth date (year and month) to the billing list.
