@@ -66,6 +66,7 @@ namespace Player
                 Object.DestroyImmediate(items.PrefabItem);
                 items.PrefabItem = GameObject.CreatePlaceholder("PrefabItem", true);
                 var desc = items.PrefabItem.AddComponent<ItemDesc>();
+                items.PrefabItem.AddComponent<RowName>();
                 Named(Field<GameObject>(desc, "btnToShop"), "ShopBtn");
                 Named(Field<GameObject>(desc, "btnUse"), "UseBtn");
                 Field<GameObject>(desc, "PrefabBillingDialog").AddComponent<ShopFoodRecoverDialogController>();   // a food ticket's Use opens the recovery dialog
@@ -82,6 +83,17 @@ namespace Player
                 Prefab(reward, "masterWarRewardItem");
                 Prefab(reward.masterWrestleRewardItem.dropList, "masterDrop");
                 Prefab(reward.masterWarRewardItem.dropList, "masterDrop");
+            }
+        }
+
+        // An item row's copy is named by its item once the list has filled it ("ITEM_7", "KOBAN_0"), so that a tap can name it.
+        class RowName : MonoBehaviour
+        {
+            void Start()
+            {
+                var row = GetComponent<ItemDesc>();
+                var f = BindingFlags.Instance | BindingFlags.NonPublic;
+                name = typeof(ItemDesc).GetProperty("rewardTypeEnum", f).GetValue(row) + "_" + typeof(ItemDesc).GetProperty("rewardId", f).GetValue(row);
             }
         }
 

@@ -132,8 +132,8 @@ namespace Game.Tests
             Assert.Equal(0, Seeded.gd.wml[0].rw);
         }
 
-        // I3: the item list shows the seeded resources and items by tab; a food ticket's Use opens the food recovery dialog,
-        // and using one there lowers its count; the koban row's Shop button opens the shop.
+        // I3: the item list shows the seeded resources and items by tab; the small food ticket's Use opens the food recovery
+        // dialog, and using one there lowers its row's count; the koban row's Shop button opens the shop.
         [Fact]
         public void TheItemListShowsTheSeededItemsByTabAndGoesToTheShop()
         {
@@ -145,11 +145,11 @@ namespace Game.Tests
             Assert.Equal(3, s.Split('\n').Count(l => l.Trim() == "[UseBtn]"));
             foreach (var n in new[] { it.frs, it.frm, it.frl }) Assert.Contains("\"" + n + "\"", s);
             Assert.DoesNotContain("[ShopBtn]", s);                     // the resources' rows are gone
-            Assert.Contains("(ShopFoodRecoverDialogController)", Go("UseBtn"));   // the last row: the large ticket (1 held)
-            Go("Ticket_9/Btn");
+            Assert.Contains("(ShopFoodRecoverDialogController)", Go("ITEM_7/UseBtn"));
+            Go("Ticket_7/Btn");
             Go("Yes");
-            Assert.Contains("\"兵糧を30回復\"\n\"0\"", Go("Cancel").Replace(" ", ""));
-            Assert.Equal(0, it.frl);
+            Assert.Contains("\"兵糧を10回復\"\n\"2\"", Go("Cancel").Replace(" ", ""));
+            Assert.Equal(2, it.frs);
             Go("ResourceButton");
             Tap("ShopBtn", GameScene.ShopMain);
             Assert.Equal(GameScene.ItemMain, ShopMain.backScene);
