@@ -50,7 +50,8 @@ namespace Game.Tests
         }
 
         // V2: build mode places a new lantern on the first free cell with its move handle shown; Reset before saving takes an
-        // unsaved one away; moved to another cell, closing build mode saves it there (a BUILD command).
+        // unsaved one away; moved by its handle to another cell (the handle stays shown), closing build mode saves it there
+        // (a BUILD command).
         [Fact]
         public void BuildModePlacesANewBuildingAndSavingKeepsIt()
         {
@@ -65,7 +66,8 @@ namespace Game.Tests
             Assert.Equal(before, v.BuildingDataList.Count);
             Tap("Close");
             Assert.Contains("[Building]\n        [Selected]", Tap("Institution_9/BuildingStill(Clone)"));
-            DragTo("Building", 6, 2);
+            DragTo("Selected", 6, 2);
+            Assert.Contains("[Building]\n        [Selected]", HostScreen.Print());
             string s = Tap("InstitutionClose");
             var bd = Tester.more["vlg"]["bd"];
             Assert.Equal(before + 1, bd.Count());
@@ -93,10 +95,10 @@ namespace Game.Tests
             Assert.Equal((6, 2), ((int)saved["px"], (int)saved["py"]));
         }
 
-        // Drags a building by the screen distance from where it stands to the grid cell (x, y).
+        // Drags a building (or its move handle) by the screen distance from where the building stands to the grid cell (x, y).
         static void DragTo(string name, int x, int y)
         {
-            var b = GameObject.Find(name).transform;
+            var b = GameObject.Find(name).GetComponentInParent<Building>().transform;
             var cam = Village.Instance().GetComponent<Camera>();
             var d = cam.WorldToScreenPoint(b.parent.TransformPoint(Village.Instance().gridPos[x][y])) - cam.WorldToScreenPoint(b.position);
             Assert.True(HostInput.Drag(name, d.x, d.y));

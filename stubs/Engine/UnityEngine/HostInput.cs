@@ -143,6 +143,7 @@ namespace UnityEngine
             const int steps = 10;
             p.delta = new Vector2(dx / steps, dy / steps);     // a drag begins with the finger's first move
             ExecuteEvents.ExecuteHierarchy(go, p, ExecuteEvents.beginDragHandler);
+            p.dragging = true;                                  // from here on the release ends a drag, not a tap
             for (int i = 0; i < steps && go != null; i++)
             {
                 p.delta = new Vector2(dx / steps, dy / steps);
