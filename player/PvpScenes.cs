@@ -33,12 +33,12 @@ namespace Player
             }
             if (main is CationDaimyoPrepController dp)
             {
-                // the wrestle start buttons (the others start hidden: the screen shows the one its mode uses)
-                Named(dp.wrestleStartButton, "Battle", dp.gameObject);
-                Named(dp.wrestlePowerUpStartButton, "PowerUpBattle", dp.gameObject);
+                // the start buttons start hidden: the screen shows the one its mode uses (the wrestle ones in Wrestle only)
+                Named(dp.wrestleStartButton, "Battle", dp.gameObject).gameObject.SetActive(false);
+                Named(dp.wrestlePowerUpStartButton, "PowerUpBattle", dp.gameObject).gameObject.SetActive(false);
                 Named(dp.miniStartButton, "Battle", dp.gameObject).gameObject.SetActive(false);
                 Named(dp.toManageDeck, "ManageDeck", dp.gameObject);
-                dp.startButton.gameObject.SetActive(false);
+                Named(dp.startButton, "Battle", dp.gameObject).gameObject.SetActive(false);
                 Registry();
             }
         }

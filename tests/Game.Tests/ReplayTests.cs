@@ -93,6 +93,7 @@ namespace Game.Tests
                 Assert.Contains("(MockBattleYesNoController)", screen);
                 Assert.Contains("\"1500\"", screen);
                 screen = Tap("Decide", GameScene.DaimyoPrep);
+                Assert.Single(screen.Split('\n'), l => l.Trim() == "[Battle]");      // the mock's own, no wrestle ones
                 Assert.Contains("\"Kageyama\"", screen);
                 Assert.Contains("\"1500\"", screen);
                 Tap("Battle");
@@ -114,6 +115,26 @@ namespace Game.Tests
                 Assert.Equal("1", result.bottom1Value.text);                      // the wins after
                 Assert.Equal(1516, server.FindPlayer(100001).mock.mmr);
                 Tap("Back", GameScene.EventMain);
+            }
+            finally { server?.Stop(); }
+        }
+
+        // P3: a team of fewer than two cards (the third, empty) cannot start a mock battle: Battle does nothing.
+        [Fact]
+        public void AnEmptyTeamCannotStartAMockBattle()
+        {
+            GameServer.Server server = null;
+            try
+            {
+                Open(ref server, GameScene.EventMain);
+                Tap("eventBannerCanvasZenkoku");
+                Tap("Decide", GameScene.DaimyoPrep);
+                Tap("nextDeck");
+                Assert.Contains("\"第3部隊\"", Tap("nextDeck"));
+                Tap("Battle");
+                EngineHost.RunFrames(300);
+                Assert.True(SceneIs(GameScene.DaimyoPrep), HostScreen.Print());
+                Assert.Equal(1500, server.FindPlayer(100001).mock.mmr);             // no fight was sent
             }
             finally { server?.Stop(); }
         }
