@@ -43,9 +43,8 @@ namespace GameServer
             var p = q.Player;
             var s = q.Send<NetworkSendData_GetMockBattleResult>();
             var deck = p.gd.dd.FirstOrDefault(d => d.did == s.pd_id) ?? throw new ServerError(E_ERROR.INVALID_DATA, "no deck " + s.pd_id);
-            var (id, dt, won, _, hp, allies) = FightDeck(p, deck, MockRivalCards(p).Select(CardMaster)
-                .Select(c => (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })), 0, 1);
-            byte res = won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3;
+            var (id, dt, won, _, hp, allies) = FightDeck(p, deck, MockRivalCards(p).Select(CardMaster).Select(Unit), 0, 1);
+            byte res = Result(won, hp, allies);
             var m = Mock(p);
             m.mmr += res == 1 ? 16 : res == 2 ? -16 : 0;
             if (res == 1) m.wnn++;

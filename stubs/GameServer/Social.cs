@@ -180,10 +180,9 @@ namespace GameServer
             {
                 var w = WarPlayer(me);
                 var info = WarInfo();
-                List<RankData.NetworkData> Side(int side) => Players.Where(p => p.war != null && p.war.side == side).OrderByDescending(p => p.war.twp).ThenBy(p => p.id)
+                table = WarRanking(s.srt % 2 == 0 ? 1 : 2)
                     .Select((p, i) => new RankData.NetworkData { rnk = i + 1, name = p.gd.slf.nm, prm = p.war.twp.ToString(), uid = p.id.ToString() }).ToList();
-                table = Side(s.srt % 2 == 0 ? 1 : 2);
-                gnr = JsonConvert.SerializeObject(new WarGenericParam.NetworkData { pt = w.twp, side = w.side, rnk = w.side == 0 ? 0 : Side(w.side).FindIndex(r => r.uid == me.id.ToString()) + 1,
+                gnr = JsonConvert.SerializeObject(new WarGenericParam.NetworkData { pt = w.twp, side = w.side, rnk = w.side == 0 ? 0 : w.rnk,
                     ph = info.ph, st = info.st, ed = info.ed, dm_lf = info.dm_lf, dm_rg = info.dm_rg });
             }
             int own = table.FindIndex(r => r.uid == me.id.ToString());

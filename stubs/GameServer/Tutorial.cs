@@ -83,12 +83,15 @@ namespace GameServer
         {
             var units = new List<(int cat, int[] p)>();
             foreach (var uid in new[] { deck.cid1, deck.cid2, deck.cid3, deck.cid4, deck.cid5 }.Where(u => u != 0))
-            {
-                var c = Table<ConstCardData>("CardData")[p.gd.cd.First(x => x.uid == uid).id];
-                units.Add((c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg }));
-            }
+                units.Add(Unit(Table<ConstCardData>("CardData")[p.gd.cd.First(x => x.uid == uid).id]));
             return Fight(units, enemies, weather, Math.Max((byte)1, deck.ldr), opponentLeader);
         }
+
+        // A card as a unit of the fight (card id; hp, atk, def, spd, vir, stg).
+        static (int cat, int[] p) Unit(ConstCardData c) { return (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg }); }
+
+        // A fight's result as the battle answers give it: 1 won, 2 lost (no ally stands), 3 a draw (both sides stand after its turns).
+        static byte Result(bool won, int[] hp, int allies) { return won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3; }
 
         // `units` (the allies) against `enemies`, as FightDeck; `leader`, `opponentLeader`: 1-based.
         (uint id, string dt, bool won, List<(int cat, int[] p)> units, int[] hp, int allies) Fight(List<(int cat, int[] p)> units,

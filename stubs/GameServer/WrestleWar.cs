@@ -3,6 +3,7 @@
 // day the server starts, so the status and the phase follow the clock (WrestleStatusAt, WarStatusAt). A player's wrestle and
 // war state is kept on the Player.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Newtonsoft.Json;
@@ -306,9 +307,8 @@ namespace GameServer
             w.stew -= (short)cost;
             var opp = League(p).FirstOrDefault(r => r.wrpd.rnk == p.wrOpponent && r.own == 0) ?? League(p).First(r => r.own == 0);
             var rival = Rival(opp);
-            var (id, dt, won, _, hp, allies) = FightDeck(p, deck, RivalCards(rival).Select(CardMaster)
-                .Select(c => (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })), 0, rival.ldr);
-            byte res = won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3;
+            var (id, dt, won, _, hp, allies) = FightDeck(p, deck, RivalCards(rival).Select(CardMaster).Select(Unit), 0, rival.ldr);
+            byte res = Result(won, hp, allies);
             bool fever = w.fv != 0;
             int bp = (res == 1 ? 10 : 3) * (s.fp > 0 ? 3 : 1) * (fever ? 2 : 1);
             w.bp += bp;
@@ -326,9 +326,12 @@ namespace GameServer
         {
             var w = p.war ??= new WarPlayerData.NetworkData { rb = RiceballMax };
             w.rb = Regen(w.rb, ref p.riceballAt, out w.rbrs, RiceballSeconds, RiceballMax, DateTime.Now);
-            if (w.side != 0) w.rnk = Players.Where(o => o.war != null && o.war.side == w.side).OrderByDescending(o => o.war.twp).ThenBy(o => o.id).ToList().IndexOf(p) + 1;
+            if (w.side != 0) w.rnk = WarRanking(w.side).ToList().IndexOf(p) + 1;
             return w;
         }
+
+        // The players of a war side by war points (the war ranking's order).
+        IEnumerable<Player> WarRanking(int side) { return Players.Where(o => o.war != null && o.war.side == side).OrderByDescending(o => o.war.twp).ThenBy(o => o.id); }
 
         // The two camps, the player counted in the side and lane taken.
         WarDaimyoData.NetworkData[] WarSides(Player p)
@@ -486,10 +489,10 @@ namespace GameServer
             }
             var team = p.warDeck.cards.Where(u => u.hp > 0).ToList();
             var (id, dt, won, _, hp, allies) = Fight(team.Select(u => Table<ConstCardData>("CardData")[u.id]).Select((c, i) => (c.id, new[] { (int)team[i].hp, c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })).ToList(),
-                opp.wdd.cards.Where(c => c != null).Select(CardMaster).Select(c => (c.id, new[] { Math.Max(1, (int)c.nHp), c.nAtk, c.nDef, c.nSpd, c.nVir, c.nStg })),
+                opp.wdd.cards.Where(c => c != null).Select(CardMaster).Select(Unit),
                 (Pvp.war.wt_flg >> (w.ln - 1)) & 1, team.IndexOf(p.warDeck.cards[Math.Max(1, (int)p.warDeck.ldr) - 1]) + 1, Math.Max(1, (int)opp.wdd.ldr));
             for (int i = 0; i < allies; i++) team[i].hp = (short)hp[i];
-            byte res = won ? (byte)1 : hp.Take(allies).All(h => h <= 0) ? (byte)2 : (byte)3;
+            byte res = Result(won, hp, allies);
             int bp = 0;
             if (res == 1)
             {
