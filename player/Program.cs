@@ -79,7 +79,7 @@ namespace Player
                 case "drag":
                     var d = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
                     if (d.Length < 4) return "usage: drag NAME DX DY";
-                    ok = HostInput.Drag(d[1], float.Parse(d[2]), float.Parse(d[3]));
+                    ok = HostInput.Drag(d[1], float.Parse(d[2], System.Globalization.CultureInfo.InvariantCulture), float.Parse(d[3], System.Globalization.CultureInfo.InvariantCulture));
                     break;
                 case "type": ok = HostInput.Type(arg, w.Length > 2 ? w[2] : ""); break;
                 case "key": ok = HostInput.Key(arg); break;
