@@ -146,7 +146,7 @@ namespace Player
         {
             var f = c.GetType().GetField(field, Any);
             var old = f.GetValue(c) is Component oc && oc != null ? oc.gameObject : f.GetValue(c) as GameObject;
-            if (old != null && !old.isPlaceholder) return old;
+            if (old != null && !old.isPlaceholder) return (UnityEngine.Object)f.GetValue(c);
             if (old != null) UnityEngine.Object.DestroyImmediate(old);
             var blank = EngineHost.CreateBlank(f.FieldType, field);
             f.SetValue(c, blank);
