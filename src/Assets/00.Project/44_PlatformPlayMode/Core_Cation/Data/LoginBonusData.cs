@@ -85,13 +85,13 @@ public class LoginBonusData : SavedBaseData
 
 		if (string.IsNullOrEmpty(data.st) == false)
 		{
-			startDate = DateTime.ParseExact(data.st, "yyyy/MM/dd HH:mm:ss", null);
+			startDate = DateTime.ParseExact(data.st, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 			hasDate = true;
 		}
 
 		if (string.IsNullOrEmpty(data.ed) == false)
 		{
-			endDate = DateTime.ParseExact(data.ed, "yyyy/MM/dd HH:mm:ss", null);
+			endDate = DateTime.ParseExact(data.ed, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 			hasDate = true;
 		}
 
