@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 public class LotteryData : SavedBaseData
 {
@@ -79,8 +80,8 @@ public class LotteryData : SavedBaseData
 	{
 		var data = _data as NetworkData;
 		nID = data.id;
-		startDate = DateTime.ParseExact(data.st, "yyyy/MM/dd HH:mm:ss", null);
-		endDate = DateTime.ParseExact(data.ed, "yyyy/MM/dd HH:mm:ss", null);
+		startDate = ParseDate(data.st);
+		endDate = ParseDate(data.ed);
 		bTimeLimited = (data.tl == 0) ? false : true;
 		nBargainCount = data.bc;
 		nPlayerBargainCount = data.pbc;
@@ -101,6 +102,16 @@ public class LotteryData : SavedBaseData
 		return this;
 	}
 
+	private static DateTime ParseDate(string s)
+	{
+		DateTime result;
+		if (!DateTime.TryParseExact(s, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out result))
+		{
+			result = new DateTime();
+		}
+		return result;
+	}
+
 	/// <summary>
 	/// 送信用データを生成.
 	/// </summary>
@@ -109,8 +120,8 @@ public class LotteryData : SavedBaseData
 	{
 		var sendData = new NetworkData() {
 			id = this.nID,
-			st = this.startDate.ToString("yyyy/MM/dd HH:mm:ss"),
-			ed = this.endDate.ToString("yyyy/MM/dd HH:mm:ss"),
+			st = this.startDate.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture),
+			ed = this.endDate.ToString("yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture),
 			tl = (byte)((this.bTimeLimited) ? 1 : 0),
 			bc = this.nBargainCount,
 			pbc = this.nPlayerBargainCount,
