@@ -46,7 +46,7 @@ public class LotteryGachaParentData : SavedBaseData
 		bool flag = false;
 		foreach(var it in cGachaData)
 		{
-			if(it.isValid())
+			if(it != null && it.isValid())
 			{
 				flag = true;
 				break;
@@ -87,7 +87,7 @@ public class LotteryGachaParentData : SavedBaseData
 		// 選択しているガチャの連想配列を検索
 		foreach(var it in cGachaData)
 		{
-			if(it.isValid() && it.nID == nSelectID)
+			if(it != null && it.isValid() && it.nID == nSelectID)
 			{
 				return it;
 			}
