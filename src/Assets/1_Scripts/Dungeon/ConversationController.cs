@@ -328,6 +328,10 @@ public class ConversationController : ExMonoBehaviour
             {
                 SkipToNextText();
             }
+            else
+            {
+                isEnd = true;
+            }
         }
         else if (name == "btnskip")
         {
