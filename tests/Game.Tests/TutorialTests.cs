@@ -234,6 +234,10 @@ namespace Game.Tests
                 Talk();     // FIRST_TRAINING_2
                 Seeded.RunUntil(() => (p.gd.slf.tut_f & bit) != 0);
                 Assert.NotEqual(0u, p.gd.slf.tut_f & bit);
+                lock (Debug.Messages) Debug.Messages.Clear();
+                Seeded.Tap("AutoSelectConfirm");        // the guide left no target card: auto select picks nothing
+                lock (Debug.Messages) Assert.DoesNotContain(Debug.Messages, m => m.StartsWith("Exception"));
+                Assert.Empty(GameWorkData.Instance.listTrainingMaterialCardUniqueId);
                 Seeded.Tap("Back");
                 Seeded.RunUntil(() => !CationGameController.Instance.isChangingScene);
                 Seeded.Open(ref server, GameScene.CardMenu);

@@ -334,6 +334,9 @@ public class TrainingMain : SceneMainBase
 
     void autoSelectMaterialCards()
     {
+        if (selectedCardData == null)
+            return;
+
         //自動選択のカード候補
         List <TrainingMaterial> listTrainingMaterialCandidate = new List<TrainingMaterial>();
 
