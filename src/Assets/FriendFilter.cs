@@ -135,9 +135,15 @@ public class FriendFilter {
 	}
 
 	public static bool operator!= (FriendFilter f1, FriendFilter f2) {
-		return f1._filter != f2._filter;
+		return !(f1 == f2);
 	}
 	public static bool operator== (FriendFilter f1, FriendFilter f2) {
+		if (ReferenceEquals(f1, f2)) {
+			return true;
+		}
+		if (ReferenceEquals(f1, null) || ReferenceEquals(f2, null)) {
+			return false;
+		}
 		return f1._filter == f2._filter;
 	}
 }
