@@ -539,7 +539,7 @@ public class BattleSetup : KTUIWindowBase
         if (selectedDeckCard != null && selectedCard != null)
         {
             selectedCard.status.SetActive(false);
-            if (!selectedDeckCard.unitData.isLeader)
+            if (selectedDeckCard.unitData == null || !selectedDeckCard.unitData.isLeader)
             {
                 for (int i = 0; i < 5; i++)
                 {
@@ -624,6 +624,22 @@ public class BattleSetup : KTUIWindowBase
         return battle;
     }
 
+    private static void EndSingleBattleEarly(Battle battle)
+    {
+        ShrineBattle.Instance.isPopUpOpen = false;
+        CationBattleReplayController.replayingBattle = false;
+        battle.playerUnit.setUnitActionFinish(true);
+        if (!battle.activeIsPlayer)
+        {
+            battle.enemyUnit.setUnitActionFinish(true);
+        }
+        else
+        {
+            ShrineBattle.Instance.playerTurnEndButton.GetComponent<KTUIButton>().disable = false;
+        }
+        ShrineBattle.Instance.unsetActiveShrineUnit();
+    }
+
     public static IEnumerator singleBattle(Battle battle)
     {
         ShrineBattle.Instance.isPopUpOpen = true;
@@ -669,6 +685,7 @@ public class BattleSetup : KTUIWindowBase
                     KTUIRoot.HideProcessing();
                     Debug.Log(string.Format("rid: {0}, dt:{1}, dataIndex:{2}", CationBattleReplayFactory.latestHeader.reportID, CationBattleReplayFactory.latestHeader.dateString, nDataIndex));
                     KTUIRoot.Message("コピー先のデータに空きがありません。\nコピー先に空きを作ってから実行してください。".Localize(), null, null, SE_ID.ButtonError);
+                    EndSingleBattleEarly(battle);
                     yield break;
                 }
             }
@@ -676,6 +693,7 @@ public class BattleSetup : KTUIWindowBase
             {
                 KTUIRoot.HideProcessing();
                 KTUIRoot.Message("コピー元のデータの読み込みに失敗しました。".Localize(), null, null, SE_ID.ButtonError);
+                EndSingleBattleEarly(battle);
                 yield break;
             }
 
