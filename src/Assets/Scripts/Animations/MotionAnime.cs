@@ -87,7 +87,7 @@ public class MotionAnime : MonoBehaviour {
 			for (int i=0; i<coordTime.Length; i++){
 				p [i] = coordTime[i].coord;
 			}
-			tw = gameObject.transform.DOPath(p,time/speed);
+			tw = gameObject.transform.DOPath(p,time/speed).OnComplete(() => { if (button != null) button.enabled = true; });
 		} else {
 			if (tw != null && !tw.IsComplete()) {
 				tw.Complete ();
@@ -121,6 +121,9 @@ public class MotionAnime : MonoBehaviour {
 				coord = 0;
 			} else {
 				isEnableAnime = false;
+				if (button != null) {
+					button.enabled = true;
+				}
 				return;
 			}
         }
