@@ -288,6 +288,7 @@ public class CationGameController : MonoBehaviour
 			sceneWithNext = scene;
 			isChangingScene = false;
 			pendingScene = null;
+			FadeIn(fFadeTime);
 			yield break;
 		}
 
