@@ -553,14 +553,15 @@ public class TalkController : KTUIWindowBase
             logs = logs + "\n" + speech[speechLine] + "\n\n";
 
 		speechLine++;
-        updateCharacters();
 
-        if (speechLine > speech.Length)
+        if (speechLine >= speech.Length)
         {
+            speechLine = speech.Length - 1;
             isEnd = true;
         }
         else
         {
+            updateCharacters();
             StartCoroutine(AnimateText());
         }
         
