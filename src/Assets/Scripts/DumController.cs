@@ -359,7 +359,7 @@ public class DumController : MonoBehaviour
                 }
                 if (jointFlag)
                 {
-                    if (this.id < 5)
+                    if (this.id <= 5)
                     {
                         CationBattleReplayController.Instance.pChargeBar.AddCharge(-this.csbd.nCastCost * 100);
                     }
