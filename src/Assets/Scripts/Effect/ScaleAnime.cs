@@ -48,6 +48,7 @@ public class ScaleAnime : MonoBehaviour {
         }        
         transform.localScale = origin;
         if (tw != null && !tw.IsComplete()) {
+            tw.OnComplete(null);
             tw.Complete();
             tw.Kill();
         }
