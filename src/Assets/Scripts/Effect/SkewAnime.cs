@@ -47,6 +47,7 @@ public class SkewAnime : MonoBehaviour {
             tw.Complete();
             tw.Kill();
         }
+        coord = 0;
         AnimateSkew();
     }
 
