@@ -57,7 +57,10 @@ public class SpriteAnimePlus : MonoBehaviour {
             spAnime = spObj.GetComponent<SpriteAnime>();
 
             if (coordTimes != null && coordTimes.Length > 0) {
-                moAnime = spObj.AddComponent<MotionAnime>();
+                moAnime = spObj.GetComponent<MotionAnime>();
+                if (moAnime == null) {
+                    moAnime = spObj.AddComponent<MotionAnime>();
+                }
             }
         }
         parentSpAnime = GetComponent<SpriteAnime>();
