@@ -404,11 +404,11 @@ public static class GameObjectExtension
 			float objLocalScaleY = obj.transform.localScale.y;
 			if (objLocalScaleX > 0.00001f)
 			{
-				scaleX = 1.0f / objLocalScaleX;
+				scaleX *= 1.0f / objLocalScaleX;
 			}
 			if (objLocalScaleY > 0.00001f)
 			{
-				scaleY = 1.0f / objLocalScaleY;
+				scaleY *= 1.0f / objLocalScaleY;
 			}
 		}
 
