@@ -39,6 +39,7 @@ public class GameDataLoadMain : CameraBase
         }
     }
     private InitGameData_Progress progressShow = new InitGameData_Progress();
+    private bool isGotoTitle = false;
 
     protected override void OnDestroyCamera()
     {
@@ -340,6 +341,7 @@ public class GameDataLoadMain : CameraBase
             if (CationGameController.Instance.assetDebugMode == CationGameController.AssetDebugMode.Enable)
             {
             yield return StartCoroutine(DownloadAssetBundle());
+            if (isGotoTitle) yield break;
         }
         }
         
@@ -359,6 +361,7 @@ public class GameDataLoadMain : CameraBase
                         break;
                     case TutorialState.LOTTERY_CARDS:
                         yield return StartCoroutine(getTutorialProgress());
+                        if (isGotoTitle) yield break;
                         nextScene = CationGameController.GameScene.LotteryResult;
                         break;
                     case TutorialState.CARDS_CONFIRMED:
@@ -366,6 +369,7 @@ public class GameDataLoadMain : CameraBase
                         break;
                     case TutorialState.REQUEST_BATTLE:
                         yield return StartCoroutine(getTutorialProgress());
+                        if (isGotoTitle) yield break;
                         nextScene = CationGameController.GameScene.BattleReplay;
                         break;
                     case TutorialState.REQUEST_CLEARED:
@@ -374,6 +378,7 @@ public class GameDataLoadMain : CameraBase
                     case TutorialState.IN_DUNGEON_1:
                     case TutorialState.IN_DUNGEON_2:
                         yield return StartCoroutine(getResumeTutorialDungeon());
+                        if (isGotoTitle) yield break;
                         nextScene = CationGameController.GameScene.ShrineBattle;
                         break;
                     case TutorialState.DUNGEON_CLEARED:
@@ -554,6 +559,7 @@ public class GameDataLoadMain : CameraBase
         else
         {
             CationGameController.Instance.SceneReply_Error_GotoTitle(process.m_nErrorCode, true);
+            isGotoTitle = true;
         }
     }
 
@@ -609,6 +615,7 @@ public class GameDataLoadMain : CameraBase
         else
         {
             CationGameController.Instance.SceneReply_Error_GotoTitle(process.m_nErrorCode, true);
+            isGotoTitle = true;
         }
     }
 
@@ -716,6 +723,7 @@ public class GameDataLoadMain : CameraBase
             else
             {
                 CationGameController.Instance.SceneReply_GotoTitle();
+                isGotoTitle = true;
             }
         }
     }
