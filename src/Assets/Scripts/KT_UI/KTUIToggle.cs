@@ -39,8 +39,7 @@ public class KTUIToggle : UIBehaviour {
 			return m_group; 
 		}
         set {
-            m_group = value;
-            SetToggleGroup(m_group, true);
+            SetToggleGroup(value, true);
         }
     }
 
