@@ -288,7 +288,7 @@ public class CationRewardController : SceneMainBase
                     }
 
                     //any event
-                    if (ConstData.Instance.requestData[requestId].affection_reward_id > 0)
+                    if (ConstData.Instance.requestData[requestId].affection_reward_id > 0 && requestTypeData != null)
                     {
                         friendPtValue.text = requestTypeData.relationPoint.ToString();
                         iconContri.SetActive(true);
