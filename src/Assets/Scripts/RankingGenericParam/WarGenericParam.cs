@@ -26,10 +26,10 @@ public class WarGenericParam : SavedBaseData
     isSevenGun = nd.gun == 0 ? false : true;
     phase = nd.ph;
     if( !string.IsNullOrEmpty(nd.st ) ){
-      startDate = DateTime.ParseExact( nd.st, "yyyy/MM/dd HH:mm:ss", null );
+      startDate = DateTime.ParseExact( nd.st, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
     }
     if( !string.IsNullOrEmpty(nd.ed ) ){
-      endDate = DateTime.ParseExact( nd.ed, "yyyy/MM/dd HH:mm:ss", null );
+      endDate = DateTime.ParseExact( nd.ed, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
     }
     daimyoLeft = nd.dm_lf;
     daimyoRight = nd.dm_rg;
