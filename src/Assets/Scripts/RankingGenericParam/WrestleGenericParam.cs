@@ -19,10 +19,10 @@ public class WrestleGenericParam : SavedBaseData
     grade = nd.grade;
     maxBattlePoint = nd.mbp;
     if( !string.IsNullOrEmpty(nd.st ) ){
-      startDate = DateTime.ParseExact( nd.st, "yyyy/MM/dd HH:mm:ss", null );
+      startDate = DateTime.ParseExact( nd.st, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
     }
     if( !string.IsNullOrEmpty(nd.ed ) ){
-      endDate = DateTime.ParseExact( nd.ed, "yyyy/MM/dd HH:mm:ss", null );
+      endDate = DateTime.ParseExact( nd.ed, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
     }
     totalCount = nd.cnt;
     return this;
