@@ -655,6 +655,7 @@ public class CationDaimyoResultController : SceneMainBase
                 GameObject tutorialBlock = UnityEngine.Object.Instantiate(KTUIRoot.Instance.tutorialBlockObject);
                 yield return StartCoroutine(tutorialBlock.GetComponent<TutorialBlockController>().showDialog(TutorialProgress.RESULTS, false, false, true));
                 CationGameController.Instance.SceneReply_CationHome();
+                yield break;
             }
             else
             {
@@ -704,7 +705,7 @@ public class CationDaimyoResultController : SceneMainBase
             {
                 CationGameController.Instance.SceneReply_CationHome();
             }
-            if (GameWorkData.Instance.isDaimyo)
+            else if (GameWorkData.Instance.isDaimyo)
             {
                 CationGameController.Instance.SceneReply_DaimyoMain();
             }
