@@ -57,11 +57,11 @@ public class WarInfoData : SavedBaseData {
 		territoryFlag = value.tr_flag;
         if (string.IsNullOrEmpty(value.st) == false)
         {
-            startDate = System.DateTime.ParseExact(value.st, "yyyy/MM/dd HH:mm:ss", null);
+            startDate = System.DateTime.ParseExact(value.st, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
         if (string.IsNullOrEmpty(value.ed) == false)
         {
-            endDate = System.DateTime.ParseExact(value.ed, "yyyy/MM/dd HH:mm:ss", null);
+            endDate = System.DateTime.ParseExact(value.ed, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
 		status = (WarStatus)value.stt;
 		phase = (WarPhase)value.ph;
