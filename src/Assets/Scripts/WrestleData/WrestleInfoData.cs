@@ -44,19 +44,19 @@ public class WrestleInfoData : SavedBaseData
 		subTheme = value.sub_th;
         if (string.IsNullOrEmpty(value.reg_st) == false)
         {
-            regStartDate = System.DateTime.ParseExact( value.reg_st, "yyyy/MM/dd HH:mm:ss", null );
+            regStartDate = System.DateTime.ParseExact( value.reg_st, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
         }
         if (string.IsNullOrEmpty(value.reg_ed) == false)
         {
-            regEndDate = System.DateTime.ParseExact( value.reg_ed, "yyyy/MM/dd HH:mm:ss", null );
+            regEndDate = System.DateTime.ParseExact( value.reg_ed, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
         }
         if (string.IsNullOrEmpty(value.st) == false)
         {
-            startDate = System.DateTime.ParseExact( value.st, "yyyy/MM/dd HH:mm:ss", null );
+            startDate = System.DateTime.ParseExact( value.st, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
         }
         if (string.IsNullOrEmpty(value.ed) == false)
         {
-            endDate = System.DateTime.ParseExact( value.ed, "yyyy/MM/dd HH:mm:ss", null );
+            endDate = System.DateTime.ParseExact( value.ed, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture );
         }
 		status = (WrestleStatus)value.stt;
 		phase = (WrestlePhase)value.ph;
