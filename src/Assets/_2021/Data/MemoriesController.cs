@@ -123,7 +123,7 @@ public class MemoriesController : KTUIWindowBase
                 }
                 else if (hit < queryConvData.Count + queryRequestData.Count)
                 {
-                    child.gameObject.SetActive(true);
+                    child.gameObject.SetActive(isBeforeTalk ? queryRequestData[hit - queryConvData.Count].after_talk > 0 : queryRequestData[hit - queryConvData.Count].before_talk > 0);
                     if (!isBeforeTalk)
                     {
                         isBeforeTalk = true;
