@@ -74,7 +74,7 @@ public class RewardPopupController : KTUIWindowBase
 
     private void DisplayResults()
     {
-        if (rewardName != null)
+        if (rewardName != null && dropData != null)
         {
             if (dropData.dt == 11)
             {
