@@ -162,7 +162,7 @@ public partial class KTUIListBox : ExMonoBehaviour
             scrollSnapCurr = Mathf.RoundToInt((posX - boundsMove.max.x) / sectionLength);
             if (scrollSnapPrev != scrollSnapCurr)
             {
-                ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
+                if (ScrollSnapTarget != null) ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
                 if (snapButtonList != null)
                 {
                     snapButtonList.DisableButton(-scrollSnapCurr, -scrollSnapPrev);
@@ -192,7 +192,7 @@ public partial class KTUIListBox : ExMonoBehaviour
                 scrollSnapCurr = Mathf.RoundToInt((posY - boundsMove.max.y) / sectionLength);
                 if (scrollSnapPrev != scrollSnapCurr)
                 {
-                    ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
+                    if (ScrollSnapTarget != null) ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
                     if (snapButtonList != null)
                     {
                         snapButtonList.DisableButton(-scrollSnapCurr, -scrollSnapPrev);
@@ -208,7 +208,7 @@ public partial class KTUIListBox : ExMonoBehaviour
                 scrollSnapCurr = Mathf.RoundToInt((posX - boundsMove.max.x) / sectionLength);
                 if (scrollSnapPrev != scrollSnapCurr)
                 {
-                    ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
+                    if (ScrollSnapTarget != null) ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
                     if (snapButtonList != null)
                     {
                         snapButtonList.DisableButton(-scrollSnapCurr, -scrollSnapPrev);
@@ -240,7 +240,7 @@ public partial class KTUIListBox : ExMonoBehaviour
                 scrollSnapCurr = Mathf.RoundToInt((posY - boundsMove.max.y) / sectionLength);
                 if (scrollSnapPrev != scrollSnapCurr)
                 {
-                    ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
+                    if (ScrollSnapTarget != null) ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
                     if (snapButtonList != null)
                     {
                         snapButtonList.DisableButton(-scrollSnapCurr, -scrollSnapPrev);
@@ -257,7 +257,7 @@ public partial class KTUIListBox : ExMonoBehaviour
                 scrollSnapCurr = Mathf.RoundToInt((posX - boundsMove.max.x) / sectionLength);
                 if (scrollSnapPrev != scrollSnapCurr)
                 {
-                    ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
+                    if (ScrollSnapTarget != null) ScrollSnapTarget.SendMessage("UpdateScrollSnap", -scrollSnapCurr, SendMessageOptions.DontRequireReceiver);
                     if (snapButtonList != null)
                     {
                         snapButtonList.DisableButton(-scrollSnapCurr, -scrollSnapPrev);
