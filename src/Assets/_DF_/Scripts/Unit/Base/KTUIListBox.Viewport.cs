@@ -38,10 +38,10 @@ public partial class KTUIListBox : ExMonoBehaviour
         float totalH = h + paddingTop + paddingBottom;
 
         float visibleXMax = moveRange.x - objectDragPos.x + paddingLeft;
-        float visibleXMin = visibleRect.xMax - totalW;
+        float visibleXMin = visibleXMax - totalW;
 
         float visibleYMax = moveRange.y - objectDragPos.y + paddingTop;
-        float visibleYMin = visibleRect.yMax - totalH;
+        float visibleYMin = visibleYMax - totalH;
         if (Mathf.Abs(visibleXMax - visibleRect.xMax) < 0.001f
             && Mathf.Abs(visibleXMin - visibleRect.xMin) < 0.001f
             && Mathf.Abs(visibleYMax - visibleRect.yMax) < 0.001f
