@@ -459,7 +459,7 @@ public class CationWarPrepController : SceneMainBase
             }
             else
             {
-                yield return StartCoroutine(confirmStartWarBattle());
+                yield return StartCoroutine(confirmStartWarBattle(fullPower));
             }
         }
         else if (name == "NormalPower" || name == "FullPower")
