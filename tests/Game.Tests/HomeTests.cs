@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -172,6 +173,32 @@ namespace Game.Tests
             screen = Tap("Cancel");
             Assert.Contains("(TalkController)", screen);
             Assert.Contains(LocalizationManager.GetValue("MSG_TALK_LOTTERY_08_001"), screen);
+        }
+
+        // H2: on a device whose culture's calendar is not the Gregorian one (ar-SA: Umm al-Qura), the server's dates still read:
+        // Home's load ends (the missions badge) and the login bonus, then the last ranking with its month, show.
+        [Fact]
+        public void OnADeviceWithAnotherCalendarHomeLoadsAndShowsTheLoginBonusAndTheLastRanking()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+            try
+            {
+                server = NewServer();
+                Seeded.annSeen.AddRange(server.Home.announcements);
+                server.Home.prevRank = 5;
+                lock (Debug.Messages) Debug.Messages.Clear();
+                LogInToHome();
+                Assert.Equal(GameServer.Server.MissionsToClaim(Seeded.gd).ToString(), CationHomeMain.instance.missionCount.text);
+                Assert.True(Open<LoginBonusController>(), HostScreen.Print());
+                Tap("Click");
+                var ranking = UnityEngine.Object.FindObjectOfType<PrevRankingController>();
+                var month = DateTime.Now.Date.AddDays(-14);
+                Assert.Equal(string.Format(LocalizationManager.GetValue("MSG_PLAYER_DIALOGBODY_RANKING_PLACEMENT"), month.Year, month.Month), ranking.prevDate.text);
+                Assert.Equal("5", ranking.currRank.text);
+                lock (Debug.Messages) Assert.DoesNotContain(Debug.Messages, m => m.StartsWith("Exception"));
+            }
+            finally { CultureInfo.CurrentCulture = culture; }
         }
 
         // H2: a wrestle and a war phase begun since the last Home are noticed once: not again on the way back from the village.

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -493,9 +494,9 @@ public class CationHomeMain : SceneMainBase {
 			prvRank = ret.recieveData.prv_rnk;
 		}
 		if (prvRank != 0) {
-			prvRankStartDate = DateTime.ParseExact (ret.recieveData.prv_rnk_st, "yyyy/MM/dd HH:mm:ss", null);
-			rankStartDate = DateTime.ParseExact (ret.recieveData.rnk_st, "yyyy/MM/dd HH:mm:ss", null);
-			rankEndDate = DateTime.ParseExact (ret.recieveData.rnk_ed, "yyyy/MM/dd HH:mm:ss", null);
+			prvRankStartDate = DateTime.ParseExact (ret.recieveData.prv_rnk_st, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+			rankStartDate = DateTime.ParseExact (ret.recieveData.rnk_st, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
+			rankEndDate = DateTime.ParseExact (ret.recieveData.rnk_ed, "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture);
 		}
 		if (wrestleChangePhase == 0) {
 			wrestleChangePhase = ret.recieveData.wrpn;
