@@ -108,16 +108,22 @@ public class CardCharaIcon : ResourceIcon
                 {
                     activeFlag &= (canvasGroup.alpha > Mathf.Epsilon);
                 }
-                activeFlag &= (img.color.a > Mathf.Epsilon);
-                (spine as CardCharaSpineUI).SuperRareEff.gameObject.SetActive((spine is CardCharaSpineUI) && rank == CardRank.ULTRARARE && activeFlag);
+                activeFlag &= (img == null || img.color.a > Mathf.Epsilon);
+                if (spine is CardCharaSpineUI)
+                {
+                    (spine as CardCharaSpineUI).SuperRareEff.gameObject.SetActive(rank == CardRank.ULTRARARE && activeFlag);
+                }
 
                 if (!isLoad)
                 {
-                    (spine as CardCharaSpineUI).SuperRareEff.gameObject.SetLayerChildAll(transform.parent.root.gameObject, 0 );
+                    if (spine is CardCharaSpineUI)
+                    {
+                        (spine as CardCharaSpineUI).SuperRareEff.gameObject.SetLayerChildAll(transform.parent.root.gameObject, 0 );
+                    }
 
                     spine.faceID = faceID;
 
-                    if (isBattleCutin)
+                    if (isBattleCutin && spine is CardCharaSpineUI)
                     {
                         (spine as CardCharaSpineUI).isBattleCutin = true;
                     }
@@ -182,7 +188,10 @@ public class CardCharaIcon : ResourceIcon
         {
             _faceId = 0;
             spine.faceID = 0;
-            (spine as CardCharaSpineUI).SuperRareEff.gameObject.SetActive(false);
+            if (spine is CardCharaSpineUI)
+            {
+                (spine as CardCharaSpineUI).SuperRareEff.gameObject.SetActive(false);
+            }
             base.OnUpdate();
             if (img != null)
             {
