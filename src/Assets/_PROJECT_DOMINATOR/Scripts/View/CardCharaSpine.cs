@@ -50,6 +50,18 @@ public abstract class CardCharaSpineBase : MonoBehaviour
         }
     }
 
+    void OnEnable()
+    {
+        //停止したランダム系のコルーチンを再開
+        if (nonLoopCRList != null && randAnimList != null && (faceID > 0 || skeletonAsset != null))
+        {
+            for (int i = 0; i < randAnimList.Count; i++)
+            {
+                nonLoopCRList[i] = StartCoroutine(randAnimate(i + randTrackStart, randAnimList[i]));
+            }
+        }
+    }
+
     void OnDisable()
     {
         //コルーチンを 配列から外す
