@@ -516,6 +516,7 @@ public class Village : SceneMainBase {
 		} else {
 			SetGridState(buildingData.nPosX, buildingData.nPosY, 2, 2, GridState.EMPTY);
 			resourceBuildingList.RemoveAll(x => x.name == "Building_" + buildingData.nUniqueID);
+			buildingList.RemoveAll(x => x.name == "Building_" + buildingData.nUniqueID);
 			Destroy(buildingParent.Find("Building_" + buildingData.nUniqueID).gameObject);
 			placedBuildingNum[buildingData.nType]--;
 			isRequireUpdate = true;
@@ -1035,6 +1036,7 @@ public class Village : SceneMainBase {
 		grid.SetActive(false);
 		commandList.Clear();
 		buildingList.Clear();
+		treeList.Clear();
 		isRequireUpdate = false;
 
 		placedBuildingNum = new int[buildingMaxNum.Length];
@@ -1285,7 +1287,7 @@ public class Village : SceneMainBase {
 			StartCoroutine(ReadBackground(backgroundID));
 			backgroundSky.resourceID = backgroundID;
 			originalBackground = backgroundID;
-			serverTimeDiff = System.DateTime.Now - System.DateTime.ParseExact(resultData.recieveData.str_now, "yyyy/MM/dd HH:mm:ss", null);
+			serverTimeDiff = System.DateTime.Now - System.DateTime.ParseExact(resultData.recieveData.str_now, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
 			StartCoroutine(CheckLevelUp(resultData.recieveData.lv, resultData.recieveData.prlv, resultData.recieveData.islv));
 		}
