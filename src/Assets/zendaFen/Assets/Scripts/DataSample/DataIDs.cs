@@ -33,6 +33,10 @@ public class DataIDs : IEnumerable
 	// DataIDsの列挙
 	public IEnumerator GetEnumerator()
 	{
+		if ( files == null )
+		{
+			yield break;
+		}
 		foreach ( Files f in files )
 		{
 			yield return f;
