@@ -107,6 +107,10 @@ public class CationEventController : SceneMainBase
 				}
 				Instantiate(masterEventConCon);
 			}
+			else
+			{
+				haveResume = false;
+			}
 		}
 		else
 		{
@@ -288,6 +292,7 @@ public class CationEventController : SceneMainBase
 		{
 			isInitialLoading = false;
 			CationGameController.Instance.SceneReply_Error_GotoTitle(process.m_nErrorCode, true);
+			yield break;
 		}
 		// 表示モード圧縮
 		isInitialLoading = false;

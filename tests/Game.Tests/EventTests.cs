@@ -90,6 +90,15 @@ namespace Game.Tests
             Assert.DoesNotContain("(KTUIConfirm)", HostScreen.Print());
         }
 
+        // E1: a request left in progress whose dungeon the server no longer has resumes nothing, and the hub still answers: Back goes Home.
+        [Fact]
+        public void ARequestInProgressWithNoDungeonLeftStillLetsBackGoHome()
+        {
+            LogInToEventMain(p => p.gd.pr.cr = 17);
+            Assert.Null(Me.dungeon);
+            Tap("Back", GameScene.CationHome);
+        }
+
         // E3, E4: a daimyo shows its friendship progress and its open stages with their clear marks; a stage's detail shows its points.
         [Fact]
         public void ADaimyoShowsItsFriendshipAndStagesAndAStagesDetail()
