@@ -217,7 +217,7 @@ public class ColorAnime : MonoBehaviour
                 tw = text.DOFade(ct.color.a, ct.time / speed).SetEase(ct.easetype).OnComplete(AnimateColor);
             }
         }
-        else if (loop)
+        else if (loop && colorTime.Length > 0)
         {
             coord = 0;
             AnimateColor();
