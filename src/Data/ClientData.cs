@@ -249,6 +249,7 @@ public class SelfData : SavedBaseData
             kb = nKoban,
             kbp = nKobanPaid,
             kbnp = nKobanNonPaid,
+            cdl = nCardLimit,
             frl = nFollowerLimit,
             fol = nFollowLimit,
             pf = nPropFire,
