@@ -139,7 +139,7 @@ public class MouseManager : CameraBase {
         if (nDivide > 0)
         {
             float fAngle = Mathf.PI * 2 / nDivide;
-            return Mathf.DeltaAngle(0, (fAngle * GetAngleID(v, nDivide, fAngleOffset) + fAngleOffset) * Mathf.Rad2Deg);
+            return Mathf.DeltaAngle(0, (fAngle * GetAngleID(v, nDivide, fAngleOffset) + fAngleOffset * Mathf.Deg2Rad) * Mathf.Rad2Deg);
         }
         Vector3 vDir_v = GetDirection(v);
         return Mathf.Atan2(vDir_v.x, vDir_v.y);
