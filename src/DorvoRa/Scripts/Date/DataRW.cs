@@ -161,7 +161,7 @@ public class DataRW
         switch (type)
         {
             case RWType.ReadBinary:
-                return (int)RW_MS(0);
+                return (int)RW_MS(0u);
             case RWType.WriteBinary:
                 RW_MS((uint)nLen);
                 return nLen;
@@ -367,7 +367,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int iNum = (int)RW_MS(0);
+            int iNum = (int)RW_MS(0u);
             if (iNum > 0)
             {
                 value = new int[iNum];
@@ -402,7 +402,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int iNum = (int)RW_MS(0);
+            int iNum = (int)RW_MS(0u);
             if (iNum > 0)
             {
                 if(value == null || value.Length != iNum)
@@ -441,7 +441,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int iNum = (int)RW_MS(0);
+            int iNum = (int)RW_MS(0u);
             if (iNum > 0)
             {
                 value = new ulong[iNum];
@@ -476,7 +476,7 @@ public class DataRW
     {
         if (isRead)
         {
-            int iNum = (int)RW_MS(0);
+            int iNum = (int)RW_MS(0u);
             if (iNum > 0)
             {
                 if (value == null || value.Length != iNum)
@@ -767,7 +767,7 @@ public class DataRW
         }
         else//isRead
         {
-            uint nMemoryLen = (uint)RW_MS(0);
+            uint nMemoryLen = (uint)RW_MS(0u);
             if(nMemoryLen > 0)
             {
                 var buffer = new byte[nMemoryLen];
@@ -788,7 +788,7 @@ public class DataRW
         {
             case RWType.ReadBinary:
                 {
-                    int nLen = (int)RW_MS(0);
+                    int nLen = (int)RW_MS(0u);
                     if (nLen == 0) return null;
                     Type[] values;
                     if (obj != null)
@@ -819,7 +819,7 @@ public class DataRW
                     return values;
                 }
             case RWType.WriteBinary:
-                if (obj == null)
+                if (obj == null || obj.Length == 0)
                 {
                     RW_MS(0);
                 }
