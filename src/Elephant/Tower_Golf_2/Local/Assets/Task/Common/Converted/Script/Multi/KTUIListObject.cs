@@ -405,6 +405,7 @@ public class KTUIListObject : ExMonoBehaviour
 	public void DeleteAllItems()
 	{
 		GameObject.Destroy(objectDrag);
+		boundsItems = new Bounds();
 		CreateObjectDrag();
 
 		nItems = 0;
