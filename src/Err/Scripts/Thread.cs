@@ -22,8 +22,18 @@ public abstract class ThreadedProcess
 
 	private void __ThreadFunc()
 	{
-		this.ThreadFunc();
-		this.isDone			= true;
+		try
+		{
+			this.ThreadFunc();
+		}
+		catch (Exception ex)
+		{
+			Debug.LogException(ex);
+		}
+		finally
+		{
+			this.isDone			= true;
+		}
 	}
 
 	public Coroutine WaitEnd()
