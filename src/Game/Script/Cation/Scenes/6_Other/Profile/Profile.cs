@@ -229,6 +229,11 @@ public class Profile : SceneMainBase
 			profile = new ProfileData(ret.recieveData);
 			updateProfileDisplay();
 		}
+		else
+		{
+			// エラー.
+			CationGameController.Instance.SceneReply_Error_GotoTitle(profileRequest.m_nErrorCode, true);
+		}
 
 		isInitialLoading = false;
 	}
@@ -388,10 +393,8 @@ public class Profile : SceneMainBase
 			}
 		}
 
-		if (profile.helperCard == null)
+		if (profile.helperCard != null)
 		{
-			return;
-		}
 		helperCardFace.SetCardFace(profile.helperCard, false);
 		helperCardFace.UpdateLevel();
 		helperCardName.text = profile.helperCard.catName;
@@ -432,6 +435,7 @@ public class Profile : SceneMainBase
 			skillItem.transform.SetAsLastSibling();
 			skillItem.gameObject.SetActive(true);
 			skillItem.init(id);
+		}
 		}
 
 		// Ranking list.
