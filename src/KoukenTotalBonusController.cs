@@ -68,7 +68,7 @@ public class KoukenTotalBonusController : MonoBehaviour
 					}
 				}
 			}
-			koukenValue.text = (bonus > 1f) ? string.Format(LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_N_TIMES"), string.Format(LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_PLUS_AMOUNT"), bonus.ToString("0.#"))) : LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_NONE");
+			koukenValue.text = (bonus > 0f) ? string.Format(LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_N_TIMES"), string.Format(LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_PLUS_AMOUNT"), bonus.ToString("0.#"))) : LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_NONE");
 		}
 		else
 		{
