@@ -562,6 +562,7 @@ public partial class ShrineBattle : SceneMainBase
         if (!ap.isSuccess)
         {
             CationGameController.Instance.SceneReply_Error_GotoTitle(ap.m_nErrorCode, true);
+            yield break;
         }
         else
         {
