@@ -39,6 +39,10 @@ public class CardFrameSN_ListItem : SelectDlgItemBase< CardData > {
 		if( objFrame != null ) {
 			CardFrameSN cardframe = objFrame.GetComponent< CardFrameSN >();
 			if( cardframe != null ) {
+				cardframe.cardData = cardData;
+				if( cardData != null ) {
+					cardframe.InitByCardData();
+				}
 				cardframe.UpdateItem();
 			}
 		}
