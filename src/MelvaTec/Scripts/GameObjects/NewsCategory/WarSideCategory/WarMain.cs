@@ -39,6 +39,8 @@ public class WarMain : SceneMainBase
 	private  WarPhaseRewardController warPhaseReward;
 
 	private  bool                     isZoomed;
+
+	private  bool                     isLoadingWarData;
 	 
 	[HideInInspector]
 	public WarDaimyoData[] warDaimyoData = new WarDaimyoData[2];
@@ -209,6 +211,10 @@ public class WarMain : SceneMainBase
 
 	public IEnumerator GetWarData()
 	{
+		if (isLoadingWarData)
+			yield break;
+		isLoadingWarData = true;
+
 		AsyncProcess async = new AsyncProcess(new AsyncProcess_Network<NetworkSendData_GetWarData,NetworkReceiveData_GetWarData>(new NetworkSendData_GetWarData()));
 		yield return async.WaitEnd();
 
@@ -289,6 +295,8 @@ public class WarMain : SceneMainBase
 
 		// 戦争リワード受け取りがあれば表示
 		yield return StartCoroutine(ShowWarChangePhase());
+
+		isLoadingWarData = false;
 	}
 
 	private IEnumerator ShowWarChangePhase() {
