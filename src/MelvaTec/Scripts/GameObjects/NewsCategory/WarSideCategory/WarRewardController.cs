@@ -62,7 +62,7 @@ public class WarRewardController : KTUIWindowBase
 			occupyContentText.text = string.Format(LocalizationManager.instance.GetLocalizedValue("MSG_WAR_DIALOGBODY_REWARD_OCCUPY_LAST_LINE"), LocalizationManager.instance.GetLocalizedValue("MSG_DAIMYO_NAME_" + rewardData.warOccupyReward.daimyoId), rewardData.warOccupyReward.num);
 		}
 
-		if (hasRanking > 0) {
+		if (hasRanking > 0 || hasOccupy == 0) {
 			occupyRewardPopup.gameObject.SetActive(false);
 		}
 
