@@ -214,7 +214,7 @@ public static class OtherExtension
             if (nIndex > 0) {
                 retstr += ",";
             }
-            retstr += array[nIndex].ToString();
+            retstr += array[nIndex]?.ToString();
         }
         return retstr;
     }
