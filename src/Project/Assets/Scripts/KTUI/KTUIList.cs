@@ -335,12 +335,12 @@ public class KTUIList : ExMonoBehaviour
             if (rect.xMin < cameraParent.rect.xMin)
             {
                 rect.width -= cameraParent.rect.xMin - rect.xMin;
-                rect.xMin = cameraParent.rect.xMin;
+                rect.x = cameraParent.rect.xMin;
             }
             if (rect.yMin < cameraParent.rect.yMin)
             {
                 rect.height -= cameraParent.rect.yMin - rect.yMin;
-                rect.yMin = cameraParent.rect.yMin;
+                rect.y = cameraParent.rect.yMin;
             }
             if (rect.xMax > cameraParent.rect.xMax)
             {
