@@ -4,7 +4,7 @@ using UnityEngine;
 /// </summary>
 public class KTUISetChildColor : MonoBehaviour
 {
-	bool isColorChange;
+	bool isColorChange = true;
 	[SerializeField]
 	private Color __color = Color.white;
 	
