@@ -100,7 +100,7 @@ public class MikoListItem : MonoBehaviour
 				foreach (MikoListItem item in mikoListItem)
 				{
 					item.btnAdd.disable = false;
-					switch (trainerType)
+					switch (item.trainerType)
 					{
 						case RewardTypeEnum.TRAINER:
 							if (item.adjustingAmount == GameData.Instance.trainerData[item.mikoId - 1])
@@ -134,7 +134,7 @@ public class MikoListItem : MonoBehaviour
 					foreach (MikoListItem item in mikoListItem)
 					{
 						item.btnAdd.disable = false;
-						switch (trainerType)
+						switch (item.trainerType)
 						{
 							case RewardTypeEnum.TRAINER:
 								if (item.adjustingAmount == GameData.Instance.trainerData[item.mikoId - 1])
