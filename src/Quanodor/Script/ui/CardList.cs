@@ -960,6 +960,7 @@ public class CardList : MonoBehaviour
 						foreach(CardStill card in cardStillList)
 						{
 								CardData cardData = card.cardData;
+								if(cardData == null) continue;
 								if(cardCount.ContainsKey(cardData.id))
 								{
 										cardCount[cardData.id]++;
