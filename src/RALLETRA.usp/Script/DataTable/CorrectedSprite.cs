@@ -15,7 +15,7 @@ public class CorrectedSprite : System.IComparable
 
     public int CompareTo(object obj)
     {
-        return hash - ((CorrectedSprite)obj).hash;
+        return hash.CompareTo(((CorrectedSprite)obj).hash);
     }
 
     #endregion
