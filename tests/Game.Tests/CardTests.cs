@@ -337,9 +337,10 @@ namespace Game.Tests
             Tap("Yes");
             Assert.Equal(complete.OrderBy(i => i.name), Listed().OrderBy(i => i.name));
 
-            Tap(complete.Last().name);
-            Assert.Equal(complete.Last().cardBaseData.GetCatName(), UnityEngine.Object.FindObjectOfType<IndividualDetail>().GetComponentsInChildren<TMPro.TextMeshProUGUI>().First().text);
-            Tap("Card_" + released.First(c => c.nCardBaseId == complete.Last().cardBaseData.id).id);     // its card's detail, closed by its own Back
+            var shown = Listed().OrderBy(i => i.cardBaseData.id).Last();     // the rows share one name: a tap takes the last made
+            Tap(shown.name);
+            Assert.Equal(shown.cardBaseData.GetCatName(), UnityEngine.Object.FindObjectOfType<IndividualDetail>().GetComponentsInChildren<TMPro.TextMeshProUGUI>().First().text);
+            Tap("Card_" + released.First(c => c.nCardBaseId == shown.cardBaseData.id).id);     // its card's detail, closed by its own Back
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<CardDetail>());
             Tap("Back");
             Assert.Null(UnityEngine.Object.FindObjectOfType<CardDetail>());

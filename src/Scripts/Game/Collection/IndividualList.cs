@@ -70,6 +70,7 @@ public class IndividualList : MonoBehaviour
 			}
 		}
 		SetSettings();
+		Sort();
 		Filter();
         scrollRect.GetComponent<UI_ScrollRectOcclusion>().BuildLayout();
         obtained.text = completeCount + "/" + totalCount;
