@@ -13,6 +13,8 @@ public class AccountLoadLoginController : KTUIWindowBase
 
     public KTUIButton confirm = null;
 
+    private bool isRequesting = false;
+
     protected override void OnStart()
     {
         base.OnStart();
@@ -28,7 +30,7 @@ public class AccountLoadLoginController : KTUIWindowBase
     protected override void OnUpdate()
     {
         base.OnUpdate();
-        this.confirm.disable = (string.IsNullOrEmpty(this.playerIdIF.text) || string.IsNullOrEmpty(this.passwordIF.text));
+        this.confirm.disable = (this.isRequesting || string.IsNullOrEmpty(this.playerIdIF.text) || string.IsNullOrEmpty(this.passwordIF.text));
     }
 
     IEnumerator OnPushButton(string name)
@@ -37,9 +39,11 @@ public class AccountLoadLoginController : KTUIWindowBase
             if (name == "Confirm")
             {
                 if (string.IsNullOrEmpty(playerIdIF.text)
-                    || string.IsNullOrEmpty(passwordIF.text))
+                    || string.IsNullOrEmpty(passwordIF.text)
+                    || this.isRequesting)
                     yield break;
 
+                this.isRequesting = true;
                 this.confirm.disable = true;
 
                 AsyncProcess asyncProcess = new AsyncProcess(
@@ -65,6 +69,7 @@ public class AccountLoadLoginController : KTUIWindowBase
                     }
                     else
                     {
+                        this.isRequesting = false;
                         this.confirm.disable = false;
                         bodyText.text = LocalizationManager.instance.GetLocalizedValue("MSG_PLAYER_DIALOGBODY_TRANSFER_INPUT_AGAIN");
                     }
