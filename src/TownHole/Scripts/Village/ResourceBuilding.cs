@@ -94,7 +94,7 @@ public class ResourceBuilding : MonoBehaviour
 
         this.resourceRecoveryBonus = resourceRecoveryBonus;
 
-        this.resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", null);
+        this.resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         this.resourceCollected = this.resourceCollected.AddSeconds(5);
 
         this.recoverRate = buildingLevelData.nRecoverRate;
@@ -150,7 +150,7 @@ public class ResourceBuilding : MonoBehaviour
             this.text.DOFade(1f, 0);
         });
 
-        resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", null);
+        resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         this.resourceCollected = this.resourceCollected.AddSeconds(5);
         resource.SetActive( false );
         isCollectable = false;
