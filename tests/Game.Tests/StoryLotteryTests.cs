@@ -277,5 +277,25 @@ namespace Game.Tests
             }
             finally { server.Stop(); }
         }
+
+        // A paid-koban lottery checks the paid koban, not the free: with none paid its single draw shows the paid shortage prompt.
+        [Fact]
+        public void SingleDrawOnThePaidLotteryWithNoPaidKobanShowsThePaidShortagePrompt()
+        {
+            var server = Net.Start();
+            try
+            {
+                var player = Seeded(server, 1000);
+                LogIn(server, true);
+                OpenLottery();
+                Assert.True(HostInput.Drag("bannerScroll", -400, 0));          // to the Kirameki lottery (paid koban)
+                HostScreen.RunUntilIdle();
+                string screen = Tap("DrawOneButton");
+                Assert.Contains(LocalizationManager.GetValue("MSG_SHOP_DIALOGHEADER_KOBAN_PAID_LACKING"), screen);
+                Assert.True(IsScene(GameScene.Lottery));
+                Assert.Empty(player.draws);
+            }
+            finally { server.Stop(); }
+        }
     }
 }

@@ -300,7 +300,12 @@ public class Lottery : SceneMainBase {
         PlayerItemData playerItemData =  GameData.Instance.playerItemData;
 
         if(drawCount == 1) {
-            if(drawOneIcon.sprite == kobanIcon) {
+            if(lotteryDataSelected.bRequireKobanPaid) {
+                if(playerData.nKobanPaid - lotteryDataSelected.nPrice < 0) {
+                    KTUIRoot.KobanPaidLackConfirmYesNo();
+                    return;
+                }
+            } else if(drawOneIcon.sprite == kobanIcon) {
                 if(playerData.nKoban - lotteryDataSelected.nPrice < 0) {
                     KTUIRoot.KobanLackConfirmYesNo();
                     return;
