@@ -7,7 +7,10 @@ public static class UniClipboard
     {
         set
         {
-            Android.SetClipboard(value);
+            if (Application.platform == RuntimePlatform.Android)
+                Android.SetClipboard(value);
+            else
+                PC.clipBoard = value;
         }
         get
         {
