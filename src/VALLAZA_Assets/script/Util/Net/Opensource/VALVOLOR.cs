@@ -412,6 +412,11 @@ public class VALVOLOR {
 
 					if (m_isTimeout == true) {
 
+						nRetry--;
+						if (nRetry < 0) {
+							break;
+						}
+
 						m_isTimeout = false;
 
 					} else {
