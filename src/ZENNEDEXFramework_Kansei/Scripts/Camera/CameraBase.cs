@@ -187,7 +187,7 @@ public class CameraBase : ExMonoBehaviour
             float w, h;
             Renderer r = this.objScreen.GetComponent<Renderer>();
 
-            if (r.GetType() == typeof(SpriteRenderer))
+            if (r != null && r.GetType() == typeof(SpriteRenderer))
             {
                 SpriteRenderer sr = r as SpriteRenderer;
                 w = this.objScreen.transform.localScale.x * sr.sprite.rect.width;
