@@ -92,6 +92,7 @@ public class EmployData : SavedBaseData {
 		data.id = nID;
 		data.cid = nCardID;
 		data.ex = expiry;
+		data.prop = new int[ property.Length ];
 		data.prop.CopyArray ( property );
 		data.en = nEmployableNum;
 		data.men = nMaxEmployableNum;
