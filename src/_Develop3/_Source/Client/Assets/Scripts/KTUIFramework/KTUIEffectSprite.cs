@@ -128,9 +128,11 @@ public class KTUICationSpriteAnime : KTUICationSpriteAnimeBase
     // 制御
     public void play() {
         isAnime = true;
+        _isAnime = true;
     }
 
     public void stop() {
         isAnime = false;
+        _isAnime = false;
     }
 }
