@@ -278,7 +278,8 @@ public class ZENNEDEXButton : ExMonoBehaviour, IPointerDownHandler, IPointerUpHa
         pointer.position = CameraMain.Instance.GetComponent<Camera>().WorldToScreenPoint(backCancelCloseList[backCancelCloseList.Count - 1].transform.position);
         var b = backCancelCloseList[backCancelCloseList.Count - 1].transform as RectTransform;
         //pivot情報を使ってスクリーン座標を補正
-        pointer.position = new Vector2(pointer.position.x + (0.5f - b.pivot.x) * 2, pointer.position.y + (0.5f - b.pivot.y) * 2);
+        if (b != null)
+            pointer.position = new Vector2(pointer.position.x + (0.5f - b.pivot.x) * 2, pointer.position.y + (0.5f - b.pivot.y) * 2);
 
         ExecuteEvents.Execute(backCancelCloseList[backCancelCloseList.Count - 1].gameObject, pointer, ExecuteEvents.pointerEnterHandler);
         List<RaycastResult> results = new List<RaycastResult>();
