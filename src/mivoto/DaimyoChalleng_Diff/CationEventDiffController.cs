@@ -74,6 +74,7 @@ public class CationEventDiffController : SceneMainBase{
 		if(!process.isSuccess){
 			isInitialLoading = false;
 			CationGameController.Instance.SceneReply_Error_GotoTitle(process.m_nErrorCode, true);
+			yield break;
 		}else{
 			AsyncProcess_ResultData_Network<NetworkRecieveData_GetOngoingRequestTypes> data = process.GetResult(0) as AsyncProcess_ResultData_Network<NetworkRecieveData_GetOngoingRequestTypes>;
 			
@@ -104,6 +105,12 @@ public class CationEventDiffController : SceneMainBase{
 			}
 		}
 		DaimyoRequestList.requestsInited = true;
+
+		if(requestData == null)
+		{
+			isInitialLoading = false;
+			yield break;
+		}
 
 		if(requestData.affection_reward_id > 0)
 		{
