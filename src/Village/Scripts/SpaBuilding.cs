@@ -78,7 +78,7 @@ public class SpaBuilding : MonoBehaviour
 
         this.resourceRecoveryBonus = resourceRecoveryBonus;
 
-        this.resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", null);
+        this.resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         this.resourceCollected = this.resourceCollected.AddSeconds(5);
 
         this.recoverRate = buildingLevelData.nRecoverRate;
@@ -121,7 +121,7 @@ public class SpaBuilding : MonoBehaviour
     public void UpdateResource( string resourceCollectedStr, int visitingCardID )
     {
          
-        resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", null);
+        resourceCollected = System.DateTime.ParseExact(resourceCollectedStr, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         this.resourceCollected = this.resourceCollected.AddSeconds(5);
         resource.SetActive( false );
         isCollectable = false;

@@ -93,7 +93,7 @@ public class Employee : MonoBehaviour
         {
             expire.text = LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_EXPIRY") + ": " +
                 string.Format(LocalizationManager.instance.GetLocalizedValue("MSG_GENERAL_UNTIL_DATE"),
-                DateTime.ParseExact(employData.expiry, "yyyy/MM/dd HH:mm:ss", null).ToJPTimeString()
+                DateTime.ParseExact(employData.expiry, "yyyy/MM/dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture).ToJPTimeString()
                 );
         }
 
