@@ -108,7 +108,7 @@ namespace GameServer
             listener = new HttpListener();
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
             listener.Start();
-            thread = new Thread(Loop) { IsBackground = true };
+            thread = new Thread(Loop) { IsBackground = true, CurrentCulture = System.Globalization.CultureInfo.InvariantCulture };
             thread.Start();
             return port;
         }
