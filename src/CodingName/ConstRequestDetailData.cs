@@ -151,8 +151,8 @@ public class ConstRequestDetailData : ConstBaseData
                                         nStage = 11522;
                                     }
 
-                                    Galtavex.FoxEvent eventCyzkos = new Galtavex.FoxEvent(ext, nStage);
-                                    Galtavex.Fox.trackEvent(eventCyzkos);
+                                    Galtavex.FoxEvent foxEvent = new Galtavex.FoxEvent(ext, nStage);
+                                    Galtavex.Fox.trackEvent(foxEvent);
                                     break;
                                 }
                             }

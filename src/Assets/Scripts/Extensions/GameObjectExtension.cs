@@ -694,10 +694,10 @@ public static class GameObjectExtension
 			hide.bDontDestroy = true;
 			hide.animationTime.AbsoluteTime();
 
-			ZENNEDEXMostTopWindow komoro = obj.GetComponent<ZENNEDEXMostTopWindow>();
-			if (komoro != null)
+			ZENNEDEXMostTopWindow mostTopWindow = obj.GetComponent<ZENNEDEXMostTopWindow>();
+			if (mostTopWindow != null)
 			{
-				komoro._IsBokashi = false;
+				mostTopWindow._IsBokashi = false;
 			}
 
 		}
