@@ -1,4 +1,4 @@
-// The start program's scene data for the present box, the missions and the item list (jobs I1-I3): the buttons by the
+// The start program's scene data for the present box, the missions and the item list: the buttons by the
 // names OnPushButton reads, the tab objects, and the row and dialog prefabs (assets, not objects of the scene).
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The start program: does Unity's part for a build of the game and nothing more (DESIGN.md, "The start program").
+// The start program: does Unity's part for a build of the game and nothing more.
 // Reads commands from standard input, one a line: tap NAME, hold NAME, drag NAME DX DY, type NAME TEXT, key NAME,
 // wait SECONDS, screen, quit (key Home: the device's Home button). Prints the screen when the game is idle.
 using System;

@@ -1,5 +1,5 @@
 // The start program's scene table: what Unity's build settings and scene files hold (scene name -> the scripts it holds).
-// Scene data and art do not exist, so each object is a placeholder (DESIGN.md, "The engine stand-in").
+// Scene data and art do not exist, so each object is a placeholder.
 using System;
 using System.Linq;
 using System.Reflection;
@@ -170,7 +170,7 @@ namespace Player
             field = target;
         }
 
-        // Each GameScene value's main script (notes/infra.md section 2).
+        // Each GameScene value's main script.
         public static Type MainScript(GameScene s)
         {
             switch (s)

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the village (jobs V1-V7). A player's village is its "vlg" (the GetVillageData answer's
+// Stand-in for the game's server: the village. A player's village is its "vlg" (the GetVillageData answer's
 // shape); a player without one gets a new village with no buildings. Prices: GetKobanCommand (Shrine.cs).
 using System;
 using System.Collections.Generic;

@@ -33,7 +33,7 @@ namespace UnityEngine
             EngineHost.s_objects.Add(this);
         }
 
-        // Placeholder: an object as loaded from scene data or a prefab (see DESIGN.md). asset: a prefab, outside every scene.
+        // Placeholder: an object as loaded from scene data or a prefab. asset: a prefab, outside every scene.
         public static GameObject CreatePlaceholder(string name, bool asset = false) => CreatePlaceholder(name, asset ? SceneRegistry.AssetHandle : SceneRegistry.TargetHandle, 0);
         internal static GameObject CreatePlaceholder(string name, int scene, int depth) =>
             new GameObject(name, scene, true) { m_placeholder = true, m_phDepth = depth };
