@@ -19,10 +19,10 @@ namespace Game.Tests
             Assert.DoesNotContain("dialog", screen);
         }
 
-        // B2: a new install chooses its language (it cannot cancel), then the start-up warning shows in that language for
+        // A new install chooses its language (it cannot cancel), then the start-up warning shows in that language for
         // its five seconds; the next start asks no more, and a tap ends the warning at once.
         [Fact]
-        public void B2_ANewInstallChoosesItsLanguageThenSeesTheStartUpWarning()
+        public void ANewInstallChoosesItsLanguageThenSeesTheStartUpWarning()
         {
             string screen = Game.NewInstall();
             Assert.Contains("dialog languageSelectPopup", screen);
@@ -46,10 +46,10 @@ namespace Game.Tests
             Assert.DoesNotContain("本遊戲內容純屬虛構", HostScreen.Print());
         }
 
-        // B3: a paid purchase whose check with the server failed (the connection dropped) is checked again on the title,
+        // A paid purchase whose check with the server failed (the connection dropped) is checked again on the title,
         // and credited then.
         [Fact]
-        public void B3_APaidPurchaseLeftUncheckedIsCreditedOnTheTitle()
+        public void APaidPurchaseLeftUncheckedIsCreditedOnTheTitle()
         {
             GameServer.Server server = null;
             Seeded.Open(ref server, CationGameController.GameScene.CationHome);
@@ -78,9 +78,9 @@ namespace Game.Tests
             finally { server.Stop(); }
         }
 
-        // B4: refusing the terms goes back to the title, and the loading stops there (no progress left on the title).
+        // Refusing the terms goes back to the title, and the loading stops there (no progress left on the title).
         [Fact]
-        public void B4_CancelOnTheTermsReturnsToTheTitleAndLoadsNothing()
+        public void CancelOnTheTermsReturnsToTheTitleAndLoadsNothing()
         {
             var server = Net.Start();
             try
@@ -98,9 +98,9 @@ namespace Game.Tests
             finally { server.Stop(); }
         }
 
-        // B8: the title's take-over shows this install's transfer id and password ("-" for an install with no account yet).
+        // The title's take-over shows this install's transfer id and password ("-" for an install with no account yet).
         [Fact]
-        public void B8_TheTitleShowsThisAccountsTransferCode()
+        public void TheTitleShowsThisAccountsTransferCode()
         {
             var server = Net.Start();
             try
@@ -121,10 +121,10 @@ namespace Game.Tests
             finally { server.Stop(); }
         }
 
-        // B8: loading another account: a wrong password asks again; the right one ties this install to that account,
+        // Loading another account: a wrong password asks again; the right one ties this install to that account,
         // and the next title tap logs in as it.
         [Fact]
-        public void B8_TakeOverAsksAgainOnAWrongPasswordAndLoadsTheAccountOnTheRightOne()
+        public void TakeOverAsksAgainOnAWrongPasswordAndLoadsTheAccountOnTheRightOne()
         {
             var server = Net.Start();
             try
@@ -143,7 +143,7 @@ namespace Game.Tests
                 Command("tap Close");
                 Assert.Equal("100001", NetConf.PlayerID);
 
-                ClientSettingData.Instance.nLicenseAgreeID = 1;   // terms agreed (the gate is job B4's)
+                ClientSettingData.Instance.nLicenseAgreeID = 1;   // terms agreed
                 Net.TitleTap();
                 Assert.Equal("CationHome", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
                 Assert.Equal("Tester", GameData.Instance.playerData.name);

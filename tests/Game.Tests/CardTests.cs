@@ -10,7 +10,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs C1-C4 and D1-D3 (card menu, card list and detail, lock, helper, dismissal, team editing, team previews) as the
+    // The card menu, card list and detail, lock, helper, dismissal, team editing and team previews, as the
     // seeded player, and the server's card and team rules.
     public class CardTests : IDisposable
     {
@@ -242,7 +242,7 @@ namespace Game.Tests
             return dir;
         }
 
-        // D1: the team editor opens and a team's card is removed from its slot (the leader button off again) with no script failing.
+        // The team editor opens and a team's card is removed from its slot (the leader button off again) with no script failing.
         [Fact]
         public void RemovingATeamsCardEmptiesItsSlotWithoutErrors()
         {
@@ -347,7 +347,7 @@ namespace Game.Tests
             Assert.True(SceneIs(GameScene.Collection));
         }
 
-        // D3: a daimyo stage's prep screen previews the player's team (header, faces with health, formation, joint skill) and
+        // A daimyo stage's prep screen previews the player's team (header, faces with health, formation, joint skill) and
         // the enemy's NPC team; a swipe or an arrow shows the next team, and an empty team cannot start.
         [Fact]
         public void ThePrepScreenPreviewsBothTeamsAndASwipeShowsTheNext()
@@ -370,7 +370,7 @@ namespace Game.Tests
             Assert.Contains("\"第2部隊\"", Tap("prevDeck"));
         }
 
-        // D3: in the war's battle preparation, an opponent's Detail opens the enemy team window: its faces with health and
+        // In the war's battle preparation, an opponent's Detail opens the enemy team window: its faces with health and
         // its formation; Close shuts it.
         [Fact]
         public void AWarOpponentsDetailShowsTheEnemyTeam()

@@ -7,7 +7,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // Job X1: the developer tools, started as the editor's __DebugSceneExecuter does.
+    // The developer tools, started as the editor's __DebugSceneExecuter does.
     public class DebugTests : IDisposable
     {
         readonly string Save = Path.Combine(Path.GetTempPath(), "cation-test-" + Guid.NewGuid().ToString("N"));

@@ -6,7 +6,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // Jobs E1-E6: the event hub, the daimyo page, the stage list and its detail, choosing a helper, starting a dungeon request.
+    // The event hub, the daimyo page, the stage list and its detail, choosing a helper, starting a dungeon request.
     public class EventTests : IDisposable
     {
         GameServer.Server server;
@@ -30,7 +30,7 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // E1: the hub lists the server's running events (ids above 16) and its daimyo banner opens the daimyo page.
+        // The hub lists the server's running events (ids above 16) and its daimyo banner opens the daimyo page.
         [Fact]
         public void TheEventHubListsTheRunningEventsAndOpensTheDaimyoPage()
         {
@@ -41,7 +41,7 @@ namespace Game.Tests
             Assert.Equal(CationEventType.DAIMYO, GameWorkData.Instance.chosenEventType);
         }
 
-        // E2: an event's page shows its contribution points and its open stage.
+        // An event's page shows its contribution points and its open stage.
         [Fact]
         public void AnEventPageShowsItsContributionAndStages()
         {
@@ -61,7 +61,7 @@ namespace Game.Tests
             Tap("Back", GameScene.EventMain);
         }
 
-        // E1: the quest list opens an event page whose Back returns to the quest list.
+        // The quest list opens an event page whose Back returns to the quest list.
         [Fact]
         public void AnEventOpenedFromTheQuestListGoesBackToIt()
         {
@@ -73,7 +73,7 @@ namespace Game.Tests
             Tap("Back", GameScene.EventMain);
         }
 
-        // E1: a wrestle and a war phase begun since the last notice are noticed once at the hub, not again on the next visit.
+        // A wrestle and a war phase begun since the last notice are noticed once at the hub, not again on the next visit.
         [Fact]
         public void TheHubNoticesNewWrestleAndWarPhasesOnce()
         {
@@ -90,7 +90,7 @@ namespace Game.Tests
             Assert.DoesNotContain("(KTUIConfirm)", HostScreen.Print());
         }
 
-        // E1: a request left in progress whose dungeon the server no longer has resumes nothing, and the hub still answers: Back goes Home.
+        // A request left in progress whose dungeon the server no longer has resumes nothing, and the hub still answers: Back goes Home.
         [Fact]
         public void ARequestInProgressWithNoDungeonLeftStillLetsBackGoHome()
         {
@@ -99,7 +99,7 @@ namespace Game.Tests
             Tap("Back", GameScene.CationHome);
         }
 
-        // E3, E4: a daimyo shows its friendship progress and its open stages with their clear marks; a stage's detail shows its points.
+        // A daimyo shows its friendship progress and its open stages with their clear marks; a stage's detail shows its points.
         [Fact]
         public void ADaimyoShowsItsFriendshipAndStagesAndAStagesDetail()
         {
@@ -118,7 +118,7 @@ namespace Game.Tests
             Assert.Contains("[ShrineDropDetail(Clone)]", screen);            // and its drops
         }
 
-        // E5, E6: choosing a helper and starting a dungeon stage takes its rice on the server and enters the shrine.
+        // Choosing a helper and starting a dungeon stage takes its rice on the server and enters the shrine.
         [Fact]
         public void ChoosingAHelperAndStartingADungeonStageTakesItsRiceAndEntersTheShrine()
         {
@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.Equal(Me.gd.slf.fo, GameData.Instance.playerData.nFood);
         }
 
-        // E5: a followed player's helper shows the favourite button; made a favourite, it stays one (listed first) on the next list.
+        // A followed player's helper shows the favourite button; made a favourite, it stays one (listed first) on the next list.
         [Fact]
         public void AFollowedHelperMadeAFavouriteStaysOne()
         {
@@ -154,7 +154,7 @@ namespace Game.Tests
             Assert.Equal(0, kotaro.transform.GetSiblingIndex());
         }
 
-        // E10: an event stage's preparation shows the contribution bonus the deck's and the helper's skills give.
+        // An event stage's preparation shows the contribution bonus the deck's and the helper's skills give.
         [Fact]
         public void AnEventStagesPreparationShowsTheContributionBonus()
         {
@@ -180,7 +180,7 @@ namespace Game.Tests
             Assert.Equal(5, Me.gd.slf.fo);
         }
 
-        // E9: a daimyo's memories list its unlocked stories and its cleared stage's talks; a talk plays by itself in auto
+        // A daimyo's memories list its unlocked stories and its cleared stage's talks; a talk plays by itself in auto
         // mode, or line by line with taps, its log holding the lines passed, and skip ends it.
         [Fact]
         public void MemoriesReplayAnUnlockedTalkWithAutoLogAndSkip()
@@ -215,7 +215,7 @@ namespace Game.Tests
             Assert.Contains("dialog masterMemoriesController", HostScreen.Print());
         }
 
-        // E7, I4: a daimyo battle stage takes its rice, plays its replay, and the result shows the friendship and exp gained; the
+        // A daimyo battle stage takes its rice, plays its replay, and the result shows the friendship and exp gained; the
         // level reached opens the level-up dialog.
         [Fact]
         public void ADaimyoBattlePlaysItsReplayAndTheResultShowsTheGains()
@@ -244,7 +244,7 @@ namespace Game.Tests
             Tap("Next", GameScene.DaimyoMain);
         }
 
-        // E8: a dungeon stage's clear result shows the friendship gained (SaveShrineResult gives the stage's rewards).
+        // A dungeon stage's clear result shows the friendship gained (SaveShrineResult gives the stage's rewards).
         [Fact]
         public void ADungeonClearsResultShowsTheFriendshipGained()
         {

@@ -12,7 +12,7 @@ namespace Game.Tests
     // Starts the game the way the start program does, in a fresh save folder.
     public static class Game
     {
-        // An install past its first start (job B2).
+        // An install past its first start.
         public static string Boot()
         {
             NewInstall();

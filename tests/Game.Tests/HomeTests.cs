@@ -9,7 +9,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs H1-H6: Home after login, its login-time popups, the location reward, the Others menu, the ring menu and bars.
+    // Home after login, its login-time popups, the location reward, the Others menu, the ring menu and bars.
     public class HomeTests : IDisposable
     {
         GameServer.Server server;
@@ -32,7 +32,7 @@ namespace Game.Tests
 
         static bool Open<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Length > 0;
 
-        // H1: the team's characters, the bars' numbers and the badges come from the server's player.
+        // The team's characters, the bars' numbers and the badges come from the server's player.
         [Fact]
         public void HomeAfterLoginShowsTheTeamTheBarsAndTheServersBadges()
         {
@@ -54,7 +54,7 @@ namespace Game.Tests
             Tap("Banner_5_0", GameScene.CardMenu);                            // the BUSHOU banner
         }
 
-        // H1, H4 and H5: Home's banners and buttons, the ring menu's and the Others menu's buttons lead where they say.
+        // Home's banners and buttons, the ring menu's and the Others menu's buttons lead where they say.
         [Theory]
         [InlineData("Banner_1_0", GameScene.Lottery)]
         [InlineData("Banner_4_1", GameScene.CationRanking)]
@@ -98,7 +98,7 @@ namespace Game.Tests
             Tap("Decide", GameScene.Title);
         }
 
-        // H2: the first Home of a day opens the login bonus with today stamped and its reward in the present box; not again that day.
+        // The first Home of a day opens the login bonus with today stamped and its reward in the present box; not again that day.
         [Fact]
         public void TheLoginBonusOpensOnceADayWithTodayStamped()
         {
@@ -130,7 +130,7 @@ namespace Game.Tests
             Assert.Equal(3, days.Count(d => d.settled.activeSelf));
         }
 
-        // H3: with no location the reward claims nothing; near its place it claims it and Go to Present finds it; far, nothing.
+        // With no location the reward claims nothing; near its place it claims it and Go to Present finds it; far, nothing.
         [Theory]
         [InlineData(null, 0f, false)]
         [InlineData(35.6815f, 139.7670f, true)]
@@ -151,7 +151,7 @@ namespace Game.Tests
             Assert.Contains("[Claim_Present_" + Seeded.prs.Max(x => x.id).ToString("000") + "]", HostScreen.Print());
         }
 
-        // H2: the helper reward (its reward in the box), the last ranking's place, then the featured card's talk, in turn.
+        // The helper reward (its reward in the box), the last ranking's place, then the featured card's talk, in turn.
         [Fact]
         public void TheHelperRewardTheLastRankingAndTheFeaturedCardsTalkShowInTurn()
         {
@@ -175,7 +175,7 @@ namespace Game.Tests
             Assert.Contains(LocalizationManager.GetValue("MSG_TALK_LOTTERY_08_001"), screen);
         }
 
-        // H2: on a device whose culture's calendar is not the Gregorian one (ar-SA: Umm al-Qura), the server's dates still read:
+        // On a device whose culture's calendar is not the Gregorian one (ar-SA: Umm al-Qura), the server's dates still read:
         // Home's load ends (the missions badge) and the login bonus, then the last ranking with its month, show.
         [Fact]
         public void OnADeviceWithAnotherCalendarHomeLoadsAndShowsTheLoginBonusAndTheLastRanking()
@@ -201,7 +201,7 @@ namespace Game.Tests
             finally { CultureInfo.CurrentCulture = culture; }
         }
 
-        // H2: a wrestle and a war phase begun since the last Home are noticed once: not again on the way back from the village.
+        // A wrestle and a war phase begun since the last Home are noticed once: not again on the way back from the village.
         // (The ended phase's reward is the wrestle screen's notice.)
         [Fact]
         public void NewWrestleAndWarPhasesAreNoticedOnce()
@@ -219,7 +219,7 @@ namespace Game.Tests
             Assert.Equal((2, 2), (Seeded.wrph, Seeded.waph));
         }
 
-        // H4: the Others menu's badges come from the server; its links open their screens and Back returns.
+        // The Others menu's badges come from the server; its links open their screens and Back returns.
         [Fact]
         public void TheOthersMenuShowsTheBadgesAndItsLinksLeadOnAndBack()
         {
@@ -234,7 +234,7 @@ namespace Game.Tests
             Tap("Back", GameScene.CationHome);
         }
 
-        // H4: the intro replay hides the menu, its header and the ring menu, and at its end they are back.
+        // The intro replay hides the menu, its header and the ring menu, and at its end they are back.
         [Fact]
         public void TheIntroReplayHidesTheMenuAndAtItsEndTheMenuAndHeaderAreBack()
         {
@@ -252,7 +252,7 @@ namespace Game.Tests
             Tap("Back", GameScene.CationHome);
         }
 
-        // H5: a scene's header shows the scene's title; its Back goes where the scene sends it; Help only where the scene has help.
+        // A scene's header shows the scene's title; its Back goes where the scene sends it; Help only where the scene has help.
         [Fact]
         public void TheSceneHeaderShowsTheTitleAndItsBackAndHelpGoWhereTheSceneSends()
         {
@@ -268,7 +268,7 @@ namespace Game.Tests
             Assert.Contains("(WebViewWindow)", Tap("Help"));
         }
 
-        // H5: the left bar's food timer counts down and the food comes at the tick.
+        // The left bar's food timer counts down and the food comes at the tick.
         [Fact]
         public void TheFoodTimerCountsDownAndAddsFoodAtTheTick()
         {
@@ -288,7 +288,7 @@ namespace Game.Tests
             Assert.StartsWith((fo + Seeded.gd.slf.arf) + "<size=24>/", food.text);
         }
 
-        // H6: Home's lottery banner carousel turns with its arrows; a side banner turns to the centre, the centred one opens its lottery.
+        // Home's lottery banner carousel turns with its arrows; a side banner turns to the centre, the centred one opens its lottery.
         [Fact]
         public void TheLotteryBannerCarouselTurnsAndTheCentreBannerOpensItsLottery()
         {

@@ -8,7 +8,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs I1-I5 as the seeded player: the present box, the missions, the items, the level bar, the reward catalogue.
+    // The present box, the missions, the items, the level bar and the reward catalogue, as the seeded player.
     public class InboxTests : IDisposable
     {
         GameServer.Server server;
@@ -36,7 +36,7 @@ namespace Game.Tests
 
         static string[] Rows(string screen) => screen.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("[Claim_Present_")).Distinct().ToArray();
 
-        // I1: newest first, then oldest first; the filter to koban only; claiming one adds its koban to the top bar and removes
+        // Newest first, then oldest first; the filter to koban only; claiming one adds its koban to the top bar and removes
         // the row; claim all asks, then empties the box and goes back Home.
         [Fact]
         public void ThePresentBoxSortsFiltersAndClaimsOneThenAll()
@@ -97,7 +97,7 @@ namespace Game.Tests
             Assert.Equal(Seeded.gd.slf.cdl, Seeded.gd.cd.Length);
         }
 
-        // I2: each tab shows its missions; claiming one marks it claimed, its reward goes to the box, and the dialog links there.
+        // Each tab shows its missions; claiming one marks it claimed, its reward goes to the box, and the dialog links there.
         [Fact]
         public void MissionsShowEachTabAndClaimOneIntoThePresentBox()
         {
@@ -132,7 +132,7 @@ namespace Game.Tests
             Assert.Equal(0, Seeded.gd.wml[0].rw);
         }
 
-        // I3: the item list shows the seeded resources and items by tab; the small food ticket's Use opens the food recovery
+        // The item list shows the seeded resources and items by tab; the small food ticket's Use opens the food recovery
         // dialog, and using one there lowers its row's count; the koban row's Shop button opens the shop.
         [Fact]
         public void TheItemListShowsTheSeededItemsByTabAndGoesToTheShop()
@@ -155,7 +155,7 @@ namespace Game.Tests
             Assert.Equal(GameScene.ItemMain, ShopMain.backScene);
         }
 
-        // I4: Home's level bar: level 30 with 44,700 exp is 1,200 into the level's 3,000 (PlayerLevelData): 40% of the bar.
+        // Home's level bar: level 30 with 44,700 exp is 1,200 into the level's 3,000 (PlayerLevelData): 40% of the bar.
         [Fact]
         public void HomesLevelBarShowsTheLevelAndTheExpIntoIt()
         {
@@ -168,7 +168,7 @@ namespace Game.Tests
             Assert.Equal(0.4f * full.rect.width, mask.rect.width, 3);
         }
 
-        // I5: the reward catalogue shows the running request's friendship rewards (AffectionRewardData of request 17), and
+        // The reward catalogue shows the running request's friendship rewards (AffectionRewardData of request 17), and
         // its "to Present" button opens the box.
         [Fact]
         public void TheRewardCatalogueShowsTheRequestsRewardsAndLeadsToThePresentBox()
@@ -180,7 +180,7 @@ namespace Game.Tests
             Tap("ToPresent", GameScene.Present);
         }
 
-        // I5: the wrestle banner shows its tiers' place rewards; the war banner its streak, occupy and placement tables.
+        // The wrestle banner shows its tiers' place rewards; the war banner its streak, occupy and placement tables.
         [Fact]
         public void TheRewardCatalogueShowsTheWrestleAndWarTables()
         {

@@ -107,7 +107,7 @@ namespace Game.Tests
             var server = Net.Start();
             try
             {
-                ClientSettingData.Instance.nLicenseAgreeID = 1;   // terms agreed (the gate is job B7's)
+                ClientSettingData.Instance.nLicenseAgreeID = 1;   // terms agreed
                 Net.TitleTap();
 
                 Assert.Equal("Story", SceneManager.GetActiveScene().name);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Jobs O1-O4 and B7: the in-game menu, options, localization, background services and the title's side menu.
+    // The in-game menu, options, localization, background services and the title's side menu.
     public class OptionsTests : IDisposable
     {
         readonly GameServer.Server server = new GameServer.Server(GameServer.Server.DefaultDataDir);
@@ -74,7 +74,7 @@ namespace Game.Tests
         static string OpenOptions() => Do("tap Base_Open", "tap Button_Others", "tap BtnOption");
 
         [Fact]
-        public void O1_ReturnToTopAsksFirstThenShowsTitle()
+        public void ReturnToTopAsksFirstThenShowsTitle()
         {
             Start();
             ToHome();
@@ -86,7 +86,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O1_TitleButtonGoesToTitleOnlyOnYes()
+        public void TitleButtonGoesToTitleOnlyOnYes()
         {
             Start();
             ToHome();
@@ -98,7 +98,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O2_OptionsAreSavedAndReadBackAfterARestart()
+        public void OptionsAreSavedAndReadBackAfterARestart()
         {
             Start();
             ToHome();
@@ -118,7 +118,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O2_AutoProtectIsSetOnTheServer()
+        public void AutoProtectIsSetOnTheServer()
         {
             Start();
             ToHome();
@@ -129,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O2_ResetRestoresTheDefaults()
+        public void ResetRestoresTheDefaults()
         {
             Start();
             ToHome();
@@ -144,7 +144,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O3_LanguageFromOptionsSwitchesTheTextsAndStays()
+        public void LanguageFromOptionsSwitchesTheTextsAndStays()
         {
             Start();
             string tapJp = LocalizationManager.GetValue("MSG_GENERAL_TAP_TO_START");
@@ -163,7 +163,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O3_LanguageChangeRefreshesLocalizedImages()
+        public void LanguageChangeRefreshesLocalizedImages()
         {
             Start();
             var prefab = (LocalizationImage)EngineHost.CreateBlank(typeof(LocalizationImage), "masterLogo");
@@ -176,7 +176,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O4_PasteFromTheClipboardFillsTheTextDialog()
+        public void PasteFromTheClipboardFillsTheTextDialog()
         {
             Start();
             GUIUtility.systemCopyBuffer = "CATION-CODE-1234";
@@ -190,7 +190,7 @@ namespace Game.Tests
 
         // Food 80 of 100, +1 each 6 minutes: the notification is booked for when the timer shown runs out 19 more times.
         [Fact]
-        public void O4_RiceNotificationIsBookedWhenTheGameGoesToTheBackground()
+        public void RiceNotificationIsBookedWhenTheGameGoesToTheBackground()
         {
             Start();
             var timer = System.Text.RegularExpressions.Regex.Match(ToHome(), @"""(\d+):(\d\d)""").Groups;
@@ -205,7 +205,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void O4_InstallIsTrackedThroughTheAndroidPlugin()
+        public void InstallIsTrackedThroughTheAndroidPlugin()
         {
             AndroidJavaObject.Calls.Clear();
             Start();
@@ -217,7 +217,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void B7_TitleMenuShowsNoticesTermsAndTheEnquiryForm()
+        public void TitleMenuShowsNoticesTermsAndTheEnquiryForm()
         {
             Start();
             Do("tap MenuButton");
@@ -229,7 +229,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void B7_LanguageChangeAsksThenReloadsTitleInTheNewLanguage()
+        public void LanguageChangeAsksThenReloadsTitleInTheNewLanguage()
         {
             Start();
             string tapJp = LocalizationManager.GetValue("MSG_GENERAL_TAP_TO_START");
@@ -246,7 +246,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void B7_ClearingTheCacheKeepsTheSettings()
+        public void ClearingTheCacheKeepsTheSettings()
         {
             Start();
             ToHome();
@@ -264,7 +264,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void B7_EndAsksThenQuits()
+        public void EndAsksThenQuits()
         {
             Start();
             Do("tap MenuButton", "tap EndButton", "tap Cancel");

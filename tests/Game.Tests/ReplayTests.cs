@@ -7,7 +7,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // Battle replays: the rules they rest on and the turn buttons (P1); the mock battle and its result screen (P3).
+    // Battle replays: the rules they rest on and the turn buttons; the mock battle and its result screen.
     public class ReplayTests
     {
         // A replay kept with CationBattleReplayFactory.Add reads back the same through AsyncProcess_ReadData (the replay scene's
@@ -30,7 +30,7 @@ namespace Game.Tests
             Assert.Equal(json, Encoding.UTF8.GetString(read));
         }
 
-        // The replay's turn buttons (P1): Turn_3 plays turns 1 and 2 at once and goes on from turn 3; Prev goes back a turn, Next
+        // The replay's turn buttons: Turn_3 plays turns 1 and 2 at once and goes on from turn 3; Prev goes back a turn, Next
         // on one, Skip to the end. The camera follows the fight from the first turn (before any jump).
         [Fact]
         public void TheTurnJumpLandsOnTheAskedTurn()
@@ -79,7 +79,7 @@ namespace Game.Tests
             finally { server?.Stop(); }
         }
 
-        // P3: a mock battle from the event hub: the confirm window and the setup show the rating and wins, the fight plays its
+        // A mock battle from the event hub: the confirm window and the setup show the rating and wins, the fight plays its
         // replay (both teams, turn by turn; the end window names the ten units with their HP change), and the result screen
         // counts the rating from before to after and shows the wins; Back leads to the event hub.
         [Fact]
@@ -119,7 +119,7 @@ namespace Game.Tests
             finally { server?.Stop(); }
         }
 
-        // P3: a team of fewer than two cards (the third, empty) cannot start a mock battle: Battle does nothing.
+        // A team of fewer than two cards (the third, empty) cannot start a mock battle: Battle does nothing.
         [Fact]
         public void AnEmptyTeamCannotStartAMockBattle()
         {

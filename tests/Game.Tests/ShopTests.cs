@@ -7,7 +7,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs K1-K6: the shop, koban purchases with real money (the store stand-in), the lack prompt, food recovery.
+    // The shop, koban purchases with real money (the store stand-in), the lack prompt, food recovery.
     public class ShopTests : IDisposable
     {
         GameServer.Server server;
@@ -26,7 +26,7 @@ namespace Game.Tests
             return Tap("ShopButton", GameScene.ShopMain);
         }
 
-        // K1: the item list with prices; sorted by amount held the scout fish comes last; buying it takes its koban.
+        // The item list with prices; sorted by amount held the scout fish comes last; buying it takes its koban.
         [Fact]
         public void ItemShopListsPricesAndBuyingTakesKobanAndAddsTheItem()
         {
@@ -61,7 +61,7 @@ namespace Game.Tests
             Assert.Equal(3, Me.gd.rtd[2]);
         }
 
-        // K2: each expansion row buys its own: card storage raises the card limit, then a builder and a fire slot; the earth
+        // Each expansion row buys its own: card storage raises the card limit, then a builder and a fire slot; the earth
         // slot's row, costing more than is left, offers to buy koban.
         [Fact]
         public void EachExpansionRowBuysItsOwnExpansion()
@@ -99,7 +99,7 @@ namespace Game.Tests
             return Tap("Decide");
         }
 
-        // K3: the birth date first, then the billing list; the store answers not paid: no koban, nothing confirmed.
+        // The birth date first, then the billing list; the store answers not paid: no koban, nothing confirmed.
         [Fact]
         public void BuyingKobanAsksTheBirthDateThenTheStoreAnswersNotPaid()
         {
@@ -131,7 +131,7 @@ namespace Game.Tests
             Assert.Equal(new[] { "jp.cation.koban500" }, UnityEngine.Purchasing.StandardPurchasingModule.ConfirmedProductIds);
         }
 
-        // K4: too little koban for an item: the lack prompt offers to buy, and "Yes" leads to the birth date notice.
+        // Too little koban for an item: the lack prompt offers to buy, and "Yes" leads to the birth date notice.
         [Fact]
         public void TooLittleKobanOffersToBuySome()
         {
@@ -142,7 +142,7 @@ namespace Game.Tests
             Assert.Equal(5, Me.gd.slf.kb);
         }
 
-        // K5: food recovered with koban (10 food for 5 koban) and with a medium ticket (20 food, as its row says).
+        // Food recovered with koban (10 food for 5 koban) and with a medium ticket (20 food, as its row says).
         [Fact]
         public void FoodIsRecoveredWithKobanOrATicket()
         {
@@ -160,7 +160,7 @@ namespace Game.Tests
             Assert.Equal(50, Me.gd.slf.fo);
         }
 
-        // K5: too little koban for a food pack: the koban row's button opens the lack prompt and nothing is spent.
+        // Too little koban for a food pack: the koban row's button opens the lack prompt and nothing is spent.
         [Fact]
         public void TooLittleKobanForFoodOffersToBuySome()
         {
@@ -171,7 +171,7 @@ namespace Game.Tests
             Assert.Equal(3, Me.gd.slf.kb);
         }
 
-        // K2: a builder costs the same in the shop's expansions as the village asks for it.
+        // A builder costs the same in the shop's expansions as the village asks for it.
         [Fact]
         public void ABuilderCostsTheSameInTheShopAndTheVillage()
         {

@@ -96,7 +96,7 @@ namespace Game.Tests
             Assert.Equal(card.param, Me.dungeon.helper.param);
         }
 
-        // M1, M8: the stage suspends and resumes with the helper chosen, and the pause menu lists the drops so far.
+        // The stage suspends and resumes with the helper chosen, and the pause menu lists the drops so far.
         [Fact]
         public void ThePauseMenuShowsTheWinConditionAndSuspendsToHomeAndTheStageResumes()
         {
@@ -162,7 +162,7 @@ namespace Game.Tests
             HostScreen.RunUntilIdle();
         }
 
-        // M3: a unit taps an enemy out of reach, steps next to it, taps it again and fights; the fight plays on the map and its
+        // A unit taps an enemy out of reach, steps next to it, taps it again and fights; the fight plays on the map and its
         // result shows, and both units keep the health the server decided.
         [Fact]
         public void AttackingAnEnemyPlaysTheFightAndShowsItsResult()
@@ -190,7 +190,7 @@ namespace Game.Tests
             Assert.True(unit.isActionFinished);
         }
 
-        // M4: by the third enemy turn an enemy goes for the player's leader: the group battle window opens (its Back disabled),
+        // By the third enemy turn an enemy goes for the player's leader: the group battle window opens (its Back disabled),
         // Fight plays the full replay, and after it the fighters keep the health the server decided.
         [Fact]
         public void AnAttackOnTheLeaderOpensTheGroupBattleAndAFallenGuardDoesNotWinTheStage()
@@ -219,7 +219,7 @@ namespace Game.Tests
             Assert.Equal(d.du[0].hp, sb.listPlayerShrineUnits[0].shrineUnitData.nHp);
             Assert.Equal(d.du[foe - 1].hp, sb.listEnemyShrineUnits[foe - 7].shrineUnitData.nHp);
 
-            // M7: the fallen enemy is not the stage's target (the leader, the first enemy): the stage goes on
+            // The fallen enemy is not the stage's target (the leader, the first enemy): the stage goes on
             Assert.True(sb.listEnemyShrineUnits[foe - 7].shrineUnitData.isDead);
             Assert.False(sb.listEnemyShrineUnits[0].shrineUnitData.isDead);
             HostInput.Tap("Cancel");                                              // its drop's window, if it has not closed
@@ -228,7 +228,7 @@ namespace Game.Tests
             Assert.Equal(1, d.ds.stg_n);
         }
 
-        // M5: a unit breaks the rock on tile 21 and another opens the treasure box on tile 16 (map items of stage 2); the box's drop
+        // A unit breaks the rock on tile 21 and another opens the treasure box on tile 16 (map items of stage 2); the box's drop
         // shows and joins the dungeon's drops on the server.
         [Fact]
         public void AUnitBreaksARockAndAnotherOpensTheTreasureBox()
@@ -256,7 +256,7 @@ namespace Game.Tests
             Assert.Equal(0, sb.getTile(16).mapItemId);
             Assert.True(sb.listPlayerShrineUnits[5].shrineUnitData.isActionFinished);
         }
-        // P1: the fight's result offers its replay, kept in a local file: the replay scene reads it back, plays its turns and ends
+        // The fight's result offers its replay, kept in a local file: the replay scene reads it back, plays its turns and ends
         // on its end window; its Back brings the dungeon back.
         [Fact]
         public void TheFightsReplayPlaysFromItsLocalFileToItsEnd()
@@ -287,7 +287,7 @@ namespace Game.Tests
             Assert.Equal(tile, ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.tileId);
             Assert.True(ShrineBattle.Instance.listPlayerShrineUnits[4].shrineUnitData.isActionFinished);
         }
-        // M2: a tap on a tile out of reach is refused; a tap on a reachable one moves the unit there, and CommandReturn undoes it.
+        // A tap on a tile out of reach is refused; a tap on a reachable one moves the unit there, and CommandReturn undoes it.
         [Fact]
         public void AUnitMovesToAReachableTileAndUndoesButNotToAnUnreachableOne()
         {
@@ -311,7 +311,7 @@ namespace Game.Tests
             Assert.Null(sb.getTile(to).unit);
         }
 
-        // M7: on the stage's last turn the enemy turn ends it lost; the defeat window lists the drops so far and offers to continue
+        // On the stage's last turn the enemy turn ends it lost; the defeat window lists the drops so far and offers to continue
         // for the price of koban command 2, which buys the stage's turns back and resumes it; giving up stays possible.
         [Fact]
         public void LosingOnTheLastTurnOffersToContinueForKoban()
@@ -356,8 +356,8 @@ namespace Game.Tests
             Tap("Next", GameScene.ShrineBattle);
         }
 
-        // M4: the player's leader attacks the enemy leader next to it: the group battle window opens with the player as the
-        // attacker, Fight plays the replay, and the fighters keep the health the server decided. M7: the enemy leader falls and the
+        // The player's leader attacks the enemy leader next to it: the group battle window opens with the player as the
+        // attacker, Fight plays the replay, and the fighters keep the health the server decided. The enemy leader falls and the
         // stage is won; its banner leads to the dungeon's second stage, where the shrine god is to be purified.
         [Fact]
         public void TheLeaderAttackingOpensThePlayersGroupBattleAndBeatingTheEnemyLeaderWinsTheStage()
@@ -395,7 +395,7 @@ namespace Game.Tests
             Assert.Contains("\"猫神様を浄化せよ\"", HostScreen.Print());
         }
 
-        // M11: the dungeon's detail, opened from its banner before entering, lists its two stages with their enemies on one tab
+        // The dungeon's detail, opened from its banner before entering, lists its two stages with their enemies on one tab
         // and its drops on the other.
         [Fact]
         public void TheDungeonsDetailShowsItsStagesEnemiesAndDrops()
@@ -420,7 +420,7 @@ namespace Game.Tests
             Assert.Contains("\"x500\"", Screen());                                  // RequestDropData 2: 500 coins
         }
 
-        // M6, M8: the dungeon's last stage (stage 2) is won by purifying the shrine god on tile 33. With the stage waiting on the
+        // The dungeon's last stage (stage 2) is won by purifying the shrine god on tile 33. With the stage waiting on the
         // server and unit 5 standing next to the god, the stage resumes; unit 5 purifies the god, the stage is won, and as the last
         // one it ends on the dungeon's result, which closes the dungeon as cleared.
         [Fact]
@@ -470,7 +470,7 @@ namespace Game.Tests
             RunUntil(() => HostScreen.Print().Contains("(Scout)"), 60);
         }
 
-        // M9: the scout starts at the boss's rate, each fish fed raises it by the card's rank, and at 100% the scout succeeds,
+        // The scout starts at the boss's rate, each fish fed raises it by the card's rank, and at 100% the scout succeeds,
         // spends the fish, and the card is the player's and the dungeon's drop.
         [Fact]
         public void TheDefeatedBossOffersItsScoutAndAScoutedCardIsThePlayers()

@@ -9,7 +9,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs S1-S4: the profile, friends, rankings and battle reports, as the seeded player among the seeded others.
+    // The profile, friends, rankings and battle reports, as the seeded player among the seeded others.
     public class SocialTests : IDisposable
     {
         GameServer.Server server;
@@ -30,7 +30,7 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // S1: the own profile shows name, ID, level, helper card and rankings; the name edit keeps 10 characters of what
+        // The own profile shows name, ID, level, helper card and rankings; the name edit keeps 10 characters of what
         // is typed and the new name stays on the server (what a restart reads); the intro edit likewise.
         [Fact]
         public void TheOwnProfileShowsThePlayerAndEditsItsNameAndIntro()
@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.Equal("にゃんにゃん", Seeded.cmt);
         }
 
-        // S1: another player's profile is followed and unfollowed with a YesNo each time; the server's follows change.
+        // Another player's profile is followed and unfollowed with a YesNo each time; the server's follows change.
         [Fact]
         public void AnotherPlayersProfileIsFollowedAndUnfollowed()
         {
@@ -94,7 +94,7 @@ namespace Game.Tests
             Assert.True(SceneIs(GameScene.Profile));
         }
 
-        // S2: followers are listed; a search by name finds a seeded player, who is followed from the row (after a YesNo),
+        // Followers are listed; a search by name finds a seeded player, who is followed from the row (after a YesNo),
         // then listed on the follow tab and made a favourite; a search by ID finds the other.
         [Fact]
         public void FriendsListFollowersSearchFollowAndFavourite()
@@ -124,7 +124,7 @@ namespace Game.Tests
             Assert.Contains("\"Mikan\"", Tap("PlayerIdSearch"));
         }
 
-        // S2: the follower tab sorted by player level both ways (a cancelled sort changes nothing), then filtered to one
+        // The follower tab sorted by player level both ways (a cancelled sort changes nothing), then filtered to one
         // property of the helper cards (Mikan's card 2 is earth, Hanako's card 3 wind).
         [Fact]
         public void FriendsSortByLevelAndFilterByProperty()
@@ -155,7 +155,7 @@ namespace Game.Tests
             Assert.DoesNotContain("\"Hanako\"", s);
         }
 
-        // S3: the daimyo friendship table opens at the player's own page with its row; Right pages on, ToPlayer jumps back,
+        // The daimyo friendship table opens at the player's own page with its row; Right pages on, ToPlayer jumps back,
         // a table's banner shows that table, and a row opens that player's profile.
         [Fact]
         public void RankingsPageJumpToSelfAndOpenAProfile()
@@ -181,7 +181,7 @@ namespace Game.Tests
             Assert.Contains("Hanako", s);
         }
 
-        // S4: the debug start (nothing in the menus opens the reports) logs in and opens the report list, which shows the seeded
+        // The debug start (nothing in the menus opens the reports) logs in and opens the report list, which shows the seeded
         // reports; public and protect mark a report, protect keeps it from Delete, and without it Delete removes it; a report's
         // replay button hands it to the replay scene, loaded over the list, which plays its seeded replay to the end window.
         [Fact]

@@ -5,7 +5,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // B5 (opening story, name registration) and L1-L4 (the lottery), driven with a player's taps.
+    // The opening story, name registration and the lottery, driven with a player's taps.
     public class StoryLotteryTests
     {
         // The title tap of this install (Net.Start booted it), the terms agreed on an earlier run; seeded: the install is the

@@ -10,7 +10,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs R1-R7 (training, stat points, skill level-up and transfer, learning skills, recruiting) as the seeded player,
+    // Training, stat points, skill level-up and transfer, learning skills and recruiting, as the seeded player,
     // and the server's training rules.
     public class TrainingTests : IDisposable
     {
@@ -85,7 +85,7 @@ namespace Game.Tests
             Assert.Equal(saved.param, card.nParameters);
         }
 
-        // R7: recruiting from Home's ring menu: a chosen offer's + stops at the count that may still be employed; Employ asks,
+        // Recruiting from Home's ring menu: a chosen offer's + stops at the count that may still be employed; Employ asks,
         // and yes adds that many of its card to the list and takes their property points.
         [Fact]
         public void RecruitingACardWithPropertyPointsAddsItToTheCardList()
@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.Contains("\"" + (owned + added.Length) + "/200\"", HostScreen.Print());
         }
 
-        // R4: a skill level-up with a trainer card holding the same skill: the server's rate shows, Proceed with zeni asks, and
+        // A skill level-up with a trainer card holding the same skill: the server's rate shows, Proceed with zeni asks, and
         // the skill goes one level up or the failure shows, as the server drew; the trainer and the zeni are spent either way;
         // Back starts the screen afresh; no script fails on the way.
         [Fact]
@@ -146,7 +146,7 @@ namespace Game.Tests
             lock (UnityEngine.Debug.Messages) Assert.DoesNotContain(UnityEngine.Debug.Messages, m => m.StartsWith("Exception"));     // the trainer rows, the card's push
         }
 
-        // R5: a skill transfer copies the trainer's skill into the target's first empty slot (or reports the failure, as the
+        // A skill transfer copies the trainer's skill into the target's first empty slot (or reports the failure, as the
         // server drew); the trainer and the zeni are spent.
         [Fact]
         public void SkillTransferCopiesASkillIntoAnEmptySlot()
@@ -172,7 +172,7 @@ namespace Game.Tests
             Assert.Equal(zeni - cost, Seeded.gd.slf.zn);
         }
 
-        // R6: in a card's skill order popup, dragging the first skill below the second and closing saves the new order.
+        // In a card's skill order popup, dragging the first skill below the second and closing saves the new order.
         [Fact]
         public void DraggingASkillBelowTheNextSavesTheNewOrder()
         {
@@ -187,7 +187,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 7, 1, 0 }, GameData.Instance.cardData.GetCardFromUniqueID(1).nSkillIndex.Take(3));
         }
 
-        // R3: the training result scene (only the debug start opens it, as ChangeScene here) after a training that raised card 2's
+        // The training result scene (only the debug start opens it, as ChangeScene here) after a training that raised card 2's
         // level (main property earth at 2, the rest 0): Next shows the stat rows, whose rules are stricter than the level-up
         // screen's: no stat passes the main one, and the main one may not drop to another's level. Decide saves them; earth at 14
         // unlocks 岩壁 Lv2, offered after the result: Choose opens the learn window, where it replaces Lv1 in its slot.
@@ -232,7 +232,7 @@ namespace Game.Tests
             Assert.Equal(new[] { 5, 13, 0 }, two.sk);
         }
 
-        // R6: from the card's detail, LearnSkill lists the learned skills not in a slot; tapping one and then a slot puts it there
+        // From the card's detail, LearnSkill lists the learned skills not in a slot; tapping one and then a slot puts it there
         // (over 火炎斬 here), and the slot's revert button takes it back; dragging it onto an empty slot puts it there. Decide
         // (off while no slot changed) and Choose save it, and the learned popup names it.
         [Fact]

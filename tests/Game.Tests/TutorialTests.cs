@@ -5,7 +5,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // B6 (the beginner tutorial from the first draw through the tutorial dungeon, its end at Home) and the first-visit guides.
+    // The beginner tutorial (from the first draw through the tutorial dungeon, its end at Home) and the first-visit guides.
     public class TutorialTests
     {
         // The seeded account at this tutorial state, logged in with the title tap.

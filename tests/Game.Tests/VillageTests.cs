@@ -6,7 +6,7 @@ using GameScene = CationGameController.GameScene;
 
 namespace Game.Tests
 {
-    // Jobs V1-V7: the village (Village and the building classes), against the server stand-in's village protocols.
+    // The village (Village and the building classes), against the server stand-in's village protocols.
     public class VillageTests : IDisposable
     {
         GameServer.Server server;
@@ -28,7 +28,7 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // V1: the village shows the player's name, level, free builders, each building's level and the resource panel with
+        // The village shows the player's name, level, free builders, each building's level and the resource panel with
         // the player's counts (its toggle slides it in); Home leaves it.
         [Fact]
         public void EnterShowsTheVillageAndHomeLeavesIt()
@@ -49,7 +49,7 @@ namespace Game.Tests
             Assert.True(v.isHome, HostScreen.Print());
         }
 
-        // V2: build mode places a new lantern on the first free cell with its move handle shown; Reset before saving takes an
+        // Build mode places a new lantern on the first free cell with its move handle shown; Reset before saving takes an
         // unsaved one away; moved by its handle to another cell (the handle stays shown), closing build mode saves it there
         // (a BUILD command).
         [Fact]
@@ -76,7 +76,7 @@ namespace Game.Tests
             Assert.Contains("[Building_" + (int)added["uid"] + "]", s);
         }
 
-        // V2: in build mode a building dragged onto another's cells is refused and goes back; dragged to free cells it stays
+        // In build mode a building dragged onto another's cells is refused and goes back; dragged to free cells it stays
         // there and the move is saved at once.
         [Fact]
         public void DraggingABuildingRefusesAnOccupiedCellAndKeepsAFreeOne()
@@ -106,7 +106,7 @@ namespace Game.Tests
             EngineHost.RunFrames(30);
         }
 
-        // V6: a background chosen from the list and decided is saved as the village's background.
+        // A background chosen from the list and decided is saved as the village's background.
         [Fact]
         public void ChoosingABackgroundAndDecidingSavesIt()
         {
@@ -117,7 +117,7 @@ namespace Game.Tests
             Assert.Equal(2, (int)Tester.more["vlg"]["bid"]);
         }
 
-        // V6: a building's option lists its type's avatars; the castle's last one (set 2) chosen and decided is saved, and after
+        // A building's option lists its type's avatars; the castle's last one (set 2) chosen and decided is saved, and after
         // a restart the castle wears it and its option shows it chosen.
         [Fact]
         public void ChoosingABuildingsAvatarAndDecidingKeepsIt()
@@ -133,7 +133,7 @@ namespace Game.Tests
             Assert.Equal(new[] { false, true }, UnityEngine.Object.FindObjectsOfType<AvatarStill>().Select(a => a.GetComponent<KTUIToggle>().isOn));
         }
 
-        // V5: Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters,
+        // Collect takes every resource building's stock; the server adds each (capped at a day's worth) to the counters,
         // and the resource panel shows them.
         [Fact]
         public void CollectAddsTheBuildingsResourcesToTheCounters()
@@ -161,7 +161,7 @@ namespace Game.Tests
             Assert.Equal(expected, GameServer.Server.ResourceMade(200, bonus, now.AddMinutes(-minutes).AddSeconds(-5), now));
         }
 
-        // V3 and A4: a building's Upgrade starts its construction (a builder with a timer, one builder fewer); Hide stores one.
+        // A building's Upgrade starts its construction (a builder with a timer, one builder fewer); Hide stores one.
         [Fact]
         public void UpgradeStartsAConstructionAndHideStoresABuilding()
         {
@@ -179,7 +179,7 @@ namespace Game.Tests
             Assert.Contains("\"1/2\"", s);
         }
 
-        // V3: a construction's Finish asks for FINISH_BUILD's koban price; yes completes the level at once and takes the koban.
+        // A construction's Finish asks for FINISH_BUILD's koban price; yes completes the level at once and takes the koban.
         [Fact]
         public void FinishingAConstructionWithKobanCompletesItAndTakesTheKoban()
         {
@@ -198,7 +198,7 @@ namespace Game.Tests
             Assert.Contains("[Building_1]", HostScreen.Print());
         }
 
-        // V4: the + by the builders buys one more builder for INCREASE_BUILD_CAT's price; a palette's free slot buys one
+        // The + by the builders buys one more builder for INCREASE_BUILD_CAT's price; a palette's free slot buys one
         // more slot of that building type for the village's price of it.
         [Fact]
         public void BuyingABuilderAndABuildingSlotTakeKoban()
@@ -217,7 +217,7 @@ namespace Game.Tests
             Assert.Equal(koban - price - 50, GameData.Instance.playerData.nKoban);
         }
 
-        // V5: tapping the spa with a visitor shows the visiting card and its gift; the server adds the zeni and sends the next visitor.
+        // Tapping the spa with a visitor shows the visiting card and its gift; the server adds the zeni and sends the next visitor.
         [Fact]
         public void TheSpaVisitorGivesItsReward()
         {
@@ -233,7 +233,7 @@ namespace Game.Tests
             Assert.Equal(2, (int)Tester.more["vlg"]["bd"].First(b => (int)b["uid"] == 6)["vcid"]);
         }
 
-        // V7: another player's village from their profile: their buildings, no build menu or resource panel, Back instead of
+        // Another player's village from their profile: their buildings, no build menu or resource panel, Back instead of
         // Home; a building's option shows neither Upgrade nor Hide.
         [Fact]
         public void AnotherPlayersVillageShowsWithoutEditButtons()

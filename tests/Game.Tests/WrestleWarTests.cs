@@ -7,7 +7,7 @@ using static Game.Tests.Seeded;
 
 namespace Game.Tests
 {
-    // Jobs W1-W7 (Wrestle) and A1-A8 (War), as the seeded account reaches them from Home.
+    // Wrestle and War, as the seeded account reaches them from Home.
     public class WrestleWarTests : IDisposable
     {
         GameServer.Server server;
@@ -33,7 +33,7 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // W1: while registration is open, the Home banner leads to the registration screen with the tournament's dates and theme.
+        // While registration is open, the Home banner leads to the registration screen with the tournament's dates and theme.
         [Fact]
         public void EnteringWrestleDuringRegistrationShowsRegistration()
         {
@@ -47,7 +47,7 @@ namespace Game.Tests
 
         static bool RegistEnabled => !GameObject.Find("Regist").GetComponent<KTUIButton>().disable;
 
-        // W2: a team that breaks the theme (spear units only) cannot be registered: the button stays off and nothing is sent.
+        // A team that breaks the theme (spear units only) cannot be registered: the button stays off and nothing is sent.
         [Fact]
         public void ATeamThatBreaksTheThemeIsRefused()
         {
@@ -61,7 +61,7 @@ namespace Game.Tests
             Assert.Null(Me.wr);
         }
 
-        // W2: a team of spear units meets the theme: registered after the yes/no, back on the registration screen with its faces.
+        // A team of spear units meets the theme: registered after the yes/no, back on the registration screen with its faces.
         [Fact]
         public void ATeamThatMeetsTheThemeIsRegistered()
         {
@@ -100,7 +100,7 @@ namespace Game.Tests
             return AfterMovie();
         }
 
-        // W4: in session the banner leads to the main screen: the league by points with the player's row, the promotion line
+        // In session the banner leads to the main screen: the league by points with the player's row, the promotion line
         // after rank grade_up and the demotion line after the rank the rule gives; theme, dates, the matches still required.
         [Fact]
         public void TheMainScreenShowsTheLeagueWithItsLines()
@@ -117,7 +117,7 @@ namespace Game.Tests
             Assert.Equal(4, GameWorkData.Instance.wrestlePlayer.rank);
         }
 
-        // W7: the league ranking popup lists the player's league by points, a page at a time (first the player's), and closes.
+        // The league ranking popup lists the player's league by points, a page at a time (first the player's), and closes.
         [Fact]
         public void TheLeagueRankingPopupPagesThroughTheLeagueAndCloses()
         {
@@ -136,7 +136,7 @@ namespace Game.Tests
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<WrestlePhaseRankingController>());
         }
 
-        // W5: koban buy the fever gauge full (dialog with koban before and after), then a full gauge starts fever.
+        // Koban buy the fever gauge full (dialog with koban before and after), then a full gauge starts fever.
         [Fact]
         public void BuyingFeverFillsTheGaugeAndStartsFever()
         {
@@ -156,7 +156,7 @@ namespace Game.Tests
             Assert.True(CationWrestleController.Instance.inFeverText.activeInHierarchy);
         }
 
-        // W2, W6: a team edited in the editor and registered without saving is the player's team 1: the prep screen shows it and
+        // A team edited in the editor and registered without saving is the player's team 1: the prep screen shows it and
         // lets it fight (the theme check passes); the prep screen's team button opens the editor.
         [Fact]
         public void TheRegisteredTeamIsThePrepScreensTeam()
@@ -197,7 +197,7 @@ namespace Game.Tests
             Tap("StartButton", GameScene.DaimyoPrep);
         }
 
-        // W6: the start button leads to the prep screen against the rival placed below, with the rival's own team; a match takes
+        // The start button leads to the prep screen against the rival placed below, with the rival's own team; a match takes
         // stew, plays the fight of the registered team against that team, shows its result and the main screen the new standing.
         [Fact]
         public void AMatchTakesStewPlaysAndShowsItsResultAndTheNewStanding()
@@ -227,7 +227,7 @@ namespace Game.Tests
             Assert.True(me > lines.IndexOf("\"Ikeda\"") && me < lines.IndexOf("\"Niwa\""), string.Join("\n", lines));
         }
 
-        // W6: the fight decides the match, not the points: first, 10 points ahead of Hachisuka, the player loses to her stronger team.
+        // The fight decides the match, not the points: first, 10 points ahead of Hachisuka, the player loses to her stronger team.
         [Fact]
         public void TheFightDecidesTheMatch()
         {
@@ -238,7 +238,7 @@ namespace Game.Tests
             Assert.Equal(433, Me.wr.bp);
         }
 
-        // W6: a powered-up match costs 3 stew (2 in fever) and triples the points.
+        // A powered-up match costs 3 stew (2 in fever) and triples the points.
         [Fact]
         public void APoweredUpMatchCostsThreeStewAndTriplesThePoints()
         {
@@ -250,7 +250,7 @@ namespace Game.Tests
             Assert.Equal(1, Me.wr.fv_gg);
         }
 
-        // K5, W6: with no stew a match offers the stew recovery; stew bought there with koban is added.
+        // With no stew a match offers the stew recovery; stew bought there with koban is added.
         [Fact]
         public void WithNoStewAMatchOffersItForKoban()
         {
@@ -272,7 +272,7 @@ namespace Game.Tests
             Assert.Equal(0, Me.wr.stew);
         }
 
-        // W3: on the first day the toggle opts in or out of the second day; it shows what the server keeps.
+        // On the first day the toggle opts in or out of the second day; it shows what the server keeps.
         [Fact]
         public void TheDayToggleOptsInAndOutOfTheNextDay()
         {
@@ -284,7 +284,7 @@ namespace Game.Tests
             Assert.Equal(1, Me.wr.reg_ph);
         }
 
-        // W7: the first main screen after a day ends shows that day's place and tier change (first place: up, by grade 4's lines,
+        // The first main screen after a day ends shows that day's place and tier change (first place: up, by grade 4's lines,
         // to grade 5), then the league of the new grade; its koban went to the present box.
         [Fact]
         public void TheDayEndNoticeShowsPlacementAndReward()
@@ -325,7 +325,7 @@ namespace Game.Tests
             Assert.False(WrestleTheme.checkWrestleTheme(deck, WrestleMainTheme.KIBA_ONLY));
         }
 
-        // A1: the war field shows both camps (their players and points) and the 18-cell map while the player is neutral.
+        // The war field shows both camps (their players and points) and the 18-cell map while the player is neutral.
         [Fact]
         public void TheWarFieldShowsBothCampsAndTheMap()
         {
@@ -342,7 +342,7 @@ namespace Game.Tests
             Assert.Equal(18, info.GetTerritoryCount(1) + info.GetTerritoryCount(2));
         }
 
-        // O4: coming back from the background, the war field reloads the war data.
+        // Coming back from the background, the war field reloads the war data.
         [Fact]
         public void ComingBackReloadsTheWarField()
         {
@@ -355,7 +355,7 @@ namespace Game.Tests
             Assert.Contains("\"4,321\"", HostScreen.Print());
         }
 
-        // A2, A3: joining a side, then a lane, goes to battle preparation.
+        // Joining a side, then a lane, goes to battle preparation.
         [Fact]
         public void JoiningASideThenALaneGoesToBattlePreparation()
         {
@@ -394,7 +394,7 @@ namespace Game.Tests
             return HostScreen.Print();
         }
 
-        // A4, A6: a battle against the middle opponent takes a riceball and is fought: ReplayBattle plays the team against Kotaro's,
+        // A battle against the middle opponent takes a riceball and is fought: ReplayBattle plays the team against Kotaro's,
         // and the hp the team has left there goes on to the next battle of the chain, where only the units still standing fight;
         // a lost battle ends the chain, whose result then lists each battle and the streak of wins.
         [Fact]
@@ -431,7 +431,7 @@ namespace Game.Tests
             Assert.Equal(WarBattlePlayerStatus.NONE, GameWorkData.Instance.warPlayer.battleStatus);
         }
 
-        // A4, A5: with fewer than 3 riceballs a full-power departure offers the recovery list; a riceball bought there takes its
+        // With fewer than 3 riceballs a full-power departure offers the recovery list; a riceball bought there takes its
         // koban, its dialog closes and the departure then goes.
         [Fact]
         public void WithTooFewRiceballsTheDepartureOffersThemForKoban()
@@ -455,7 +455,7 @@ namespace Game.Tests
             Assert.Equal(0, Me.war.rb);
         }
 
-        // A4: full power asks, takes 3 riceballs and doubles the points; the next battle of the chain goes on at full power. The
+        // Full power asks, takes 3 riceballs and doubles the points; the next battle of the chain goes on at full power. The
         // opponents each bring their own player's team.
         [Fact]
         public void FullPowerTakesThreeRiceballsAndDoublesThePoints()
@@ -472,7 +472,7 @@ namespace Game.Tests
             Assert.Equal(LocalizationManager.GetValue("MSG_WAR_FULL_POWER"), prep.startButtonText.text);
         }
 
-        // A3, A8: the war ranking lists the side's players by war points, with the war's period and the player's place, and the
+        // The war ranking lists the side's players by war points, with the war's period and the player's place, and the
         // war field shows that place: second behind Hanako (15) on joining, first once a won battle's points put the player above her.
         [Fact]
         public void TheWarRankingFollowsTheWarPoints()
@@ -493,7 +493,7 @@ namespace Game.Tests
             Assert.Contains(string.Format(LocalizationManager.GetValue("MSG_GENERAL_DATES"), info.startDate.ToYearlessShortString(), info.endDate.ToYearlessShortString()), screen);
         }
 
-        // A8: the first visit after a war day ended shows that day's rewards page by page: the top-seven reward of the side's
+        // The first visit after a war day ended shows that day's rewards page by page: the top-seven reward of the side's
         // daimyo, then the occupation reward for the cells the side holds; both went to the present box.
         [Fact]
         public void AWarDaysEndShowsItsRewards()
@@ -517,7 +517,7 @@ namespace Game.Tests
             Assert.Equal(presents + 2, Me.prs.Count);
         }
 
-        // A8: after the war's end, the notice shows the placement reward, then the victory reward of the side that holds more cells.
+        // After the war's end, the notice shows the placement reward, then the victory reward of the side that holds more cells.
         [Fact]
         public void TheWarsEndShowsPlacementThenVictory()
         {
