@@ -624,9 +624,8 @@ public class BattleSetup : KTUIWindowBase
         return battle;
     }
 
-    private static void EndSingleBattleEarly(Battle battle)
+    private static void EndSingleBattle(Battle battle)
     {
-        ShrineBattle.Instance.isPopUpOpen = false;
         CationBattleReplayController.replayingBattle = false;
         battle.playerUnit.setUnitActionFinish(true);
         if (!battle.activeIsPlayer)
@@ -637,6 +636,7 @@ public class BattleSetup : KTUIWindowBase
         {
             ShrineBattle.Instance.playerTurnEndButton.GetComponent<KTUIButton>().disable = false;
         }
+
         ShrineBattle.Instance.unsetActiveShrineUnit();
     }
 
@@ -685,7 +685,8 @@ public class BattleSetup : KTUIWindowBase
                     KTUIRoot.HideProcessing();
                     Debug.Log(string.Format("rid: {0}, dt:{1}, dataIndex:{2}", CationBattleReplayFactory.latestHeader.reportID, CationBattleReplayFactory.latestHeader.dateString, nDataIndex));
                     KTUIRoot.Message("コピー先のデータに空きがありません。\nコピー先に空きを作ってから実行してください。".Localize(), null, null, SE_ID.ButtonError);
-                    EndSingleBattleEarly(battle);
+                    ShrineBattle.Instance.isPopUpOpen = false;
+                    EndSingleBattle(battle);
                     yield break;
                 }
             }
@@ -693,7 +694,8 @@ public class BattleSetup : KTUIWindowBase
             {
                 KTUIRoot.HideProcessing();
                 KTUIRoot.Message("コピー元のデータの読み込みに失敗しました。".Localize(), null, null, SE_ID.ButtonError);
-                EndSingleBattleEarly(battle);
+                ShrineBattle.Instance.isPopUpOpen = false;
+                EndSingleBattle(battle);
                 yield break;
             }
 
@@ -815,17 +817,6 @@ public class BattleSetup : KTUIWindowBase
             CationGameController.Instance.SceneReply_Error_GotoTitle(asyncProcess.m_nErrorCode);
         }
 
-        CationBattleReplayController.replayingBattle = false;
-        battle.playerUnit.setUnitActionFinish(true);
-        if (!battle.activeIsPlayer)
-        {
-            battle.enemyUnit.setUnitActionFinish(true);
-        }
-        else
-        {
-            ShrineBattle.Instance.playerTurnEndButton.GetComponent<KTUIButton>().disable = false;
-        }
-
-        ShrineBattle.Instance.unsetActiveShrineUnit();
+        EndSingleBattle(battle);
     }
 }
