@@ -12,6 +12,6 @@ public class NetworkSendData_SetCardData : NetworkSendData
 	// プロトコル取得
 	public override E_PROTOCOL GetProtocol()
 	{
-		return E_PROTOCOL.E_PROTOCOL_SETDECKCARDACTION;
+		return E_PROTOCOL.E_PROTOCOL_SETCARDDATA;
 	}
 }
