@@ -82,6 +82,26 @@ namespace Game.Tests
             Assert.Equal(4, UnityEngine.Object.FindObjectsOfType<CardFace>().Length);
         }
 
+        // A registration that the server refuses (the tournament over meanwhile) shows the error on the team screen, then the title.
+        [Fact]
+        public void ARefusedRegistrationShowsTheErrorThenTheTitle()
+        {
+            LogInToHome(s =>
+            {
+                var d = s.FindPlayer(100001).gd.dd[0];
+                d.cid1 = 1; d.cid2 = 2; d.cid3 = 7; d.cid4 = 9; d.cid5 = 0; d.ldr = 1;
+            });
+            Tap("eventBannerCanvasBasho", GameScene.WrestleRegist);
+            AfterMovie();
+            Tap("RegistButton", GameScene.ManageDeck);
+            server.WrestleStart = DateTime.Today.AddDays(-60);
+            Tap("Regist");
+            string screen = Tap("Decide");
+            Assert.Contains("(" + (int)E_ERROR.WRESTLE_NO_MORE_REGISTRATION + ")", screen);
+            Assert.True(SceneIs(GameScene.ManageDeck), screen);
+            Tap("Decide", GameScene.Title);
+        }
+
         // A tournament on its first day, the seeded player registered for it with team 1.
         static void InSession(GameServer.Server s)
         {
@@ -180,6 +200,20 @@ namespace Game.Tests
             Assert.Equal(7u, GameData.Instance.deckData[0].cid3);
             Assert.False(prep.wrestleStartButton.disable);
             Tap("ManageDeck", GameScene.ManageDeck);
+        }
+
+        // The registered team's save that does not reach the server (no retry) shows the error on the team screen, then the title.
+        [Fact]
+        public void AFailedSaveOfTheRegisteredTeamShowsTheErrorThenTheTitle()
+        {
+            ToMatch(p => { });
+            Tap("ManageDeck", GameScene.ManageDeck);
+            server.Stop();
+            Tap("Save");
+            string screen = Tap("Cancel");
+            Assert.Contains("dialog Message", screen);
+            Assert.True(SceneIs(GameScene.ManageDeck), screen);
+            Tap("Decide", GameScene.Title);
         }
 
         // In session with a team of spear units (the theme's) registered: the main screen's start button, the prep screen.

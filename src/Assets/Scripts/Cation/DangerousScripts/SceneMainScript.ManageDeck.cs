@@ -14,6 +14,7 @@ public class ManageDeck : SceneMainBase
 	[HideInInspector]
 	public int selectedDeckSlot = -1;
 	public static int CURRENT_DECK = 0;
+	private bool isDeckSent = false;	// 最後の SendDeckData が保存できた場合true
 
 	public GameObject deckOption;
 	public DeckList deckList;
@@ -212,7 +213,7 @@ public class ManageDeck : SceneMainBase
                     PlayerPrefs.SetInt("mdid", CURRENT_DECK);
 
                     yield return StartCoroutine(SendDeckData(CURRENT_DECK + 1, deckList.deckList[CURRENT_DECK].deckData));
-                    CationGameController.Instance.SceneReply_DaimyoPrep();
+                    if (isDeckSent) CationGameController.Instance.SceneReply_DaimyoPrep();
                 }
                 else
                 {
@@ -223,7 +224,6 @@ public class ManageDeck : SceneMainBase
                     if (yesno.isYes)
                     {
                         yield return StartCoroutine(WrestleRegister(CURRENT_DECK + 1, deckList.deckList[CURRENT_DECK].deckData));
-                        CationGameController.Instance.SceneReply_WrestleRegist();
                     }
                 }
             }
@@ -791,6 +791,7 @@ public class ManageDeck : SceneMainBase
             )
         );
         yield return asyncProcess.WaitEnd();
+        isDeckSent = asyncProcess.isSuccess;
         if (!asyncProcess.isSuccess)
         {
             CationGameController.Instance.SceneReply_Error_GotoTitle((int)asyncProcess.m_nErrorCode, true);
