@@ -134,7 +134,7 @@ namespace GameServer
             var cards = ids.Select(u => Card(p, u)).ToList();
             var masters = cards.Select(CardMaster).ToList();
             if (cards.Count < 2 || ids.Distinct().Count() != ids.Count || masters.Select(m => m.nCardBaseId).Distinct().Count() != masters.Count
-                || masters.Sum(m => m.nCost) > MaxTeamCost || (s.dd.ldr != 0 && !ids.Contains(s.dd.ldr)))
+                || masters.Sum(m => m.nCost) > MaxTeamCost || (s.dd.ldr != 0 && TeamCards(s.dd).ElementAtOrDefault(s.dd.ldr - 1) == 0))
                 throw new ServerError(E_ERROR.INVALID_DATA, "team not valid");
             var skills = new[] { s.dd.jsid1, s.dd.jsid2, s.dd.jsid3, s.dd.jsid4, s.dd.jsid5 }.Where(j => j != 0).ToList();
             if (skills.Any(j => p.gd.jsd == null || !p.gd.jsd.Any(x => x != null && x.si == j && x.sc > 0))) throw new ServerError(E_ERROR.INVALID_DATA, "joint skill not owned");

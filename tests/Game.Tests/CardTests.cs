@@ -436,7 +436,7 @@ namespace Game.Tests
             int Base(CardData.NetworkData c) { return master[c.id].nCardBaseId; }
             object Team(params CardData.NetworkData[] t)
             {
-                var dd = new DeckData.NetworkData { ldr = (byte)t[0].uid };
+                var dd = new DeckData.NetworkData { ldr = 1 };
                 for (int i = 0; i < t.Length; i++) typeof(DeckData.NetworkData).GetField("cid" + (i + 1)).SetValue(dd, t[i].uid);
                 return new { did = 3, dd };
             }
@@ -453,6 +453,11 @@ namespace Game.Tests
             Assert.Equal(0, Error(Ask(E_PROTOCOL.E_PROTOCOL_SETDECKDATA, Team(distinct[0], distinct[1]))));
             Assert.Equal(distinct[1].uid, p.gd.dd[2].cid2);
             Assert.Equal(1, p.gd.cd.First(c => c.uid == distinct[1].uid).st);
+
+            var team2 = p.gd.dd[1];                             // the leader is a slot: slot 1 of cards 4, 3, 2
+            Assert.Equal(0, Error(Ask(E_PROTOCOL.E_PROTOCOL_SETDECKDATA, new { did = 2, dd = team2 })));
+            team2.ldr = 4;
+            Assert.Equal(bad, Error(Ask(E_PROTOCOL.E_PROTOCOL_SETDECKDATA, new { did = 2, dd = team2 })));
         }
     }
 }
