@@ -61,9 +61,8 @@ namespace Game.Tests
             Assert.Null(Me.wr);
         }
 
-        // A team of spear units meets the theme: registered after the yes/no, back on the registration screen with its faces.
-        [Fact]
-        public void ATeamThatMeetsTheThemeIsRegistered()
+        // Registration open, team 1 of spear units (the theme's): the registration screen's button opens the team editor.
+        void ToRegistrationWithSpearTeam()
         {
             LogInToHome(s =>
             {
@@ -73,6 +72,13 @@ namespace Game.Tests
             Tap("eventBannerCanvasBasho", GameScene.WrestleRegist);
             AfterMovie();
             Tap("RegistButton", GameScene.ManageDeck);
+        }
+
+        // A team of spear units meets the theme: registered after the yes/no, back on the registration screen with its faces.
+        [Fact]
+        public void ATeamThatMeetsTheThemeIsRegistered()
+        {
+            ToRegistrationWithSpearTeam();
             Assert.True(RegistEnabled);
             Tap("Regist");
             Tap("Decide", GameScene.WrestleRegist);
@@ -86,14 +92,7 @@ namespace Game.Tests
         [Fact]
         public void ARefusedRegistrationShowsTheErrorThenTheTitle()
         {
-            LogInToHome(s =>
-            {
-                var d = s.FindPlayer(100001).gd.dd[0];
-                d.cid1 = 1; d.cid2 = 2; d.cid3 = 7; d.cid4 = 9; d.cid5 = 0; d.ldr = 1;
-            });
-            Tap("eventBannerCanvasBasho", GameScene.WrestleRegist);
-            AfterMovie();
-            Tap("RegistButton", GameScene.ManageDeck);
+            ToRegistrationWithSpearTeam();
             server.WrestleStart = DateTime.Today.AddDays(-60);
             Tap("Regist");
             string screen = Tap("Decide");
