@@ -26,7 +26,7 @@ namespace Game.Tests
 
             byte[] read = null;
             CationGameController.Instance.StartCoroutine(Read(index, b => read = b));
-            EngineHost.RunUntil(() => read != null, 60);
+            RunUntil(() => read != null);                       // the file is read on a thread: wait by time, not by frames
             Assert.Equal(json, Encoding.UTF8.GetString(read));
         }
 
